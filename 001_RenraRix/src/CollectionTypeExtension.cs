@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RenraRix
+{
+    /// <summary>
+    /// The element's text content sets InstanceType, i.e. the item type name.
+    /// </summary>
+    [ContentProperty("InstanceType")]
+    public class CollectionTypeExtension : IMarkupExtension
+    {
+        public CollectionTypes Collection { get; set; }
+        public string InstanceType { get; set; }
+
+        public CollectionTypeExtension()
+        {
+            Collection = CollectionTypes.ObservableCollection;
+            InstanceType = "string";
+        }
+
+        public object ProvideValue(System.IServiceProvider serviceProvider)
+        {
+            var typetoShow = Collection == CollectionTypes.GenericList ? typeof(List<>) : typeof(ObservableCollection<>);
+            // Type.GetType needs a resolvable type name. An unresolved name returns null, and
+            // MakeGenericType then throws. The result is a Type, not an instance.
+            var type = typetoShow.MakeGenericType(new Type[] { Type.GetType(this.InstanceType) });
+            return type;
+        }
+    }
+}

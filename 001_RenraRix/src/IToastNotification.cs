@@ -1,0 +1,10 @@
+namespace RenraRix
+{
+    public interface IToastNotification
+    {
+        /// <summary>
+        /// androidVerticallyCenter is optional and false unless passed.
+        /// </summary>
+        void ShowMessage(string message, bool androidVerticallyCenter=false);
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.ObjectModel;
+using Xamarin.Forms;
+using System.Collections.Generic;
+using RenraRix.Common;
+using RenraRix.ViewModels;
+using RenraRix.Common.Services;
+using Plugin.Settings;
+using RenraRix.Helpers;
+using RenraRix.Views.Account;
+
+namespace RenraRix
+{ public class LinkedAccountPage : CustomContentPage
+    {
+        /// <summary>
+        /// Lists the signed-in user's linked accounts; tapping one switches the stored session
+        /// identity to that account.
+        /// </summary>
+        PopupLayoutModel.LoadingView ProgressLoadingView;
+        List<SelectListItem> GenderChoiceList;
+        public static string AwaitingApprovalMessage { get; set; }
+
+        MyImage crossImage;
+        StackLayout headerSL;
+        CircleImage ProfileImage;
+        MyLabel lblUsername;
+        MyLabel lblCurrentUser;
+        MyLabel lblSwitchUser;
+        MyImage addImage;
+        MyLabel lbladdNewLinkedAccount;
+        ObservableCollection<MyLinkedAccountsListItem> _MyLinkedAccounts { get; set; }
+        public ObservableCollection<MyLinkedAccountsListItem> MyLinkedAccounts
+        {
+            get => _MyLinkedAccounts;
+            set
+            {
+                _MyLinkedAccounts = value;
+                OnPropertyChanged("MyLinkedAccounts");
+            }
+        }
+        CustomListView mylinkedAccountList;
+        StackLayout stkmylinkedAccountList;
+
+        /// <summary>
+        /// Switching only rewrites the stored user name, first name and photo, then reopens
+        /// community home as that account.
+        /// </summary>
+        public void MyLinkedAccountListData_Itemselected(Object sender, ItemTappedEventArgs e)
+        {
+
+            if (e.Item != null)
+            {
+                var select = e.Item as MyLinkedAccountsListItem;
+                Settings.UserName = select.Username;
+                Settings.FirstName = select.Name;
+                // ProfilePhoto is never null here: LoadData fills in an empty Photo when the
+                // service has none.
+                Settings.ProfilePhoto = select.ProfilePhoto.Url;
+                MethodExtensions.OpenNetworkCommunityHome(true);
+            }
+
+        }
+        /// <summary>
+        /// Runs on every OnAppearing, so the list and gender choices are refetched each time the
+        /// page is shown.
+        /// </summary>
+        async public void LoadData()
+        {
+            LinkedAccountServices myLinkedAccountList = new LinkedAccountServices();
+
+            ObservableCollection<MyLinkedAccountsListItem> _MyLinkedAccountsListDataTemp;
+            _MyLinkedAccountsListDataTemp = new ObservableCollection<MyLinkedAccountsListItem>();
+
+            ShowPopup(ProgressLoadingView);
+            var result = await myLinkedAccountList.GetLinkedAccountList(RenraRix.Helpers.Settings.UserName);
+            if (result != null)
+            {
+                stkmylinkedAccountList.IsVisible = true;
+                // Stored statically so other screens can read the message after this page is gone.
+                LinkedAccountPage.AwaitingApprovalMessage = result.AwaitingApprovalMessage;
+                // Kept so the add-account page can offer the same gender options.
+                GenderChoiceList = result.GenderChoices;
+                if (result.MyLinkedAccounts != null && result.MyLinkedAccounts.Count > 0)
+                {
+
+                    foreach (var item in result.MyLinkedAccounts)
+                    {
+                        // Accounts without a photo get the bundled default image tinted with the
+                        // footer colour; accounts with a photo are untinted.
+                        if (item.ProfilePhoto != null && item.ProfilePhoto.Url != null)
+                        {
+                            _MyLinkedAccountsListDataTemp.Add(new MyLinkedAccountsListItem
+                            {
+                                UserId = item.UserId,
+                                Name = item.Name,
+                                Username = item.Username,
+                                ProfilePhoto = item.ProfilePhoto,
+                                UnreadNotification = item.UnreadNotification,
+                                Profilepic = item.ProfilePhoto.Url,
+                                BGColor = Color.Transparent
+                            });
+                        }
+                        else
+                        {
+                            _MyLinkedAccountsListDataTemp.Add(new MyLinkedAccountsListItem
+                            {
+                                UserId = item.UserId,
+                                Name = item.Name,
+                                Username = item.Username,
+                                ProfilePhoto = new Photo(),
+                                UnreadNotification = item.UnreadNotification,
+                                Profilepic = "DefaultUser.png",
+                                BGColor = CustomColors.FooterTintTextColor
+
+                            });
+                        }
+                    }
+
+                }
+            }
+            // An empty or failed result hides the list section, but the previous items stay bound.
+            if (_MyLinkedAccountsListDataTemp != null && _MyLinkedAccountsListDataTemp.Count > 0)
+            {
+                stkmylinkedAccountList.IsVisible = true;
+                MyLinkedAccounts = _MyLinkedAccountsListDataTemp;
+                mylinkedAccountList.ItemsSource = MyLinkedAccounts;
+                ClosePopup();
+                UpdateContent();
+            }
+            else
+            {
+                stkmylinkedAccountList.IsVisible = false;
+            }
+            // ClosePopup can run twice on success; it is also the only close on the empty path.
+            ClosePopup();
+        }
+
+        protected override void OnAppearing()
+        {
+
+            base.OnAppearing();
+            LoadData();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+
+            // Forces a full garbage collection every time the page is left.
+            System.GC.Collect();
+        }
+
+        void AddNewLinkedAccount_Tapped(object sender, EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PushAsync(new CreateLinkedAccountPage(GenderChoiceList));
+        }
+
+        void Close_Tapped(object sender, EventArgs e)
+        {
+            Application.Current.MainPage.Navigation.PopAsync();
+        }
+
+    }
+}

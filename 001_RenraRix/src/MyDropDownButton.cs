@@ -1,0 +1,24 @@
+using RenraRix.Common;
+using RenraRix.Controls;
+using RenraRix.Events;
+using RenraRix.Helpers;
+using RenraRix.Models;
+using Xamarin.Forms;
+using RenraRix.Services;
+using RenraRix.Extensions;
+using Xamarin.Forms.Markup;
+using Xamarin.CommunityToolkit.UI.Views;
+
+namespace RenraRix
+{
+    /// <summary>
+    /// Holds a button that is never placed into Content, so the view shows nothing.
+    /// </summary>
+    public class MyDropDownButton : ContentView
+    {
+        Button my = new Button();
+        public MyDropDownButton()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace RenraRix
+{
+    using Xamarin.Forms;
+
+    /// <summary>
+    /// Entry with extra layout settings that are stored here and read elsewhere.
+    /// </summary>
+    public class MyEntry : Entry
+    {
+        public float Radius { get; set; }
+        public double CustomFontSize { get; set; }
+        public bool SetLeftPadding;
+    }
+}

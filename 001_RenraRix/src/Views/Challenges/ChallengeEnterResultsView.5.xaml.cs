@@ -1,0 +1,12 @@
+using RenraRix.ViewModels.Challenges;
+using Xamarin.CommunityToolkit.Extensions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RenraRix.Views.Challenges
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChallengeEnterResultsView : ContentView
+    {
+    }
+}

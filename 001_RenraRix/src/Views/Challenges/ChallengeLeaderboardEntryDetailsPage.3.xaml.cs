@@ -1,0 +1,13 @@
+using RenraRix.Common.Interfaces;
+using RenraRix.Common.Models.Challenge;
+using RenraRix.Controls;
+using Sharpnado.Presentation.Forms;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace RenraRix.Views.Challenges
+{
+    public partial class ChallengeLeaderboardEntryDetailsPage : ContentPage, ICustomContentPage
+    {
+    }
+}

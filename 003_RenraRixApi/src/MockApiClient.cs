@@ -1,0 +1,9 @@
+using RenraRix.Api.Mocks;
+
+namespace RenraRix.Api
+{
+    public class MockApiClient : IApiClient
+    {
+        public IChallengeClient Challenges { get; } = new MockChallengeClient();
+    }
+}

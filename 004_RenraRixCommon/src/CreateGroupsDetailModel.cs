@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// Wraps the create group input.
+    /// </summary>
+    public class CreateGroupsDetailModel
+    {
+        public CreateGroupInputModel CreateGroupsDetail { get; set; }
+    }
+}

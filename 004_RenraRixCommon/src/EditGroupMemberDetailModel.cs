@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// Wraps the member edit input.
+    /// </summary>
+    public class EditGroupMemberDetailModel
+    {
+        public EditGroupMembersInput EditGroupMemberDetail { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class FixtureListViewClass
+    {
+        public FixtureListView FixtureListView { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// Wraps the fetch input.
+    /// </summary>
+    public class GetJustPlayInputObj
+    {
+        public GetJustPlayInput GetJustPlayInput { get; set; }
+    }
+}

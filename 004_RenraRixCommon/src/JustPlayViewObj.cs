@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// Wraps the create view.
+    /// </summary>
+    public class JustPlayViewObj
+    {
+        public CreateJustPlayView CreateJustPlayView { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using RenraRix.Common.Utilities;
+
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// Geographic position as latitude and longitude in degrees.
+    /// </summary>
+    public class PositionObj
+    {
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// Wraps the league view under a Result key.
+    /// </summary>
+    public class TeamLeagueObj
+    {
+        public DisplayTeamLeagueView Result { get; set; }
+    }
+}
