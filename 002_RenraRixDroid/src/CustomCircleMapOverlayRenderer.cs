@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using RenraRix.Droid;
 using RenraRix.ViewModels.CustomMap;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms;

@@ -4,6 +4,7 @@ using Android.OS;
 using Xamarin.Forms;
 using Android.Graphics;
 using System;
+using RenraRix;
 using RenraRix.Droid;
 
 [assembly: ExportRenderer(typeof(CustomFrame), typeof(CustomFrameRenderer))]

@@ -1,5 +1,7 @@
 using Android.Content;
 using Android.Graphics;
+using Rect = Android.Graphics.Rect;
+using RenraRix;
 using RenraRix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

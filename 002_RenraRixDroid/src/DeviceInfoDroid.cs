@@ -3,12 +3,12 @@ using Android.App;
 using RenraRix;
 using Android.OS;
 using Android.Graphics;
+using Rect = Android.Graphics.Rect;
 using Xamarin.Forms;
 
 
 using Android.Graphics.Drawables;
 using Android.Views;
-using Android.Media;
 using Android;
 using Android.Content.PM;
 using Android.Content.Res;

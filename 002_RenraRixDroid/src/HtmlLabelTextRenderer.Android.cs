@@ -1,5 +1,4 @@
 using Xamarin.Forms.Platform.Android;
-using HtmlLabel.Forms.Plugin.Droid;
 using Android.Content;
 using Android.OS;
 using Xamarin.Forms;

@@ -3,6 +3,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using RenraRix.Controls;
 using RenraRix.Droid;
 using System;
 using Xamarin.Forms;

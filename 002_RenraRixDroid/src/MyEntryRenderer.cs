@@ -9,6 +9,7 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MyEntry), typeof(MyEntryRenderer))]
 namespace RenraRix.Droid
 {
     /// <summary>

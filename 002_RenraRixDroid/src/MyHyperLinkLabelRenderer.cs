@@ -1,16 +1,15 @@
 using System;
 using Android.Content;
-using Android.Text.Method;
 using Android.Text.Util;
 using Android.Util;
 using Android.Widget;
 using RenraRix;
 using RenraRix.Droid;
-using Plugin.CurrentActivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using static Xamarin.Forms.VisualElement;
 
+[assembly: ExportRenderer(typeof(MyHyperLinkLabel), typeof(MyHyperLinkLabelRenderer))]
 namespace RenraRix.Droid
 {
     /// <summary>

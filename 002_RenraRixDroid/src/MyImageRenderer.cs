@@ -3,7 +3,7 @@ using Android.Graphics;
 using Android.Util;
 using Android.Widget;
 using AndroidX.Core.Widget;
-using FFImageLoading.Forms.Platform;
+using RenraRix;
 using RenraRix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -6,7 +6,7 @@ using Android.Graphics;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-
+[assembly: ExportRenderer(typeof(MyLabelWithUnderLine), typeof(MyLabelWithUnderLineRenderer))]
 namespace RenraRix.Droid
 {
     /// <summary>

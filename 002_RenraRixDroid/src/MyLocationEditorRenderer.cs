@@ -3,6 +3,7 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Text;
 using Android.Views;
+using RenraRix;
 using RenraRix.Droid;
 using System;
 using System.ComponentModel;

@@ -10,6 +10,7 @@ using CPlatform = Xamarin.Forms.Platform.Android;
 using SearchBar = Xamarin.Forms.SearchBar;
 using SearchBarRenderer = Xamarin.Forms.Platform.Android.SearchBarRenderer;
 
+[assembly: ExportRenderer(typeof(RenraRix.MySearchBar), typeof(RenraRix.Droid.MySearchBarRenderer))]
 namespace RenraRix.Droid
 {
     /// <summary>

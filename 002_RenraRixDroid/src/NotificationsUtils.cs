@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Content.PM;
 using Java.Lang;
 using Java.Lang.Reflect;
-using Java.Net;
 
 namespace RenraRix.Droid
 {

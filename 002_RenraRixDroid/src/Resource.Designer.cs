@@ -1776,6 +1776,23 @@ namespace RenraRix.Droid {
 			public const int yes = 2131166071;
 			
 			public const int youtube = 2131166072;
+			
+			public const int CustomCardFrame = 2131166073;
+			
+			public const int CustomCardFrameRound = 2131166074;
+			
+			public const int CustomCardFrameSmallBorder = 2131166075;
+			
+			public const int CustomCardFrameSmallBorderNotBorderColor = 2131166076;
+			
+			public const int roundedEdittext = 2131166077;
+			
+			public const int taped = 2131166078;
+		}
+		
+		public partial class Mipmap {
+			
+			public const int ic_launcher_round = 2131558400;
 		}
 	}
 }

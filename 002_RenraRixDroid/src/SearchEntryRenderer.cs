@@ -6,6 +6,7 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Text;
 using Android.Views;
+using RenraRix;
 using RenraRix.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

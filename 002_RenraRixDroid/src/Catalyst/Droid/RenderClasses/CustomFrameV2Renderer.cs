@@ -7,9 +7,9 @@ using Android.Widget;
 using Android.OS;
 using Android.Graphics;
 using Android.Views;
-using Android.Webkit;
 using Android.Content.Res;
 
+[assembly: ExportRenderer(typeof(CustomFrameV2), typeof(Catalyst.Droid.RenderClasses.CustomFrameV2Renderer))]
 namespace Catalyst.Droid.RenderClasses
 {
     /// <summary>
