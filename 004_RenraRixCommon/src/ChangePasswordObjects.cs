@@ -1,6 +1,3 @@
-using RenraRix.Common.Enums;
-using RenraRix.Common.Utilities;
-using RenraRix.Common.Validator;
 using System;
 using System.Text.RegularExpressions;
 

@@ -298,35 +298,6 @@ namespace RenraRix.Common
 
         #region Message Like Javascript, ModalPorperties view and other misc classes
 
-        public class ModalProperties
-        {
-            public MessageModalTypes MessageType { get; set; }
-            public string ModalId { get; set; }
-            public string Subject { get; set; }
-            public string Body { get; set; }
-            public string ShareUrl { get; set; }
-            public List<SendMessageMember> SendMessageMemberList { get; set; }
-            public string Heading { get; set; }
-            public string Name { get; set; }
-            public string ActivityName { get; set; }
-            public ActivityType ActivityType { get; set; }
-            public string ActivityId { get; set; }
-            public string CommunityId { get; set; }
-            public string CurrentUser { get; set; }
-            public string MatchId { get; set; }
-            public string MessageSource { get; set; }
-
-            public bool JustImport { get; set; }
-
-            /// <summary>
-            /// The recipient list starts empty so a modal with nobody to message still binds.
-            /// </summary>
-            public ModalProperties()
-            {
-                SendMessageMemberList = new List<SendMessageMember>();
-            }
-        }
-
         /// <summary>
         /// Newtonsoft writes enums as their numbers by default, so reordering or inserting members
         /// here changes the values already sent or stored. AllMembers is 0, the default.

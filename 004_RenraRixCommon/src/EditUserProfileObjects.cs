@@ -1,5 +1,3 @@
-using RenraRix.Common.Utilities;
-using RenraRix.Common.Validator;
 using System;
 using System.Collections.Generic;
 

@@ -384,6 +384,8 @@ namespace RenraRix.Common
         
         public string MessageSource { get; set; }
 
+        public bool JustImport { get; set; }
+
         public ModalProperties()
         {
             SendMessageMemberList = new List<SendMessageMember>();

@@ -265,7 +265,7 @@ namespace RenraRix.Common
         public int LadderRank { get; set; }
         public int LadderParticipantNumber { get; set; }
         public List<string> Participants { get; set; }
-        public List<member> ParticipantMembers { get; set; }
+        public List<Member> ParticipantMembers { get; set; }
         public string JoinUpUrl { get; set; }
         public bool ShowEnterButton { get; set; }
         public string GroupPlayId { get; set; }

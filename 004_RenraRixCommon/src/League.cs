@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using Newtonsoft.Json;
-using RenraRix.Common.Enums;
 using RenraRix.Common;
-using Plugin.Media;
 
 namespace RenraRix.Common
 {
+    public class League
+    {
+    }
+
     /// <summary>
     /// View model for one league page, holding the table, fixtures, points rules and messaging data
     /// for a single season. Collections are created in the constructor, so a freshly built instance

@@ -1,4 +1,3 @@
-using RenraRix.Common.Utilities;
 
 namespace RenraRix.Common
 {

@@ -1,4 +1,3 @@
-using RenraRix.Common.Utilities;
 using System;
 using System.Collections.Generic;
 

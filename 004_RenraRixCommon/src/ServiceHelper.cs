@@ -1,12 +1,9 @@
-using RenraRix.Common.Dtos.CampaignSignupFormDtos;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using RenraRix.Common.Enums;
 using RenraRix.Common.Models.Community;
 using RenraRix.Common.Models;
 using Xamarin.Forms;
-using RenraRix.Common.Dtos;
 
 namespace RenraRix.Common
 {

@@ -346,7 +346,7 @@ namespace RenraRix.Common
         public bool IsAway { get; set; }
         public string Against { get; set; }
         public string Postcode { get; set; }
-        public List<member> allmembers { get; set; }
+        public List<Member> allmembers { get; set; }
         public List<Member> allMembersWithState { get; set; }
         public string teamPlayId { get; set; }
         public List<ChatItem> chatPosts { get; set; }

@@ -1,4 +1,3 @@
-using RenraRix.Common.Input;
 
 namespace RenraRix.Common
 {

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CancelPaymentResult
+    {
+        public string Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CancelPaymentbyMerchantInputObject
+    {
+        public CancelPaymentInput CancelPaymentbyMerchantDetail { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace RenraRix.Common
+{
+    public enum FixturePaymentParticipantRules
+    {
+        All,
+        Both,
+        HomeParticipantOnly,
+        Individual,
+        MatchTypeFee,
+        ParticipantFee
+    }
+}

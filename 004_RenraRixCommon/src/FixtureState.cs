@@ -1,0 +1,16 @@
+namespace RenraRix.Common
+{
+    public enum FixtureState
+    {
+        None,
+        Accepted,
+        AwaitingApproval,
+        ChangeRequestAccepted,
+        ChangeRequestRejected,
+        Current,
+        FixtureMatch,
+        Pending,
+        Rejected,
+        Valid
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GetPaymentInputObject
+    {
+        public GetPaymentInput GetTransactionForMerchantInputModel { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GetTransactionForMemberInputObject
+    {
+        public GetMemberInput GetTransactionForMemberInputModel { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    public enum LeagueType
+    {
+        Individual,
+        Singles,
+        Team,
+        Teams
+    }
+}

@@ -1,0 +1,13 @@
+namespace RenraRix.Common
+{
+    public class LicenseCardView
+    {
+        public class MemberLicenseCardView
+        {
+        }
+
+        public class LicenseCardsView
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MakePaymentMerchantInputObject
+    {
+        public MakePaymentMerchantInput MakePaymentDetail { get; set; }
+    }
+}

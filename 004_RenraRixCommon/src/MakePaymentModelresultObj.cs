@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MakePaymentModelresultObj
+    {
+        public MakePaymentModel GetRequestedPaymentDetail { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MemberTransectionResult
+    {
+        public MyMerchantLogListView GetTransactionForMember { get; set; }
+    }
+}

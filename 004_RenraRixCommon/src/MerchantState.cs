@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public enum MerchantState
+    {
+        Primary
+    }
+}

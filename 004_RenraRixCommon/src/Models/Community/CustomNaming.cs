@@ -1,0 +1,11 @@
+namespace RenraRix.Common.Models.Community
+{
+    public enum CustomNaming
+    {
+        None,
+        Category,
+        Type,
+        CategoryAndType,
+        TypeAndCategory
+    }
+}

@@ -1,0 +1,6 @@
+namespace RenraRix.Common.Models.Community
+{
+    public enum TeamCountSuffix
+    {
+    }
+}

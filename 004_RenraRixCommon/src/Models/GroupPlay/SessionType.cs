@@ -1,0 +1,6 @@
+namespace RenraRix.Common.Models.GroupPlay
+{
+    public enum SessionType
+    {
+    }
+}

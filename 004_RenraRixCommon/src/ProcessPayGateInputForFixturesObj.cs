@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class ProcessPayGateInputForFixturesObj
+    {
+        public ProcessPayGateInputForFixtures ProcessPayGateInputForFixtures { get; set; }
+    }
+}

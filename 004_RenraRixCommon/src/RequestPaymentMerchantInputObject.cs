@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class RequestPaymentMerchantInputObject
+    {
+        public RequestPaymentInput RequestPaymentDetail { get; set; }
+    }
+}

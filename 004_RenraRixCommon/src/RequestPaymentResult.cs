@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class RequestPaymentResult
+    {
+        public string Result { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace RenraRix.Common
+{
+    public enum TeamsheetStatus
+    {
+        PlayerStatusNone,
+        Available,
+        Empty,
+        NotAvailable,
+        Reserved,
+        Selected
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    public enum TransactionType
+    {
+        ExternalPayment,
+        Pay,
+        Payment,
+        TopUp
+    }
+}

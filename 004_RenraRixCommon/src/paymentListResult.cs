@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class paymentListResult
+    {
+        public MyPaymentsLogListViewForMobile GetMerchantsForMember { get; set; }
+    }
+}

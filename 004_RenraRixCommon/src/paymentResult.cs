@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class paymentResult
+    {
+        public PaymentLogViewForMobile GetTransactionForMerchant { get; set; }
+    }
+}
