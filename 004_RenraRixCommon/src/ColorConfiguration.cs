@@ -2,5 +2,7 @@ namespace RenraRix.Common
 {
     public class ColorConfiguration
     {
+        public string BackgroundColor { get; set; }
+        public string ForgroundColor { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace RenraRix.Common
 {
     public class CommunityGroup
     {
+        public string Id { get; set; }
+        public string Name { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace RenraRix.Common
 {
     public class League
     {
+        public LeagueType LeagueType { get; set; }
+        public bool IncludeScorecard { get; set; }
     }
 
     /// <summary>

@@ -2,5 +2,7 @@ namespace RenraRix.Common
 {
     public class Prediction
     {
+        public string description { get; set; }
+        public string place_id { get; set; }
     }
 }

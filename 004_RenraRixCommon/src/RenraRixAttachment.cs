@@ -2,5 +2,6 @@ namespace RenraRix.Common
 {
     public class RenraRixAttachment
     {
+        public string Url { get; set; }
     }
 }

@@ -2,5 +2,6 @@ namespace RenraRix.Common
 {
     public class TeamSheetApproval
     {
+        public string Note { get; set; }
     }
 }

@@ -2,5 +2,7 @@ namespace RenraRix.Common
 {
     public class UserCompetitionPaymentDocument
     {
+        public string PaymentStatus { get; set; }
+        public double Price { get; set; }
     }
 }

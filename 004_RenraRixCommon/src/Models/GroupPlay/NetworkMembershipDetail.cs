@@ -2,5 +2,7 @@ namespace RenraRix.Common.Models.GroupPlay
 {
     public class NetworkMembershipDetail
     {
+        public string NetworkId { get; set; }
+        public bool IsSharedMembership { get; set; }
     }
 }

@@ -2,5 +2,30 @@ namespace RenraRix.Common.Models.GroupPlay
 {
     public enum SessionType
     {
+        None,
+        AdditionalPlayer,
+        AdditionalPlayerAvailability,
+        AsaTeamBookingForFirstAssessment,
+        Availability,
+        BasicSignup,
+        Clinic,
+        Coaching,
+        Event,
+        ExternalBooking,
+        ExternalFixture,
+        GroupPlay,
+        Individual,
+        JoinFromMembership,
+        Other,
+        PayOnlineToMemberTeam,
+        PayToIncludeYourTeam,
+        PayToPlayFixtureTeam,
+        Perpetual,
+        Players,
+        RecurringChallenge,
+        RecurringMultipleSignup,
+        RecurringVolunteering,
+        Team,
+        Venue
     }
 }

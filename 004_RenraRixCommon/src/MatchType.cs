@@ -1,0 +1,9 @@
+namespace RenraRix.Common
+{
+    public enum MatchType
+    {
+        Normal,
+        Single,
+        Manual
+    }
+}
