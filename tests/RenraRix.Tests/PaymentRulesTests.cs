@@ -18,5 +18,16 @@ namespace RenraRix.Tests
             input.nameList = null;
             Assert.Equal("Please select players", RequestPaymentUtility.IsValidRequestPaymentDetails(input));
         }
+
+        [Fact]
+        public void RefundPayment_NeedsPlayersAndAmount()
+        {
+            var input = new RefundPaymentInputModelForGP { TeamMembers = new[] { "a" }, RefundAmount = 5 };
+            Assert.Equal("Success", RefundPaymentUtility.IsValidRefundPaymentDetails(input));
+            input.RefundAmount = 0;
+            Assert.Equal("Please insert valid refund amount", RefundPaymentUtility.IsValidRefundPaymentDetails(input));
+            input.TeamMembers = null;
+            Assert.Equal("Please select players", RefundPaymentUtility.IsValidRefundPaymentDetails(input));
+        }
     }
 }
