@@ -1,0 +1,8 @@
+namespace RenraRix.Common.Models.GroupPlay
+{
+    public class NetworkMembershipDetail
+    {
+        public string NetworkId { get; set; }
+        public bool IsSharedMembership { get; set; }
+    }
+}

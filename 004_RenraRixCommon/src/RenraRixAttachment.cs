@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class RenraRixAttachment
+    {
+        public string Url { get; set; }
+    }
+}

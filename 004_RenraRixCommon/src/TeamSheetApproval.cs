@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class TeamSheetApproval
+    {
+        public string Note { get; set; }
+    }
+}
