@@ -7,7 +7,6 @@ using RenraRix.Controls;
 using RenraRix.ViewModels;
 using RenraRix.Common;
 using RenraRix.Helpers;
-using Prism.Services;
 using RenraRix.ViewModels.PopupLayoutModel;
 
 namespace RenraRix

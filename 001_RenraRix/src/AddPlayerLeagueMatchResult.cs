@@ -8,7 +8,6 @@ using FFImageLoading.Forms;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Plugin.Settings;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

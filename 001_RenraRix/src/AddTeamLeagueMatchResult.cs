@@ -3,7 +3,6 @@ using RenraRix.ViewModels.League;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace RenraRix

@@ -7,7 +7,6 @@ using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.Popups;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Sharpnado.Presentation.Forms.RenderedViews;
 using RenraRix.Common;
 using System.Windows.Input;
 using System.Xml.Linq;

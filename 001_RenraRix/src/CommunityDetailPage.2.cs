@@ -2,7 +2,6 @@ using RenraRix.Common;
 using RenraRix.Common.Models.Community;
 using RenraRix.Common.Models.Finder;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RestSharp;
 using System;
 using System.Linq;
 using Xamarin.Forms;
@@ -11,7 +10,6 @@ using RenraRix.ViewModels;
 using RenraRix.Views.Activities.Membership;
 using RenraRix.Views.Activities.Leaderboards;
 using RenraRix.Views.ActivityFinder;
-using Prism.Ioc;
 using RenraRix.Views.Activities.Events;
 
 namespace RenraRix

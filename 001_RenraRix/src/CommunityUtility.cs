@@ -1,7 +1,6 @@
 using RenraRix.Common;
 using RenraRix.Helpers;
 using System;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace RenraRix

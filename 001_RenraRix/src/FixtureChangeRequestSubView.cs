@@ -5,7 +5,6 @@ using RenraRix.ViewModels.PopupLayoutModel;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using FFImageLoading.Forms;
-using Prism.Services;
 using RenraRix.Common;
 using System.Linq;
 using FFImageLoading.Transformations;

@@ -5,7 +5,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Pages;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using RenraRix.Common;
 using RenraRix.ViewModels;

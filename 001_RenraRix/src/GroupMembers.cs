@@ -10,7 +10,6 @@ using RenraRix.Views;
 using RenraRix.Views.Groups;
 using RenraRix.Views.Groups.SubView;
 using RenraRix.Views.PaymentFlow;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace RenraRix

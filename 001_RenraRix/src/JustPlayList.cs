@@ -7,7 +7,6 @@ using RenraRix.ViewModels;
 using RenraRix.ViewModels.CustomViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using Xamarin.Forms;
-using Prism.AppModel;
 
 
 namespace RenraRix

@@ -9,7 +9,6 @@ using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using CheckBox = RenraRix.Controls.CheckBox;
 

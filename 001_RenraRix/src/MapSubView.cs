@@ -1,5 +1,4 @@
 using System;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using RenraRix.ViewModels;

@@ -1,11 +1,9 @@
 using RenraRix.Common;
 using RenraRix.Helpers;
 using System;
-using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 
 namespace RenraRix
 {

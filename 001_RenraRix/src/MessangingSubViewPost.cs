@@ -2,7 +2,6 @@ using System;
 using RenraRix.Common;
 using Xamarin.Forms;
 using RenraRix.Helpers;
-using Xamarin.CommunityToolkit.Extensions;
 using RenraRix.ViewModels.WebViewRenderer;
 using RenraRix.ViewModels;
 

@@ -8,7 +8,6 @@ using RenraRix.Common.Models.Community;
 using RenraRix.Helpers;
 using RenraRix.ViewModels.Community;
 using RenraRix.ViewModels.PopupLayoutModel;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

@@ -6,7 +6,6 @@ using RenraRix.Models;
 using Xamarin.Forms;
 using RenraRix.Services;
 using RenraRix.Extensions;
-using Xamarin.Forms.Markup;
 using Xamarin.CommunityToolkit.UI.Views;
 
 namespace RenraRix

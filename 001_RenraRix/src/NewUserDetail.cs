@@ -6,7 +6,6 @@ using RenraRix.Views.Account.SubViews;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -5,7 +5,6 @@ using RenraRix.ViewModels.WebViewRenderer;
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Xamarin.Forms.Extended;
 using Xamarin.Forms.Xaml;
 
 namespace RenraRix

@@ -7,7 +7,6 @@ using RenraRix.Helpers;
 using RenraRix.Models;
 using RenraRix.Services;
 using Xamarin.Forms;
-using Xamarin.Forms.Markup;
 using RenraRix.Views;
 using RenraRix.Renderers;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using RenraRix.Common;
 using RenraRix.ViewModels;

@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using Xamarin.CommunityToolkit.Effects;
 using Plugin.DeviceInfo;
 using RenraRix.Helpers;
 using RenraRix.ViewModels.PopupLayoutModel;

@@ -16,7 +16,6 @@ using RenraRix.ViewModels;
 using LabelHtml.Forms.Plugin.Abstractions;
 using DLToolkit.Forms.Controls;
 using RenraRix.ViewModels.PopupPages;
-using Rg.Plugins.Popup.Extensions;
 
 
 namespace RenraRix

@@ -5,7 +5,6 @@ using System.Linq;
 using RenraRix.Common;
 using RenraRix.Helpers;
 using System.ComponentModel;
-using Rg.Plugins.Popup.Extensions;
 using FFImageLoading.Transformations;
 using FFImageLoading;
 using FFImageLoading.Forms;

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
-using Rg.Plugins.Popup.Extensions;
 using RenraRix.Helpers;
 
 namespace RenraRix

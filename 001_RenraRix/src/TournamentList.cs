@@ -6,7 +6,6 @@ using RenraRix.Common.Models.Club;
 using RenraRix.Common.Models.Subscription;
 using RenraRix.ViewModels;
 using Stripe;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace RenraRix

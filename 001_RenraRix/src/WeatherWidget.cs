@@ -4,7 +4,6 @@ using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 

@@ -10,7 +10,6 @@ using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views;
 using RenraRix.Views.SynorexVideo;
 using Prism.Commands;
-using Prism.Common;
 using Prism.Mvvm;
 using Prism.Navigation;
 using Xamarin.Forms;

@@ -5,13 +5,11 @@ using RenraRix.Common.Requests;
 using RenraRix.Controls;
 using RenraRix.ViewModels.Pickers;
 using Prism.Commands;
-using Prism.Events;
 using Prism.Navigation;
 using RestSharp.Portable;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace RenraRix.ViewModels.League

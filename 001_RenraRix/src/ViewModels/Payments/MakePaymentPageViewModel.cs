@@ -3,7 +3,6 @@ using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.Views;
 using Prism.Commands;
-using Prism.Common;
 using Prism.Mvvm;
 using Prism.Navigation;
 using System;

@@ -6,6 +6,7 @@ using RenraRix.ViewModels.Pickers;
 using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Navigation;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,6 @@ using RenraRix.Common;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.Common.Services;
 
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace RenraRix.Views.Account
 {

@@ -10,8 +10,6 @@ using RenraRix.ViewModels.Community;
 using RenraRix.Views.Activities.Events;
 using RenraRix.Views.Activities.Leaderboards;
 using RenraRix.Views.Challenges;
-using Prism;
-using RestSharp;
 using System;
 using System.Dynamic;
 using System.Globalization;

@@ -1,5 +1,4 @@
 using RenraRix.ViewModels.Challenges;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

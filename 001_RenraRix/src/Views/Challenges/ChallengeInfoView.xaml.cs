@@ -14,6 +14,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 using Location = Xamarin.Essentials.Location;
+using Map = Xamarin.Essentials.Map;
 
 namespace RenraRix.Views.Challenges
 {

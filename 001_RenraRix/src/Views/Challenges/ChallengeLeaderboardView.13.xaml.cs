@@ -5,7 +5,6 @@ namespace RenraRix.Views.Challenges
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using RenraRix.ViewModels.Challenges;
-    using Xamarin.CommunityToolkit.Extensions;
     using System.Diagnostics;
     using Span = Xamarin.Forms.Span;
 

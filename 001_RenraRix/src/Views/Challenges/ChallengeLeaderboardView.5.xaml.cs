@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using RenraRix.Api;
-using Sharpnado.Shadows;
 using RenraRix.ApiClient;
 using System.Threading;
 using Syncfusion.SfChart.XForms;

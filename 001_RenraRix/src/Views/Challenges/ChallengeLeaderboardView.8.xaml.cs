@@ -4,11 +4,9 @@ using Xamarin.Forms.Xaml;
 using RenraRix.ViewModels.Challenges;
 using RenraRix.Api.Models.Challenges;
 using Prism.Navigation;
-using Xamarin.CommunityToolkit.Helpers;
 using RenraRix.Helpers;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace RenraRix.Views.Challenges
 {

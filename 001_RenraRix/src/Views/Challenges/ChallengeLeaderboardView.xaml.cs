@@ -9,7 +9,6 @@ using RenraRix.ViewModels.Challenges;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.CommunityToolkit.Extensions;
 using RenraRix.ViewModels.Pickers;
 
 namespace RenraRix.Views.Challenges

@@ -17,7 +17,6 @@ using Sharpnado.MaterialFrame;
 using Sharpnado.Presentation.Forms.CustomViews.Tabs;
 using System;
 using System.Linq;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

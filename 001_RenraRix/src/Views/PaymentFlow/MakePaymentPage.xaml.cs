@@ -10,7 +10,6 @@ using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.Payments;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.PaymentFlow.AddPaymentPages;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

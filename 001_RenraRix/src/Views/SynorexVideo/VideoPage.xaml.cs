@@ -1,7 +1,6 @@
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using System;
-using Xamarin.CommunityToolkit.Animations;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using DLToolkit.Forms.Controls;
 using FFImageLoading.Forms;
-using FFImageLoading.Helpers;
 using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;

@@ -10,8 +10,6 @@ using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using Sharpnado.Shades;
-using Xamarin.CommunityToolkit.Effects;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;

@@ -3,7 +3,6 @@ using Plugin.Settings;
 using RenraRix.Controls;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
-using Xamarin.CommunityToolkit.Converters;
 using Xamarin.Forms;
 
 namespace RenraRix.Views.Teams.SubView

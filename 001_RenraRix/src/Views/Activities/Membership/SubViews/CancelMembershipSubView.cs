@@ -2,7 +2,6 @@ using RenraRix.Common;
 using RenraRix.ViewModels;
 using Sharpnado.Shades;
 using System;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;

@@ -1,0 +1,8 @@
+// Stand-in for Syncfusion's LineType: the direction of a plot line.
+namespace Syncfusion.SfChart.XForms
+{
+    public enum LineType
+    {
+        Vertical
+    }
+}
