@@ -15,7 +15,7 @@ namespace RenraRix.Api
             _httpClient = new HttpClient(new ApiHttpClientHandler());
             _httpClient.BaseAddress = new Uri($"{ServiceHelper.ServerUrl}api");
 
-            Challenges = RestService.For<IChallengeClient>(_httpClient);
+            Challenges = RestService.For<IChallengeClient>(_httpClient, new RefitSettings(new NewtonsoftJsonContentSerializer()));
         }
 
         public IChallengeClient Challenges { get; }

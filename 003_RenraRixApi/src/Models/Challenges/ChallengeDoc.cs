@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Newtonsoft.Json.Converters;
-using RenraRix.Api.Models.Views;
 using RenraRix.Common;
 using RenraRix.Common.Models;
 using RenraRix.Common.Models.Community;

@@ -1,8 +1,6 @@
-using RenraRix.Common.Fitness;
 using System;
 using RenraRix.Common;
 using RenraRix.Common.Models.FitnessTrackers;
-using RenraRix.Common.Models.TrackerProviders;
 using RenraRix.Common.Models.Community;
 
 namespace RenraRix.Api.Models.Challenges

@@ -4,7 +4,6 @@ using RenraRix.Common;
 using RenraRix.Common.Models.Community;
 using System;
 using System.Collections.Generic;
-using RenraRix.Common.Fitness;
 using RenraRix.Common.Models.FitnessTrackers;
 
 namespace RenraRix.Api.Models.Challenges

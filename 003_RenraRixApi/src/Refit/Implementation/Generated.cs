@@ -11,41 +11,21 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Runtime.CompilerServices;
 using RenraRix.Common.Models;
-using RenraRix.Common.Models.Challenges;
-using RenraRix.Common.Models.Chat;
 using RenraRix.Common.Models.Community;
-using RenraRix.Common.Models.GroupPlayEvents;
-using RenraRix.Common.Models.Location;
-using RenraRix.Common.Models.Shared;
-using RenraRix.Common.Models.Users;
-using RenraRix.Common.Models.Api;
 using RenraRix.Common;
 using RenraRix.Api;
 using RenraRix.Api.Models;
-using RenraRix.Api.Models.Community;
-using RenraRix.Api.Models.Handicap;
-using RenraRix.Api.Models.Hole;
-using RenraRix.Api.Models.LeaderBoard;
-using RenraRix.Api.Models.Location;
-using RenraRix.Api.Models.Chat;
-using RenraRix.Api.Models.GroupPlayEvents;
-using RenraRix.Api.Models.GroupPlayEvents.Group;
 using RenraRix.Api.Models.Challenges;
-using RenraRix.Api.Models.Users;
-using RenraRix.Common.Models.Payment;
-using RenraRix.Api.Models.Payment;
-using RenraRix.Common.Models.Presence;
-using RenraRix.Api.Models.Notification;
-using RenraRix.Api.Enums;
 namespace Refit.Implementation
 {
+    // RestService.For finds the client below by name: Generated, then the assembly name RenraRix.Api as RenraRix_Api.
     /// <inheritdoc />
     [ExcludeFromCodeCoverage]
     [DebuggerNonUserCode]
     [global::RenraRix.ApiRefitInternalGenerated.Preserve]
     [Obfuscation(Exclude=true)]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal static partial class Generated
+    internal static partial class GeneratedRenraRix_Api
     {
 
         [ExcludeFromCodeCoverage]

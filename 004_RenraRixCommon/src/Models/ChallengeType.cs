@@ -1,0 +1,11 @@
+namespace RenraRix.Common.Models
+{
+    public enum ChallengeType
+    {
+        Team,
+        TeeParticipant,
+        GroupTeeParticipant,
+        ActivityTracker,
+        Fitness
+    }
+}
