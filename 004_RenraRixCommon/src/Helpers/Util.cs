@@ -3,36 +3,8 @@ using System.Linq;
 
 namespace RenraRix.Common.Helpers
 {
-    /// <summary>
-    /// Document id helpers shared by the models: a stored id carries its collection name
-    /// ("CommunityDocuments/abc"), a plain id does not ("abc").
-    /// </summary>
     public static class Util
     {
-        /// <summary>
-        /// Drops everything up to and including the first slash; null or empty gives "".
-        /// </summary>
-        public static string StripCollectionName(string id)
-        {
-            if (string.IsNullOrEmpty(id))
-                return string.Empty;
-            if (!id.Contains("/"))
-                return id;
-            return id.Substring(id.IndexOf("/") + 1);
-        }
-
-        /// <summary>
-        /// Prefixes the collection name unless the id already contains it; null or empty gives null.
-        /// </summary>
-        public static string AddCollectionName(string id, string collectionName = "CommunityDocuments")
-        {
-            if (string.IsNullOrEmpty(id))
-                return null;
-            if (id.Contains(collectionName))
-                return id;
-            return $"{collectionName}/{id}";
-        }
-
         public static bool IsNotNull<T>(T thing)
         {
             return thing != null;
@@ -44,6 +16,39 @@ namespace RenraRix.Common.Helpers
         public static bool IsNotNullAndEmpty<T>(this IEnumerable<T> list)
         {
             return list != null && list.Any();
+        }
+
+        /// <summary>
+        /// "CommunityDocuments/abc" gives "abc"; null or empty gives an empty string.
+        /// </summary>
+        public static string StripCollectionName(this string id)
+        {
+            if (string.IsNullOrEmpty(id))
+            {
+                return string.Empty;
+            }
+            if (!id.Contains("/"))
+            {
+                return id;
+            }
+            return id.Substring(id.IndexOf("/") + 1);
+        }
+
+        /// <summary>
+        /// "abc" gives "CommunityDocuments/abc"; an id that already holds the collection name is
+        /// returned as it is, and null or empty gives null.
+        /// </summary>
+        public static string AddCollectionName(this string id, string collectionName = "CommunityDocuments")
+        {
+            if (string.IsNullOrEmpty(id))
+            {
+                return null;
+            }
+            if (id.Contains(collectionName))
+            {
+                return id;
+            }
+            return $"{collectionName}/{id}";
         }
     }
 }
