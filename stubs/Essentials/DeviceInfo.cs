@@ -1,0 +1,17 @@
+// Device stand-in for Xamarin.Essentials.DeviceInfo: the host stands for an Android phone, the
+// platform the app's Android project (002) targets.
+using System;
+
+namespace Xamarin.Essentials
+{
+    public static class DeviceInfo
+    {
+        public static string Model => "RenraRix FormsHost";
+
+        public static Version Version => new Version(13, 0);
+
+        public static DevicePlatform Platform => DevicePlatform.Android;
+
+        public static DeviceIdiom Idiom => DeviceIdiom.Phone;
+    }
+}

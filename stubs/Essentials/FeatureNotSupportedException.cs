@@ -1,0 +1,13 @@
+// Stand-in for Xamarin.Essentials.FeatureNotSupportedException (caught by the app).
+using System;
+
+namespace Xamarin.Essentials
+{
+    public class FeatureNotSupportedException : NotSupportedException
+    {
+        public FeatureNotSupportedException(string message)
+            : base(message)
+        {
+        }
+    }
+}

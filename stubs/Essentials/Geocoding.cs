@@ -1,0 +1,21 @@
+// Device stand-in for Xamarin.Essentials.Geocoding: the device has no geocoder service, so an
+// address or position finds no match.
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public static class Geocoding
+    {
+        public static Task<IEnumerable<Location>> GetLocationsAsync(string address)
+        {
+            return Task.FromResult(Enumerable.Empty<Location>());
+        }
+
+        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
+        {
+            return Task.FromResult(Enumerable.Empty<Placemark>());
+        }
+    }
+}

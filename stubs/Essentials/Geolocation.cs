@@ -1,0 +1,25 @@
+// Device stand-in for Xamarin.Essentials.Geolocation: the position comes from the RENRARIX_LOCATION
+// setting ("latitude,longitude"); without it the device's location services are off.
+using System;
+using System.Globalization;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public static class Geolocation
+    {
+        public static Task<Location> GetLocationAsync(GeolocationRequest request)
+        {
+            var setting = DeviceSettings.Location;
+            if (string.IsNullOrWhiteSpace(setting))
+            {
+                throw new FeatureNotEnabledException("Location services are off (set RENRARIX_LOCATION=latitude,longitude).");
+            }
+            var parts = setting.Split(',');
+            var location = new Location(
+                double.Parse(parts[0].Trim(), CultureInfo.InvariantCulture),
+                double.Parse(parts[1].Trim(), CultureInfo.InvariantCulture));
+            return Task.FromResult(location);
+        }
+    }
+}

@@ -1,0 +1,111 @@
+// Backend stand-in: the ASP.NET Core server that dispatches the route table against the store.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+
+namespace RenraRix.Server
+{
+    public sealed class BackendServer : IDisposable
+    {
+        readonly WebApplication app;
+
+        BackendServer(WebApplication app, Store store, string url)
+        {
+            this.app = app;
+            Store = store;
+            Url = url;
+        }
+
+        /// <summary>
+        /// Base address with a trailing slash, e.g. "http://127.0.0.1:5080/".
+        /// </summary>
+        public string Url { get; }
+
+        public Store Store { get; }
+
+        /// <summary>
+        /// Starts on 127.0.0.1 at the port (0: a free one) with the store loaded from seed.json.
+        /// </summary>
+        public static BackendServer Start(int port)
+        {
+            var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
+            builder.Logging.ClearProviders();
+            builder.WebHost.UseUrls("http://127.0.0.1:" + port);
+            var app = builder.Build();
+            foreach (var route in RouteTable.Discover().Routes)
+            {
+                var handler = route.Handler;
+                app.MapMethods("/" + route.Path, new[] { route.Method }, context => Answer(context, store, handler));
+            }
+            app.MapFallback(context =>
+            {
+                Console.WriteLine("[server] no route: " + context.Request.Method + " " + context.Request.Path);
+                context.Response.StatusCode = StatusCodes.Status404NotFound;
+                return Task.CompletedTask;
+            });
+            app.StartAsync().GetAwaiter().GetResult();
+            var address = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            return new BackendServer(app, store, address.TrimEnd('/') + "/");
+        }
+
+        static async Task Answer(HttpContext context, Store store, RouteHandler handler)
+        {
+            string text;
+            using (var reader = new StreamReader(context.Request.Body))
+            {
+                text = await reader.ReadToEndAsync();
+            }
+            JsonNode body = null;
+            try
+            {
+                body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text);
+            }
+            catch (System.Text.Json.JsonException)
+            {
+                // Some calls post plain text; their input travels in the path.
+            }
+            string reply;
+            try
+            {
+                lock (store)
+                {
+                    var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store));
+                    reply = result == null ? "null" : result.ToJsonString();
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("[server] " + context.Request.Path + ": " + ex.Message);
+                context.Response.StatusCode = StatusCodes.Status500InternalServerError;
+                return;
+            }
+            context.Response.ContentType = "application/json";
+            await context.Response.WriteAsync(reply);
+        }
+
+        /// <summary>
+        /// Blocks until the process is asked to stop (Ctrl+C, SIGTERM).
+        /// </summary>
+        public void WaitForShutdown()
+        {
+            app.WaitForShutdown();
+        }
+
+        public void Dispose()
+        {
+            app.StopAsync().GetAwaiter().GetResult();
+            ((IDisposable)app).Dispose();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Backend stand-in: what a handler gets: the posted JSON, the path and query values, the store.
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
+
+namespace RenraRix.Server
+{
+    public class RouteRequest
+    {
+        readonly RouteValueDictionary values;
+        readonly IQueryCollection query;
+
+        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store)
+        {
+            Body = body;
+            this.values = values;
+            this.query = query;
+            Store = store;
+        }
+
+        /// <summary>
+        /// The posted JSON, or null when the body is empty or not JSON.
+        /// </summary>
+        public JsonNode Body { get; }
+
+        public Store Store { get; }
+
+        /// <summary>
+        /// The object inside the client's input wrapper, e.g. Input("MakePaymentDetail").
+        /// </summary>
+        public JsonObject Input(string wrapper)
+        {
+            return (Body as JsonObject)?[wrapper] as JsonObject;
+        }
+
+        /// <summary>
+        /// A path value of the route template ({name}) or a query value.
+        /// </summary>
+        public string Value(string name)
+        {
+            if (values.TryGetValue(name, out var value) && value != null)
+            {
+                return value.ToString();
+            }
+            return query.TryGetValue(name, out var fromQuery) ? fromQuery.ToString() : null;
+        }
+    }
+}

@@ -1,0 +1,353 @@
+// Backend stand-in: the routes of 004's TransactionMerchantService (payments between members and
+// merchants). Charges are PaymentLogs: "Pay"/"TopUp" credit the member, "Payment"/"ExternalPayment"
+// charge the member; a card payment (a Stripe token) is declined, as no card service is at hand.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace RenraRix.Server.Routes
+{
+    public class MerchantRoutes : IRoutes
+    {
+        const string CardDeclined = "Your card was declined.";
+
+        public void Add(RouteTable routes)
+        {
+            routes.Post(RouteTable.ServicePath + "Merchant/GetTransactionForMember", GetTransactionForMember);
+            routes.Post(RouteTable.ServicePath + "Member/GetTransactionForMerchant", GetTransactionForMerchant);
+            routes.Post(RouteTable.ServicePath + "GetMerchantsForMember/{username}/{**communityId}", GetMerchantsForMember);
+            routes.Post(RouteTable.ServicePath + "Merchant/MakePayment", MakePayment);
+            routes.Post(RouteTable.ServicePath + "Merchant/RequestPayment", RequestPayment);
+            routes.Post(RouteTable.ServicePath + "Merchant/CancelPaymentbyMerchant", CancelPaymentbyMerchant);
+            routes.Post(RouteTable.ServicePath + "GetRequestedPaymentDetail/{username}/{**rest}", GetRequestedPaymentDetail);
+            routes.Post(RouteTable.ServicePath + "League/FixturePayment", FixturePayment);
+        }
+
+        /// <summary>
+        /// A merchant (the current user) reads one member's payments with them.
+        /// </summary>
+        static JsonNode GetTransactionForMember(RouteRequest request)
+        {
+            var input = request.Input("GetTransactionForMemberInputModel");
+            var view = new JsonObject { ["UserPaymentLogs"] = new JsonArray(), ["Errors"] = new JsonArray() };
+            var merchant = request.Store.Where("Merchants", m => Store.Same(m.Str("UserName"), input.Str("CurrentUser")) && SameCommunity(m.Str("CommunityId"), input.Str("CommunityId"))).FirstOrDefault();
+            var member = request.Store.Find("Members", "MemberId", input.Str("MemberId"));
+            if (merchant == null)
+            {
+                view["Errors"].AsArray().Add("You are not a merchant in this community");
+            }
+            else if (member == null)
+            {
+                view["Errors"].AsArray().Add("Member not found");
+            }
+            else
+            {
+                var logs = Logs(request.Store, member.Str("MemberId"), merchant.Str("MerchantId"));
+                var page = Page(logs, input.Int("PageNumber"), input.Int("PageSize"), out var remaining);
+                view["MerchantId"] = merchant.Str("MerchantId");
+                view["UserPaymentLogs"].AsArray().Add(new JsonObject
+                {
+                    ["MemberName"] = member.Str("Name"),
+                    ["MemberId"] = member.Str("MemberId"),
+                    ["TotalAmount"] = Balance(logs),
+                    ["CurrentPageNumber"] = input.Int("PageNumber"),
+                    ["CurrentPageSize"] = input.Int("PageSize"),
+                    ["RemainingCount"] = remaining,
+                    ["PaymentLogs"] = LogViews(request.Store, page)
+                });
+            }
+            return new JsonObject { ["GetTransactionForMember"] = view };
+        }
+
+        /// <summary>
+        /// A member (the current user) reads their payments with one merchant.
+        /// </summary>
+        static JsonNode GetTransactionForMerchant(RouteRequest request)
+        {
+            var input = request.Input("GetTransactionForMerchantInputModel");
+            var view = new JsonObject { ["Log"] = new JsonArray(), ["Errors"] = new JsonArray() };
+            var member = CurrentMember(request.Store, input.Str("CurrentUser"), input.Str("CommunityId"));
+            var merchant = request.Store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
+            if (member == null)
+            {
+                view["Errors"].AsArray().Add("You are not a member of this community");
+            }
+            else if (merchant == null)
+            {
+                view["Errors"].AsArray().Add("Merchant not found");
+            }
+            else
+            {
+                var logs = Logs(request.Store, member.Str("MemberId"), merchant.Str("MerchantId"));
+                view["Log"] = LogViews(request.Store, Page(logs, input.Int("PageNumber"), input.Int("PageSize"), out var remaining));
+                view["CurrentPageNumber"] = input.Int("PageNumber");
+                view["CurrentPageSize"] = input.Int("PageSize");
+                view["RemainingCount"] = remaining;
+                view["BalanceForMerchant"] = Balance(logs);
+                view["StripePublishableKey"] = merchant.Str("StripePublishableKey");
+            }
+            return new JsonObject { ["GetTransactionForMerchant"] = view };
+        }
+
+        /// <summary>
+        /// The merchants a member has payments with in a community, with the member's balance at each.
+        /// </summary>
+        static JsonNode GetMerchantsForMember(RouteRequest request)
+        {
+            var view = new JsonObject { ["MerchantwiseLogs"] = new JsonArray(), ["Errors"] = new JsonArray() };
+            var member = CurrentMember(request.Store, request.Value("username"), request.Value("communityId"));
+            if (member == null)
+            {
+                view["Errors"].AsArray().Add("You are not a member of this community");
+            }
+            else
+            {
+                view["CurrentMemberId"] = member.Str("MemberId");
+                var merchantIds = request.Store.Where("PaymentLogs", l => Store.Same(l.Str("MemberId"), member.Str("MemberId")))
+                    .Select(l => l.Str("MerchantId")).Distinct(StringComparer.OrdinalIgnoreCase);
+                foreach (var merchant in merchantIds.Select(id => request.Store.Find("Merchants", "MerchantId", id)).Where(m => m != null))
+                {
+                    view["MerchantwiseLogs"].AsArray().Add(new JsonObject
+                    {
+                        ["MerchantId"] = merchant.Str("MerchantId"),
+                        ["MerchantEmailAddress"] = merchant.Str("EmailAddress"),
+                        ["MerchantName"] = merchant.Str("Name"),
+                        ["BalanceForMerchant"] = Balance(Logs(request.Store, member.Str("MemberId"), merchant.Str("MerchantId"))),
+                        ["StripePublishableKey"] = merchant.Str("StripePublishableKey")
+                    });
+                }
+            }
+            return new JsonObject { ["GetMerchantsForMember"] = view };
+        }
+
+        /// <summary>
+        /// A member pays a merchant: without a card the payment is recorded as paid offline, awaiting
+        /// the merchant.
+        /// </summary>
+        static JsonNode MakePayment(RouteRequest request)
+        {
+            var input = request.Input("MakePaymentDetail");
+            var details = input["PaymentDetails"];
+            var member = CurrentMember(request.Store, input.Str("CurrentUser"), input.Str("RavenId"));
+            var merchant = request.Store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
+            string result;
+            if (member == null)
+            {
+                result = "You are not a member of this community";
+            }
+            else if (merchant == null)
+            {
+                result = "Merchant not found";
+            }
+            else if (!string.IsNullOrEmpty(details.Str("StripeToken")))
+            {
+                result = CardDeclined;
+            }
+            else
+            {
+                AddLog(request.Store, member, merchant, "Pay", details.Num("Amount"), details.Str("Comments"), null, true);
+                result = "Success";
+            }
+            return new JsonObject { ["Result"] = result };
+        }
+
+        /// <summary>
+        /// A merchant (the current user) charges each member named in nameList.
+        /// </summary>
+        static JsonNode RequestPayment(RouteRequest request)
+        {
+            var input = request.Input("RequestPaymentDetail");
+            var merchant = request.Store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
+            if (merchant == null || !Store.Same(merchant.Str("UserName"), input.Str("CurrentUser")))
+            {
+                return new JsonObject { ["Result"] = "Merchant not found" };
+            }
+            var members = new List<JsonObject>();
+            foreach (var id in input.Strings("nameList"))
+            {
+                var member = request.Store.Find("Members", "MemberId", id);
+                if (member == null)
+                {
+                    return new JsonObject { ["Result"] = "Member not found: " + id };
+                }
+                members.Add(member);
+            }
+            foreach (var member in members)
+            {
+                AddLog(request.Store, member, merchant, "Payment", input.Num("RequestAmount"), input.Str("RequestComment"), input.Str("ActivityName"), true);
+            }
+            return new JsonObject { ["Result"] = "Success" };
+        }
+
+        /// <summary>
+        /// The merchant of a payment cancels it.
+        /// </summary>
+        static JsonNode CancelPaymentbyMerchant(RouteRequest request)
+        {
+            var input = request.Input("CancelPaymentbyMerchantDetail");
+            var log = request.Store.Find("PaymentLogs", "PaymentId", input.Str("PaymentId"));
+            var merchant = log == null ? null : request.Store.Find("Merchants", "MerchantId", log.Str("MerchantId"));
+            string result;
+            if (log == null)
+            {
+                result = "Payment not found";
+            }
+            else if (merchant == null || !Store.Same(merchant.Str("UserName"), input.Str("CurrentUser")))
+            {
+                result = "Only the merchant can cancel this payment";
+            }
+            else if (log.Bool("IsCancelled"))
+            {
+                result = "Payment is already cancelled";
+            }
+            else
+            {
+                log["IsCancelled"] = true;
+                result = "Success";
+            }
+            return new JsonObject { ["Result"] = result };
+        }
+
+        /// <summary>
+        /// A requested payment of the member, as the payment page shows it. The path ends with the
+        /// community id (which may hold a slash) and the payment id.
+        /// </summary>
+        static JsonNode GetRequestedPaymentDetail(RouteRequest request)
+        {
+            var rest = request.Value("rest") ?? string.Empty;
+            var paymentId = rest.Substring(rest.LastIndexOf('/') + 1);
+            var log = request.Store.Find("PaymentLogs", "PaymentId", paymentId);
+            var member = log == null ? null : request.Store.Find("Members", "MemberId", log.Str("MemberId"));
+            JsonObject detail = null;
+            if (member != null && Store.Same(member.Str("UserName"), request.Value("username")))
+            {
+                detail = new JsonObject
+                {
+                    ["RoutInfo"] = "MyPayment",
+                    ["MerchantId"] = log.Str("MerchantId"),
+                    ["ChargeAmount"] = log.Num("Amount"),
+                    ["CurrentBalance"] = Balance(Logs(request.Store, member.Str("MemberId"), log.Str("MerchantId"))),
+                    ["EventName"] = log.Str("ActivityName"),
+                    ["EventDate"] = log.Str("PaymentDate")
+                };
+            }
+            return new JsonObject { ["GetRequestedPaymentDetail"] = detail };
+        }
+
+        /// <summary>
+        /// A member pays a fixture's fee: without a card the charge is recorded, to be paid offline.
+        /// </summary>
+        static JsonNode FixturePayment(RouteRequest request)
+        {
+            var input = request.Input("ProcessPayGateInputForFixtures");
+            var member = request.Store.Find("Members", "MemberId", input.Str("MemberId"));
+            var merchant = request.Store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
+            string result;
+            if (member == null)
+            {
+                result = "Member not found";
+            }
+            else if (merchant == null)
+            {
+                result = "Merchant not found";
+            }
+            else if (!string.IsNullOrEmpty(input.Str("StripeToken")))
+            {
+                result = CardDeclined;
+            }
+            else
+            {
+                var log = AddLog(request.Store, member, merchant, "Payment", input.Num("Amount"), input.Str("Comments"), input.Str("InnerName"), true);
+                log["FixtureId"] = input.Str("FixtureId");
+                result = "Success";
+            }
+            return new JsonObject { ["Result"] = result };
+        }
+
+        static JsonObject CurrentMember(Store store, string userName, string communityId)
+        {
+            return store.Where("Members", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The app sends community ids with or without their "CommunityDocuments/" prefix.
+        /// </summary>
+        static bool SameCommunity(string a, string b)
+        {
+            const string prefix = "communitydocuments/";
+            string Bare(string id) => id != null && id.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) ? id.Substring(prefix.Length) : id;
+            return Store.Same(Bare(a), Bare(b));
+        }
+
+        static List<JsonObject> Logs(Store store, string memberId, string merchantId)
+        {
+            return store.Where("PaymentLogs", l => Store.Same(l.Str("MemberId"), memberId) && Store.Same(l.Str("MerchantId"), merchantId))
+                .OrderByDescending(l => l.Str("PaymentDate"), StringComparer.Ordinal)
+                .ToList();
+        }
+
+        /// <summary>
+        /// Credits that have been paid minus charges; cancelled payments don't count.
+        /// </summary>
+        static double Balance(IEnumerable<JsonObject> logs)
+        {
+            double balance = 0;
+            foreach (var log in logs.Where(l => !l.Bool("IsCancelled")))
+            {
+                var type = log.Str("Type");
+                if ((type == "Pay" || type == "TopUp") && !log.Bool("IsOutstanding"))
+                {
+                    balance += log.Num("Amount");
+                }
+                else if (type == "Payment" || type == "ExternalPayment")
+                {
+                    balance -= log.Num("Amount");
+                }
+            }
+            return balance;
+        }
+
+        static List<JsonObject> Page(List<JsonObject> logs, int pageNumber, int pageSize, out int remaining)
+        {
+            var skip = Math.Max(pageNumber - 1, 0) * pageSize;
+            var page = pageSize > 0 ? logs.Skip(skip).Take(pageSize).ToList() : logs;
+            remaining = Math.Max(logs.Count - skip - page.Count, 0);
+            return page;
+        }
+
+        static JsonArray LogViews(Store store, IEnumerable<JsonObject> logs)
+        {
+            var views = new JsonArray();
+            foreach (var log in logs)
+            {
+                var view = log.DeepClone().AsObject();
+                view["MemberName"] = store.Find("Members", "MemberId", log.Str("MemberId"))?.Str("Name");
+                view["MerchantName"] = store.Find("Merchants", "MerchantId", log.Str("MerchantId"))?.Str("Name");
+                view["CommunityName"] = store.Find("Communities", "Id", log.Str("CommunityId"))?.Str("Name");
+                view["PaymentSatatusString"] = log.Bool("IsCancelled") ? "Cancelled" : log.Bool("IsOutstanding") ? "Outstanding" : "Paid";
+                views.Add(view);
+            }
+            return views;
+        }
+
+        static JsonObject AddLog(Store store, JsonObject member, JsonObject merchant, string type, double amount, string description, string activityName, bool outstanding)
+        {
+            return store.Insert("PaymentLogs", new JsonObject
+            {
+                ["PaymentId"] = store.NewId("payments"),
+                ["CommunityId"] = merchant.Str("CommunityId"),
+                ["MerchantId"] = merchant.Str("MerchantId"),
+                ["MemberId"] = member.Str("MemberId"),
+                ["PaymentDate"] = DateTime.Now.ToString("s", CultureInfo.InvariantCulture),
+                ["Type"] = type,
+                ["Amount"] = amount,
+                ["Description"] = description,
+                ["ActivityName"] = activityName,
+                ["IsOutstanding"] = outstanding,
+                ["IsCancelled"] = false
+            });
+        }
+    }
+}
