@@ -1,0 +1,14 @@
+// Headless host: a command that can't be done on the screen as it is (nothing of that name, an alert
+// in the way, ...).
+using System;
+
+namespace RenraRix.FormsHost
+{
+    public sealed class CommandException : InvalidOperationException
+    {
+        public CommandException(string message)
+            : base(message)
+        {
+        }
+    }
+}

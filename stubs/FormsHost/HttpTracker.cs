@@ -1,0 +1,73 @@
+// Headless host: counts the HTTP calls under way in this process (from the HttpClient's diagnostic
+// events), so the host knows when the app still waits for the backend.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+
+namespace RenraRix.FormsHost
+{
+    static class HttpTracker
+    {
+        static int inFlight;
+        static long lastActivity;
+        static IDisposable subscription;
+
+        public static int InFlight => Volatile.Read(ref inFlight);
+
+        /// <summary>
+        /// When the last call started or ended (a Stopwatch timestamp).
+        /// </summary>
+        public static long LastActivity => Interlocked.Read(ref lastActivity);
+
+        public static void Start()
+        {
+            if (subscription == null)
+            {
+                subscription = DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+                {
+                    if (listener.Name == "HttpHandlerDiagnosticListener")
+                    {
+                        listener.Subscribe(new Observer<KeyValuePair<string, object>>(Event), name => name == "System.Net.Http.Request" || name == "System.Net.Http.Response");
+                    }
+                }));
+            }
+        }
+
+        static void Event(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.Request")
+            {
+                Interlocked.Increment(ref inFlight);
+            }
+            else if (e.Key == "System.Net.Http.Response")
+            {
+                Interlocked.Decrement(ref inFlight);
+            }
+            Interlocked.Exchange(ref lastActivity, Stopwatch.GetTimestamp());
+        }
+
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> next;
+
+            public Observer(Action<T> next)
+            {
+                this.next = next;
+            }
+
+            public void OnCompleted()
+            {
+            }
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void OnNext(T value)
+            {
+                next(value);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+// Headless host: points the app's service addresses (ServiceHelper's statics, computed when the type
+// is first used) at the backend, so that no call goes to the addresses the code names.
+using RenraRix.Common;
+
+namespace RenraRix.FormsHost
+{
+    public sealed partial class Host
+    {
+        static partial void PointServiceUrls(string serverUrl, ref bool pointed)
+        {
+            ServiceHelper.ServerUrl = serverUrl;
+            ServiceHelper.ServiceFolderUrl = serverUrl + "WebServices/";
+            ServiceHelper.ServiceUrl = ServiceHelper.ServiceFolderUrl + "RenraRixService.svc/";
+            ServiceHelper.GetServiceUrlServer = ServiceHelper.ServiceUrl;
+            ServiceHelper.AWServiceUrl = ServiceHelper.ServiceFolderUrl + "DorvaVikService.svc/";
+            ServiceHelper.SynorexServiceUrl = ServiceHelper.ServiceFolderUrl + "SynorexService.svc/";
+            ServiceHelper.BannerUrl = ServiceHelper.ServiceFolderUrl + "Banners/";
+            pointed = true;
+        }
+    }
+}

@@ -1,0 +1,392 @@
+// Headless host: the text-mode renderer: the top page (type and title) and its visible elements in
+// layout order, one a line, each with what a tap, typing or picking does to it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+
+namespace RenraRix.FormsHost
+{
+    sealed class TextRenderer
+    {
+        /// <summary>
+        /// The views built from an ItemsView's template, one an item, kept while the item is shown.
+        /// </summary>
+        static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+
+        readonly List<ScreenLine> lines = new List<ScreenLine>();
+        int depth;
+        bool itemStart;
+
+        /// <summary>
+        /// The chain runs from the window's page (main page or top modal) to the page on top.
+        /// </summary>
+        public static List<ScreenLine> Render(IReadOnlyList<Page> chain, Dialogs dialogs)
+        {
+            var renderer = new TextRenderer();
+            if (chain.Count > 0)
+            {
+                renderer.RenderPage(chain);
+            }
+            renderer.lines.AddRange(dialogs.Lines());
+            return renderer.lines;
+        }
+
+        void RenderPage(IReadOnlyList<Page> chain)
+        {
+            var page = chain[chain.Count - 1];
+            Add(new ScreenLine("==", page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? string.Empty : " \"" + page.Title + "\"")));
+            foreach (var tabs in chain.OfType<MultiPage<Page>>())
+            {
+                foreach (var child in tabs.Children)
+                {
+                    Add(new ScreenLine("tab", child.Title) { Value = child == tabs.CurrentPage ? "selected" : null, Tap = () => tabs.CurrentPage = child });
+                }
+            }
+            foreach (var item in page.ToolbarItems.Where(i => !string.IsNullOrEmpty(i.Text)))
+            {
+                Add(new ScreenLine("toolbar", item.Text) { Tap = ((IMenuItemController)item).Activate, Enabled = item.IsEnabled });
+            }
+            if (page is ContentPage content)
+            {
+                Walk(content.Content, null);
+            }
+        }
+
+        /// <summary>
+        /// An element and its children; a tap on an element without a tap of its own goes to the
+        /// nearest enclosing one (a tap gesture, a list item).
+        /// </summary>
+        void Walk(Element element, Action enclosingTap)
+        {
+            if (element == null || element is VisualElement visual && !visual.IsVisible)
+            {
+                return;
+            }
+            var tap = element is View view ? GestureTap(view) ?? enclosingTap : enclosingTap;
+            var enabled = !(element is VisualElement ve) || ve.IsEnabled;
+            switch (element)
+            {
+                case Label label:
+                    var text = LabelText(label);
+                    if (text.Length > 0)
+                    {
+                        Add(new ScreenLine("label", text) { Tap = tap ?? SpanTap(label) });
+                    }
+                    return;
+                case Button button:
+                    Add(new ScreenLine("button", string.IsNullOrEmpty(button.Text) ? SourceText(button.ImageSource) : Transform(button.Text, button.TextTransform)) { Tap = button.SendClicked, Enabled = enabled });
+                    return;
+                case ImageButton imageButton:
+                    Add(new ScreenLine("button", SourceText(imageButton.Source)) { Tap = imageButton.SendClicked, Enabled = enabled });
+                    return;
+                case Entry entry:
+                    Add(new ScreenLine("entry", Name(entry.Placeholder)) { Value = entry.IsPassword ? new string('*', (entry.Text ?? string.Empty).Length) : entry.Text ?? string.Empty, Enter = value => entry.Text = value, Enabled = enabled && !entry.IsReadOnly });
+                    return;
+                case Editor editor:
+                    Add(new ScreenLine("editor", Name(editor.Placeholder)) { Value = editor.Text ?? string.Empty, Enter = value => editor.Text = value, Enabled = enabled && !editor.IsReadOnly });
+                    return;
+                case SearchBar search:
+                    Add(new ScreenLine("search", Name(search.Placeholder)) { Value = search.Text ?? string.Empty, Enter = value => search.Text = value, Enabled = enabled });
+                    return;
+                case Switch toggle:
+                    Add(new ScreenLine("switch", Name(null)) { Value = toggle.IsToggled ? "on" : "off", Tap = () => toggle.IsToggled = !toggle.IsToggled, Enabled = enabled });
+                    return;
+                case CheckBox check:
+                    Add(new ScreenLine("check", Name(null)) { Value = check.IsChecked ? "on" : "off", Tap = () => check.IsChecked = !check.IsChecked, Enabled = enabled });
+                    return;
+                case Picker picker:
+                    Add(new ScreenLine("picker", Name(picker.Title)) { Value = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : string.Empty, Enter = value => Pick(picker, value), Enabled = enabled });
+                    return;
+                case DatePicker date:
+                    Add(new ScreenLine("date", date.Date.ToString(date.Format)) { Enabled = enabled });
+                    return;
+                case TimePicker time:
+                    Add(new ScreenLine("time", DateTime.Today.Add(time.Time).ToString(time.Format)) { Enabled = enabled });
+                    return;
+                case ActivityIndicator indicator:
+                    if (indicator.IsRunning)
+                    {
+                        Add(new ScreenLine("busy", string.Empty));
+                    }
+                    return;
+                case WebView web:
+                    Add(new ScreenLine("web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource ? "(html)" : string.Empty));
+                    return;
+                case Image image:
+                    if (tap != null)
+                    {
+                        Add(new ScreenLine("image", SourceText(image.Source)) { Tap = tap });
+                    }
+                    return;
+                case ListView list:
+                    RenderList(list);
+                    return;
+                case ItemsView items:
+                    RenderItems(items, tap);
+                    return;
+            }
+            if (element is ILayoutController layout)
+            {
+                IEnumerable<Element> children = layout.Children;
+                if (element is Grid)
+                {
+                    children = children.OrderBy(c => Grid.GetRow(c)).ThenBy(c => Grid.GetColumn(c));
+                }
+                foreach (var child in children.ToList())
+                {
+                    Walk(child, tap);
+                }
+            }
+        }
+
+        void RenderList(ListView list)
+        {
+            RenderHeader(list.Header);
+            var templated = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            if (list.IsGroupingEnabled)
+            {
+                for (int g = 0; g < templated.Count; g++)
+                {
+                    var group = templated.GetGroup(g);
+                    if (group.HeaderContent != null)
+                    {
+                        Add(new ScreenLine("group", CellText(group.HeaderContent)));
+                    }
+                    for (int i = 0; i < group.Count; i++)
+                    {
+                        int groupIndex = g, index = i;
+                        var cell = group[i];
+                        RenderItem(cell, () => list.NotifyRowTapped(groupIndex, index, cell));
+                    }
+                }
+            }
+            else
+            {
+                for (int i = 0; i < templated.Count; i++)
+                {
+                    int index = i;
+                    var cell = templated[i];
+                    RenderItem(cell, () => list.NotifyRowTapped(index, cell));
+                }
+            }
+            RenderHeader(list.Footer);
+        }
+
+        void RenderItems(ItemsView items, Action enclosingTap)
+        {
+            if (items is StructuredItemsView structured)
+            {
+                RenderHeader(structured.Header);
+            }
+            var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            if (source.Count == 0)
+            {
+                RenderHeader(items.EmptyView);
+            }
+            var grouped = items is GroupableItemsView groupable && groupable.IsGrouped;
+            foreach (var entry in source)
+            {
+                if (grouped)
+                {
+                    var header = ItemView(items, entry, ((GroupableItemsView)items).GroupHeaderTemplate);
+                    RenderItem(header, entry, null);
+                    foreach (var item in ((IEnumerable)entry).Cast<object>())
+                    {
+                        RenderItem(ItemView(items, item, items.ItemTemplate), item, Select(items, item) ?? enclosingTap);
+                    }
+                }
+                else
+                {
+                    RenderItem(ItemView(items, entry, items.ItemTemplate), entry, Select(items, entry) ?? enclosingTap);
+                }
+            }
+            if (items is StructuredItemsView withFooter)
+            {
+                RenderHeader(withFooter.Footer);
+            }
+        }
+
+        /// <summary>
+        /// A list's header, footer or empty view: a view, or an object shown as text.
+        /// </summary>
+        void RenderHeader(object header)
+        {
+            if (header is View view)
+            {
+                Walk(view, null);
+            }
+            else if (header != null)
+            {
+                Add(new ScreenLine("label", header.ToString()));
+            }
+        }
+
+        void RenderItem(Cell cell, Action itemTap)
+        {
+            depth++;
+            itemStart = true;
+            switch (cell)
+            {
+                case ViewCell viewCell:
+                    Walk(viewCell.View, itemTap);
+                    break;
+                case SwitchCell switchCell:
+                    Add(new ScreenLine("switch", switchCell.Text) { Value = switchCell.On ? "on" : "off", Tap = () => switchCell.On = !switchCell.On });
+                    break;
+                case EntryCell entryCell:
+                    Add(new ScreenLine("entry", string.IsNullOrEmpty(entryCell.Placeholder) ? entryCell.Label : entryCell.Placeholder) { Value = entryCell.Text ?? string.Empty, Enter = value => entryCell.Text = value });
+                    break;
+            }
+            if (itemStart)
+            {
+                Add(new ScreenLine("item", CellText(cell)) { Tap = itemTap, Enabled = cell.IsEnabled });
+            }
+            itemStart = false;
+            depth--;
+        }
+
+        void RenderItem(View view, object item, Action itemTap)
+        {
+            depth++;
+            itemStart = true;
+            Walk(view, itemTap);
+            if (itemStart)
+            {
+                Add(new ScreenLine("item", item?.ToString()) { Tap = itemTap });
+            }
+            itemStart = false;
+            depth--;
+        }
+
+        static string CellText(Cell cell)
+        {
+            if (cell is TextCell text)
+            {
+                return string.IsNullOrEmpty(text.Detail) ? text.Text : text.Text + " / " + text.Detail;
+            }
+            return cell.BindingContext?.ToString();
+        }
+
+        /// <summary>
+        /// The view the items view's template builds for an item (null without a template).
+        /// </summary>
+        static View ItemView(ItemsView items, object item, DataTemplate template)
+        {
+            if (template is DataTemplateSelector selector)
+            {
+                template = selector.SelectTemplate(item, items);
+            }
+            if (template == null || item == null)
+            {
+                return null;
+            }
+            var views = itemViews.GetOrCreateValue(items);
+            if (!views.TryGetValue(item, out var view))
+            {
+                var content = template.CreateContent();
+                view = content as View ?? (content as ViewCell)?.View;
+                if (view != null)
+                {
+                    view.BindingContext = item;
+                    view.Parent = items;
+                }
+                views[item] = view;
+            }
+            return view;
+        }
+
+        static Action Select(ItemsView items, object item)
+        {
+            if (items is SelectableItemsView selectable)
+            {
+                if (selectable.SelectionMode == SelectionMode.Single)
+                {
+                    return () => selectable.SelectedItem = item;
+                }
+                if (selectable.SelectionMode == SelectionMode.Multiple)
+                {
+                    return () =>
+                    {
+                        if (!selectable.SelectedItems.Remove(item))
+                        {
+                            selectable.SelectedItems.Add(item);
+                        }
+                    };
+                }
+            }
+            return null;
+        }
+
+        static Action GestureTap(View view)
+        {
+            var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            var tap = taps.FirstOrDefault(t => t.NumberOfTapsRequired <= 1) ?? taps.FirstOrDefault();
+            return tap == null ? null : () => tap.SendTapped(view);
+        }
+
+        static Action SpanTap(Label label)
+        {
+            var tap = label.FormattedText?.Spans.SelectMany(s => s.GestureRecognizers.OfType<TapGestureRecognizer>()).FirstOrDefault();
+            return tap == null ? null : () => tap.SendTapped(label);
+        }
+
+        static string LabelText(Label label)
+        {
+            var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+            return Transform(text, label.TextTransform);
+        }
+
+        static string Transform(string text, TextTransform transform)
+        {
+            text = (text ?? string.Empty).Replace("\r\n", " ").Replace('\n', ' ').Trim();
+            return transform == TextTransform.Uppercase ? text.ToUpperInvariant() : transform == TextTransform.Lowercase ? text.ToLowerInvariant() : text;
+        }
+
+        static string SourceText(ImageSource source)
+        {
+            switch (source)
+            {
+                case FileImageSource file:
+                    return file.File;
+                case UriImageSource uri:
+                    return uri.Uri?.ToString();
+                default:
+                    return source?.GetType().Name ?? string.Empty;
+            }
+        }
+
+        static void Pick(Picker picker, string value)
+        {
+            var index = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, value, StringComparison.OrdinalIgnoreCase)));
+            if (index < 0)
+            {
+                throw new CommandException("'" + value + "' is not an item of this picker");
+            }
+            picker.SelectedIndex = index;
+        }
+
+        /// <summary>
+        /// An input's name: its placeholder or title, else the text of the label just before it.
+        /// </summary>
+        string Name(string own)
+        {
+            if (!string.IsNullOrEmpty(own))
+            {
+                return own;
+            }
+            var previous = lines.LastOrDefault();
+            return previous != null && previous.Kind == "label" ? previous.Text : string.Empty;
+        }
+
+        void Add(ScreenLine line)
+        {
+            line.Depth = depth;
+            line.ItemStart = itemStart;
+            itemStart = false;
+            lines.Add(line);
+        }
+    }
+}
