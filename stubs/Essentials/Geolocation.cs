@@ -10,16 +10,22 @@ namespace Xamarin.Essentials
     {
         public static Task<Location> GetLocationAsync(GeolocationRequest request)
         {
-            var setting = DeviceSettings.Location;
-            if (string.IsNullOrWhiteSpace(setting))
+            try
             {
-                throw new FeatureNotEnabledException("Location services are off (set RENRARIX_LOCATION=latitude,longitude).");
+                var setting = DeviceSettings.Location;
+                if (string.IsNullOrWhiteSpace(setting))
+                {
+                    throw new FeatureNotEnabledException("Location services are off (set RENRARIX_LOCATION=latitude,longitude).");
+                }
+                var parts = setting.Split(',');
+                return Task.FromResult(new Location(
+                    double.Parse(parts[0].Trim(), CultureInfo.InvariantCulture),
+                    double.Parse(parts[1].Trim(), CultureInfo.InvariantCulture)));
             }
-            var parts = setting.Split(',');
-            var location = new Location(
-                double.Parse(parts[0].Trim(), CultureInfo.InvariantCulture),
-                double.Parse(parts[1].Trim(), CultureInfo.InvariantCulture));
-            return Task.FromResult(location);
+            catch (Exception ex)
+            {
+                return Task.FromException<Location>(ex);
+            }
         }
     }
 }

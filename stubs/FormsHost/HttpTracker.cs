@@ -1,8 +1,10 @@
-// Headless host: counts the HTTP calls under way in this process (from the HttpClient's diagnostic
-// events), so the host knows when the app still waits for the backend.
+// Headless host: the phone's network. It reaches this machine only: a call to any other address is
+// refused before it is sent. It also counts the HTTP calls under way (from the HttpClient's
+// diagnostic events), so the host knows when the app still waits for the backend.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Net.Http;
 using System.Threading;
 
 namespace RenraRix.FormsHost
@@ -38,6 +40,13 @@ namespace RenraRix.FormsHost
         {
             if (e.Key == "System.Net.Http.Request")
             {
+                var request = e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) as HttpRequestMessage;
+                var uri = request?.RequestUri;
+                if (uri != null && !uri.IsLoopback)
+                {
+                    Console.WriteLine("[host] refused a call outside this machine: " + uri.AbsoluteUri);
+                    throw new HttpRequestException("The stand-in phone reaches this machine only: " + uri.Host);
+                }
                 Interlocked.Increment(ref inFlight);
             }
             else if (e.Key == "System.Net.Http.Response")

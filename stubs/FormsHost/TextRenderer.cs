@@ -61,7 +61,7 @@ namespace RenraRix.FormsHost
         /// </summary>
         void Walk(Element element, Action enclosingTap)
         {
-            if (element == null || element is VisualElement visual && !visual.IsVisible)
+            if (element == null || element is VisualElement visual && (!visual.IsVisible || visual.Opacity == 0))
             {
                 return;
             }
