@@ -1,10 +1,12 @@
-// Stand-in for Xamarin.Essentials.ColorConverters: HSL (hue 0-360, saturation and luminosity
-// 0-100) to an RGB colour.
+// Stand-in for Xamarin.Essentials.ColorConverters (HSL to RGB).
 using System;
 using System.Drawing;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>
+    /// HSL (hue 0-360, saturation and luminosity 0-100) to an RGB colour.
+    /// </summary>
     public static class ColorConverters
     {
         public static Color FromHsl(float hue, float saturation, float luminosity)

@@ -1,9 +1,11 @@
-// Device stand-in for Xamarin.Essentials.DeviceInfo: the host stands for an Android phone, the
-// platform the app's Android project (002) targets.
+// Device stand-in for Xamarin.Essentials.DeviceInfo: the host claims to be an Android phone.
 using System;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>
+    /// The host stands for an Android phone, the platform the app's Android project (002) targets.
+    /// </summary>
     public static class DeviceInfo
     {
         public static string Model => "RenraRix FormsHost";

@@ -1,11 +1,13 @@
-// Device stand-in for Xamarin.Essentials.Geocoding: the device has no geocoder service, so an
-// address or position finds no match.
+// Device stand-in for Xamarin.Essentials.Geocoding: no geocoder service, no match.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>
+    /// The device has no geocoder service, so an address or position finds no match.
+    /// </summary>
     public static class Geocoding
     {
         public static Task<IEnumerable<Location>> GetLocationsAsync(string address)

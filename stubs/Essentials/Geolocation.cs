@@ -1,11 +1,14 @@
-// Device stand-in for Xamarin.Essentials.Geolocation: the position comes from the RENRARIX_LOCATION
-// setting ("latitude,longitude"); without it the device's location services are off.
+// Device stand-in for Xamarin.Essentials.Geolocation: the position from RENRARIX_LOCATION.
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>
+    /// The position comes from the RENRARIX_LOCATION setting ("latitude,longitude"); without it the
+    /// device's location services are off.
+    /// </summary>
     public static class Geolocation
     {
         public static Task<Location> GetLocationAsync(GeolocationRequest request)

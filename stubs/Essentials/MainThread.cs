@@ -1,10 +1,13 @@
-// Device stand-in for Xamarin.Essentials.MainThread: posts to the host's UI thread, which the host
-// hands over as the AppContext data "RENRARIX_MAIN_THREAD" (a SynchronizationContext).
+// Device stand-in for Xamarin.Essentials.MainThread: posts to the host's UI thread.
 using System;
 using System.Threading;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>
+    /// Posts to the host's UI thread, which the host hands over as the AppContext data
+    /// "RENRARIX_MAIN_THREAD" (a SynchronizationContext).
+    /// </summary>
     public static class MainThread
     {
         public static void BeginInvokeOnMainThread(Action action)

@@ -1,10 +1,13 @@
-// Device stand-in for Xamarin.Essentials.WebAuthenticator: an outside sign-in page can't be had
-// here, so the device prints the sign-in address and the user cancels.
+// Device stand-in for Xamarin.Essentials.WebAuthenticator: prints the address, the user cancels.
 using System;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
+    /// <summary>
+    /// An outside sign-in page can't be had here, so the device prints the sign-in address and the
+    /// user cancels.
+    /// </summary>
     public static class WebAuthenticator
     {
         public static Task<WebAuthenticatorResult> AuthenticateAsync(Uri url, Uri callbackUrl)

@@ -1,5 +1,4 @@
-// Headless host: the user's commands (tap, type, pick, answer, back) applied to the screen as a
-// finger would: each fires what the element really has.
+// Headless host: the user's commands (tap, type, pick, answer, back) applied to the screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +7,10 @@ using Xamarin.Forms;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The user's commands (tap, type, pick, answer, back) applied to the screen as a finger would:
+    /// each fires what the element really has.
+    /// </summary>
     sealed class CommandRunner
     {
         readonly Application app;

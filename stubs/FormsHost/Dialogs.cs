@@ -1,5 +1,4 @@
-// Headless host: the alerts and action sheets pages open (Xamarin.Forms sends them to the
-// platform through MessagingCenter), held until the user answers.
+// Headless host: the open alerts and action sheets, held until the user answers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +7,10 @@ using Xamarin.Forms.Internals;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The alerts and action sheets pages open (Xamarin.Forms sends them to the platform through
+    /// MessagingCenter), held until the user answers.
+    /// </summary>
     sealed class Dialogs : IDisposable
     {
         readonly List<object> open = new List<object>();

@@ -1,7 +1,4 @@
-// Headless host: the phone stand-in. It sets up Xamarin.Forms as a platform's Forms.Init does,
-// starts the backend stand-in unless given one, points the app at it, creates the app as
-// MainActivity does and shows its pages as text. Tests use it as a library:
-//   using var host = Host.Start(new HostOptions());  host.Do("tap Login");  host.Screen
+// Headless host: the phone stand-in that runs the app (console program and test library).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +11,12 @@ using Xamarin.Forms.Internals;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The phone stand-in. It sets up Xamarin.Forms as a platform's Forms.Init does, starts the
+    /// backend stand-in unless given one, points the app at it, creates the app as MainActivity
+    /// does and shows its pages as text. Tests use it as a library:
+    /// <code>using (var host = Host.Start(new HostOptions())) { host.Do("tap Login"); var screen = host.Screen; }</code>
+    /// </summary>
     public sealed partial class Host : IDisposable
     {
         readonly HostOptions options;

@@ -1,5 +1,4 @@
-// Headless host: stand-in for the app's calendar service (002 CalendarEvent): adding an event prints
-// it; reading or opening the calendar is not supported, as on Android.
+// Headless host: stand-in for the app's calendar service (002 CalendarEvent).
 using System;
 using System.Collections.Generic;
 using RenraRix.Common;
@@ -8,6 +7,10 @@ using RenraRix.Common;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// Stand-in for the app's calendar service (002 CalendarEvent): adding an event prints it;
+    /// reading or opening the calendar is not supported, as on Android.
+    /// </summary>
     public sealed class HostCalendarEvent : ICalendarEvent
     {
         public string addEventOnNativeCalendar(CalendarEventInput CalendarInput)

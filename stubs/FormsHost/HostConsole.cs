@@ -1,11 +1,14 @@
-// Headless host: standard output while the host runs: keeps each line the device and app print, and
-// passes it on when asked to.
+// Headless host: standard output while the host runs, keeping what the device and app print.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// Standard output while the host runs: keeps each line the device and app print, and passes it
+    /// on when asked to.
+    /// </summary>
     sealed class HostConsole : TextWriter
     {
         readonly TextWriter inner;

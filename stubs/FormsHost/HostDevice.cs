@@ -1,9 +1,12 @@
-// Headless host: stand-in for the app's device service (002 DeviceInfoDroid): an Android phone
-// without a notch, with notifications on.
+// Headless host: stand-in for the app's device service (002 DeviceInfoDroid).
 [assembly: Xamarin.Forms.Dependency(typeof(RenraRix.FormsHost.HostDevice))]
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// Stand-in for the app's device service (002 DeviceInfoDroid): an Android phone without a
+    /// notch, with notifications on.
+    /// </summary>
     public sealed class HostDevice : IDevice
     {
         public bool deviceHasNotch()

@@ -1,6 +1,4 @@
-// Headless host: the phone's network. It reaches this machine only: a call to any other address is
-// refused before it is sent. It also counts the HTTP calls under way (from the HttpClient's
-// diagnostic events), so the host knows when the app still waits for the backend.
+// Headless host: the phone's network, which reaches this machine only.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,6 +7,11 @@ using System.Threading;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The phone's network. It reaches this machine only: a call to any other address is refused
+    /// before it is sent. It also counts the HTTP calls under way (from the HttpClient's diagnostic
+    /// events), so the host knows when the app still waits for the backend.
+    /// </summary>
     static class HttpTracker
     {
         static int inFlight;

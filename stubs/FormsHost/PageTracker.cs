@@ -1,6 +1,4 @@
-// Headless host: the renderer's part in page life: it makes shown pages platform-enabled (so their
-// alerts arrive) and sends Appearing and Disappearing when the main page changes and on pushes, pops
-// and modals, as a phone's renderers do once the change is on screen.
+// Headless host: the renderer's part in page life (platform-enabled pages, Appearing/Disappearing).
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -8,6 +6,11 @@ using Xamarin.Forms;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The renderer's part in page life: it makes shown pages platform-enabled (so their alerts
+    /// arrive) and sends Appearing and Disappearing when the main page changes and on pushes, pops
+    /// and modals, as a phone's renderers do once the change is on screen.
+    /// </summary>
     sealed class PageTracker
     {
         readonly Application app;

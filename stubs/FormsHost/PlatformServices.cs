@@ -1,5 +1,4 @@
-// Headless host: Xamarin.Forms' platform services (what Forms.Init sets on a phone): the UI thread,
-// timers, font sizes; opening an address prints it.
+// Headless host: Xamarin.Forms' platform services, as Forms.Init sets them on a phone.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +13,10 @@ using Xamarin.Forms.Internals;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// Xamarin.Forms' platform services (what Forms.Init sets on a phone): the UI thread, timers,
+    /// font sizes; opening an address prints it.
+    /// </summary>
     sealed class PlatformServices : IPlatformServices
     {
         readonly UiThread ui;

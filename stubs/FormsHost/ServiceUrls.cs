@@ -1,9 +1,12 @@
-// Headless host: points the app's service addresses (ServiceHelper's statics, computed when the type
-// is first used) at the backend, so that no call goes to the addresses the code names.
+// Headless host: points the app's service addresses at the backend.
 using RenraRix.Common;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// Points the app's service addresses (ServiceHelper's statics, computed when the type is first
+    /// used) at the backend, so that no call goes to the addresses the code names.
+    /// </summary>
     public sealed partial class Host
     {
         static partial void PointServiceUrls(string serverUrl, ref bool pointed)

@@ -1,5 +1,4 @@
-// Headless host: the system styles (Device.Styles) a platform gives Xamarin.Forms; Application's
-// constructor asks DependencyService for them.
+// Headless host: the system styles (Device.Styles) a platform gives Xamarin.Forms.
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -7,6 +6,10 @@ using Xamarin.Forms.Internals;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The system styles (Device.Styles) a platform gives Xamarin.Forms; Application's constructor
+    /// asks DependencyService for them.
+    /// </summary>
     sealed class SystemResourcesProvider : ISystemResourcesProvider
     {
         public IResourceDictionary GetSystemResources()

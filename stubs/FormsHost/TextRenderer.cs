@@ -1,5 +1,4 @@
-// Headless host: the text-mode renderer: the top page (type and title) and its visible elements in
-// layout order, one a line, each with what a tap, typing or picking does to it.
+// Headless host: the text-mode renderer of the top page.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +8,10 @@ using Xamarin.Forms;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The text-mode renderer: the top page (type and title) and its visible elements in layout
+    /// order, one a line, each with what a tap, typing or picking does to it.
+    /// </summary>
     sealed class TextRenderer
     {
         /// <summary>

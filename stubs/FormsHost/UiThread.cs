@@ -1,5 +1,4 @@
-// Headless host: the app's UI thread, one thread that runs posted work in order, as a phone's main
-// thread does; it also tells when the app has gone quiet.
+// Headless host: the app's UI thread.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -8,6 +7,10 @@ using System.Threading.Tasks;
 
 namespace RenraRix.FormsHost
 {
+    /// <summary>
+    /// The app's UI thread, one thread that runs posted work in order, as a phone's main thread
+    /// does; it also tells when the app has gone quiet.
+    /// </summary>
     sealed class UiThread : SynchronizationContext, IDisposable
     {
         readonly BlockingCollection<(Action Work, bool Quiet)> queue = new BlockingCollection<(Action, bool)>();

@@ -1,5 +1,4 @@
-// Backend stand-in: the in-memory store, named collections of JSON records loaded from the seed
-// file; handlers change the records they find, so later reads see the writes.
+// Backend stand-in: the in-memory store seeded from seed.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +7,10 @@ using System.Text.Json.Nodes;
 
 namespace RenraRix.Server
 {
+    /// <summary>
+    /// The in-memory store, named collections of JSON records loaded from the seed file; handlers
+    /// change the records they find, so later reads see the writes.
+    /// </summary>
     public class Store
     {
         readonly Dictionary<string, List<JsonObject>> collections = new Dictionary<string, List<JsonObject>>(StringComparer.Ordinal);

@@ -1,6 +1,4 @@
-// Backend stand-in: the routes of 004's TransactionMerchantService (payments between members and
-// merchants). Charges are PaymentLogs: "Pay"/"TopUp" credit the member, "Payment"/"ExternalPayment"
-// charge the member; a card payment (a Stripe token) is declined, as no card service is at hand.
+// Backend stand-in: the routes of 004's TransactionMerchantService.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +7,11 @@ using System.Text.Json.Nodes;
 
 namespace RenraRix.Server.Routes
 {
+    /// <summary>
+    /// The routes of 004's TransactionMerchantService (payments between members and merchants).
+    /// Charges are PaymentLogs: "Pay"/"TopUp" credit the member, "Payment"/"ExternalPayment" charge
+    /// the member; a card payment (a Stripe token) is declined, as no card service is at hand.
+    /// </summary>
     public class MerchantRoutes : IRoutes
     {
         const string CardDeclined = "Your card was declined.";
