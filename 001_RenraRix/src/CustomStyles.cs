@@ -1,4 +1,3 @@
-using RenraRix.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace RenraRix
