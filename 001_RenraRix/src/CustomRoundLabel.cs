@@ -16,6 +16,10 @@ namespace RenraRix
         {
             get; set;
         }
+        public Color BorderColor
+        {
+            get; set;
+        }
         public CustomRoundLabel()
         {
             

@@ -10,5 +10,7 @@ namespace RenraRix
         public float Radius { get; set; }
         public double CustomFontSize { get; set; }
         public bool SetLeftPadding;
+        public Color bgColor { get; set; } = CustomColors.CustomMyEntryBackColor;
+        public Color textColor { get; set; } = Color.Black;
     }
 }

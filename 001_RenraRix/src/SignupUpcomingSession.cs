@@ -20,7 +20,7 @@ namespace RenraRix
         TapGestureRecognizer tgrSUDetail;
         TapGestureRecognizer tgrQRCode;
         public Common.SignupItem signupItemModel;
-        MaterialFrame materialFrame;
+        Sharpnado.MaterialFrame.MaterialFrame materialFrame;
         #endregion
 
         #region Constructor
@@ -137,12 +137,12 @@ namespace RenraRix
             };
             
             // The corner radius of 10 matches the month band's top corners.
-            materialFrame = new MaterialFrame
+            materialFrame = new Sharpnado.MaterialFrame.MaterialFrame
             {
                 Padding = 0,
                 CornerRadius = 10,
                 Margin = new Thickness(5,5,5,10),
-                MaterialTheme = MaterialFrame.Theme.Acrylic,
+                MaterialTheme = Sharpnado.MaterialFrame.MaterialFrame.Theme.Acrylic,
                 Content = stackMain               
             };
 

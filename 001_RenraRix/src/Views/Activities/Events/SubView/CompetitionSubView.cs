@@ -259,7 +259,7 @@ namespace RenraRix.Views.Activities.Events.SubView
 
             // Clipping with the same 10 radius as the inner PancakeView keeps the picture inside
             // the rounded shadowed corners.
-            MaterialFrame materialFrame = new MaterialFrame
+            Sharpnado.MaterialFrame.MaterialFrame materialFrame = new Sharpnado.MaterialFrame.MaterialFrame
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -268,7 +268,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                 Margin = new Thickness(15, 0, 15, 17),
                 Padding = 0,
                 Content = pancakeView,
-                MaterialTheme = MaterialFrame.Theme.Acrylic,
+                MaterialTheme = Sharpnado.MaterialFrame.MaterialFrame.Theme.Acrylic,
                 IsClippedToBounds = true
             };
 
