@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static RenraRix.ViewModels.PopupLayoutModel;
+using RenraRix.ViewModels.PopupLayoutModel;
 
 namespace RenraRix
 {

@@ -11,7 +11,7 @@ using static RenraRix.Common.FinderViewBaseModel;
 using static RenraRix.Common.SessionsDate;
 using RenraRix.Services.User;
 using System.Globalization;
-using static RenraRix.ViewModels.PopupLayoutModel;
+using RenraRix.ViewModels.PopupLayoutModel;
 
 namespace RenraRix
 {

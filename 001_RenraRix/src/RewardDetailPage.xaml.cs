@@ -4,7 +4,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
-using static RenraRix.ViewModels.PopupLayoutModel;
+using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Common;
 namespace RenraRix
 {

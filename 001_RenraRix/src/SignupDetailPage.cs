@@ -15,7 +15,7 @@ using RenraRix.ViewModels;
 using RenraRix.ViewModels.Challenges;
 using RenraRix.ViewModels.Pickers;
 using Xamarin.Essentials;
-using static RenraRix.ViewModels.PopupLayoutModel;
+using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Controls;
 using static RenraRix.Common.ChatResponse;
 using RenraRix.Helpers;

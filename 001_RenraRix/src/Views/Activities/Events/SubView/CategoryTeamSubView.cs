@@ -8,7 +8,7 @@ using RenraRix.Views;
 
 using Xamarin.Essentials;
 using RenraRix.ViewModels;
-using static RenraRix.ViewModels.PopupLayoutModel;
+using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Common;
 using RenraRix.Helpers;
 
