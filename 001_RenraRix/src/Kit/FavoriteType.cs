@@ -1,0 +1,10 @@
+namespace RenraRix
+{
+    /// <summary>
+    /// The kind of activity a FavoriteToolBarItem marks.
+    /// </summary>
+    public enum FavoriteType
+    {
+        Tournament
+    }
+}
