@@ -1,4 +1,4 @@
-using System;
+using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
 namespace RenraRix
@@ -129,19 +129,12 @@ namespace RenraRix
         /// </summary>
         public static Color GetColorFromString(string color, Color fallback)
         {
-            if (string.IsNullOrWhiteSpace(color))
+            if (string.IsNullOrWhiteSpace(color)
+                || !Regex.IsMatch(color.Trim(), "^#?([0-9a-fA-F]{3,4}|[0-9a-fA-F]{6}|[0-9a-fA-F]{8})$"))
             {
                 return fallback;
             }
-            try
-            {
-                var value = Color.FromHex(color.Trim());
-                return value == Color.Default ? fallback : value;
-            }
-            catch (Exception)
-            {
-                return fallback;
-            }
+            return Color.FromHex(color.Trim());
         }
 
         /// <summary>
