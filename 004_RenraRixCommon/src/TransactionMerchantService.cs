@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using RenraRix.Common.Models.Payments;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -286,6 +287,97 @@ namespace RenraRix.Common
             {
                 return "Something went wrong";
             }
+        }
+
+
+        /// <summary>
+        /// The current user's balances and transactions in a community, or null when the call
+        /// fails (callers then stay where they are).
+        /// </summary>
+        public static async Task<MyTransactions> MyPaymentsTransactions(PaymentTransactionInput input)
+        {
+            try
+            {
+                PaymentTransactionInputObject obj = new PaymentTransactionInputObject();
+                obj.PaymentTransactionInput = input;
+                string serializedJson = await Post("Merchant/MyPaymentsTransactions", obj);
+                MyPaymentsTransactionsResult m = JsonConvert.DeserializeObject<MyPaymentsTransactionsResult>(serializedJson);
+                return m.MyPaymentsTransactions;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The merchant (the current user) credits each member in MembersToCredit. Returns the
+        /// message to show; an empty string when the call fails.
+        /// </summary>
+        public static async Task<string> CreditUsers(PaymentTransactionInput input)
+        {
+            try
+            {
+                PaymentTransactionInputObject obj = new PaymentTransactionInputObject();
+                obj.PaymentTransactionInput = input;
+                RequestPaymentResult m = JsonConvert.DeserializeObject<RequestPaymentResult>(await Post("Merchant/CreditUsers", obj));
+                return m.Result == "Success" ? "Users successfully credited" : m.Result;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The merchant (the current user) charges each member in MembersToDebit. Returns the
+        /// message to show; an empty string when the call fails.
+        /// </summary>
+        public static async Task<string> DebitUsers(PaymentTransactionInput input)
+        {
+            try
+            {
+                PaymentTransactionInputObject obj = new PaymentTransactionInputObject();
+                obj.PaymentTransactionInput = input;
+                RequestPaymentResult m = JsonConvert.DeserializeObject<RequestPaymentResult>(await Post("Merchant/DebitUsers", obj));
+                return m.Result == "Success" ? "Users successfully debited" : m.Result;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The current user pays a merchant with a card token. Returns the message to show; an
+        /// empty string when the call fails.
+        /// </summary>
+        public static async Task<string> PayAMerchant(MakePaymentMerchantInputModel input)
+        {
+            try
+            {
+                MakePaymentMerchantInputModelObject obj = new MakePaymentMerchantInputModelObject();
+                obj.PayAMerchantDetail = input;
+                RequestPaymentResult m = JsonConvert.DeserializeObject<RequestPaymentResult>(await Post("Merchant/PayAMerchant", obj));
+                return m.Result == "Success" ? "Payment Success!!" : m.Result;
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Posts the wrapped input as JSON to the route under ServiceHelper.ServiceUrl and returns
+        /// the reply's text.
+        /// </summary>
+        static async Task<string> Post(string route, object obj)
+        {
+            HttpClient client = new HttpClient();
+            client.BaseAddress = new Uri(ServiceHelper.ServiceUrl);
+            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            StringContent content = new StringContent(JsonConvert.SerializeObject(obj), Encoding.UTF8, "application/json");
+            return await (await client.PostAsync(route, content)).Content.ReadAsStringAsync();
         }
 
 

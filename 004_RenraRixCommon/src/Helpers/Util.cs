@@ -1,5 +1,10 @@
+using Newtonsoft.Json;
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
 
 namespace RenraRix.Common.Helpers
 {
@@ -49,6 +54,28 @@ namespace RenraRix.Common.Helpers
                 return id;
             }
             return $"{collectionName}/{id}";
+        }
+
+        /// <summary>
+        /// Reads the Stripe key from the app configuration the server sends for this app, keeps it
+        /// in ServiceHelper.StripeApiKey and returns it. When the call fails the key kept before is
+        /// returned.
+        /// </summary>
+        public static async Task<string> GetStripeApiKey()
+        {
+            try
+            {
+                HttpClient client = new HttpClient();
+                client.BaseAddress = new Uri(ServiceHelper.GetServiceUrlServer);
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                string serializedJson = await (await client.PostAsync("GetServiceURL_V1/" + ServiceHelper.AppName, new StringContent("data"))).Content.ReadAsStringAsync();
+                ReturnAppConfigResult m = JsonConvert.DeserializeObject<ReturnAppConfigResult>(serializedJson);
+                ServiceHelper.StripeApiKey = m.Result.StripeApiKey;
+            }
+            catch (Exception)
+            {
+            }
+            return ServiceHelper.StripeApiKey;
         }
     }
 }

@@ -26,6 +26,10 @@ namespace RenraRix.Server.Routes
             routes.Post(RouteTable.ServicePath + "Merchant/CancelPaymentbyMerchant", CancelPaymentbyMerchant);
             routes.Post(RouteTable.ServicePath + "GetRequestedPaymentDetail/{username}/{**rest}", GetRequestedPaymentDetail);
             routes.Post(RouteTable.ServicePath + "League/FixturePayment", FixturePayment);
+            routes.Post(RouteTable.ServicePath + "Merchant/MyPaymentsTransactions", MyPaymentsTransactions);
+            routes.Post(RouteTable.ServicePath + "Merchant/CreditUsers", CreditUsers);
+            routes.Post(RouteTable.ServicePath + "Merchant/DebitUsers", DebitUsers);
+            routes.Post(RouteTable.ServicePath + "Merchant/PayAMerchant", PayAMerchant);
         }
 
         /// <summary>
@@ -267,6 +271,191 @@ namespace RenraRix.Server.Routes
                 result = "Success";
             }
             return new JsonObject { ["Result"] = result };
+        }
+
+        /// <summary>
+        /// The current user's payments dashboard in a community: the merchants they can pay, their
+        /// balance with each merchant they have payments with and, when they are a merchant there,
+        /// each member's balance with them; Rows holds every payment of both sides.
+        /// </summary>
+        static JsonNode MyPaymentsTransactions(RouteRequest request)
+        {
+            var input = request.Input("PaymentTransactionInput");
+            var userName = input.Str("UserName");
+            var communityId = input.Str("CommunityId");
+            var member = CurrentMember(request.Store, userName, communityId);
+            var merchant = CurrentMerchant(request.Store, userName, communityId);
+            if (member == null && merchant == null)
+            {
+                return new JsonObject { ["MyPaymentsTransactions"] = null };
+            }
+            var view = new JsonObject
+            {
+                ["Permissions"] = member != null && merchant != null ? "Both" : merchant != null ? "MerchantOnly" : "UserOnly",
+                ["ThisMerchant"] = merchant == null ? null : MerchantView(merchant),
+                ["Merchants"] = new JsonArray(request.Store.Where("Merchants", m => SameCommunity(m.Str("CommunityId"), communityId) && !Store.Same(m.Str("UserName"), userName))
+                    .Select(m => (JsonNode)MerchantView(m)).ToArray()),
+                ["NegativeBalancesAsMerchant"] = new JsonArray(),
+                ["PositiveBalancesAsMerchant"] = new JsonArray(),
+                ["BalancesAsUser"] = new JsonArray()
+            };
+            var rows = new List<JsonObject>();
+            if (merchant != null)
+            {
+                var memberIds = request.Store.Where("PaymentLogs", l => Store.Same(l.Str("MerchantId"), merchant.Str("MerchantId")))
+                    .Select(l => l.Str("MemberId")).Distinct(StringComparer.OrdinalIgnoreCase);
+                foreach (var other in memberIds.Select(id => request.Store.Find("Members", "MemberId", id)).Where(m => m != null))
+                {
+                    var logs = Logs(request.Store, other.Str("MemberId"), merchant.Str("MerchantId"));
+                    var balance = Balance(logs);
+                    if (balance != 0)
+                    {
+                        view[balance < 0 ? "NegativeBalancesAsMerchant" : "PositiveBalancesAsMerchant"].AsArray()
+                            .Add(new JsonObject { ["DisplayName"] = other.Str("Name"), ["Amount"] = balance });
+                    }
+                    foreach (var log in logs)
+                    {
+                        rows.Add(Row(log, other.Str("Name"), false));
+                    }
+                }
+            }
+            if (member != null)
+            {
+                var merchantIds = request.Store.Where("PaymentLogs", l => Store.Same(l.Str("MemberId"), member.Str("MemberId")))
+                    .Select(l => l.Str("MerchantId")).Distinct(StringComparer.OrdinalIgnoreCase);
+                foreach (var other in merchantIds.Select(id => request.Store.Find("Merchants", "MerchantId", id)).Where(m => m != null))
+                {
+                    var logs = Logs(request.Store, member.Str("MemberId"), other.Str("MerchantId"));
+                    view["BalancesAsUser"].AsArray().Add(new JsonObject { ["DisplayName"] = other.Str("Name"), ["Amount"] = Balance(logs) });
+                    foreach (var log in logs)
+                    {
+                        rows.Add(Row(log, other.Str("Name"), true));
+                    }
+                }
+            }
+            view["Rows"] = new JsonArray(rows.OrderByDescending(r => r.Str("Date"), StringComparer.Ordinal).Select(r => (JsonNode)r).ToArray());
+            return new JsonObject { ["MyPaymentsTransactions"] = view };
+        }
+
+        /// <summary>
+        /// The merchant (the current user) credits each member: the credit counts at once.
+        /// </summary>
+        static JsonNode CreditUsers(RouteRequest request)
+        {
+            var input = request.Input("PaymentTransactionInput");
+            return new JsonObject { ["Result"] = ChargeOrCredit(request.Store, input, input.Strings("MembersToCredit"), "TopUp", false) };
+        }
+
+        /// <summary>
+        /// The merchant (the current user) charges each member; the charge stays outstanding until
+        /// the member pays.
+        /// </summary>
+        static JsonNode DebitUsers(RouteRequest request)
+        {
+            var input = request.Input("PaymentTransactionInput");
+            return new JsonObject { ["Result"] = ChargeOrCredit(request.Store, input, input.Strings("MembersToDebit"), "Payment", true) };
+        }
+
+        static string ChargeOrCredit(Store store, JsonObject input, IEnumerable<string> memberIds, string type, bool outstanding)
+        {
+            var merchant = CurrentMerchant(store, input.Str("UserName"), input.Str("CommunityId"));
+            var sentMerchant = input["Merchant"]?.Str("MerchantId");
+            if (merchant == null || (sentMerchant != null && !Store.Same(sentMerchant, merchant.Str("MerchantId"))))
+            {
+                return "You are not a merchant in this community";
+            }
+            if (input.Num("Amount") == 0)
+            {
+                return "Please enter a valid amount";
+            }
+            var members = new List<JsonObject>();
+            foreach (var id in memberIds)
+            {
+                var member = store.Find("Members", "MemberId", id);
+                if (member == null || !SameCommunity(member.Str("CommunityId"), merchant.Str("CommunityId")))
+                {
+                    return "Member not found: " + id;
+                }
+                members.Add(member);
+            }
+            if (members.Count == 0)
+            {
+                return "Please chose member(s)";
+            }
+            foreach (var member in members)
+            {
+                AddLog(store, member, merchant, type, input.Num("Amount"), input.Str("Description"), null, outstanding);
+            }
+            return "Success";
+        }
+
+        /// <summary>
+        /// The current user pays a merchant, named by the merchant's user name, by card: the card is
+        /// declined, as no card service is at hand.
+        /// </summary>
+        static JsonNode PayAMerchant(RouteRequest request)
+        {
+            var input = request.Input("PayAMerchantDetail");
+            var details = input["PaymentDetails"];
+            var member = CurrentMember(request.Store, input.Str("CurrentUser"), input.Str("RavenId"));
+            var merchant = member == null ? null : CurrentMerchant(request.Store, details.Str("MerchantUserId"), member.Str("CommunityId"));
+            string result;
+            if (member == null)
+            {
+                result = "You are not a member of this community";
+            }
+            else if (merchant == null)
+            {
+                result = "Merchant not found";
+            }
+            else if (string.IsNullOrEmpty(details.Str("StripeToken")))
+            {
+                result = "Please enter valid card details";
+            }
+            else
+            {
+                result = CardDeclined;
+            }
+            return new JsonObject { ["Result"] = result };
+        }
+
+        static JsonObject CurrentMerchant(Store store, string userName, string communityId)
+        {
+            return store.Where("Merchants", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
+        }
+
+        static JsonObject MerchantView(JsonObject merchant)
+        {
+            return new JsonObject
+            {
+                ["MerchantId"] = merchant.Str("MerchantId"),
+                ["UserId"] = merchant.Str("UserName"),
+                ["MerchantsName"] = merchant.Str("Name"),
+                ["StripeAccountId"] = merchant.Str("StripeAccountId")
+            };
+        }
+
+        /// <summary>
+        /// A payment log as a row of the current user's transactions. The amount is what it did to
+        /// the member's balance; the direction is the current user's: a member's payment goes out
+        /// from the member and in to the merchant, a credit the other way, a charge is Auto.
+        /// </summary>
+        static JsonObject Row(JsonObject log, string otherName, bool asMember)
+        {
+            var type = log.Str("Type");
+            var charge = type == "Payment" || type == "ExternalPayment";
+            string going = charge ? "Auto" : (type == "Pay") == asMember ? "Out" : "In";
+            return new JsonObject
+            {
+                ["OtherName"] = otherName,
+                ["Amount"] = charge ? -log.Num("Amount") : log.Num("Amount"),
+                ["Date"] = log.Str("PaymentDate"),
+                ["Description"] = log.Str("Description"),
+                ["ActivityName"] = log.Str("ActivityName"),
+                ["Status"] = log.Bool("IsCancelled") ? "Cancelled" : log.Bool("IsOutstanding") ? "Outstanding" : "Paid",
+                ["Tag"] = charge ? "Charge" : type == "Pay" ? "Payment" : "Credit",
+                ["Going"] = going
+            };
         }
 
         static JsonObject CurrentMember(Store store, string userName, string communityId)

@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.Payments
+{
+    public class MakePaymentMerchantInputModelObject
+    {
+        public MakePaymentMerchantInputModel PayAMerchantDetail { get; set; }
+    }
+}

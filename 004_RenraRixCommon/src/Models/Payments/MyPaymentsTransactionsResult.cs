@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.Payments
+{
+    public class MyPaymentsTransactionsResult
+    {
+        public MyTransactions MyPaymentsTransactions { get; set; }
+    }
+}
