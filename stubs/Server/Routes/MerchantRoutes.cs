@@ -419,7 +419,7 @@ namespace RenraRix.Server.Routes
             return new JsonObject { ["Result"] = result };
         }
 
-        static JsonObject CurrentMerchant(Store store, string userName, string communityId)
+        internal static JsonObject CurrentMerchant(Store store, string userName, string communityId)
         {
             return store.Where("Merchants", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
         }
@@ -458,7 +458,7 @@ namespace RenraRix.Server.Routes
             };
         }
 
-        static JsonObject CurrentMember(Store store, string userName, string communityId)
+        internal static JsonObject CurrentMember(Store store, string userName, string communityId)
         {
             return store.Where("Members", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
         }
@@ -466,7 +466,7 @@ namespace RenraRix.Server.Routes
         /// <summary>
         /// The app sends community ids with or without their "CommunityDocuments/" prefix.
         /// </summary>
-        static bool SameCommunity(string a, string b)
+        internal static bool SameCommunity(string a, string b)
         {
             const string prefix = "communitydocuments/";
             string Bare(string id) => id != null && id.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) ? id.Substring(prefix.Length) : id;
@@ -524,7 +524,7 @@ namespace RenraRix.Server.Routes
             return views;
         }
 
-        static JsonObject AddLog(Store store, JsonObject member, JsonObject merchant, string type, double amount, string description, string activityName, bool outstanding)
+        internal static JsonObject AddLog(Store store, JsonObject member, JsonObject merchant, string type, double amount, string description, string activityName, bool outstanding)
         {
             return store.Insert("PaymentLogs", new JsonObject
             {

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MerchantListResult
+    {
+        public MerchantListView GetCommuinityMerchants { get; set; }
+    }
+}

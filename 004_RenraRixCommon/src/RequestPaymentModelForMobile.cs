@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class RequestPaymentModelForMobile
+    {
+        public RequestPaymentInputModel RequestPaymentDetail { get; set; }
+    }
+}
