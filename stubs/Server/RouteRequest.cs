@@ -9,12 +9,14 @@ namespace RenraRix.Server
     {
         readonly RouteValueDictionary values;
         readonly IQueryCollection query;
+        readonly IHeaderDictionary headers;
 
-        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store)
+        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store, IHeaderDictionary headers = null)
         {
             Body = body;
             this.values = values;
             this.query = query;
+            this.headers = headers;
             Store = store;
         }
 
@@ -43,6 +45,14 @@ namespace RenraRix.Server
                 return value.ToString();
             }
             return query.TryGetValue(name, out var fromQuery) ? fromQuery.ToString() : null;
+        }
+
+        /// <summary>
+        /// A request header's value, or null.
+        /// </summary>
+        public string Header(string name)
+        {
+            return headers != null && headers.TryGetValue(name, out var value) ? value.ToString() : null;
         }
     }
 }
