@@ -69,7 +69,7 @@ namespace RenraRix.Server
             JsonNode body = null;
             try
             {
-                body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text);
+                body = string.IsNullOrWhiteSpace(text) ? null : context.Request.HasFormContentType ? Form(text) : JsonNode.Parse(text);
             }
             catch (System.Text.Json.JsonException)
             {
@@ -92,6 +92,19 @@ namespace RenraRix.Server
             }
             context.Response.ContentType = "application/json";
             await context.Response.WriteAsync(reply);
+        }
+
+        /// <summary>
+        /// A form post (the outside OAuth token APIs take one) as an object of its fields.
+        /// </summary>
+        static JsonObject Form(string text)
+        {
+            var form = new JsonObject();
+            foreach (var field in Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(text))
+            {
+                form[field.Key] = field.Value.ToString();
+            }
+            return form;
         }
 
         /// <summary>

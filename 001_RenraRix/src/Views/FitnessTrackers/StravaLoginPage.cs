@@ -2,7 +2,6 @@ namespace RenraRix.Views.FitnessTrackers
 {
     using System;
     using RenraRix.Helpers.FitnessTrackers;
-    using RenraRix.Section;
     using Xamarin.Forms;
     using RestSharp.Portable.OAuth2;
     using RestSharp.Portable.OAuth2.Models;

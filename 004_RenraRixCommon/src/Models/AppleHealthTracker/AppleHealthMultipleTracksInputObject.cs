@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.AppleHealthTracker
+{
+    public class AppleHealthMultipleTracksInputObject
+    {
+        public AppleHealthMultipleTracksInput AppleHealthMultipleTracksInput { get; set; }
+    }
+}

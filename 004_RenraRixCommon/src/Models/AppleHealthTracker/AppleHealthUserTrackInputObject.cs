@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.AppleHealthTracker
+{
+    public class AppleHealthUserTrackInputObject
+    {
+        public AppleHealthUserTrackInput AppleHealthUserTrackInput { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.FitnessTrackers
+{
+    public class GoogleFitTokenExchangeInputObject
+    {
+        public GoogleFitTokenExchangeInputModel GoogleFitTokenExchangeInput { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.FitnessTrackers
+{
+    public class StoreTokenInputObject
+    {
+        public StoreTokenInput StoreTokenInput { get; set; }
+    }
+}

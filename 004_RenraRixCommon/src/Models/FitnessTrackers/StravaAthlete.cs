@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.FitnessTrackers
+{
+    public class StravaAthlete
+    {
+        public long id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.FitnessTrackers
+{
+    public class StravaTokenResult
+    {
+        public StravaTokenResponse GetStravaTokenDetail { get; set; }
+    }
+}

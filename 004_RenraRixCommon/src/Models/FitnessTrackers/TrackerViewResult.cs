@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.FitnessTrackers
+{
+    public class TrackerViewResult
+    {
+        public TrackerViewPageModel TrackerView { get; set; }
+    }
+}
