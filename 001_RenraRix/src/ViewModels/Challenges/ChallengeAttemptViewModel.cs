@@ -92,11 +92,11 @@ namespace RenraRix.ViewModels.Challenges {
         public string StatusString {
             get {
                 switch (Status) {
-                    case ChallengeEntryState.Unchecked:
+                    case ChallengeEntryState.AwaitingApproval:
                         return "Awaiting approval";
-                    case ChallengeEntryState.Valid:
+                    case ChallengeEntryState.EntryAccepted:
                         return "Approved";
-                    case ChallengeEntryState.Invalid:
+                    case ChallengeEntryState.EntryRejected:
                         return "Rejected";
                     default:
                         return "Awaiting approval";
@@ -104,9 +104,9 @@ namespace RenraRix.ViewModels.Challenges {
             }
         }
 
-        public bool IsPendingApproval => Status == ChallengeEntryState.Unchecked;
-        public bool IsRejected => Status == ChallengeEntryState.Invalid;
-        public bool IsApproved => Status == ChallengeEntryState.Valid;
+        public bool IsPendingApproval => Status == ChallengeEntryState.AwaitingApproval;
+        public bool IsRejected => Status == ChallengeEntryState.EntryRejected;
+        public bool IsApproved => Status == ChallengeEntryState.EntryAccepted;
 
         public ChallengeAttemptViewModel(string communityId, string unitLabel, ChallengeAttemptModel challengeAttempt) {
             _apiClient = ServiceLocator.Current.GetInstance<IApiClient>();
@@ -167,7 +167,7 @@ namespace RenraRix.ViewModels.Challenges {
                     IsFromRejected = IsRejected,
                     Approve = false
                 });
-                Status = ChallengeEntryState.Invalid;
+                Status = ChallengeEntryState.EntryRejected;
             }
             catch (Exception e) {
                 Crashes.TrackError(e);
@@ -194,7 +194,7 @@ namespace RenraRix.ViewModels.Challenges {
                     IsFromRejected = IsRejected,
                     Approve = true
                 });
-                Status = ChallengeEntryState.Valid;
+                Status = ChallengeEntryState.EntryAccepted;
             }
             catch (Exception e) {
                 Crashes.TrackError(e);

@@ -12,6 +12,7 @@ namespace RenraRix.ViewModels.Challenges {
         /// </summary>
         public ChallengeEventsModel _ChallengeEventsModel;
         private double _frameBorderThickness;
+        private Color _frameBGColor;
 
         public ChallengeEnterResultEventViewModel(ChallengeEventsModel challengeEventsModel) {
             // The frame colour starts as white. FrameBGColor and FrameBorderThickness are

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using RenraRix.Api;
+using RenraRix.Api.Models.Challenges;
 using RenraRix.Common;
 using RenraRix.Controls;
 using RenraRix.ViewModels.Challenges.ChallengeService;
@@ -184,11 +185,11 @@ namespace RenraRix.ViewModels.Challenges
                     // Order of precedence: an approved entry with no result shows PASSED.
                     // Otherwise best-score challenges show the participant total, and other
                     // challenges show the time, then the raw result.
-                    if (ChallengeEntryState.Approved == attempt.ChallengeEntryState && attempt.Result.IsNull())
+                    if (ChallengeEntryState.EntryAccepted == attempt.ChallengeEntryState && attempt.Result.IsNull())
                     {
                         Result = $"PASSED";
                     }
-                    else if (response.Challenge.ChallengeOverallResult == ChallengeOverallResult.BestScore)
+                    else if (response.Challenge.ChallengeOverallResult == ChallengeOverallResult.Best)
                     {
                         Result = $"{totalComputedResult} {response.UnitLabel}";
                     }
@@ -201,7 +202,7 @@ namespace RenraRix.ViewModels.Challenges
                         Result = $"{result} {response.UnitLabel}";
                     }
 
-                    if (ChallengeEntryState.Pending == attempt.ChallengeEntryState)
+                    if (ChallengeEntryState.AwaitingApproval == attempt.ChallengeEntryState)
                     {
                         // The leading space and dash are there so the note can follow the result
                         // text directly.
@@ -210,7 +211,7 @@ namespace RenraRix.ViewModels.Challenges
 
                     // Best-score challenges show no date, because the header shows a total rather
                     // than one attempt. The format is day, full month name, four-digit year.
-                    if (response.Challenge.ChallengeOverallResult != ChallengeOverallResult.BestScore && attempt.Date.IsNotNull())
+                    if (response.Challenge.ChallengeOverallResult != ChallengeOverallResult.Best && attempt.Date.IsNotNull())
                     {
                         Date = $"{attempt.Date.Value.ToString("dd MMMM yyyy")}";
                     }
@@ -229,7 +230,7 @@ namespace RenraRix.ViewModels.Challenges
                         {
                             // For non-best-score challenges, the first row hides its result
                             // because the header already shows it.
-                            if (items.IndexOf(item) == 0 && response.Challenge.ChallengeOverallResult != ChallengeOverallResult.BestScore)
+                            if (items.IndexOf(item) == 0 && response.Challenge.ChallengeOverallResult != ChallengeOverallResult.Best)
                             {
                                 item.ShowResult = false;
                             }

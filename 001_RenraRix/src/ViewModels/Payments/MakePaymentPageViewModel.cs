@@ -166,7 +166,7 @@ namespace RenraRix.ViewModels.Payments
                 {
                     RavenId = RenraRix.Helpers.Settings.CurrentCommunityId,
                     CurrentUser = RenraRix.Helpers.Settings.UserName,
-                    PaymentDetails = new PaymentDetails()
+                    PaymentDetails = new Common.Models.Payments.PaymentDetails()
                     {
                         Amount = Amount.IsNotNullAndEmpty() ? Convert.ToDouble(Amount) : 0,
                         Description = Description,

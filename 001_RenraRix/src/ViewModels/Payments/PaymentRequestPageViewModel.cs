@@ -1,6 +1,5 @@
 using RenraRix.Common;
 using RenraRix.Common.Models.Payments;
-using RenraRix.Logging;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.ViewModels.Pickers;
 using Prism.Commands;

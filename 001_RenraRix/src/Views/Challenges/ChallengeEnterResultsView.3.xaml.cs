@@ -1,11 +1,6 @@
 using RenraRix.Api.Models.Challenges;
-using RenraRix.Api.Models.Course;
-using RenraRix.Api.Models.User;
 using RenraRix.Common;
 using RenraRix.Common.Models;
-using RenraRix.Common.Models.Finder;
-using RenraRix.Common.Models.Participant;
-using RenraRix.Tracker.Shared.Model.FitnessTrackerData;
 using RenraRix.ViewModels.Challenges;
 using RenraRix.Views.ActivityFinder;
 using RenraRix.Views.FitnessTrackers;

@@ -10,6 +10,12 @@ namespace RenraRix.Views.Challenges
         private sealed partial class EventTemplateLoader
         {
             /// <summary>
+            /// The template's ancestors, nearest first (the view that uses it); resources and named
+            /// elements are looked up through them.
+            /// </summary>
+            internal object[] parentValues;
+
+            /// <summary>
             /// Builds the event card as code instead of XAML. The root holds two stacks, and
             /// IsPastEventStk decides which one shows. Both stacks bind to the item's
             /// BindingContext, so each item gets a fresh tree from this call.
@@ -294,8 +300,8 @@ namespace RenraRix.Views.Challenges
             }
 
             /// <summary>
-            /// Walks parentValues in order and returns the first match from a provider whose
-            /// Resources are already created, then falls back to Application.Current.Resources. The
+            /// Walks parentValues in order and returns the first match from a view's Resources,
+            /// then falls back to Application.Current.Resources. The
             /// fallback indexer throws KeyNotFoundException when the key is missing everywhere, so
             /// every key used here must exist in some dictionary.
             /// </summary>
@@ -303,10 +309,7 @@ namespace RenraRix.Views.Challenges
             {
                 foreach (var parent in parentValues)
                 {
-                    // IsResourcesCreated is checked before Resources is read so the lookup does
-                    // not create an empty dictionary on a parent that never had one.
-                    if (parent is IResourcesProvider provider
-                        && provider.IsResourcesCreated
+                    if (parent is VisualElement provider
                         && provider.Resources.TryGetValue(key, out var value))
                     {
                         return value;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenraRix.Views.Challenges
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChallengeEnterResultsView : ContentView
     {
     }

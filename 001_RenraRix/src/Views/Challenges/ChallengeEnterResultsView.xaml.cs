@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using FFImageLoading.Transformations;
 using RenraRix.Api.Models.Challenges;
-using RenraRix.Models.Challenges;
 using RenraRix.ViewModels.Challenges;
 using Plugin.DeviceInfo;
 using Plugin.Media;
@@ -18,6 +17,7 @@ namespace RenraRix.Views.Challenges
     public partial class ChallengeEnterResultsView : ContentView
     {
         bool _hasPendingEntryDismissal;
+        CustomTimeEntry TimeEntryFeild;
         
          public ChallengeEnterResultsView(bool IsFromTimeControl)
         {
@@ -29,6 +29,7 @@ namespace RenraRix.Views.Challenges
         public ChallengeEnterResultsView()
         {
             InitializeComponent();
+            collectionView.ItemTemplate = new DataTemplate(new EventTemplateLoader { parentValues = new object[] { this } }.LoadDataTemplate);
 
             MessagingCenter.Instance.Subscribe<ChallengeEnterResultsViewViewModel>(this, "ChallengeResultCreated", OnChallengeResultCreated);
             // The visual state is applied once at construction, so the panel starts in the state
@@ -46,7 +47,7 @@ namespace RenraRix.Views.Challenges
 
             });
 
-            CustomTimeEntry TimeEntryFeild = new CustomTimeEntry(false);
+            TimeEntryFeild = new CustomTimeEntry(false);
             SynorexTimeSpanPicker.Children.Add(TimeEntryFeild);
 
             MessagingCenter.Instance.Subscribe<ChallengeEnterResultsView>(this, "GetTimePickerValue", (sender) =>

@@ -4,10 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System;
 using System.Linq;
-using RenraRix.Util;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.Api.Models.Challenges;
-using RenraRix.Application.Util;
 
 namespace RenraRix.Views.Challenges
 {

@@ -1,6 +1,4 @@
 using RenraRix.Common;
-using RenraRix.Monetization;
-using RenraRix.Resx;
 using RenraRix.Services;
 using RenraRix.ViewModels.Challenges;
 using RenraRix.ViewModels.CustomMap;
@@ -113,7 +111,7 @@ namespace RenraRix.Views.Challenges
 
             // Created after the subscriptions. The picker handler reads ChallengeDatePicker, so a
             // message arriving before this point throws, and the empty catch swallows it.
-            ChallengeDatePicker = new CustomListPicker(imageColor: Color.Black, isShowAdditionalDetails: false, isThemSupport: true, crossButtonColor: null);
+            ChallengeDatePicker = new CustomListPicker("Date", null, Color.Black);
             ChallengeDatePicker.ItemSelected += ChallengeDatePicker_SelectedIndexChanged;
             pickerStack.Children.Add(ChallengeDatePicker);
 
@@ -224,7 +222,7 @@ namespace RenraRix.Views.Challenges
             }
             catch (Exception ex)
             {
-                RenraRix.Services.ExceptionHelper.CommanException(ex);
+                ExceptionHelper.CommanException(ex);
             }
         }
 

@@ -159,7 +159,7 @@ namespace RenraRix.Views.Challenges
 
             var attemptsView = new CollectionView
             {
-                ItemTemplate = new DataTemplate(LoadAttemptTemplate)
+                ItemTemplate = new DataTemplate(new ahp().LoadDataTemplate)
             };
             attemptsView.SetBinding(ItemsView.ItemsSourceProperty, "Attempts");
 

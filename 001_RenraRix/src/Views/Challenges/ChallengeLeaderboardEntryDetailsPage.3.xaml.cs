@@ -1,5 +1,3 @@
-using RenraRix.Common.Interfaces;
-using RenraRix.Common.Models.Challenge;
 using RenraRix.Controls;
 using Sharpnado.Presentation.Forms;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using RenraRix.Extensions;
 using RenraRix.Helpers;
 using RenraRix.Navigation;
 using RenraRix.ViewModels.Challenges;

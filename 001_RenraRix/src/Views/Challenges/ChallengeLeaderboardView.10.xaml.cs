@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RenraRix.Views.Challenges {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChallengeLeaderboardView : ContentView, IBackButtonAwareView
     {
         private DataTemplate CreateLeaderboardEntryTemplate()

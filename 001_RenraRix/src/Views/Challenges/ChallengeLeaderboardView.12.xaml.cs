@@ -10,6 +10,12 @@ namespace RenraRix.Views.Challenges
         private sealed partial class LeaderboardEntryTemplate
         {
             /// <summary>
+            /// The template's ancestors, nearest first (the view that uses it); resources and named
+            /// elements are looked up through them.
+            /// </summary>
+            internal object[] parentValues;
+
+            /// <summary>
             /// Builds one leaderboard row: a 70-unit content row above a 0.5-unit separator, inside
             /// a zero-spacing StackLayout. Resources are resolved once, when the template is
             /// loaded, so font keys must already be present at that point.

@@ -2,7 +2,6 @@ using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using RenraRix.Api.Models.Challenges;
 using RenraRix.Controls;
-using RenraRix.Models.Dashboard;
 using RenraRix.ViewModels.Challenges;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -10,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace RenraRix.Views.Challenges
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChallengeLeaderboardView : ContentView, IBackButtonAwareView
     {
         /// <summary>

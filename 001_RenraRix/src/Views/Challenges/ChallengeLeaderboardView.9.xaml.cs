@@ -7,7 +7,6 @@ namespace RenraRix.Views.Challenges
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChallengeLeaderboardView : ContentView, IBackButtonAwareView
     {
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DLToolkit.Forms.Controls;
 using RenraRix.Api.Models.Challenges;
-using RenraRix.Common.Model;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Challenges;
@@ -19,6 +18,9 @@ namespace RenraRix.Views.Challenges
         public ChallengeLeaderboardView()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(TargetsList, LoadDataTemplate());
+            BindableLayout.SetItemTemplate(EntriesList, new DataTemplate(new LeaderboardEntryTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(TeamEntriesList, CreateLeaderboardEntryTemplate());
             // Starts hidden until a show message arrives.
             EnterResultsOverlay.IsVisible = false;
             // Unsubscribing first keeps a recreated view from registering the same handler twice

@@ -8,11 +8,9 @@ using RenraRix.Helpers;
 using RenraRix.Navigation;
 using RenraRix.ViewModels.Challenges;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.Common.Models.Account;
 using Prism.Navigation;
 using Xamarin.Forms;
 using RenraRix.Views.Payment;
-using RenraRix.ViewModels.PopupLayoutModel.Challnege;
 using Xamarin.Forms.Xaml;
 
 namespace RenraRix.Views.Challenges
@@ -27,7 +25,7 @@ namespace RenraRix.Views.Challenges
 		UpgradeSubscriptionPoppUpView UpgradeSubscriptionView = new UpgradeSubscriptionPoppUpView();
 		ChallengeListPageViewModel ViewModel => BindingContext as ChallengeListPageViewModel;
 
-		public ChallengeListPage(string communityId, IReadOnlyList<PartialChallengeModel> challenges)
+		public ChallengeListPage(string communityId, IReadOnlyList<PartialChallengeModel> challenges = null)
         {		
             _communityId = communityId;
             _partialChallenges = challenges;

@@ -17,6 +17,12 @@ namespace RenraRix.Views.Challenges
         private sealed partial class ParticipantRowTemplate
         {
             /// <summary>
+            /// The template's ancestors, nearest first (the view that uses it); resources and named
+            /// elements are looked up through them.
+            /// </summary>
+            internal object[] parentValues;
+
+            /// <summary>
             /// Builds one participant row in code: a six-column grid with a 70-unit content row and
             /// a 0.5-unit separator row, wrapped in a stack.
             /// </summary>

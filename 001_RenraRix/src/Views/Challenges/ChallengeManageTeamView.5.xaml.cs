@@ -10,6 +10,12 @@ namespace RenraRix.Views.Challenges
     {
         private sealed partial class ahy
         {
+            /// <summary>
+            /// The template's ancestors, nearest first (the view that uses it); resources and named
+            /// elements are looked up through them.
+            /// </summary>
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var avatar = new CachedImage

@@ -5,7 +5,6 @@ using RenraRix.ViewModels.PopupLayoutModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenraRix.Helpers;
-using RenraRix.Resx;
 using RenraRix.ViewModels;
 
 namespace RenraRix.Views.Challenges
@@ -19,6 +18,8 @@ namespace RenraRix.Views.Challenges
         public ChallengeManageTeamView(ChallengeModel Model, ChallengeLeaderboardEntryViewModel selectedEntry= null, bool isFromManageTeam = false)
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(ParticipantsList, new DataTemplate(new ParticipantRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(ApplicantList, new DataTemplate(new ahy { parentValues = new object[] { this } }.LoadDataTemplate));
             ChallengeModel = Model;
             ChallengeLeaderboardEntryViewModel = selectedEntry;
             IsFromManageTeam = isFromManageTeam;

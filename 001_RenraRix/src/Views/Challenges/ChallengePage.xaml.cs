@@ -3,12 +3,9 @@ using RenraRix.Common;
 using RenraRix.Common.Models.Community;
 using RenraRix.Common.Models.Users;
 using RenraRix.Controls;
-using RenraRix.Extensions;
 using RenraRix.Helpers;
 using RenraRix.Navigation;
-using RenraRix.Resx;
 using RenraRix.ViewModels.Challenges;
-using RenraRix.ViewModels.CommonModel;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.Views.ActivityFinder;
 using RenraRix.Views.Community.SubView;
@@ -150,7 +147,7 @@ namespace RenraRix.Views.Challenges
             _challengeModel = challengeModel;
             // The picker is created only after the LeaderboardRefresh subscription, so a message
             // that arrives before this line finds ChallengeWhichViewPicker still null.
-            ChallengeWhichViewPicker = new CustomListPicker(pickerTitle: "View", pickerTitleBackgroundColor: null, pickerTitleAndDropdownColor: Color.Black, pickerIsBottom: false, pickerTitleCornerRadius: null, pickerBackgroundColor: null, isForceThemeColour: false, pickerIsSearchable: false, pickerIsSorting: false, isBorderVisible: false, isTitleVisible: true);
+            ChallengeWhichViewPicker = new CustomListPicker("View", null, Color.Black);
             ChallengeWhichViewPicker.ItemSelected += ChallengePicker_SelectedIndexChanged;
 
             // Do not force the first tab when the user joined the challenge

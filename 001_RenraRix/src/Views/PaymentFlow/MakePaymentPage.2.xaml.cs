@@ -8,6 +8,24 @@ namespace RenraRix.Views.PaymentFlow
 {
     public partial class MakePaymentPage : ContentPage, ICustomContentPage
     {
+        private SynorexPopupLayout _PopUpLayout;
+        private ScrollView mainScrollview;
+        private Grid mainGrid;
+        private StackLayout SelectRecipientsStk;
+        private Label SelectRecipientsLbl;
+        private Frame frmSelectRecipients;
+        private StackLayout EnterAmtsStk;
+        private Label EnterAmtLbl;
+        private PaymentEntry EnterAmtTxt;
+        private Frame CardDetailFrame;
+        private PaymentEntry cardDetailsTxt;
+        private PaymentEntry expiryDateTxt;
+        private PaymentEntry CCVCodeTxt;
+        private StackLayout DescriptionStk;
+        private Label DescriptionLbl;
+        private Frame frmDescription;
+        private Button ConfirmPaymentButton;
+
         /// <summary>
         /// Reuses the page's existing name scope when there is one, and registers every named
         /// control in it.

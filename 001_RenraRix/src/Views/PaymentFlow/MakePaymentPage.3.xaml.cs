@@ -1,12 +1,7 @@
-using RenraRix.Common.Models.Event;
 using RenraRix.Common.Models.Payments;
 using RenraRix.Services;
-using RenraRix.Services.Event;
-using RenraRix.Services.Shared;
-using RenraRix.Services.TournamentEngine;
 using RenraRix.ViewModels.Payments;
 using RenraRix.ViewModels.Pickers;
-using RenraRix.ViewModels.ScoreCard;
 using System;
 using Xamarin.Forms;
 

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using RenraRix.Common.Models.Payments;
 using RenraRix.Controls;
-using RenraRix.CustomExceptionHandle;
 using RenraRix.Helpers;
-using RenraRix.Interfaces;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.Payments;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.Views.PaymentFlow.AddPaymentPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -18,7 +15,7 @@ namespace RenraRix.Views.PaymentFlow
     public partial class MakePaymentPage : ContentPage, ICustomContentPage
     {
 
-        private CustomListPicker pickerRecipients = new CustomListPicker();
+        private CustomListPicker pickerRecipients = new CustomListPicker("Select Recipient");
         private LoadingView ProgressLoadingView = new LoadingView("Loading");
         private MyTransactions MyTransactions;
         private bool _popupisactive;

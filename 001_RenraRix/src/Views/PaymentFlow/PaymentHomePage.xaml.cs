@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using RenraRix.Common.Models.Payments;
-using RenraRix.Common.Models.Payouts;
 using RenraRix.Controls;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.ViewModels.Payments;
 using RenraRix.Views;
-using RenraRix.Views.MyAccount;
 using Prism.Navigation;
 using NavigationMode = Prism.Navigation.NavigationMode;
 using Sharpnado.Presentation.Forms.CustomViews.Tabs;
@@ -15,8 +13,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using RenraRix.ViewModels;
 using RenraRix.Common;
-using RenraRix.ViewModels.MyAccount;
-using RenraRix.ViewModels.PopupLayoutModel.Leaderboard;
 using RenraRix.Navigation;
 using RenraRix.Helpers;
 

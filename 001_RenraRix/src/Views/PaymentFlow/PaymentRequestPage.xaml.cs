@@ -18,7 +18,7 @@ namespace RenraRix.Views.PaymentFlow
         bool _popupisactive;
 
         UpgradeSubscriptionPoppUpView UpgradeSubscriptionView = new UpgradeSubscriptionPoppUpView();
-        public PaymentRequestPage(MyTransactions _myTransactions, bool _creditPayment)
+        public PaymentRequestPage(MyTransactions _myTransactions, bool _creditPayment = false)
         {
             InitializeComponent();
             this.MyTransactions = _myTransactions;
@@ -59,7 +59,7 @@ namespace RenraRix.Views.PaymentFlow
 
                 if (MyTransactions.TeamMember.IsNotNullAndEmpty())
                 {
-                    pickerRecipients = new CustomMultiItemListPicker("", true, true, "member(s)", addNewIsVisible: false, showTextItemOnly: false, showCustomIsVisible: false, hideSelectItemListTapImage: true);
+                    pickerRecipients = new CustomMultiItemListPicker("", true, true, "member(s)");
                     List<MultiSelectList> _dropDownItems = new List<MultiSelectList>();
                     _dropDownItems = MyTransactions.TeamMember.Select(x => new MultiSelectList { Title = x.Name, Value = x.MemberId }).ToList();
                     if (pickerRecipients.SelectItems.IsNotNull())
@@ -80,8 +80,7 @@ namespace RenraRix.Views.PaymentFlow
                 }
                 else
                 {
-                    pickerRecipients = new CustomMultiItemListPicker("", true, true, "member(s)", addNewIsVisible: false,
-                     showTextItemOnly: true, showCustomIsVisible: false, hideSelectItemListTapImage: true);
+                    pickerRecipients = new CustomMultiItemListPicker("", true, true, "member(s)");
                 }
 
                 pickerRecipients.ItemSearched += PickerRecipients_ItemSearched;

@@ -34,7 +34,9 @@ namespace RenraRix.Api.Models.Challenges
     public enum ChallengeEvent
     {
         Overall = 0,
-        Past = 1
+        Past = 1,
+        Weekly = 2,
+        Event = 3
     }
 
     public enum ChallengeOverallResult
@@ -47,7 +49,8 @@ namespace RenraRix.Api.Models.Challenges
     {
         User = 0,
         Team = 1,
-        TeamTracker = 2
+        TeamTracker = 2,
+        Onetime = 3
     }
 
     public enum ChallengePermissions

@@ -1,6 +1,5 @@
 using System;
 using RenraRix.Api.Models.Challenges;
-using RenraRix.Extensions;
 using PancakeView = Xamarin.Forms.PancakeView.PancakeView;
 using Border = Xamarin.Forms.PancakeView.Border;
 using Xamarin.Forms;

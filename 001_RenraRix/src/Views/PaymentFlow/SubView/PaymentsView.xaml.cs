@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms.PancakeView;
 using FFImageLoading.Forms;
 using RenraRix.Helpers;
-using RenraRix.Interfaces;
 using RenraRix.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
