@@ -31,7 +31,7 @@ namespace RenraRix
 
         CustomDatePickerWithPlaceholder datepicker;
 
-        NullableDatePicker nullableDatePicker;
+        CustomDatePickerWithPlaceholder nullableDatePicker;
 
         Button FemaleButton, MaleButton;
 

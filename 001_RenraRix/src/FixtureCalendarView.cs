@@ -1429,7 +1429,7 @@ namespace RenraRix
         /// </summary>
         private static void OnDateChanged(BindableObject bindable, DateTime oldvalue, DateTime newvalue)
         {
-            var control = (MyCalendarView)bindable;
+            var control = (FixtureCalendarView)bindable;
             control.UserSelectedDate = newvalue;
         }
         #endregion

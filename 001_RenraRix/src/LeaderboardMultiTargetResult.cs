@@ -1,5 +1,5 @@
 using RenraRix.Common;
-using RenraRix.Common.DisplayLeaderboard;
+using static RenraRix.Common.DisplayLeaderboard;
 using RenraRix.Common.ListLeaderboardItem;
 using RenraRix.Common.Models.Users;
 using RenraRix.Common.NetworkServices;

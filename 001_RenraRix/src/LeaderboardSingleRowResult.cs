@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RenraRix.Common;
-using RenraRix.Common.DisplayLeaderboard;
+using static RenraRix.Common.DisplayLeaderboard;
 using RenraRix.Common.ListLeaderboardItem;
 using RenraRix.Common.Models.Users;
 using RenraRix.Controls;

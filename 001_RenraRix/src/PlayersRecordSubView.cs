@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using static RenraRix.Common.Enum;
 
 namespace RenraRix
 {

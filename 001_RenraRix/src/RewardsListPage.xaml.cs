@@ -203,7 +203,7 @@ namespace RenraRix
             };
             lvAllRewards = new CustomListView
             {
-                ItemTemplate = new DataTemplate(typeof(Views.ListViewTemplate.RewardViewCell)),
+                ItemTemplate = new DataTemplate(typeof(RewardViewCell)),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 SeparatorVisibility = SeparatorVisibility.None,
@@ -216,7 +216,7 @@ namespace RenraRix
             };
             lvRedeemedRewards = new CustomListView
             {
-                ItemTemplate = new DataTemplate(typeof(Views.ListViewTemplate.RewardViewCell)),
+                ItemTemplate = new DataTemplate(typeof(RewardViewCell)),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 SeparatorVisibility = SeparatorVisibility.None,
@@ -230,7 +230,7 @@ namespace RenraRix
 
             lvStatement = new CustomListView
             {
-                ItemTemplate = new DataTemplate(typeof(Views.ListViewTemplate.StatementViewCell)),
+                ItemTemplate = new DataTemplate(typeof(StatementViewCell)),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 SeparatorVisibility = SeparatorVisibility.None,

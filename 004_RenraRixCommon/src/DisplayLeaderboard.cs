@@ -321,7 +321,11 @@ namespace RenraRix.Common
             Locked,
             LockSuccess,
             LockFail,
-            NotAttempted
+            NotAttempted,
+            Played,
+            Played_Winner,
+            Next,
+            Winner
         }
         #endregion
     }

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// One side of a Match as the result screens fill it; Home and Away in League.cs hold the
+    /// same fields as raw strings.
+    /// </summary>
+    public class MatchSide
+    {
+        public string ParticipantId { get; set; }
+        public string PreviousMatchId { get; set; }
+        public string Seed { get; set; }
+        public List<string> Members { get; set; }
+        public List<decimal?> Scores { get; set; }
+        public List<ScoreComponentValue> ScoreComponents { get; set; }
+        public decimal? ManualScore { get; set; }
+        public decimal? MRU { get; set; }
+        public decimal? MRUValue { get; set; }
+        public string MRUValuePlural { get; set; }
+        public decimal? SubMatch { get; set; }
+        public List<string> PlayerRecords { get; set; }
+    }
+}
