@@ -10,7 +10,6 @@ using FFImageLoading.Transformations;
 using RenraRix.Common;
 using RenraRix.Api;
 using RenraRix.Common.Models;
-using RenraRix.Resources;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Challenges;
 using RenraRix.ViewModels.Pickers;
@@ -42,7 +41,7 @@ namespace RenraRix
         HeaderView myHeader;
         FooterView myFooter;
 
-        CancelSignupSubView cancelSignupSubView;
+        CancelSignupSubView cancelSignupSubView = new CancelSignupSubView();
         MembershipService membershipService;
         StackLayout slMemberList, tierPriceSL, SignupWithPartnerStack;
         MyHyperLinkLabel lblAboutFullDetail;

@@ -2,5 +2,7 @@ namespace RenraRix.Common
 {
     public class KeyValueClass
     {
+        public string Key { get; set; }
+        public string Value { get; set; }
     }
 }
