@@ -322,9 +322,9 @@ namespace RenraRix.Common
             LockSuccess,
             LockFail,
             NotAttempted,
+            Next,
             Played,
             Played_Winner,
-            Next,
             Winner
         }
         #endregion

@@ -1,7 +1,8 @@
 namespace RenraRix.Common
 {
     /// <summary>
-    /// One labelled score component entered for a side, such as runs or wickets.
+    /// One labelled score component of a side (e.g. a set or a scoring category); Value is null
+    /// while nothing is entered.
     /// </summary>
     public class ScoreComponentValue
     {

@@ -1,7 +1,8 @@
 namespace RenraRix.Common
 {
     /// <summary>
-    /// State of one side's team sheet approval; Pending is the unset value.
+    /// A team sheet's approval by the opposition; the values follow the "0", "1", "2" the screens
+    /// map them from.
     /// </summary>
     public enum TeamSheetApprovalStatus
     {

@@ -1,22 +1,21 @@
 namespace RenraRix.Common
 {
     /// <summary>
-    /// Checks the login form before it is sent; like the other form checks it returns the message
-    /// for the first failing check, or "Success".
+    /// Checks on what a user types before the app signs in.
     /// </summary>
     public class UserModel
     {
+        /// <summary>
+        /// "Success" when a user name and a password are given, otherwise the message to show. The
+        /// country is not required: the finder's login passes none.
+        /// </summary>
         public string IsValidUserLoginDetails(string userName, string password, string country)
         {
-            if (string.IsNullOrEmpty(userName) && string.IsNullOrEmpty(password))
-            {
-                return "Please insert email address and password";
-            }
-            else if (string.IsNullOrEmpty(userName))
+            if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(userName.Trim()))
             {
                 return "Please insert email address";
             }
-            else if (string.IsNullOrEmpty(password))
+            if (string.IsNullOrEmpty(password))
             {
                 return "Please insert password";
             }

@@ -4,6 +4,7 @@ using RenraRix.Api;
 using RenraRix.Common;
 using RenraRix.Common.Models;
 using RenraRix.Common.Models.Community;
+using RenraRix.Common.Models.Finder;
 using RenraRix.Controls;
 using RenraRix.Helpers;
 using RenraRix.ViewModels.Community;
@@ -30,12 +31,12 @@ namespace RenraRix.Views.ActivityFinder
         private HeaderView headerView = new HeaderView(MyHeaderType.AfterLoginWithBack);
         private readonly FooterView footerView = new FooterView();
 
-        Finder.FinderWebViewEntryPoint FinderEntryPoint;
+        FinderWebViewEntryPoint FinderEntryPoint;
         WebView browser;
         ProgressBar progress;
         StackLayout BrowserContainer;
         private string _activityId { get; set; }
-        public SynorexFinderAutoLoginWebViewPage(string url, string activityId = "", bool isFromMyPlay = false, bool isFromFinder = false, Finder.FinderWebViewEntryPoint entryPoint= Finder.FinderWebViewEntryPoint.Activity, bool isFromCommunityPage=false, bool isFromApp=false)
+        public SynorexFinderAutoLoginWebViewPage(string url, string activityId = "", bool isFromMyPlay = false, bool isFromFinder = false, FinderWebViewEntryPoint entryPoint= FinderWebViewEntryPoint.Activity, bool isFromCommunityPage=false, bool isFromApp=false)
         {
             finderUri = url;
             _activityId = activityId;
@@ -187,7 +188,7 @@ namespace RenraRix.Views.ActivityFinder
                         IsBusy = true;
                         if (e.Url.ToLower().Contains("home-index") || e.Url.ToLower().Contains("community-details") || e.Url.ToLower().Contains("community-network"))
                         {
-                            if(FinderEntryPoint == Finder.FinderWebViewEntryPoint.CommunityDetailPage)
+                            if(FinderEntryPoint == FinderWebViewEntryPoint.CommunityDetailPage)
                             {
                                 int _length = Application.Current.MainPage.Navigation.NavigationStack.Count;
                                 Page _page = Application.Current.MainPage.Navigation.NavigationStack[_length - 2];

@@ -3,16 +3,16 @@ using Xamarin.Forms;
 namespace RenraRix.ViewModels.Control.video.FormsVideoLibrary
 {
     /// <summary>
-    /// Video view of the video page; the platform renderer plays its Source.
+    /// Video view that the platform plays; Source names the video to play.
     /// </summary>
     public class VideoPlayer : View
     {
         public static readonly BindableProperty SourceProperty =
-            BindableProperty.Create(nameof(Source), typeof(VideoSource), typeof(VideoPlayer));
+            BindableProperty.Create(nameof(Source), typeof(UriVideoSource), typeof(VideoPlayer), null);
 
-        public VideoSource Source
+        public UriVideoSource Source
         {
-            get { return (VideoSource)GetValue(SourceProperty); }
+            get { return (UriVideoSource)GetValue(SourceProperty); }
             set { SetValue(SourceProperty, value); }
         }
     }
