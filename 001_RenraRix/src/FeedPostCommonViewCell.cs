@@ -1,12 +1,10 @@
-using FFImageLoading.Forms;
 using Xamarin.Forms;
 
 namespace RenraRix
 {
     /// <summary>
-    /// Feed row for every post type but advertisements: title, date, text and picture of the
-    /// post, bound by name (Title, CreatedDate, Description, ImageUrl), with the feed separator
-    /// below.
+    /// Feed row for every post type but advertisements: title, date and text of the post, bound
+    /// by name (Title, CreatedDate, Content), with the feed separator below.
     /// </summary>
     public class FeedPostCommonViewCell : ViewCell
     {
@@ -19,15 +17,7 @@ namespace RenraRix
             dateLabel.SetBinding(Label.TextProperty, "CreatedDate", stringFormat: "{0:dd MMM yyyy}");
 
             var textLabel = new MyLabel { Style = CustomStyles.MyLabelStyle };
-            textLabel.SetBinding(Label.TextProperty, "Description");
-
-            var image = new CachedImage
-            {
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                Aspect = Aspect.AspectFit,
-                DownsampleToViewSize = true
-            };
-            image.SetBinding(CachedImage.SourceProperty, "ImageUrl");
+            textLabel.SetBinding(Label.TextProperty, "Content");
 
             View = new StackLayout
             {
@@ -39,7 +29,7 @@ namespace RenraRix
                     {
                         Padding = new Thickness(15, 10),
                         Spacing = 5,
-                        Children = { titleLabel, dateLabel, textLabel, image }
+                        Children = { titleLabel, dateLabel, textLabel }
                     },
                     new BoxView { HeightRequest = FeedPostConfig.FeedPostSeparatorHeight, BackgroundColor = FeedPostConfig.FeedPostSeparatorColor }
                 }

@@ -1,35 +1,34 @@
-using FFImageLoading.Forms;
 using Xamarin.Forms;
 
 namespace RenraRix.Views.Activities.FeedPost.ViewCells
 {
     /// <summary>
-    /// Feed row for an advertisement post: its picture (ImageUrl) with the title under it, bound
-    /// by name, and the feed separator below.
+    /// Feed row for an advertisement post: its title and text on the light background that sets
+    /// it apart from the members' posts, bound by name (Title, Content), and the feed separator
+    /// below.
     /// </summary>
     public class FeedPostAdViewCell : ViewCell
     {
         public FeedPostAdViewCell()
         {
-            var image = new CachedImage
-            {
-                HorizontalOptions = LayoutOptions.FillAndExpand,
-                Aspect = Aspect.AspectFill,
-                DownsampleToViewSize = true
-            };
-            image.SetBinding(CachedImage.SourceProperty, "ImageUrl");
-
-            var titleLabel = new MyLabel { Style = CustomStyles.MyCommentsLabelStyle, Margin = new Thickness(15, 5) };
+            var titleLabel = new MyLabel { Style = CustomStyles.MyLabelStyle, FontAttributes = FontAttributes.Bold };
             titleLabel.SetBinding(Label.TextProperty, "Title");
+
+            var textLabel = new MyLabel { Style = CustomStyles.MyLabelStyle };
+            textLabel.SetBinding(Label.TextProperty, "Content");
 
             View = new StackLayout
             {
                 Spacing = 0,
-                BackgroundColor = Color.White,
                 Children =
                 {
-                    image,
-                    titleLabel,
+                    new StackLayout
+                    {
+                        Padding = new Thickness(15, 10),
+                        Spacing = 5,
+                        BackgroundColor = CustomColors.CustomLightSkinColor,
+                        Children = { titleLabel, textLabel }
+                    },
                     new BoxView { HeightRequest = FeedPostConfig.FeedPostSeparatorHeight, BackgroundColor = FeedPostConfig.FeedPostSeparatorColor }
                 }
             };
