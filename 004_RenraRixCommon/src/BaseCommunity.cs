@@ -32,6 +32,7 @@ namespace RenraRix.Common
         public List<string> Errors { get; set; }
 
         public string MemberId { get; set; }
+        public string UserId { get; set; }
         public string NameFilter { get; set; }
 
         // Leaderboard Input
@@ -277,7 +278,7 @@ namespace RenraRix.Common
         public bool IsNetworkAdmin { get; set; }
         public string MemberId { get; set; }
         public string PrimaryContactId { get; set; }
-        public string WhoCanRecivePayments { get; set; }
+        public MerchantSetupPermissions WhoCanRecivePayments { get; set; }
         public ActivityType ActivityType { get; set; }
         public bool IsFavouriteCommunity { get; set; }
         public bool IsFavourite { get; set; }

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class ClosePromotionItemInputObj
+    {
+        public ClosePromotionItemInput ClosePromotionItemInput { get; set; }
+    }
+}

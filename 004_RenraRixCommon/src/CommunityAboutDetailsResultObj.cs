@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CommunityAboutDetailsResultObj
+    {
+        public CommunityAboutDetails Result { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// The communities of one category of a network community.
+    /// </summary>
+    public class CommunityListInputForApp : BaseCommunityInput
+    {
+        public string CategoryId { get; set; }
+    }
+}

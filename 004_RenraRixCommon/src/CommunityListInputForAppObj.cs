@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CommunityListInputForAppObj
+    {
+        public CommunityListInputForApp CommunityListInputForApp { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CommunityWithFeatureDetailsResultObj
+    {
+        public CommunityWithFeatureDetails Result { get; set; }
+    }
+}

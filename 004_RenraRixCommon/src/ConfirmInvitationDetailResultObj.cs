@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class ConfirmInvitationDetailResultObj
+    {
+        public ConfirmInvitationDetail Result { get; set; }
+    }
+}

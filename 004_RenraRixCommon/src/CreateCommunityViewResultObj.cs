@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CreateCommunityViewResultObj
+    {
+        public CreateCommunityView Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class EditCommunityViewResultObj
+    {
+        public EditCommunityView Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GetTeamCategoriesAndCommunityMembersResultObj
+    {
+        public GetTeamCategoriesAndCommunityMembers Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GetTeamCategoriesAndMembersInputObj
+    {
+        public GetTeamCategoriesAndMembersInput GetTeamCategoriesAndMembersInput { get; set; }
+    }
+}

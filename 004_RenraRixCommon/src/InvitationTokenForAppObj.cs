@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class InvitationTokenForAppObj
+    {
+        public InvitationTokenForApp InvitationTokenForApp { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MemberOrFollowerOfCommunityResultObj
+    {
+        public MemberOrFollowerOfCommunity Result { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace RenraRix.Common
+{
+    public enum MerchantSetupPermissions
+    {
+        Disabled,
+        All
+    }
+}

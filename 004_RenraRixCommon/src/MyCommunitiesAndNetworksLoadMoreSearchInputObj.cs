@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MyCommunitiesAndNetworksLoadMoreSearchInputObj
+    {
+        public MyCommunitiesAndNetworksLoadMoreSearchInput MyCommunitiesAndNetworksLoadMoreSearchInput { get; set; }
+    }
+}

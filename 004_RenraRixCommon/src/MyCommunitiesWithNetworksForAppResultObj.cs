@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MyCommunitiesWithNetworksForAppResultObj
+    {
+        public MyCommunitiesWithNetworksForApp Result { get; set; }
+    }
+}

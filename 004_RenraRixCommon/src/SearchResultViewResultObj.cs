@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class SearchResultViewResultObj
+    {
+        public SearchResultView Result { get; set; }
+    }
+}

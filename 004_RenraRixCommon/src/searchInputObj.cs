@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class searchInputObj
+    {
+        public searchInput searchInput { get; set; }
+    }
+}
