@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class AddMemberInputObj
+    {
+        public AddMemberInput AddMemberInput { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class AddMemberInputResultObj
+    {
+        public AddMemberInput Result { get; set; }
+    }
+}

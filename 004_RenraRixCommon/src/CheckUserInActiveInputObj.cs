@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CheckUserInActiveInputObj
+    {
+        public CheckUserInActiveInput CheckUserInActiveInput { get; set; }
+    }
+}

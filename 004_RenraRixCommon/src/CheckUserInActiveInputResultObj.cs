@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CheckUserInActiveInputResultObj
+    {
+        public CheckUserInActiveInput Result { get; set; }
+    }
+}

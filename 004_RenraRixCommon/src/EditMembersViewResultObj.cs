@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class EditMembersViewResultObj
+    {
+        public EditMembersView Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class InActiveMemberDetailsObj
+    {
+        public InActiveMemberDetails InActiveMemberDetails { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class InActiveMemberDetailsResultObj
+    {
+        public InActiveMemberDetails Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MemberLicenseCardViewInputObj
+    {
+        public MemberLicenseCardViewInput MemberLicenseCardViewInput { get; set; }
+    }
+}

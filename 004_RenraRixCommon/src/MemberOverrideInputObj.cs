@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MemberOverrideInputObj
+    {
+        public MemberOverrideInput MemberOverrideInput { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MemberProfileViewResultObj
+    {
+        public MemberProfileView Result { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace RenraRix.Common
+{
+    public enum MemberType
+    {
+        Parent,
+        ChildWithParent,
+        ChildWithParentWithEmail
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MembershipRequestInputObj
+    {
+        public MembershipRequestInput MembershipRequestInput { get; set; }
+    }
+}

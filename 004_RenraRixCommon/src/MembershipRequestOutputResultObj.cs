@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MembershipRequestOutputResultObj
+    {
+        public MembershipRequestOutput Result { get; set; }
+    }
+}

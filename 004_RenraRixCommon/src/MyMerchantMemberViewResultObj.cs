@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MyMerchantMemberViewResultObj
+    {
+        public MyMerchantMemberView Result { get; set; }
+    }
+}
