@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class AddMembersInGroupInputObj
+    {
+        public AddMembersInGroupInput AddMembersInGroupInput { get; set; }
+    }
+}
