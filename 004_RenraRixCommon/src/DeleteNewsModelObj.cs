@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class DeleteNewsModelObj
+    {
+        public DeleteNewsModel DeleteNewsModel { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class DisplayNewsViewResultObj
+    {
+        public DisplayNewsView Result { get; set; }
+    }
+}

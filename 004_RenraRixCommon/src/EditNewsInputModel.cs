@@ -1,0 +1,6 @@
+namespace RenraRix.Common
+{
+    public class EditNewsInputModel : BaseCommunityInput
+    {
+    }
+}

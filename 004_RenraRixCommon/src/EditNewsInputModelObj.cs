@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class EditNewsInputModelObj
+    {
+        public EditNewsInputModel EditNewsInputModel { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class EditNewsViewResultObj
+    {
+        public EditNewsView Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GetPagedNewsInputObj
+    {
+        public GetPagedNewsInput GetPagedNewsInput { get; set; }
+    }
+}

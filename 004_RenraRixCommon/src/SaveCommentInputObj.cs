@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class SaveCommentInputObj
+    {
+        public SaveCommentInput SaveCommentInput { get; set; }
+    }
+}
