@@ -1,6 +1,31 @@
+using System.Collections.Generic;
 
 namespace RenraRix.Common
 {
+    /// <summary>
+    /// A message to members of a community: nameList holds the recipients' member ids.
+    /// </summary>
+    public class SendMessageInput
+    {
+        public string UserName { get; set; }
+
+        public string CommunityRavenId { get; set; }
+
+        public string communityName { get; set; }
+
+        public string activity { get; set; }
+
+        public string subject { get; set; }
+
+        public string body { get; set; }
+
+        public List<string> nameList { get; set; }
+
+        public string sport { get; set; }
+
+        public string teamname { get; set; }
+    }
+
     /// <summary>
     /// Member entry used when building a payment request, including team context.
     /// </summary>

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MessageChatPostObj
+    {
+        public MessageChatPost MessageChatPost { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MessageInputObj
+    {
+        public SendMessageInput MessageInput { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class MessageViewResultObj
+    {
+        public MessageView Result { get; set; }
+    }
+}
