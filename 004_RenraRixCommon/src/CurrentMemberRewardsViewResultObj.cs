@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class CurrentMemberRewardsViewResultObj
+    {
+        public CurrentMemberRewardsView Result { get; set; }
+    }
+}

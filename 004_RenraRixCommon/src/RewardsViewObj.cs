@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class RewardsViewObj
+    {
+        public RewardsView RewardsView { get; set; }
+    }
+}

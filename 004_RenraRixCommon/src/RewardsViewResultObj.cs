@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class RewardsViewResultObj
+    {
+        public RewardsView Result { get; set; }
+    }
+}
