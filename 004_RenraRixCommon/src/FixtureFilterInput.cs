@@ -48,6 +48,11 @@ namespace RenraRix.Common
         public bool IsSingleDate { get; set; }
         
         public string SeasonId { get; set; }
+
+        /// <summary>
+        /// All, competition or friendly fixtures (the FixtureType value); null for all.
+        /// </summary>
+        public int? FixtureType { get; set; }
         
         //This is Input  
         public List<string> CategoryIdList { get; set; }

@@ -29,5 +29,10 @@ namespace RenraRix.Common
         public Uniform AwayUniform { get; set; }
         
         public bool CanEditKit { get; set; }
+
+        /// <summary>
+        /// The member has dismissed the warning shown before approving a team sheet.
+        /// </summary>
+        public bool IsTeamSheetApprovedDismissed { get; set; }
     }
 }

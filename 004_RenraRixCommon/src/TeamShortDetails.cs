@@ -11,6 +11,8 @@ namespace RenraRix.Common
         public string CommunityName { get; set; }
         public bool IsTeamVerified { get; set; }
         public bool IsFavourite { get; set; }
+
+        public ActivityType ActivityType { get; set; }
     }
 
 }

@@ -28,7 +28,7 @@ namespace RenraRix.Server
             }
             return value.GetValueKind() == JsonValueKind.String
                 ? double.Parse(value.GetValue<string>(), CultureInfo.InvariantCulture)
-                : value.GetValue<double>();
+                : double.Parse(value.ToJsonString(), CultureInfo.InvariantCulture);
         }
 
         public static int Int(this JsonNode node, string key)
