@@ -31,5 +31,14 @@ namespace RenraRix.Common
         public string DivisionId { get; set; }
         public string SeasonId { get; set; }
         public string LadderId { get; set; }
+
+        public Home Home { get; set; }
+
+        public Away Away { get; set; }
+
+        /// <summary>
+        /// Whether each side has paid the fixture fee, when the fixture has a pay-gate.
+        /// </summary>
+        public FixturePayment FixturePayment { get; set; }
     }
 }

@@ -197,6 +197,29 @@ namespace RenraRix.Common
 
         public string MRUHelpText   { get; set; }
 
+        public List<SelectListItem> WalkoverReasons { get; set; }
+
+        public bool CurrentUserCanEditStats { get; set; }
+
+        /// <summary>
+        /// Set by the result screens: save only the players' statistics, or only edit them.
+        /// </summary>
+        public bool OnlySaveStats { get; set; }
+
+        public bool OnlyEditStats { get; set; }
+
+        /// <summary>
+        /// The players' names with their user ids, sent back unchanged with a save.
+        /// </summary>
+        public List<NameIdPair> NameUserIdPair { get; set; }
+
+        /// <summary>
+        /// The key of the match card image in blob storage.
+        /// </summary>
+        public string Uniqueid { get; set; }
+
+        public bool HasMatchCardDeleted { get; set; }
+
         /// <summary>
         /// Every list starts empty, so code can add items or loop over them without null checks.
         /// Object members such as Match, League, Tournament, ScoreCard and the captains are not
