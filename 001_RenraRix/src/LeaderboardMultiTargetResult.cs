@@ -1,6 +1,6 @@
 using RenraRix.Common;
-using RenraRix.Common.DisplayLeaderboard;
-using RenraRix.Common.ListLeaderboardItem;
+using static RenraRix.Common.DisplayLeaderboard;
+using static RenraRix.Common.ListLeaderboardItem;
 using RenraRix.Common.Models.Users;
 using RenraRix.Common.NetworkServices;
 using RenraRix.Constants;

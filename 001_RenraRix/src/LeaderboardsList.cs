@@ -175,7 +175,7 @@ namespace RenraRix
             // Keeps only the part after the first "/", e.g. "communities/42" gives "42"; with no
             // "/", IndexOf returns -1 and the whole id is kept.
             var id = Settings.CurrentCommunityId.Substring(Settings.CurrentCommunityId.IndexOf("/") + 1);
-            ListLeaderboardItem.BaseCommunityInputData inputbasecommunityInput = new ListLeaderboardItem.BaseCommunityInputData();
+            DisplayLeaderboard.BaseCommunityInputData inputbasecommunityInput = new DisplayLeaderboard.BaseCommunityInputData();
             inputbasecommunityInput.Id = id;
             inputbasecommunityInput.Username = Settings.UserName;
             inputbasecommunityInput.Slug = Settings.CurrentCommunitySlug;

@@ -27,6 +27,8 @@ namespace RenraRix.Common
         public int PageSize { get; set; }
         public string Username { get; set; }
 
+        public string UserId { get; set; }
+
         public string Message { get; set; }
 
         public List<string> Errors { get; set; }

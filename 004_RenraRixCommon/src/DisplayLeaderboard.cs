@@ -321,7 +321,11 @@ namespace RenraRix.Common
             Locked,
             LockSuccess,
             LockFail,
-            NotAttempted
+            NotAttempted,
+            Next,
+            Played,
+            Played_Winner,
+            Winner
         }
         #endregion
     }

@@ -11,6 +11,11 @@ namespace RenraRix.Common
         public List<SelectListItem> PointSets { get; set; }
 
         /// <summary>
+        /// The tables again with the member's favourite flag, matched to PointTables by Id.
+        /// </summary>
+        public List<PointsTableListItem> TableResults { get; set; }
+
+        /// <summary>
         /// Every list starts empty so that the screen can bind to it straight away.
         /// </summary>
         public PointsTableListView()

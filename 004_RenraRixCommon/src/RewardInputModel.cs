@@ -160,6 +160,8 @@ namespace RenraRix.Common
         public string Text { get; set; }
 
         public string Value { get; set; }
+
+        public bool IsFavourite { get; set; }
     }
 
     /// <summary>

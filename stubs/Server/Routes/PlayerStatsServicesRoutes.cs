@@ -1,0 +1,44 @@
+// Backend stand-in: the route of 004's PlayerStatsServices.
+using System.Linq;
+using System.Text.Json.Nodes;
+using static RenraRix.Server.Routes.SportData;
+
+namespace RenraRix.Server.Routes
+{
+    /// <summary>
+    /// Player statistics ("PlayerStats": a value a member recorded in a competition for a
+    /// statistic, e.g. goals). Each statistic's widget lists the members by their total, best first.
+    /// </summary>
+    public class PlayerStatsServicesRoutes : IRoutes
+    {
+        public void Add(RouteTable routes)
+        {
+            routes.Post(RouteTable.ServicePath + "PlayerStats/getCompetitionStats", GetCompetitionStats);
+        }
+
+        static JsonNode GetCompetitionStats(RouteRequest request)
+        {
+            var input = request.Input("PlayerStatsInput");
+            var store = request.Store;
+            var records = store.Where("PlayerStats", s => SameId(s.Str("CompetitionId"), input.Str("CompetitionId")) && SameId(s.Str("CommunityId"), input.Str("CommunityId"))).ToList();
+            var widgets = records.GroupBy(s => s.Str("StatisticName")).Select(statistic =>
+            {
+                var totals = statistic.GroupBy(s => s.Str("MemberId"))
+                    .Select(m => (Member: m.Key, Team: m.Last().Str("TeamId"), Total: m.Sum(s => s.Num("Value"))))
+                    .OrderByDescending(m => m.Total).ToList();
+                return (JsonNode)new JsonObject
+                {
+                    ["StatisticName"] = statistic.Key,
+                    ["StatsList"] = Array(totals.Select(m => (JsonNode)new JsonObject
+                    {
+                        ["Rank"] = totals.FindIndex(t => t.Total == m.Total) + 1,
+                        ["ParticipantName"] = MemberName(store, m.Member),
+                        ["SubParticipantName"] = TeamName(store, m.Team),
+                        ["TotalValue"] = m.Total
+                    }))
+                };
+            });
+            return Reply("getCompetitionStats", new JsonObject { ["StatsWidgets"] = Array(widgets) });
+        }
+    }
+}
