@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using RenraRix.Common;
 using static RenraRix.Common.DisplayLeaderboard;
-using RenraRix.Common.ListLeaderboardItem;
+using static RenraRix.Common.ListLeaderboardItem;
 using RenraRix.Common.Models.Users;
 using RenraRix.Controls;
 using RenraRix.Helpers;

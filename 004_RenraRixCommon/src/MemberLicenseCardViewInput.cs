@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace RenraRix.Common
 {
     /// <summary>
-    /// A member's profile or licence cards as seen by the user (Username) in a community (Id), optionally within a team.
+    /// Asks for licence cards: one member's (MemberId), a team's (TeamId), or those of a fixture's
+    /// team sheet (MatchId, MemberIds, IsFromTeamSheet).
     /// </summary>
     public class MemberLicenseCardViewInput : BaseCommunityInput
     {

@@ -1,10 +1,8 @@
-using Xamarin.Forms;
-
 namespace RenraRix.Common.Models.PlayerStats
 {
     /// <summary>
-    /// A participant's entry in a statistics table (ranked by TotalValue); the Visible flags,
-    /// Initials and their colour are set by the app for display.
+    /// One participant's line of a statistic. The Initials and visibility members are filled by
+    /// the screens, not by the server.
     /// </summary>
     public class StatsList
     {
@@ -16,14 +14,14 @@ namespace RenraRix.Common.Models.PlayerStats
 
         public string ParticipantImageUrl { get; set; }
 
-        public double TotalValue { get; set; }
+        public decimal TotalValue { get; set; }
 
         public bool ParticipantImageUrlVisible { get; set; }
 
-        public string Initials { get; set; }
-
         public bool InitialsVisible { get; set; }
 
-        public Color? InitialsBackgroundColor { get; set; }
+        public string Initials { get; set; }
+
+        public Xamarin.Forms.Color? InitialsBackgroundColor { get; set; }
     }
 }
