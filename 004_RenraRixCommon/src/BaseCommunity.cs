@@ -19,6 +19,8 @@ namespace RenraRix.Common
         public string Id { get; set; }
 
         public string RavenId { get; set; }
+        public string CommunityId { get; set; }
+        public string UserId { get; set; }
         public string Slug { get; set; }
         public string InnerId { get; set; }
         public string InnerName { get; set; }

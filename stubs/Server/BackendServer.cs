@@ -76,12 +76,19 @@ namespace RenraRix.Server
                 // Some calls post plain text; their input travels in the path.
             }
             string reply;
+            string contentType = "application/json";
             try
             {
                 lock (store)
                 {
                     var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store));
                     reply = result == null ? "null" : result.ToJsonString();
+                    // A page route (path ending in .html) answers its text as the page itself.
+                    if (context.Request.Path.Value.EndsWith(".html", StringComparison.OrdinalIgnoreCase) && result is JsonValue page)
+                    {
+                        reply = page.GetValue<string>();
+                        contentType = "text/html";
+                    }
                 }
             }
             catch (Exception ex)
@@ -90,7 +97,7 @@ namespace RenraRix.Server
                 context.Response.StatusCode = StatusCodes.Status500InternalServerError;
                 return;
             }
-            context.Response.ContentType = "application/json";
+            context.Response.ContentType = contentType;
             await context.Response.WriteAsync(reply);
         }
 

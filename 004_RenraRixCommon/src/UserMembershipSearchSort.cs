@@ -1,0 +1,10 @@
+namespace RenraRix.Common
+{
+    /// <summary>
+    /// The orders of the admin's member list.
+    /// </summary>
+    public enum UserMembershipSearchSort
+    {
+        SortByName
+    }
+}
