@@ -15,6 +15,9 @@ namespace RenraRix.Common
         public string GroupPlayManagerId { get; set; }
         public string GroupPlayManagerName { get; set; }
         public string Name { get; set; }
+        public string Slug { get; set; }
+        public string CommunityCode { get; set; }
+        public bool IsUserAdministrator { get; set; }
         public string Description { get; set; }
         public string Category { get; set; }
         public GpType GpType { get; set; }
@@ -29,6 +32,7 @@ namespace RenraRix.Common
         public string JoinUpUrl { get; set; }
         public string BookingUrl { get; set; }
         public string ChallengeId { get; set; }
+        public Models.ChallengeType ChallengeType { get; set; }
         public string SelectedDate { get; set; }
         public DateTime SessionSelectedDate { get; set; }
         public string CurrentGroupPlay { get; set; }
@@ -37,6 +41,11 @@ namespace RenraRix.Common
         public string NextSessionDate { get; set; }
         public string NextSessionTime { get; set; }
         public string GPRepeatSchedule { get; set; }
+        public string GPDateForApp { get; set; }
+        public GroupPlayInput GroupPlayInput { get; set; }
+        public List<InstanceDetail> InstanceDetailsForApp { get; set; }
+        public SharedUserMembership SharedUserMembership { get; set; }
+        public List<TeamLinkedDataInputField> TeamLinkedDataInputFields { get; set; }
         public bool IsAdminOrOrganiser { get; set; }
         public bool IsUserOrganiser { get; set; }
         public bool IsUserNetworkAdmin { get; set; }

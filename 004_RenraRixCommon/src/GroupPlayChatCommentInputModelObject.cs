@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GroupPlayChatCommentInputModelObject
+    {
+        public GroupPlayChatCommentInputModel GroupPlayCommentPostDetail { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class GroupPlayChatPostInputModelObject
+    {
+        public GroupPlayChatPostInputModel GroupPlayChatPostDetail { get; set; }
+    }
+}
