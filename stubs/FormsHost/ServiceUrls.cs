@@ -18,6 +18,7 @@ namespace RenraRix.FormsHost
             ServiceHelper.AWServiceUrl = ServiceHelper.ServiceFolderUrl + "DorvaVikService.svc/";
             ServiceHelper.SynorexServiceUrl = ServiceHelper.ServiceFolderUrl + "SynorexService.svc/";
             ServiceHelper.BannerUrl = ServiceHelper.ServiceFolderUrl + "Banners/";
+            ServiceHelper.WeatherUrl = serverUrl + "data/2.5/forecast/daily?";
             pointed = true;
         }
     }
