@@ -19,6 +19,7 @@ namespace RenraRix.FormsHost
             ServiceHelper.SynorexServiceUrl = ServiceHelper.ServiceFolderUrl + "SynorexService.svc/";
             ServiceHelper.BannerUrl = ServiceHelper.ServiceFolderUrl + "Banners/";
             RenraRix.FitnessTrackerServices.FitbitAPIService.FitbitApiUrl = serverUrl + "fitbit/";
+            ServiceHelper.WeatherUrl = serverUrl + "data/2.5/forecast/daily?";
             pointed = true;
         }
     }
