@@ -29,14 +29,11 @@ namespace RenraRix.Common
         public int PageSize { get; set; }
         public string Username { get; set; }
 
-        public string UserId { get; set; }
-
         public string Message { get; set; }
 
         public List<string> Errors { get; set; }
 
         public string MemberId { get; set; }
-        public string UserId { get; set; }
         public string NameFilter { get; set; }
 
         // Leaderboard Input
