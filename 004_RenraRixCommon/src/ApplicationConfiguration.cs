@@ -91,6 +91,12 @@ namespace RenraRix.Common
         public static bool EnableMembershipLogApp { get; set; }
 
         /// <summary>
+        /// Set by the service calls from the server's answer: true while it answers 503 (Service
+        /// Unavailable), as it does during scheduled maintenance.
+        /// </summary>
+        public static bool IsInMaintenance { get; set; }
+
+        /// <summary>
         /// Each tracker service has its own callback, key and secret. GoogleFit adds a scope, and
         /// FitBit adds escaped and scheme forms of its callback.
         /// </summary>

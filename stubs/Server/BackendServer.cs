@@ -80,7 +80,7 @@ namespace RenraRix.Server
             {
                 lock (store)
                 {
-                    var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store));
+                    var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Scheme + "://" + context.Request.Host + "/"));
                     reply = result == null ? "null" : result.ToJsonString();
                 }
             }

@@ -10,9 +10,10 @@ namespace RenraRix.Server
         readonly RouteValueDictionary values;
         readonly IQueryCollection query;
 
-        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store)
+        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store, string baseUrl = null)
         {
             Body = body;
+            BaseUrl = baseUrl;
             this.values = values;
             this.query = query;
             Store = store;
@@ -24,6 +25,12 @@ namespace RenraRix.Server
         public JsonNode Body { get; }
 
         public Store Store { get; }
+
+        /// <summary>
+        /// This server's address as the client reached it, with a trailing slash, e.g.
+        /// "http://127.0.0.1:5080/" (for replies that hand the client its service addresses).
+        /// </summary>
+        public string BaseUrl { get; }
 
         /// <summary>
         /// The object inside the client's input wrapper, e.g. Input("MakePaymentDetail").
