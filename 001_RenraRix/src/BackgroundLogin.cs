@@ -154,6 +154,7 @@ namespace RenraRix
                                     Settings.FirstName = viewModel.Name;
                                     Settings.Password = password;
                                     Settings.HasLinkedAC = viewModel.HasLinkedAccounts;
+                                    Settings.CurrentUser = viewModel;
                                     if (viewModel.ProfilePhoto != null)
                                     {
                                         Settings.ProfilePhoto = viewModel.ProfilePhoto.Url;

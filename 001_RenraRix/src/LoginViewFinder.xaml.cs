@@ -310,6 +310,7 @@ namespace RenraRix
 								Settings.FirstName = userdetailInput.Name;
 								Settings.Password = password.Text;
 								Settings.HasLinkedAC = userdetailInput.HasLinkedAccounts;
+								Settings.CurrentUser = userdetailInput;
 								if (userdetailInput.ProfilePhoto != null)
 								{
 									Settings.ProfilePhoto = userdetailInput.ProfilePhoto.Url;

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
-using static RenraRix.Common.Models.Users.UserModel;
 
 namespace RenraRix
 {

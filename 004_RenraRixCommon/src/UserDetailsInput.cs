@@ -72,5 +72,14 @@ namespace RenraRix.Common
         public List<string> PrivacyPolicyMessage { get; set; }
         public string PrivacyPolicyUrl { get; set; }
         public string Type { get; set; }
+
+        /// <summary>
+        /// The subscription state sent with the login result (read by the app's SubscriptionHelper):
+        /// the user's own subscription, the ids of the user's communities that hold one, and
+        /// whether team score entry is free for the user.
+        /// </summary>
+        public bool HasUpgradedFeature { get; set; }
+        public List<string> UpgradedCommunityIds { get; set; }
+        public bool EnableFreeTeamScoreEntry { get; set; }
     }
 }

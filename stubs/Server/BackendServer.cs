@@ -62,9 +62,17 @@ namespace RenraRix.Server
         static async Task Answer(HttpContext context, Store store, RouteHandler handler)
         {
             string text;
-            using (var reader = new StreamReader(context.Request.Body))
+            if (context.Request.HasFormContentType)
             {
-                text = await reader.ReadToEndAsync();
+                // A form post (a photo upload) carries its JSON input in the "Data" field.
+                text = (await context.Request.ReadFormAsync())["Data"];
+            }
+            else
+            {
+                using (var reader = new StreamReader(context.Request.Body))
+                {
+                    text = await reader.ReadToEndAsync();
+                }
             }
             JsonNode body = null;
             try
