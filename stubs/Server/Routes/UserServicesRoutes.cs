@@ -91,6 +91,7 @@ namespace RenraRix.Server.Routes
             var name = string.IsNullOrWhiteSpace(input.Str("FirstName")) ? input.Str("Name") : (input.Str("FirstName") + " " + input.Str("SecondName")).Trim();
             var user = request.Store.Insert("Users", new JsonObject
             {
+                ["UserId"] = request.Store.NewId("users"),
                 ["UserName"] = userName.Trim(),
                 ["Password"] = input.Str("Password"),
                 ["Name"] = name,
@@ -456,6 +457,7 @@ namespace RenraRix.Server.Routes
                 ["HasUpgradedFeature"] = user.Bool("HasUpgradedFeature"),
                 ["UpgradedCommunityIds"] = new JsonArray(upgraded),
                 ["EnableFreeTeamScoreEntry"] = user.Bool("EnableFreeTeamScoreEntry"),
+                ["UnreadNotification"] = user.Int("UnreadNotification"),
                 ["Errors"] = new JsonArray()
             };
         }

@@ -1,0 +1,9 @@
+using System;
+
+namespace RenraRix.Common.Models.AppleHealthTracker
+{
+    public class AppleHealthLastSyncItem
+    {
+        public DateTime LastSyncDate { get; set; }
+    }
+}
