@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class LinkedAccountInputObject
+    {
+        public LinkedAccount LinkedAccount { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class LinkedAccountListResult
+    {
+        public LinkedAccountListView Result { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.AppLog
+{
+    public class AppLogInputObject
+    {
+        public AppLog AppLog { get; set; }
+    }
+}

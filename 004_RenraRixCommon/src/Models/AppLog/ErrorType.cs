@@ -1,0 +1,7 @@
+namespace RenraRix.Common.Models.AppLog
+{
+    public enum ErrorType
+    {
+        Membership
+    }
+}

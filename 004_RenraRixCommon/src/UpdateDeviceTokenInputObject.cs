@@ -1,0 +1,7 @@
+namespace RenraRix.Common
+{
+    public class UpdateDeviceTokenInputObject
+    {
+        public UpdateDeviceTokenInput UpdateDeviceTokenInput { get; set; }
+    }
+}
