@@ -62,9 +62,17 @@ namespace RenraRix.Server
         static async Task Answer(HttpContext context, Store store, RouteHandler handler)
         {
             string text;
-            using (var reader = new StreamReader(context.Request.Body))
+            if (context.Request.HasFormContentType)
             {
-                text = await reader.ReadToEndAsync();
+                // A form post (a photo upload) carries its JSON input in the "Data" field.
+                text = (await context.Request.ReadFormAsync())["Data"];
+            }
+            else
+            {
+                using (var reader = new StreamReader(context.Request.Body))
+                {
+                    text = await reader.ReadToEndAsync();
+                }
             }
             JsonNode body = null;
             try
@@ -81,7 +89,7 @@ namespace RenraRix.Server
             {
                 lock (store)
                 {
-                    var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Headers));
+                    var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Headers, context.Request.Scheme + "://" + context.Request.Host + "/"));
                     reply = result == null ? "null" : result.ToJsonString();
                     // A page route (path ending in .html) answers its text as the page itself.
                     if (context.Request.Path.Value.EndsWith(".html", StringComparison.OrdinalIgnoreCase) && result is JsonValue page)
