@@ -666,7 +666,7 @@ namespace RenraRix
                     return;
                 }
                 popupview.HelpLabel.Text = helpText;
-                ((CustomContentPage)(((NavigationPage)Application.Current.MainPage).CurrentPage)).ShowPopup(popupview, 0, 0, Position.Fill);
+                ((CustomContentPage)(((NavigationPage)Application.Current.MainPage).CurrentPage)).ShowPopup(popupview, 0, 0, true);
             }
             catch (Exception ex)
             {

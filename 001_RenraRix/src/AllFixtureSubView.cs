@@ -1989,7 +1989,7 @@ namespace RenraRix
                     }
                     else
                     {
-                        await MethodExtensions.ErrorMessage((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage, null, result, null);
+                        await ExceptionHelper.ErrorMessage((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage, null, result, null);
                     }
                 }
             }

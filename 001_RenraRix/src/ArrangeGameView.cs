@@ -551,7 +551,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            ShowPopup(popupview, 0, 0, ModalType.Alert);
+            ShowPopup(popupview, 0, 0, true);
         }
 
         /// <summary>

@@ -2398,7 +2398,7 @@ namespace RenraRix
                         ShowPopup(ProgressLoadingView);
                         // ProgressLoadingView must be closed before anything else is shown, which
                         // is why ClosePopup comes straight after the await.
-                        var dataResult = await (false).getConfirmInvitation("");
+                        var dataResult = await MethodExtensions.getConfirmInvitation(false, "");
                         ClosePopup();
                         if (dataResult.ActivityId.IsNotNullOrEmpty())
                         {
@@ -2412,7 +2412,7 @@ namespace RenraRix
                                 catch (Exception ex) { ex.CommanException(); }
                             }
 
-                            await dataResult.ActivityId.OpenGroupPlayDetailPage(CurrentDate, isHideRequestToJoinButton: true);
+                            await dataResult.ActivityId.OpenGroupPlayDetailPage(CurrentDate);
                         }
                         else
                         {
@@ -2421,7 +2421,7 @@ namespace RenraRix
                     }
                     else
                     {
-                        (false).OpenLoginScreen();
+                        MethodExtensions.OpenLoginScreen(false);
                     }
                     return;
                 }

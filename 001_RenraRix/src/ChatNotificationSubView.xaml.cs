@@ -6,7 +6,7 @@ using RenraRix.ViewModels;
 using System;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Helpers;
-using static RenraRix.Common.MethodExtensions;
+using static RenraRix.MethodExtensions;
 
 namespace RenraRix
 {

@@ -142,7 +142,7 @@ namespace RenraRix
                         // receives the sub-community id from field 7.
                         MethodExtensions.SetSubCommunity();
                         var subCommunityId = data[7];
-                        await featureId.OpenGroupPlayDetailPage(subCommunityId:subCommunityId);
+                        await featureId.OpenGroupPlayDetailPage(communityId: subCommunityId);
                     }
                     else
                     {

@@ -4,7 +4,6 @@ using RenraRix.Common;
 using RenraRix.Common.Models.AccountManagement;
 using RenraRix.Common.Models.Users;
 using RenraRix.Common.SubscribedPaidFeatures;
-using RenraRix.Constants;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;

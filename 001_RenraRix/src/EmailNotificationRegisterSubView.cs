@@ -335,7 +335,7 @@ namespace RenraRix
                                             ExceptionHelper.CommanException(ex);
                                         }
                                     }
-                                    await MethodExtensions.OpenGroupPlayDetailPage(objInvitationDetail.ActivityId, CurrentDate, isFromRegistrationActivity: true);
+                                    await MethodExtensions.OpenGroupPlayDetailPage(objInvitationDetail.ActivityId, CurrentDate);
                                 }
                                 else
                                 {

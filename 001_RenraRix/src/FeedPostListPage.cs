@@ -320,7 +320,7 @@ namespace RenraRix
                 }
                 else
                 {
-                    await (data?.Errors).ErrorMessage();
+                    await MethodExtensions.ErrorMessage(data?.Errors);
                 }
                 NewFeedAdded = true;
             }

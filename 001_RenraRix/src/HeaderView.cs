@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using RenraRix.Views.Activities.Events;
-using RenraRix.ExceptionHandling;
 
 namespace RenraRix
 {

@@ -223,7 +223,7 @@ namespace RenraRix
                     // The popup is closed on the page before any event is raised, so a handler
                     // that opens another popup or navigates starts with this one already
                     // dismissed.
-                    await ((CustomContentPage)currentPage.CurrentPage).ClosePopup();
+                    ((CustomContentPage)currentPage.CurrentPage).ClosePopup();
                     // "Edit" and "Settings" share one event. BindUtility only shows "Settings" on
                     // the TeamPlay page and "Edit" on the others.
                     if (e == "Edit" || e == "Settings")
@@ -340,7 +340,7 @@ namespace RenraRix
                 try
                 {
                     var currentPage = Xamarin.Forms.Application.Current.MainPage as NavigationPage;
-                    await ((CustomContentPage)currentPage.CurrentPage).ShowPopup(Popup, 0, 0, true, Easing.CubicIn);
+                    ((CustomContentPage)currentPage.CurrentPage).ShowPopup(Popup, 0, 0, true, Easing.CubicIn);
                 }
                 catch (Exception)
                 {

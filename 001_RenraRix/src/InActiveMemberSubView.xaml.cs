@@ -1063,7 +1063,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(popupview, popuptype: 2);
+            ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(popupview, 0, 0, true);
         }
         /// <summary>
         /// Turns each date field's parts into "dd/mm/yyyy" and starts a new ListOfFieldsValue with

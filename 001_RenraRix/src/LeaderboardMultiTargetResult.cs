@@ -3,7 +3,6 @@ using RenraRix.Common.DisplayLeaderboard;
 using RenraRix.Common.ListLeaderboardItem;
 using RenraRix.Common.Models.Users;
 using RenraRix.Common.NetworkServices;
-using RenraRix.Constants;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;

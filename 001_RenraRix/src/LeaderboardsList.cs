@@ -83,7 +83,7 @@ namespace RenraRix
             {
                 // The popup only tells the user that leaderboards are added on the website;
                 // nothing is created here.
-                ShowPopup(comingsoonPopupContent, 0, 0, PopupPosition.Middel);
+                ShowPopup(comingsoonPopupContent, 0, 0, true);
                 comingsoonPopupContent.UpdateView();
             };
             TabSection.SelectedIndexChanged += TabSection_SelectedIndexChanged;

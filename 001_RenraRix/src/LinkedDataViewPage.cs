@@ -1165,12 +1165,12 @@ namespace RenraRix
                                     if (Xamarin.Forms.Application.Current.MainPage.GetType() == typeof(NavigationPage))
                                     {
                                         ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).
-                                                ShowPopup(popup, isAnimate: true);
+                                                ShowPopup(popup, 0, 0, true);
                                     }
                                     else
                                     {
                                         ((CustomContentPage)Xamarin.Forms.Application.Current.MainPage).
-                                                ShowPopup(popup, isAnimate: true);
+                                                ShowPopup(popup, 0, 0, true);
                                     }
                                 };
 
@@ -1689,7 +1689,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            ShowPopup(popupview, 0, 0, PagePopUp.Zoom);
+            ShowPopup(popupview, 0, 0, true);
         }
         #endregion Private methods
 

@@ -21,7 +21,7 @@ namespace RenraRix
 		{
 			ProgressLoadingView = new LoadingView("Loading");
 
-			MyHeader = new HeaderView(HeaderType: MyHeaderType.Login, title: "");
+			MyHeader = new HeaderView(MyHeaderType.Login, "");
 
 			userName = new MyEntry
 			{
@@ -359,7 +359,7 @@ namespace RenraRix
 												c.CommanException();
 											}
 										}
-										await MethodExtensions.OpenGroupPlayDetailPage(ActivityId: result.ActivityId, ActivityDate: GamePlayDate, shareGroupPlay: true);
+										await MethodExtensions.OpenGroupPlayDetailPage(result.ActivityId, GamePlayDate);
 
 									}
 									else

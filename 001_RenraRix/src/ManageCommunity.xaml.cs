@@ -556,7 +556,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            ShowPopup(popupview, 0, 0, PopupType.Help);
+            ShowPopup(popupview, 0, 0, true);
         }
         /// <summary>
         /// The fields are reloaded from the server every time the page appears, so any unsaved

@@ -884,7 +884,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            this.ShowPopup(popupview, popuptype: PopupType.InformationPopup);
+            this.ShowPopup(popupview, 0, 0, true);
         }
 
         #endregion

@@ -5,8 +5,6 @@ using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.ActivityFinder;
-using RenraRix.Views.ActivityManager;
-using RenraRix.Views.Clubhouse;
 using RenraRix.Views.FitnessTrackers;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -350,34 +350,6 @@ namespace RenraRix
         /// <param name="errorMsgs">errorMsgs from azure function</param>
         /// <param name="errorMsg">custom error message set default if errormsgs is empty</param>
         /// <returns></returns>
-        public static async Task ErrorMessage(this ContentPage page, List<string> errorMsgs = null, string errorMsg = null, string header = null)
-        {
-            try
-            {
-                // The header falls back to the shared error header. This overload never offers the
-                // support button.
-                if (header.IsNullOrEmpty())
-                    header = ServiceHelper.ErrorMessageHeader;
-
-                var tempErrorMsg = errorMsg;
-                if (errorMsgs.IsNotNullAndEmpty())
-                {
-                    tempErrorMsg = errorMsgs[0];
-                }
-                await page.DisplayAlert(header, tempErrorMsg.IsNotNullOrEmpty() ? tempErrorMsg : ServiceHelper.ErrorMessageDescription, ServiceHelper.ErrorMessageOKText);
-            }
-            catch (Exception)
-            {
-
-            }
-        }
-
-        /// <summary>
-        /// display error Message from azure function indside alert
-        /// </summary>
-        /// <param name="errorMsgs">errorMsgs from azure function</param>
-        /// <param name="errorMsg">custom error message set default if errormsgs is empty</param>
-        /// <returns></returns>
         public static async Task ErrorMessage(bool isContentView, List<string> errorMsgs = null, string errorMsg = null)
         {
             try
@@ -414,7 +386,7 @@ namespace RenraRix
         /// </summary>
         /// <param name="Image"></param>
         /// <returns></returns>
-        public static string GetImageUrl(TeamImageData Image)
+        public static string GetImageUrl(this TeamImageData Image)
         {
             string ImageUrl = "";
             // Fallback order is the image's own URL, then the user avatar setting, then the
@@ -752,7 +724,7 @@ namespace RenraRix
                     {
                         Amount = Convert.ToInt64(iAmount),
                         Currency = "gbp",
-                        PaymentMethodTypes = new List<string>
+                        AllowedPaymentMethodTypes = new List<string>
                         {
                             "card",
                         },
@@ -926,7 +898,7 @@ namespace RenraRix
         /// to add calendar to mobile calendar
         /// </summary>
         /// <param name="calendarEventInput"></param>
-        public static async void AddTocalendar(CalendarEventInput calendarEventInput)
+        public static async void AddTocalendar(this CalendarEventInput calendarEventInput)
         {
             try
             {
@@ -997,7 +969,7 @@ namespace RenraRix
         /// </summary>
         /// <param name="timestring"></param>
         /// <returns></returns>
-        public static string ConvertTimeFormat(string timestring)
+        public static string ConvertTimeFormat(this string timestring)
         {
             try
             {
@@ -1030,7 +1002,7 @@ namespace RenraRix
         /// <param name="suDate"></param>
         /// <param name="communityId"></param>
         /// <returns></returns>
-        public static async Task OpenGroupPlayDetailPage(string gpmId, DateTime? suDate = null, string communityId = null, bool showPopup = true, bool isXamlPage = false, bool makeAvailableFromFeed = false, bool FromMyPlay = false)
+        public static async Task OpenGroupPlayDetailPage(this string gpmId, DateTime? suDate = null, string communityId = null, bool showPopup = true, bool isXamlPage = false, bool makeAvailableFromFeed = false, bool FromMyPlay = false)
         {
             try
             {
@@ -1251,7 +1223,7 @@ namespace RenraRix
         /// </summary>
         /// <param name="datetime"></param>
         /// <returns></returns>
-        public static string ConvertDateFormat(DateTime datetime,bool onlyDate =false)
+        public static string ConvertDateFormat(this DateTime datetime,bool onlyDate =false)
         {
             string suffix;
 
@@ -1652,7 +1624,7 @@ namespace RenraRix
             return resultNum.ToString(isSplitRequired ? "#,0.0',M'" : "#,0.0'M'");
         }
 
-        public static FormattedString ScoreText(string Score, string unitLabel)
+        public static FormattedString ScoreText(this string Score, string unitLabel)
         {
             FormattedString score = new FormattedString();
             try

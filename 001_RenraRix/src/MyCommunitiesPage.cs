@@ -259,7 +259,7 @@ namespace RenraRix
             {
                 if (App.IsFromApp == false)
                 {
-                    MethodExtensions.OpenNetworkCommunityHome(isBackButton: true);
+                    MethodExtensions.OpenNetworkCommunityHome(true);
                     App.IsFromApp = true;
                 }
                 else

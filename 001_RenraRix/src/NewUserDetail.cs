@@ -1995,7 +1995,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            ShowPopup(popupview, 0, 0, LayoutOptions.Center);
+            ShowPopup(popupview, 0, 0, true);
         }
     }
 }

@@ -147,7 +147,7 @@ namespace RenraRix
         void LoginButton_Clicked(object sender, EventArgs e)
         {
             // isEvent false opens the general login rather than the event-specific flow.
-            MethodExtensions.OpenLoginScreen(isEvent:false);
+            MethodExtensions.OpenLoginScreen(false);
         }
 
         protected override void OnBindingContextChanged()

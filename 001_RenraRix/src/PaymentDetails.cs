@@ -113,7 +113,7 @@ namespace RenraRix
             AddNewstk.Children.Add(AddNewBtn);
             AddNewBtn.Clicked += (object sender, EventArgs e) =>
             {
-                ShowPopup(AOPC, 0, 0, PopupViewType.Center);
+                ShowPopup(AOPC, 0, 0, true);
                 AOPC.UpdateView();
             };
             _IsPayAdministrator = IsPayAdministrator;
@@ -874,7 +874,7 @@ namespace RenraRix
         }
         void AvailableOnWebsite_Clicked(object sender, EventArgs e)
         {
-            ShowPopup(AOPC, 0, 0, PopupViewType.Center);
+            ShowPopup(AOPC, 0, 0, true);
             AOPC.UpdateView();
         }
     }

@@ -4,6 +4,7 @@ using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.Services;
 using Xamarin.Forms;
+using static Xamarin.Forms.VisualElement;
 namespace RenraRix
 {
     /// <summary>

@@ -1126,7 +1126,7 @@ namespace RenraRix
                 }
                 else
                 {
-                    await model.Errors.ErrorMessage();
+                    await MethodExtensions.ErrorMessage(model.Errors);
                 }
             }
             catch (Exception ex)

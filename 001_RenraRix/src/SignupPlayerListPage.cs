@@ -1940,12 +1940,12 @@ namespace RenraRix
                     }
                     else
                     {
-                        await this.ErrorMessage(errMessage: data1);
+                        await this.ErrorMessage(errorMsg: data1);
                     }
                 }
                 else
                 {
-                    await this.ErrorMessage(Title: "Warning", errMessage: "Please select player(s)");
+                    await this.ErrorMessage(header: "Warning", errorMsg: "Please select player(s)");
                 }
             }
             catch(Exception ex)

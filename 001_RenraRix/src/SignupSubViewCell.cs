@@ -4,6 +4,7 @@ using FFImageLoading.Transformations;
 using RenraRix.Converters;
 using RenraRix.Views.Community.SubView;
 using Xamarin.Forms;
+using static Xamarin.Forms.VisualElement;
 
 namespace RenraRix
 {

@@ -1004,7 +1004,7 @@ namespace RenraRix
         private void ShowHelpText(string text)
         {
             popupview.HelpLabel.Text = text;
-            (((NavigationPage)Application.Current.MainPage).CurrentPage as ViewModels.CustomContentPage).ShowPopup(popupview, 0, 0, RenraRix.ViewModels.CustomContentPageModel.MethodPosition.Center);
+            (((NavigationPage)Application.Current.MainPage).CurrentPage as ViewModels.CustomContentPage).ShowPopup(popupview, 0, 0, true);
         }
 
         /// <summary>

@@ -104,6 +104,11 @@ namespace RenraRix.Common
 		public static string ErrorMessageSupportText = "Contact Support";
 
 		public static string ZendeskSupportUrl = "";
+
+		/// <summary>
+		/// The menu's Help page; the menu hides its Help row while this is empty.
+		/// </summary>
+		public static string HelpUrl = "";
 	}
 
 	/// <summary>

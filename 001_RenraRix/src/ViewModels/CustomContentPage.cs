@@ -6,6 +6,7 @@ using RenraRix.Views;
 using RenraRix.Views.Account.SubViews;
 using Xamarin.Essentials;
 using RenraRix.Views.Account;
+using RenraRix.Views.StartupPages;
 
 namespace RenraRix.ViewModels
 {
@@ -96,7 +97,7 @@ namespace RenraRix.ViewModels
             Content.SizeChanged += Content_SizeChanged;
         }
 
-        public void ShowPopup(View PopUp, bool IsBackgroundFade)
+        public void ShowPopup(View PopUp, bool IsBackgroundFade = true)
         {
             // Opening a popup while another is open does nothing; the first popup stays on screen.
             if (!_PopUpLayout.IsPopupActive)
@@ -121,7 +122,7 @@ namespace RenraRix.ViewModels
             }
         }
 
-        public void ShowPopup(View PopUp, double x, double y, bool IsBackgroundFade)
+        public void ShowPopup(View PopUp, double x, double y, bool IsBackgroundFade = true)
         {
             if (!_PopUpLayout.IsPopupActive)
             {

@@ -440,7 +440,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                     // null result the message passed is null.
                     if (paygateResult.IsNull() || paygateResult.ResultMessage.IsNotNullAndEmpty())
                     {
-                        await MethodExtensions.ErrorMessage(resultMessage: paygateResult?.ResultMessage);
+                        await MethodExtensions.ErrorMessage(errorMsg: paygateResult?.ResultMessage);
                         return;
                     }
                     // The status that was tapped is copied onto the view for the payment page.
