@@ -398,7 +398,7 @@ namespace RenraRix
                                         // The base64 string is set only in the camera path. The
                                         // gallery path sets SelectedMediaFile and leaves
                                         // ImageString as it was.
-                                        ImageString = SelectedMediaFile.ConvertMediaToBase64String();
+                                        ImageString = MediaUtility.ConvertMediaToBase64String(SelectedMediaFile);
                                         DependencyService.Get<IToastNotification>().ShowMessage("Match card will be uploaded when you save the match", true);
                                     }
                                 });

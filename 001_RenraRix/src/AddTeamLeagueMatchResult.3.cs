@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using static RenraRix.Common.CustomEnums;
 using RenraRix.Common;
 
 namespace RenraRix

@@ -5,7 +5,6 @@ using System.Linq;
 using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.Common;
 using RenraRix.ViewModels.League;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;

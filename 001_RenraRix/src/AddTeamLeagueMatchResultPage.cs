@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using RenraRix.ViewModels;
 using RenraRix.Helpers;
 using RenraRix.Common;
-using static RenraRix.Common.CustomEnums;
-using RenraRix.Messages;
 
 namespace RenraRix
 {

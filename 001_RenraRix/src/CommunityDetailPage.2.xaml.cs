@@ -1,6 +1,7 @@
 using FFImageLoading.Forms;
 using Plugin.DeviceInfo;
 using RenraRix.Common;
+using RenraRix.Common.Models;
 using RenraRix.Common.Models.AccountManagement;
 using RenraRix.Common.Models.Users;
 using RenraRix.Common.SubscribedPaidFeatures;
@@ -410,7 +411,7 @@ namespace RenraRix
             if (isFirstTime || MethodExtensions.FavouriteActivityChanged)
             {
                 isFirstTime = false;
-                LoadData(); 
+                RefreshCommunityDetail(); 
             }
             try
             {
@@ -455,7 +456,7 @@ namespace RenraRix
             try
             {
                 // A resume always forces a reload, passing true, whatever isFirstTime is set to.
-                LoadData(true);
+                RefreshCommunityDetail(true);
             }
             catch(Exception e)
             {

@@ -298,7 +298,7 @@ namespace RenraRix
 
                         if (responce.FeatureList.IsNotNull())
                         {
-                            NewLoadFeatureDetails(responce.FeatureList);
+                            LoadFeatures(responce.FeatureList);
                         }
                         stkLinks.IsVisible = responce.QuickLinks.IsNotNullAndEmpty();
 

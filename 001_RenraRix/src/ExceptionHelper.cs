@@ -8,7 +8,7 @@ namespace RenraRix
 {
     public static class ExceptionHelper
     {
-        public static bool CommanException(Exception exception)
+        public static bool CommanException(this Exception exception)
         {
             try
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RenraRix.ViewModels.Pickers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static Xamarin.Essentials.Permissions;
@@ -21,7 +22,45 @@ namespace RenraRix
         public bool IsBold { get; set; }
         public bool IsInActiveTabBold { get; set; }
         public bool SetActiveTabMargin { get; set; }
+        /// <summary>
+        /// Tab text colour; white, on the theme colour, unless a page sets it.
+        /// </summary>
+        public Color TextColor { get; set; } = Color.White;
+        /// <summary>
+        /// Colour of the active tab's underline.
+        /// </summary>
+        public Color SelectedTabBoxColor { get; set; } = Color.White;
+        /// <summary>
+        /// Tab background; null keeps the theme colour. Needed when ShowActiveTabs is false.
+        /// </summary>
+        public Color? TabBackgroundColor { get; set; }
         private Grid MainContentGrid;
+
+        /// <summary>
+        /// showBelowUnderline underlines the active tab (ShowActiveTabs); itemTabSpacing keeps a
+        /// gap between the tabs. Upper-case names and separators are not drawn by this control.
+        /// </summary>
+        public TabView(bool upperCase = false, bool showSeprator = false, bool showBelowUnderline = false, bool itemTabSpacing = true)
+        {
+            MainContentGrid = new Grid
+            {
+                Padding = 0,
+                RowSpacing = 0,
+                ColumnSpacing = itemTabSpacing ? 5 : 0
+            };
+            ShowActiveTabs = showBelowUnderline;
+            TabFontSize = CustomFonts.H6;
+            Content = MainContentGrid;
+        }
+
+        /// <summary>
+        /// Tabs named by the items' titles, the first one underlined.
+        /// </summary>
+        public TabView(List<ListData> tabs) : this(true, false, true)
+        {
+            Bindings = tabs.Select(tab => new TabBindings { TabName = tab.Title }).ToList();
+            Bind();
+        }
         /// <summary>
         /// Rebuilds every tab; an empty name marks the first tab active, otherwise the tab whose
         /// name matches.

@@ -2305,7 +2305,7 @@ namespace RenraRix
                     CanOverrideUserPrices = model.IsAdminOrOrganiser && model.GroupPlayInput.Amount.IsNotNull() && model.GroupPlayInput.Amount > 0
                 };
 
-                Application.Current.MainPage.Navigation.PushAsync(new InviteGroupMembers(model.Group.Id, true, false, model.JoinUpUrl, model.GroupPlayManagerName, AddMemberType.Signup, model.GroupPlayManagerId, model.GpType, model.GroupPlayInput.Id, model.SessionSelectedDate.ToString("dd-MM-yyyy"), addMemberArg, model));
+                Application.Current.MainPage.Navigation.PushAsync(new InviteGroupMembers(model.Group.Id, true, false, model.JoinUpUrl, model.GroupPlayManagerName, AddMemberType.SignUp, model.GroupPlayManagerId, model.GpType, model.GroupPlayInput.Id, model.SessionSelectedDate.ToString("dd-MM-yyyy"), addMemberArg, model));
             }
             catch (Exception ex)
             {

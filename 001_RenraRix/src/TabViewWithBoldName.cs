@@ -31,6 +31,11 @@ namespace RenraRix
 
         public string ActiveTabName { get; set; }
 
+        /// <summary>
+        /// Tab background; null keeps the default. Needed when ShowActiveTabs is false.
+        /// </summary>
+        public Color? TabBGColor { get; set; }
+
         public TabViewWithBoldName(bool _ShowActiveTabs = true, bool _IsCurrentTabClickable = false)
         {
             MainContentGrid = new Grid()

@@ -17,6 +17,7 @@ namespace RenraRix.Common
         }
 
         public string Id { get; set; }
+        public string UserId { get; set; }
 
         public string RavenId { get; set; }
         public string Slug { get; set; }

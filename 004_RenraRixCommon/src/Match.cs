@@ -12,6 +12,9 @@ namespace RenraRix.Common
         public MatchType Type { get; set; }
         public MatchResult Result { get; set; }
         public string HomeParticipantId { get; set; }
+        public MatchSide Home { get; set; }
+        public MatchSide Away { get; set; }
+        public FixturePayment FixturePayment { get; set; }
         public bool Locked { get; set; }
         public DateTime? PlayedOn { get; set; }
         public string Time { get; set; }

@@ -89,6 +89,11 @@ namespace RenraRix.Common
 
 		public static string SmallAvtarName = "/SmallAvtar.png";
 
+		/// <summary>
+		/// Banner folder of communities that have no avatar of their own.
+		/// </summary>
+		public static string CommunityGeneralUrl = "General";
+
 		public static string WeatherUrl = "http://api.openweathermap.org/data/2.5/forecast/daily?APPID=YOUR_OPENWEATHERMAP_APP_ID&";
 
 		/// <summary>

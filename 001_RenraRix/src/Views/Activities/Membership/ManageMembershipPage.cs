@@ -672,7 +672,7 @@ namespace RenraRix.Views.Activities.Membership
 
                 // Only Active and Pending rows can be selected. The row's status travels as
                 // CommandParameter so the tap handler knows which action set applies.
-                if (item.StatusSafe == MembershipStatusSafe.Active || item.StatusSafe == MembershipStatusSafe.Pending)
+                if (item.StatusSafe == MembershipStatusSafe.Active || item.StatusSafe == MembershipStatusSafe.PendingApproval)
                 {
                     MemberSelectShow.IsVisible = true;
                     // ClassId holds item.Id so RadioImage_Clicked can find the tapped row in
@@ -735,7 +735,7 @@ namespace RenraRix.Views.Activities.Membership
                 Grid.Children.Add(MemberStatus, 2, 0);
                 // The selector is added to the grid only for rows that received a tap handler
                 // above.
-                if (item.StatusSafe == MembershipStatusSafe.Active || item.StatusSafe == MembershipStatusSafe.Pending)
+                if (item.StatusSafe == MembershipStatusSafe.Active || item.StatusSafe == MembershipStatusSafe.PendingApproval)
                 {
                     Grid.Children.Add(MemberSelectShow, 3, 0);
                 }
@@ -795,8 +795,8 @@ namespace RenraRix.Views.Activities.Membership
             {
                 // Active selections offer cancellation. Pending selections offer accept and
                 // reject. The status lock prevents a mix of the two.
-                btnCancel.IsVisible = ClickedStatus != MembershipStatusSafe.Pending.ToString();
-                gridAcceptRejectButton.IsVisible = ClickedStatus == MembershipStatusSafe.Pending.ToString();
+                btnCancel.IsVisible = ClickedStatus != MembershipStatusSafe.PendingApproval.ToString();
+                gridAcceptRejectButton.IsVisible = ClickedStatus == MembershipStatusSafe.PendingApproval.ToString();
             }
             else
             {
@@ -1217,7 +1217,7 @@ namespace RenraRix.Views.Activities.Membership
                     return "Incomplete";
                 case MembershipStatusSafe.Failed:
                     return "Failed";
-                case MembershipStatusSafe.Pending:
+                case MembershipStatusSafe.PendingApproval:
                     return "Pending approval";
                 case MembershipStatusSafe.Rejected:
                     return "Rejected";
@@ -1245,7 +1245,7 @@ namespace RenraRix.Views.Activities.Membership
                     return CustomColors.WarningOrangeColor;
                 case MembershipStatusSafe.Failed:
                     return Color.FromHex("#cf0000");
-                case MembershipStatusSafe.Pending:
+                case MembershipStatusSafe.PendingApproval:
                     return CustomColors.LightBlueColor;
                 case MembershipStatusSafe.Rejected:
                     return Color.FromHex("#750109");
