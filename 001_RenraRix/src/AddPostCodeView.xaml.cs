@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using RenraRix.Models;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using Xamarin.Essentials;

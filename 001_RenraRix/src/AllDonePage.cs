@@ -1,4 +1,3 @@
-using RenraRix.CustomControls;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using System;

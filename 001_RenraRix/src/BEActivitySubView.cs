@@ -696,7 +696,7 @@ namespace RenraRix
                             // If this parse fails, the date label stays empty, and the whole
                             // next-session block below is then left out of the card.
                             DateTime dateTime = DateTime.ParseExact(nextSession.TimeDetails.StartDate, formate, System.Globalization.CultureInfo.InvariantCulture);
-                            nextSessionDateLabel.Text = DateTimeConverter.ConvertDateFormatWithYear(dateTime);
+                            nextSessionDateLabel.Text = MethodExtensions.ConvertDateFormatWithYear(dateTime);
                         }
                         catch (Exception e)
                         {

@@ -4,21 +4,16 @@ using Xamarin.Forms;
 
 using FFImageLoading.Forms;
 using Xamarin.Forms.PancakeView;
-using RenraRix.Common.Enums;
 using RenraRix.Common.Models.Community;
-using RenraRix.Common.Models.Account;
 using Xamarin.Forms.Maps;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using Plugin.DeviceInfo;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
-using RenraRix.Views.Community.Popup;
 using RenraRix.Views.Community.SubView;
-using RenraRix.Common.Models.Feed;
 using RenraRix.ViewModels.PopupLayoutModel;
 using Rg.Plugins.Popup.Services;
-using RenraRix.Common.Utility;
 
 namespace RenraRix
 {

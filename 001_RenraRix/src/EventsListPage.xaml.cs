@@ -243,7 +243,7 @@ namespace RenraRix
                             // The date suffix is part of both the shown title and the searchable
                             // text, e.g. name "Meetup" becomes "Meetup - " followed by the
                             // formatted date.
-                            Subname += " - " + DateTimeConverter.ConvertDateFormatWithYear(item.EventDate.Value);
+                            Subname += " - " + MethodExtensions.ConvertDateFormatWithYear(item.EventDate.Value);
                         }
                         // Searching never refetches: it filters the EventDocuments list cached by
                         // the last full load. Unnamed events always pass the filter. The match is

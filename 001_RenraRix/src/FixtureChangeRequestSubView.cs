@@ -106,7 +106,7 @@ namespace RenraRix
         /// The date picker's SelectedDate stays at DateTime's default until the user picks one, and
         /// BtnSend_Clicked relies on that default.
         /// </summary>
-        private CustomDatePicker Date_Entry = new CustomDatePicker("Date",false,placeHolderText: "dd/MM/yyyy", selectedDateStringFormat: "-");
+        private CustomDatePicker Date_Entry = new CustomDatePicker("Date",false,"dd/MM/yyyy", "-");
         private CustomTimePicker Time_Entry = new CustomTimePicker("Time");
         private CustomListPicker SenderList = new CustomListPicker("Send change to");
         #endregion

@@ -1,11 +1,7 @@
 #nullable enable
 
 using System;
-using RenraRix.Common.Utility;
-using RenraRix.Utility;
-using RenraRix.Utility.Extensions;
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.Cells;
 using Xamarin.Forms;
 using RenraRix.ViewModels.PopupLayoutModel;
 namespace RenraRix

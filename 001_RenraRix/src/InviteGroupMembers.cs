@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RenraRix.Common;
 using RenraRix.Common.Models.GroupPlay;
 using RenraRix.Helpers;
-using RenraRix.Models;
 using Xamarin.Forms;
 using RenraRix.ViewModels.PopupLayoutModel;
 

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using RenraRix.ViewModels;
 using RenraRix.Helpers;
 using RenraRix.Common;
-using RenraRix.Messages;
 using FFImageLoading.Forms;
 
 namespace RenraRix

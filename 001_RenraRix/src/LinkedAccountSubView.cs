@@ -1,5 +1,4 @@
 using RenraRix.Common;
-using RenraRix.Common.Services;
 using Xamarin.Forms;
 namespace RenraRix
 {

@@ -8,11 +8,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using RenraRix.ViewModels.PopupLayoutModel;
 using System.Runtime.CompilerServices;
-using RenraRix.Common.Enums;
 using Xamarin.Forms.Internals;
 using Color = Xamarin.Forms.Color;
 using Application = Xamarin.Forms.Application;
-using RenraRix.ViewModels.ElasticViews;
 
 namespace RenraRix
 {

@@ -1,11 +1,8 @@
 using RenraRix.Common;
 using RenraRix.Controls;
-using RenraRix.Events;
 using RenraRix.Helpers;
-using RenraRix.Models;
 using Xamarin.Forms;
 using RenraRix.Services;
-using RenraRix.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
 
 namespace RenraRix

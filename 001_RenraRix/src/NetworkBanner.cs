@@ -3,10 +3,7 @@ using FFImageLoading;
 using FFImageLoading.Forms;
 using RenraRix.Common;
 using RenraRix.Controls;
-using RenraRix.Events;
-using RenraRix.Extensions;
 using RenraRix.Helpers;
-using RenraRix.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
 

@@ -1,14 +1,10 @@
 using System;
 using RenraRix.Common;
 using RenraRix.Controls;
-using RenraRix.Extensions;
-using RenraRix.Events;
 using RenraRix.Helpers;
-using RenraRix.Models;
 using RenraRix.Services;
 using Xamarin.Forms;
 using RenraRix.Views;
-using RenraRix.Renderers;
 
 namespace RenraRix
 {

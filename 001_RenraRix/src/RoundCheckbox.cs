@@ -1,5 +1,4 @@
 using RenraRix.Common;
-using RenraRix.Common.Enums;
 using System;
 using Xamarin.Forms;
 

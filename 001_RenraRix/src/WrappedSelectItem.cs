@@ -41,6 +41,7 @@ namespace RenraRix
             }
         }
 
+        Color _SelectedImageTintColor;
         public Color SelectedImageTintColor
         {
             get

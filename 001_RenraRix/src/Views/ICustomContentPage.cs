@@ -12,7 +12,7 @@ namespace RenraRix.Views
 
         void UpdateContent();
 
-        void ShowPopup(View PopUp, bool IsBackgroundFade);
+        void ShowPopup(View PopUp, bool IsBackgroundFade = true);
 
         /// <summary>
         /// paddingX and paddingY default to 0 and IsBackgroundFade to false, so only the view, the

@@ -1,6 +1,5 @@
 using System;
 using RenraRix.Helpers;
-using RenraRix.ViewModels.SubscriptionvEWmODELS;
 using RenraRix.Views;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

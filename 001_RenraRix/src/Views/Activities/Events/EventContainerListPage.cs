@@ -180,7 +180,7 @@ namespace RenraRix.Views.Activities.Events
                         // start date gives "Cup - " followed by the formatted date.
                         if (cat.EventDate.StartDate.HasValue)
                         {
-                            DateString += " - " + DateTimeConverter.ConvertDateFormatWithYear(cat.EventDate.StartDate.Value);
+                            DateString += " - " + MethodExtensions.ConvertDateFormatWithYear(cat.EventDate.StartDate.Value);
                         }
                         // When filtering, an item with an empty name is always kept. Otherwise the
                         // match is a case-insensitive substring test against the visible text,
