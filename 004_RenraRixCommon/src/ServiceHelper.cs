@@ -89,6 +89,11 @@ namespace RenraRix.Common
 
 		public static string SmallAvtarName = "/SmallAvtar.png";
 
+		/// <summary>
+		/// Banner folder of communities that have no avatar of their own.
+		/// </summary>
+		public static string CommunityGeneralUrl = "General";
+
 		public static string WeatherUrl = "http://api.openweathermap.org/data/2.5/forecast/daily?APPID=YOUR_OPENWEATHERMAP_APP_ID&";
 
 		/// <summary>
@@ -104,6 +109,11 @@ namespace RenraRix.Common
 		public static string ErrorMessageSupportText = "Contact Support";
 
 		public static string ZendeskSupportUrl = "";
+
+		/// <summary>
+		/// The menu's Help page; the menu hides its Help row while this is empty.
+		/// </summary>
+		public static string HelpUrl = "";
 	}
 
 	/// <summary>
