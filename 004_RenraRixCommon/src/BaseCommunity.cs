@@ -17,7 +17,6 @@ namespace RenraRix.Common
         }
 
         public string Id { get; set; }
-        public string UserId { get; set; }
 
         public string RavenId { get; set; }
         public string CommunityId { get; set; }

@@ -35,13 +35,5 @@ namespace RenraRix.Common
         public string SeasonId { get; set; }
         public string LadderId { get; set; }
 
-        public Home Home { get; set; }
-
-        public Away Away { get; set; }
-
-        /// <summary>
-        /// Whether each side has paid the fixture fee, when the fixture has a pay-gate.
-        /// </summary>
-        public FixturePayment FixturePayment { get; set; }
     }
 }

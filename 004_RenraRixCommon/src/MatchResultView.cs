@@ -48,16 +48,6 @@ namespace RenraRix.Common
 
         public Match Match { get; set; }
 
-        /// <summary>
-        /// Names and user ids of the fixture's people, passed back with a saved result.
-        /// </summary>
-        public List<NameIdPair> NameUserIdPair { get; set; }
-
-        /// <summary>
-        /// Set on a save that changes only the player statistics.
-        /// </summary>
-        public bool OnlySaveStats { get; set; }
-
         public string HomeName { get; set; }
 
         public string AwayName { get; set; }
