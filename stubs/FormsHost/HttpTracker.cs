@@ -8,9 +8,10 @@ using System.Threading;
 namespace RenraRix.FormsHost
 {
     /// <summary>
-    /// The phone's network. It reaches this machine only: a call to any other address is refused
-    /// before it is sent. It also counts the HTTP calls under way (from the HttpClient's diagnostic
-    /// events), so the host knows when the app still waits for the backend.
+    /// The phone's network. It reaches this machine only: Stripe's API is sent to the backend's
+    /// Stripe stand-in, and a call to any other address is refused before it is sent. It also
+    /// counts the HTTP calls under way (from the HttpClient's diagnostic events), so the host knows
+    /// when the app still waits for the backend.
     /// </summary>
     static class HttpTracker
     {
@@ -45,6 +46,11 @@ namespace RenraRix.FormsHost
             {
                 var request = e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) as HttpRequestMessage;
                 var uri = request?.RequestUri;
+                if (uri != null && uri.Host == "api.stripe.com")
+                {
+                    // Stripe's API is answered by the backend's Stripe stand-in (declines cards).
+                    uri = request.RequestUri = new Uri(RenraRix.Common.ServiceHelper.ServerUrl + "stripe" + uri.PathAndQuery);
+                }
                 if (uri != null && !uri.IsLoopback)
                 {
                     Console.WriteLine("[host] refused a call outside this machine: " + uri.AbsoluteUri);

@@ -62,10 +62,13 @@ namespace RenraRix.Server
         static async Task Answer(HttpContext context, Store store, RouteHandler handler)
         {
             string text;
+            IFormCollection form = null;
             if (context.Request.HasFormContentType)
             {
-                // A form post (a photo upload) carries its JSON input in the "Data" field.
-                text = (await context.Request.ReadFormAsync())["Data"];
+                // A form post (a photo upload) carries its JSON input in the "Data" field; a form
+                // without one (the outside OAuth and card APIs) is read as an object of its fields.
+                form = await context.Request.ReadFormAsync();
+                text = form.ContainsKey("Data") ? form["Data"].ToString() : null;
             }
             else
             {
@@ -77,7 +80,7 @@ namespace RenraRix.Server
             JsonNode body = null;
             try
             {
-                body = string.IsNullOrWhiteSpace(text) ? null : context.Request.HasFormContentType ? Form(text) : JsonNode.Parse(text);
+                body = form != null && text == null ? Form(form) : string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text);
             }
             catch (System.Text.Json.JsonException)
             {
@@ -89,7 +92,9 @@ namespace RenraRix.Server
             {
                 lock (store)
                 {
-                    var result = handler(new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Headers, context.Request.Scheme + "://" + context.Request.Host + "/"));
+                    var request = new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Headers, context.Request.Scheme + "://" + context.Request.Host + "/", form?.Files);
+                    var result = handler(request);
+                    context.Response.StatusCode = request.StatusCode;
                     reply = result == null ? "null" : result.ToJsonString();
                     // A page route (path ending in .html) answers its text as the page itself.
                     if (context.Request.Path.Value.EndsWith(".html", StringComparison.OrdinalIgnoreCase) && result is JsonValue page)
@@ -112,10 +117,10 @@ namespace RenraRix.Server
         /// <summary>
         /// A form post (the outside OAuth token APIs take one) as an object of its fields.
         /// </summary>
-        static JsonObject Form(string text)
+        static JsonObject Form(IFormCollection fields)
         {
             var form = new JsonObject();
-            foreach (var field in Microsoft.AspNetCore.WebUtilities.QueryHelpers.ParseQuery(text))
+            foreach (var field in fields)
             {
                 form[field.Key] = field.Value.ToString();
             }

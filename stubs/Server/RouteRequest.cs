@@ -11,10 +11,11 @@ namespace RenraRix.Server
         readonly IQueryCollection query;
         readonly IHeaderDictionary headers;
 
-        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store, IHeaderDictionary headers = null, string baseUrl = null)
+        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store, IHeaderDictionary headers = null, string baseUrl = null, IFormFileCollection files = null)
         {
             Body = body;
             BaseUrl = baseUrl;
+            Files = files;
             this.values = values;
             this.query = query;
             this.headers = headers;
@@ -27,6 +28,16 @@ namespace RenraRix.Server
         public JsonNode Body { get; }
 
         public Store Store { get; }
+
+        /// <summary>
+        /// The files of a form post (a photo upload), or null.
+        /// </summary>
+        public IFormFileCollection Files { get; }
+
+        /// <summary>
+        /// The reply's HTTP status (an outside API's error reply sets it); 200 unless set.
+        /// </summary>
+        public int StatusCode { get; set; } = 200;
 
         /// <summary>
         /// This server's address as the client reached it, with a trailing slash, e.g.
