@@ -1,13 +1,16 @@
-// Backend stand-in: the routes of 004's NewsServices.
+// Backend stand-in: the routes of 004's NewsServices (and the news form ManageNews posts itself).
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.StaticFiles;
 
 namespace RenraRix.Server.Routes
 {
     /// <summary>
     /// The routes of 004's NewsServices: a community's news (News records with their Comments),
-    /// commenting, deleting and the groups a news item can be sent to. Posted by ids are member ids.
+    /// posting (with photos and videos), commenting, deleting and the groups a news item can be sent
+    /// to. Posted by ids are member ids.
     /// </summary>
     public class NewsServicesRoutes : IRoutes
     {
@@ -19,6 +22,49 @@ namespace RenraRix.Server.Routes
             routes.Post(RouteTable.ServicePath + "News/SaveCommentNews", SaveCommentNews);
             routes.Post(RouteTable.ServicePath + "News/DeleteNewsItem", DeleteNewsItem);
             routes.Post(RouteTable.ServicePath + "News/GetEditNewsOtherDetails", GetEditNewsOtherDetails);
+            routes.Post(RouteTable.ServicePath + "SaveNewsItem/CommentNewsV1", CommentNewsV1);
+        }
+
+        /// <summary>
+        /// A member posts a news item to the community (an administrator, unless the community lets
+        /// anyone post news); each file sent is kept with it as an attachment (a data URL).
+        /// </summary>
+        static JsonNode CommentNewsV1(RouteRequest request)
+        {
+            var store = request.Store;
+            var input = request.Input("NewsModel");
+            var community = Communities.Find(store, input.Str("RavenId") ?? input.Str("Id"));
+            var member = community == null ? null : Communities.Member(store, input.Str("Username"), community.Str("Id"));
+            if (member == null || (!community.Bool("AllowAnyonePostNews") && !Communities.IsAdmin(community, input.Str("Username"))))
+            {
+                return new JsonObject { ["Result"] = false };
+            }
+            var attachments = new JsonArray();
+            foreach (var file in request.Files)
+            {
+                if (!new FileExtensionContentTypeProvider().TryGetContentType(file.FileName, out var contentType))
+                {
+                    contentType = "application/octet-stream";
+                }
+                using (var bytes = new MemoryStream())
+                {
+                    file.CopyTo(bytes);
+                    attachments.Add(new JsonObject { ["URL"] = "data:" + contentType + ";base64," + Convert.ToBase64String(bytes.ToArray()), ["ContentType"] = contentType });
+                }
+            }
+            store.Insert("News", new JsonObject
+            {
+                ["Id"] = Communities.NewId(store, "news"),
+                ["CommunityId"] = community.Str("Id"),
+                ["Title"] = input.Str("Title"),
+                ["Body"] = input.Str("Body"),
+                ["CreatedDate"] = Communities.Now(),
+                ["PostedByUserId"] = member.Str("MemberId"),
+                ["PostedByUsername"] = member.Str("Name"),
+                ["Attachments"] = attachments,
+                ["Comments"] = new JsonArray()
+            });
+            return new JsonObject { ["Result"] = true };
         }
 
         /// <summary>
