@@ -2,8 +2,6 @@ using RenraRix.Common;
 using static RenraRix.Common.DisplayLeaderboard;
 using static RenraRix.Common.ListLeaderboardItem;
 using RenraRix.Common.Models.Users;
-using RenraRix.Common.NetworkServices;
-using RenraRix.Constants;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;
@@ -46,6 +44,106 @@ namespace RenraRix
 
         HeaderWithLableView LabelHeaderView;
         FavoriteSubView favoriteSubView;
+
+        public LeaderboardMultiTargetResult(string leaderboardId, string leaderboardName, bool? isFav = null)
+        {
+            LeaderboardId = leaderboardId;
+            LeaderboardName = leaderboardName;
+            pageNumber = 1;
+            pageSize = 10;
+            inputLabel = new string[6];
+            PlayerScore = new Dictionary<string, string>();
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            // Picker items: the title is the image name shown, the value is what PlayerScore keeps.
+            ImageData = new List<ListData>
+            {
+                new ListData { Title = "greencheck", Value = "pass" },
+                new ListData { Title = "red_cross", Value = "fail" },
+                new ListData { Title = "blackdash", Value = "CANCEL" }
+            };
+
+            ProgressLoadingView = new LoadingView("Loading");
+            MyHeader = new HeaderView(MyHeaderType.AfterSelectCommunityWithBack, "");
+            FooterView MyFooter = new FooterView();
+
+            LabelHeaderView = new HeaderWithLableView();
+            LabelHeaderView.HeaderlblText.Text = leaderboardName;
+            LabelHeaderView.FollowButtonClicked += LabelHeaderView_FollowButtonClicked;
+            LabelHeaderView.FromLeaderboard(MethodExtensions.CommunityFollowEnable);
+
+            NewTargetValueLabel = new MyLabel { Style = CustomStyles.MyLabelStyle, VerticalOptions = LayoutOptions.Center };
+            NewTargetEntry = new MyEntry { Style = CustomStyles.MyNewEntryStyle, Keyboard = Keyboard.Numeric, Placeholder = "New target", HorizontalOptions = LayoutOptions.FillAndExpand };
+            MyButton newTargetButton = new MyButton { Text = "Set new target", ClassId = "newtarget", Style = CustomStyles.SaveButtonStyle };
+            newTargetButton.Clicked += Result_Clicked;
+            MyButton saveButton = new MyButton { Text = "Save results", ClassId = "save", Style = CustomStyles.SaveButtonStyle, HorizontalOptions = LayoutOptions.Start };
+            saveButton.Clicked += Result_Clicked;
+
+            HeaderDetailGrig = new Grid
+            {
+                ColumnDefinitions = {
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                },
+                ColumnSpacing = 5
+            };
+            HeaderDetailGrig.Children.Add(NewTargetValueLabel, 0, 0);
+            HeaderDetailGrig.Children.Add(NewTargetEntry, 1, 0);
+            HeaderDetailGrig.Children.Add(newTargetButton, 2, 0);
+            HeaderDetailGrig.Children.Add(saveButton, 0, 1);
+            Grid.SetColumnSpan(saveButton, 3);
+            HeaderDetailView = new StackLayout { Padding = new Thickness(10, 5), Children = { HeaderDetailGrig }, IsVisible = false };
+
+            NoteLabel = new MyLabel { Text = "No participants yet.", Style = CustomStyles.MyCenterHeaderLabelStyle };
+            NoteLabelCell = new Grid { Padding = new Thickness(10, 20) };
+            NoteLabelCell.Children.Add(NoteLabel, 0, 0);
+
+            loadMoreButton = new MyButton { Text = "Load More", Style = CustomStyles.SaveButtonStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+            loadMoreButton.Clicked += LoadMoreButton_Clicked;
+
+            AllPlayerDetailView = new StackLayout { Padding = new Thickness(5, 0), Spacing = 0 };
+            MainView = new StackLayout { Spacing = 0, Children = { HeaderDetailView, AllPlayerDetailView } };
+
+            favoriteSubView = new FavoriteSubView();
+            if (isFav.IsNull())
+            {
+                favoriteSubView.IsVisible = false;
+            }
+            else
+            {
+                favoriteSubView.IsFav = isFav.Value;
+            }
+            favoriteSubView.UpdateImageWithFrame();
+
+            ContentView contentView = new ContentView
+            {
+                Content = new ScrollView { Content = new StackLayout { Spacing = 0, Children = { LabelHeaderView, MainView } } },
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            AbsoluteLayout absoluteLayoutParentLayout = new AbsoluteLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            AbsoluteLayout.SetLayoutFlags(contentView, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutBounds(contentView, new Rectangle(0, 0, 1, 1));
+            absoluteLayoutParentLayout.Children.Add(contentView);
+            AbsoluteLayout.SetLayoutFlags(favoriteSubView, AbsoluteLayoutFlags.PositionProportional);
+            AbsoluteLayout.SetLayoutBounds(favoriteSubView, new Rectangle(0.98, 0.98, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+            absoluteLayoutParentLayout.Children.Add(favoriteSubView);
+
+            PageContent = new StackLayout
+            {
+                Padding = 0,
+                Spacing = 0,
+                Children = { MyHeader, absoluteLayoutParentLayout, MyFooter },
+                BackgroundColor = Color.White
+            };
+            UpdateContent();
+        }
         /// <summary>
         /// Runs on every appearance, so returning to the page reloads the data and collapses the
         /// rows.

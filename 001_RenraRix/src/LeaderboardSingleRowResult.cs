@@ -19,7 +19,7 @@ namespace RenraRix
     public class LeaderboardSingleRowResult : CustomContentPage
     {
         #region Properties
-        private PopupLayoutModel.LoadingView ProgressLoadingView;
+        private ViewModels.PopupLayoutModel.LoadingView ProgressLoadingView;
         private HeaderView MyHeader;
         private StackLayout MainView;
         private StackLayout AllPlayerDetailView;
@@ -48,6 +48,113 @@ namespace RenraRix
         private List<CustomTimeEntry> lstResultGrid;
         private RenraRix.Views.Community.SubView.FavoriteSubView favoriteSubView;
         #endregion
+
+        public LeaderboardSingleRowResult(string leaderboardId, string leaderboardName, bool? isFav = null)
+        {
+            LeaderboardId = leaderboardId;
+            LeaderboardName = leaderboardName;
+            pageNumber = 1;
+            pageSize = 10;
+            inputLabel = new string[6];
+            PlayerScore = new Dictionary<string, string>();
+            lstResultGrid = new List<CustomTimeEntry>();
+            IsTopExpandIcon = true;
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            ProgressLoadingView = new ViewModels.PopupLayoutModel.LoadingView("Loading");
+            MyHeader = new HeaderView(MyHeaderType.AfterSelectCommunityWithBack, "");
+            FooterView MyFooter = new FooterView();
+
+            LabelHeaderView = new HeaderWithLableView();
+            LabelHeaderView.HeaderlblText.Text = leaderboardName;
+            LabelHeaderView.FollowButtonClicked += LabelHeaderView_FollowButtonClicked;
+            LabelHeaderView.FromLeaderboard(MethodExtensions.CommunityFollowEnable);
+
+            Result = new MyButton { Style = CustomStyles.SaveButtonStyle, HorizontalOptions = LayoutOptions.Start };
+            Result.Clicked += Result_Clicked;
+            HeaderDetailView = new StackLayout { Padding = new Thickness(10, 5), Children = { Result }, IsVisible = false };
+
+            ExpandCollapseImage = new MyImage
+            {
+                Source = CustomImages.UpArrowImageSource,
+                TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor1, CustomColors.CustomBlueHex),
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.Center,
+                Margin = new Thickness(0, 0, 10, 0),
+                IsVisible = false
+            };
+            var expandCollapseTapGestureRecognizer = new TapGestureRecognizer();
+            expandCollapseTapGestureRecognizer.Tapped += ExpandCollapse_Tapped;
+            ExpandCollapseImage.GestureRecognizers.Add(expandCollapseTapGestureRecognizer);
+
+            HeaderDetailGrid = new Grid
+            {
+                ColumnDefinitions = {
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                }
+            };
+            HeaderDetailGrid.Children.Add(HeaderDetailView, 0, 0);
+            HeaderDetailGrid.Children.Add(ExpandCollapseImage, 1, 0);
+
+            HeatsNotesLabel = new MyLabel { Style = CustomStyles.MyLabelStyle };
+            HeatsNoteView = new StackLayout { Padding = new Thickness(10, 5), Children = { HeatsNotesLabel }, IsVisible = false };
+            separatorView1 = new SeparatorView();
+            separatorView2 = new SeparatorView();
+
+            NoteLabel = new MyLabel { Text = "No participants yet.", Style = CustomStyles.MyCenterHeaderLabelStyle };
+            NoteLabelCell = new Grid { Padding = new Thickness(10, 20) };
+            NoteLabelCell.Children.Add(NoteLabel, 0, 0);
+
+            loadMoreButton = new MyButton { Text = "Load More", Style = CustomStyles.SaveButtonStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+            loadMoreButton.Clicked += LoadMoreButton_Clicked;
+
+            AllPlayerDetailView = new StackLayout { Padding = new Thickness(5, 0), Spacing = 0 };
+            MainView = new StackLayout
+            {
+                Spacing = 0,
+                Children = { HeaderDetailGrid, separatorView1, HeatsNoteView, separatorView2, AllPlayerDetailView }
+            };
+
+            favoriteSubView = new RenraRix.Views.Community.SubView.FavoriteSubView();
+            if (isFav.IsNull())
+            {
+                favoriteSubView.IsVisible = false;
+            }
+            else
+            {
+                favoriteSubView.IsFav = isFav.Value;
+            }
+            favoriteSubView.UpdateImageWithFrame();
+
+            ContentView contentView = new ContentView
+            {
+                Content = new ScrollView { Content = new StackLayout { Spacing = 0, Children = { LabelHeaderView, MainView } } },
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            AbsoluteLayout absoluteLayoutParentLayout = new AbsoluteLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            AbsoluteLayout.SetLayoutFlags(contentView, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutBounds(contentView, new Rectangle(0, 0, 1, 1));
+            absoluteLayoutParentLayout.Children.Add(contentView);
+            AbsoluteLayout.SetLayoutFlags(favoriteSubView, AbsoluteLayoutFlags.PositionProportional);
+            AbsoluteLayout.SetLayoutBounds(favoriteSubView, new Rectangle(0.98, 0.98, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+            absoluteLayoutParentLayout.Children.Add(favoriteSubView);
+
+            PageContent = new StackLayout
+            {
+                Padding = 0,
+                Spacing = 0,
+                Children = { MyHeader, absoluteLayoutParentLayout, MyFooter },
+                BackgroundColor = Color.White
+            };
+            UpdateContent();
+        }
         #region Page Life Cycle
 
         protected override void OnAppearing()

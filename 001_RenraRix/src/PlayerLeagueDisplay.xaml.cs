@@ -12,7 +12,6 @@ using RenraRix.ViewModels.WebViewRenderer;
 using RenraRix.Views;
 using RenraRix.Views.Community;
 using RenraRix.Views.Community.SubView;
-using RenraRix.Views.PlayersStats;
 using System;
 
 using System.Collections.Generic;
@@ -179,6 +178,293 @@ namespace RenraRix
         private string filterDate { get; set; }
         private bool isListView { get; set; }
         #endregion
+
+        public PlayerLeagueDisplay(string leagueId, bool? isFav = null)
+        {
+            LeagueId = leagueId;
+            IsFirstTime = true;
+            isInit = true;
+            isListView = true;
+            PageSize = 10;
+            fixturePageNo = 1;
+            filterMatchStatus = MatchStatus.NotCompleted;
+            ActiveMembers = new List<PlayerInput>();
+            ListState = new ObservableCollection<PlayerStateViewModel>();
+            playerStatsServices = new PlayerStatsServices();
+            lsttabbinding = new List<TabBindings>();
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            progressLoadingView = new LoadingView("Loading");
+            MyHeader = new HeaderView(MyHeaderType.AfterSelectCommunityWithBack, "");
+            footerview = new FooterView();
+
+            Headerview = new HeaderWithLableView();
+            Headerview.FollowButtonClicked += Headerview_FollowButtonClicked;
+            Headerview.StartPlayOffsClicked += BannerView_StartPlayOffsClicked;
+            Headerview.PlayOffsKnockoutsClicked += BannerView_PlayOffsKnockoutsClicked;
+            Headerview.ArrangeGameButtonClicked += ArrangeGameButton_Clicked;
+
+            #region Season and division
+            SeasonPicker = new CustomListPicker("Season") { HorizontalOptions = LayoutOptions.FillAndExpand };
+            SeasonPicker.ItemSelected += SeasonPicker_SelectedIndexChanged;
+            pickerDivision = new CustomListPicker("Division") { HorizontalOptions = LayoutOptions.FillAndExpand };
+            pickerDivision.ItemSelected += PickerDivision_ItemSelected;
+
+            Endslbl = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Ends" };
+            DivisionEndDateLabel = new MyLabel { Style = CustomStyles.LabelAndNextIconCellLabelStyle };
+            DivisionEndDateGrid = new Grid
+            {
+                ColumnDefinitions = {
+                    new ColumnDefinition { Width = new GridLength(CustomStyles.DetailsTabLabelWidth, GridUnitType.Absolute) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                }
+            };
+            DivisionEndDateGrid.Children.Add(Endslbl, 0, 0);
+            DivisionEndDateGrid.Children.Add(DivisionEndDateLabel, 1, 0);
+
+            // Row 1 is added by LoadSeasonDetails for the division end date.
+            DivisionsGrid = new Grid { Padding = new Thickness(10, 5, 10, 3), RowDefinitions = { new RowDefinition { Height = GridLength.Auto } } };
+            DivisionsGrid.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { SeasonPicker, pickerDivision } }, 0, 0);
+            #endregion
+
+            TabSection = new TabView(true, false, true);
+            TabSection.SelectedIndexChanged += TabSection_SelectedIndexChanged;
+
+            MainContentStackLayout = new StackLayout { Spacing = 0, Children = { DivisionsGrid, TabSection } };
+            NoDatasMessageLabel = new MyLabel { Style = CustomStyles.MyMessageLabelStyle, Text = "No Data Found" };
+            NoContentStackLayout = new StackLayout { Padding = 10, IsVisible = false, Children = { NoDatasMessageLabel } };
+
+            #region Table tab
+            DivisionNameLabel = new MyLabel { Style = CustomStyles.MyCenterHeaderLabelStyle, Margin = new Thickness(0, 5) };
+            LeagueGridName = new Grid { ColumnSpacing = 0, RowSpacing = 1 };
+            LeagueGridNameScroll = new InnerScrollView { Orientation = ScrollOrientation.Horizontal, Content = LeagueGridName };
+            LeagueGridData = new Grid { ColumnSpacing = 0, RowSpacing = 1 };
+            LeagueGridDataScroll = new InnerScrollView { Orientation = ScrollOrientation.Horizontal, Content = LeagueGridData };
+            btnLoadMoreForLeague = new MyButton { Text = "Load More", Style = CustomStyles.SaveButtonStyle, HorizontalOptions = LayoutOptions.FillAndExpand, IsVisible = false };
+            btnLoadMoreForLeague.Clicked += BtnLoadMoreForLeague_Clicked;
+            tgrComment = new TapGestureRecognizer();
+            tgrComment.Tapped += TgrComment_Tapped;
+
+            LeagueInfoStackLayout = new StackLayout { Spacing = 0, IsVisible = false, Children = { DivisionNameLabel, LeagueGridNameScroll, LeagueGridDataScroll, btnLoadMoreForLeague } };
+            TableView = new StackLayout { Spacing = 0, Children = { LeagueInfoStackLayout } };
+            TableViewCV = new ContentView { Content = new ScrollView { Content = TableView }, IsVisible = false };
+            #endregion
+
+            #region Detail tab
+            Grid DetailGrid(params View[] rows)
+            {
+                var grid = new Grid
+                {
+                    ColumnDefinitions = {
+                        new ColumnDefinition { Width = new GridLength(15, GridUnitType.Absolute) },
+                        new ColumnDefinition { Width = new GridLength(CustomStyles.DetailsTabLabelWidth, GridUnitType.Absolute) },
+                        new ColumnDefinition { Width = new GridLength(5, GridUnitType.Absolute) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(10, GridUnitType.Absolute) }
+                    },
+                    ColumnSpacing = 0
+                };
+                for (int i = 0; i < rows.Length; i += 2)
+                {
+                    grid.Children.Add(rows[i], 1, i / 2);
+                    grid.Children.Add(rows[i + 1], 3, i / 2);
+                }
+                return grid;
+            }
+            MyLabel TitleLabel(string text) => new MyLabel { Text = text, Style = CustomStyles.MyLabelStyle };
+            MyLabel ValueLabel() => new MyLabel { Style = CustomStyles.LabelAndNextIconCellLabelStyle };
+
+            StartDate = ValueLabel();
+            EndDate = ValueLabel();
+            PointsForWin = ValueLabel();
+            PointsForDraw = ValueLabel();
+            PointsForWinning = ValueLabel();
+            PointsForLoosing = ValueLabel();
+            PointsForWinning1 = ValueLabel();
+            PointsForConceding = ValueLabel();
+            PointsForPlaying = ValueLabel();
+            PointsForwalkOver = ValueLabel();
+            PointsForConcedingWalkOver = ValueLabel();
+            PointsForWinningLabel = TitleLabel("");
+            PointsForLoosingLabel = TitleLabel("");
+            PointsForWinning1Label = TitleLabel("");
+            PointsForConcedingLabel = TitleLabel("");
+
+            StartDateGrid = DetailGrid(TitleLabel("Start date"), StartDate);
+            EndDateGrid = DetailGrid(TitleLabel("End date"), EndDate);
+            PointsForWinGrid = DetailGrid(TitleLabel("Points for a win"), PointsForWin);
+            PointsForDrawGrid = DetailGrid(TitleLabel("Points for a draw"), PointsForDraw);
+            PointsForWinningGrid = DetailGrid(PointsForWinningLabel, PointsForWinning);
+            PointsForLoosingGrid = DetailGrid(PointsForLoosingLabel, PointsForLoosing);
+            PointsForWinning1Grid = DetailGrid(PointsForWinning1Label, PointsForWinning1);
+            PointsForConcedingGrid = DetailGrid(PointsForConcedingLabel, PointsForConceding);
+            PointsForPlayingGrid = DetailGrid(TitleLabel("Points for playing"), PointsForPlaying);
+            PointsForWalkoverGrid = DetailGrid(TitleLabel("Points for a walkover win"), PointsForwalkOver, TitleLabel("Points for a walkover loss"), PointsForConcedingWalkOver);
+
+            Descriptionstk = new StackLayout { HorizontalOptions = LayoutOptions.Fill, VerticalOptions = LayoutOptions.Fill, Spacing = 0, Padding = 0 };
+            DescriptionGrid = new StackLayout { Spacing = 0, Padding = new Thickness(15, 0, 10, 0), IsVisible = false };
+
+            DetailsView = new StackLayout
+            {
+                Padding = new Thickness(0, 5),
+                Children = { StartDateGrid, EndDateGrid, PointsForWinGrid, PointsForDrawGrid, PointsForWinningGrid, PointsForLoosingGrid, PointsForWinning1Grid, PointsForConcedingGrid, PointsForPlayingGrid, PointsForWalkoverGrid, DescriptionGrid }
+            };
+            DetailsViewCV = new ContentView { Content = new ScrollView { Content = DetailsView }, IsVisible = false };
+            #endregion
+
+            #region Stats tab
+            playerStateListView = new CollectionView { Margin = new Thickness(5, 10, 5, 0) };
+            stkPlayerStateList = new StackLayout { Children = { playerStateListView } };
+            StatsView = new StackLayout { Children = { stkPlayerStateList } };
+            StatsViewCV = new ContentView { Content = StatsView, IsVisible = false };
+            #endregion
+
+            #region Fixture tab
+            tgrFilter = new TapGestureRecognizer();
+            tgrFilter.Tapped += TgrFilter_Tapped;
+
+            lblFilterTeamHeader = new MyLabel { Style = CustomStyles.LeftAllignBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "Select your team", Margin = new Thickness(5, 10, 5, 0) };
+            lblFilterViewHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "SELECT VIEW", Margin = new Thickness(5, 10, 5, 0) };
+            lblFilterDateRangeHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "DATE RANGE", Margin = new Thickness(5, 5, 5, 0) };
+            lblFilterMatchStatusHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "MATCH STATUS", Margin = new Thickness(5, 0, 5, 0) };
+
+            radioList = new RoundRadioButton("List View", false, false) { ClassId = "0", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+            radioCalendar = new RoundRadioButton("Calendar View", false, false) { ClassId = "1", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+            radioAll = new RoundRadioButton("All", false, false) { ClassId = "00", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+            radioComingUp = new RoundRadioButton("Coming up", true, false) { ClassId = "11", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+            radioNotPlayed = new RoundRadioButton("Not Played", false, false) { ClassId = "22", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+            radioCompleted = new RoundRadioButton("Completed", false, false) { ClassId = "33", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+            radioList.CheckChanged += RadioList_CheckChanged;
+            radioCalendar.CheckChanged += RadioList_CheckChanged;
+            radioAll.CheckChanged += RadioList_CheckChanged;
+            radioComingUp.CheckChanged += RadioList_CheckChanged;
+            radioNotPlayed.CheckChanged += RadioList_CheckChanged;
+            radioCompleted.CheckChanged += RadioList_CheckChanged;
+
+            slFilterView = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(20, 0, 20, 0), Children = { radioList, radioCalendar } };
+
+            pickerTeam = new CustomListPicker("") { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, HeightRequest = CustomStyles.EntryHeight - 8 };
+            pickerFromDate = new CustomDatePicker(CustomStrings.FixtureCalender_FromDate, false) { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, HeightRequest = CustomStyles.EntryHeight - 8 };
+            pickerToDate = new CustomDatePicker(CustomStrings.FixtureCalender_ToDate, false) { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, HeightRequest = CustomStyles.EntryHeight - 8 };
+            pickerFromDate.PickerLabel.Style = CustomStyles.TournamentOpponentLabelStyle;
+            pickerToDate.PickerLabel.Style = CustomStyles.TournamentOpponentLabelStyle;
+            pickerFromDate.PickerLabel.HorizontalTextAlignment = TextAlignment.Center;
+            pickerToDate.PickerLabel.HorizontalTextAlignment = TextAlignment.Center;
+
+            slTeamFilterView = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { lblFilterTeamHeader, pickerTeam } };
+            slFilterDateRange = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Margin = 0,
+                Children = {
+                    lblFilterDateRangeHeader,
+                    new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { pickerFromDate, pickerToDate } }
+                }
+            };
+            slFilterMatchStatus = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { radioAll, radioComingUp, radioNotPlayed, radioCompleted } };
+
+            btnSeeFixture = new Button { Margin = new Thickness(0, 10, 0, 0), BackgroundColor = Color.FromHex("#F0B429"), Text = "SEE FIXTURES", FontSize = CustomFonts.H4, TextColor = Color.White, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.FillAndExpand };
+            btnSeeFixture.Clicked += BtnSeeFixture_Clicked;
+            btnClearFilter = new Button { Margin = new Thickness(0, 10, 0, 0), BackgroundColor = Color.FromHex("#1F70B4"), Text = "CLEAR FILTERS", FontSize = CustomFonts.H4, TextColor = Color.White, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.FillAndExpand };
+            btnClearFilter.Clicked += BtnClearFilter_Clicked;
+            gridFilterButton = new Grid
+            {
+                Margin = new Thickness(5, 5, 5, 0),
+                Padding = 5,
+                ColumnDefinitions = { new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }, new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) } }
+            };
+            gridFilterButton.Children.Add(btnSeeFixture, 0, 0);
+            gridFilterButton.Children.Add(btnClearFilter, 1, 0);
+
+            slFixtureFilter = new StackLayout
+            {
+                Padding = new Thickness(10, 0, 10, 0),
+                IsVisible = false,
+                Children = { lblFilterViewHeader, slFilterView, slTeamFilterView, slFilterDateRange, lblFilterMatchStatusHeader, slFilterMatchStatus, gridFilterButton }
+            };
+
+            imgFilter = new MyImage { Margin = 5, Source = "fixtureFilterDark.png", HeightRequest = 40, WidthRequest = 40, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center };
+            imgFilter.GestureRecognizers.Add(tgrFilter);
+            lblFilter = new MyLabel { Style = CustomStyles.TitleFontInMontserratBoldLabel, Text = "Filters applied", FontSize = CustomFonts.H3, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.Center, IsVisible = false };
+            fixturesListHeaderDescriptionLabel = new MyLabel { Style = CustomStyles.DarkBlueBlackGrayBoldLabel, Text = MethodExtensions.FixtureTitleString, FontSize = CustomFonts.H2, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center };
+            gridFixtureFilterHeader = new Grid
+            {
+                Padding = new Thickness(10, 5, 5, 0),
+                ColumnDefinitions = {
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                }
+            };
+            gridFixtureFilterHeader.Children.Add(fixturesListHeaderDescriptionLabel, 0, 0);
+            gridFixtureFilterHeader.Children.Add(lblFilter, 1, 0);
+            gridFixtureFilterHeader.Children.Add(imgFilter, 2, 0);
+
+            lblNoMessageForFixture = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Fixture found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+            lblNoMessageForFixtureCalendarTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Match found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+            fixtureTabLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+            fixtureTabLoadMoreButton.Clicked += FixtureTabLoadMoreButton_Clicked;
+
+            slFixtureTabFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+            slFixtureTabCalendarFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+            slFixtureCalendar = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 2, IsVisible = false };
+            FilterAndFixturesList = new StackLayout { Spacing = 2, Children = { slFixtureCalendar, slFixtureTabCalendarFixturesList } };
+            fixturesCalendarScrollView = new MyScrollView { Content = FilterAndFixturesList, IsVisible = false };
+            AllFixtureListViewScrollView = new InnerScrollView { Content = slFixtureTabFixturesList, VerticalOptions = LayoutOptions.FillAndExpand };
+
+            AllFixtureView = new StackLayout { Spacing = 0, Children = { gridFixtureFilterHeader, slFixtureFilter, AllFixtureListViewScrollView, fixturesCalendarScrollView } };
+            AllFixtureViewCV = new ContentView { Content = AllFixtureView, IsVisible = false };
+            #endregion
+
+            // Filled with the play-off and knockout tournaments and added to the carousel by
+            // UpdateDivisions.
+            KnockoutAndPlayOffsSL = new StackLayout { Spacing = 0 };
+            KnockoutAndPlayOffsSLCV = new ContentView();
+
+            // Panel order matches the indexes used by TabSection_SelectedIndexChanged.
+            ScrollElementSL = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0, Children = { TableViewCV, AllFixtureViewCV, DetailsViewCV, StatsViewCV } };
+            ContentScrollView = new CarouselLayout { Orientation = ScrollOrientation.Horizontal, Content = ScrollElementSL, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
+            ContentScrollView.OnSwipe += ContentScrollView_SelectedIndexChanged;
+
+            favoriteSubView = new FavoriteSubView();
+            if (isFav.IsNull())
+            {
+                favoriteSubView.IsVisible = false;
+            }
+            else
+            {
+                favoriteSubView.IsFav = isFav.Value;
+            }
+            favoriteSubView.UpdateImageWithFrame();
+
+            ContentView contentView = new ContentView
+            {
+                Content = new StackLayout { Spacing = 0, Children = { Headerview, MainContentStackLayout, ContentScrollView } },
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            };
+
+            AbsoluteLayout absoluteLayoutParentLayout = new AbsoluteLayout
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            AbsoluteLayout.SetLayoutFlags(contentView, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutBounds(contentView, new Rectangle(0, 0, 1, 1));
+            absoluteLayoutParentLayout.Children.Add(contentView);
+            AbsoluteLayout.SetLayoutFlags(favoriteSubView, AbsoluteLayoutFlags.PositionProportional);
+            AbsoluteLayout.SetLayoutBounds(favoriteSubView, new Rectangle(0.98, 0.98, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+            absoluteLayoutParentLayout.Children.Add(favoriteSubView);
+
+            PageContent = new StackLayout
+            {
+                Padding = 0,
+                Spacing = 0,
+                Children = { MyHeader, absoluteLayoutParentLayout, footerview },
+                BackgroundColor = Color.White
+            };
+            UpdateContent();
+        }
 
         #region Private method
         private async void BannerView_StartPlayOffsClicked(object sender, bool e)

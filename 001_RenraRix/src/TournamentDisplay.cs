@@ -148,14 +148,16 @@ namespace RenraRix
 
         DisplayTournamentView data;
         int SelectedRoundId;
-        public TournamentDisplay()
+        public TournamentDisplay(string tournamentId, SharedActivityListItem sharedItem = null, bool? isFav = null)
         {
 			try
 			{
+				TournamentId = tournamentId;
+				SharedItem = sharedItem;
 				NavigationPage.SetHasNavigationBar(this, false);
 
+				progressLoadingView = new LoadingView("Loading");
 				MyHeader = new HeaderView();
-				MyHeader.LeagueClicked += BannerView_LeagueButtonClicked;
 
 
 				NoDatasMessageLabel = new MyLabel
@@ -179,9 +181,9 @@ namespace RenraRix
                 };
 
 
-                SignUpSheetButton = new MyButton { Text = CustomStrings.Tournament_DisplaySignUpSheet, Style = CustomStyles.SignUpButtonStyle, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                SignUpSheetButton = new MyButton { Text = CustomStrings.Tournament_DisplaySignUpSheet, Style = CustomStyles.SignUpButtonStyle, HorizontalOptions = LayoutOptions.CenterAndExpand, IsVisible = false };
                 SignUpSheetButton.Clicked += SignUpSheetButton_Clicked;
-                UsersignupButton = new MyButton { Text = CustomStrings.SignUpSheet_SelfSignUp, Style = CustomStyles.SignUpButtonStyle };
+                UsersignupButton = new MyButton { Text = CustomStrings.SignUpSheet_SelfSignUp, Style = CustomStyles.SignUpButtonStyle, IsVisible = false };
                 UsersignupButton.Clicked += UsersignupButton_Clicked;
 
                 OpponentViewGrid = new Grid { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, ColumnSpacing = 0 };
@@ -247,6 +249,10 @@ namespace RenraRix
 
                 AllFixtureViewContentView = new ContentView();
                 AllFixtureViewContentView.IsVisible = false;
+
+                browser = new ExtendedWebView();
+                htmlSource = new CustomHtmlWebViewSource();
+                ListState = new ObservableCollection<PlayerStateViewModel>();
 
                 tgrFilter = new TapGestureRecognizer();
                 tgrFilter.Tapped += TgrFilter_Tapped;
@@ -382,6 +388,7 @@ namespace RenraRix
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand
                 };
+                slTeamFilterView.Children.Add(pickerTeam);
 
                 pickerFromDate = new CustomDatePicker(CustomStrings.FixtureCalender_FromDate, false)
                 {
@@ -546,12 +553,32 @@ namespace RenraRix
                 };
                 slFixtureCalendar.IsVisible = false;
 
-                FilterAndFixturesList = new StackLayout { Spacing = 2, Children = { imgFilter, slFixtureCalendar, slFixtureTabCalendarFixturesList, lblNoMessageForFixtureCalendarTab } };
+                FilterAndFixturesList = new StackLayout { Spacing = 2, Children = { slFixtureCalendar, slFixtureTabCalendarFixturesList } };
 
                 AllFixtureListViewScrollView = new Controls.InnerScrollView
                 {
                     Content = slFixtureTabFixturesList,
                 };
+                fixturesCalendarScrollView = new Controls.MyScrollView { Content = FilterAndFixturesList, IsVisible = false };
+
+                gridFixtureFilterHeader = new Grid
+                {
+                    Padding = new Thickness(10, 5, 5, 0),
+                    ColumnDefinitions = {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                gridFixtureFilterHeader.Children.Add(fixturesListHeaderDescriptionLabel, 0, 0);
+                gridFixtureFilterHeader.Children.Add(lblFilter, 1, 0);
+                gridFixtureFilterHeader.Children.Add(imgFilter, 2, 0);
+
+                AllFixtureView.Children.Add(gridFixtureFilterHeader);
+                AllFixtureView.Children.Add(slFixtureFilter);
+                AllFixtureView.Children.Add(AllFixtureListViewScrollView);
+                AllFixtureView.Children.Add(fixturesCalendarScrollView);
+                AllFixtureViewContentView.Content = AllFixtureView;
                 #endregion
 
                 PlayerStatsLabel = new MyLabel { HorizontalOptions = LayoutOptions.FillAndExpand, Text = "Player Stats", Style = CustomStyles.WhiteUIBoldLabel, BackgroundColor = Color.FromHex("#F0B429"), Padding = 5, HorizontalTextAlignment = TextAlignment.Center, IsVisible = false };
@@ -563,7 +590,15 @@ namespace RenraRix
                 TournamentList.Add(new ListData { Title = CustomStrings.Tournament_Details, Value = "0" });
                 TournamentList.Add(new ListData { Title = CustomStrings.Stats_Stats, Value = "0" });
 
-                TabSection = new TabView(TournamentList);
+                // The tab names are the ones TabSection_SelectedIndexChanged tells apart.
+                TabSection = new TabView(true, false, true);
+                lsttabbinding.Add(new TabBindings { TabName = "Tournament board" });
+                lsttabbinding.Add(new TabBindings { TabName = "Fixtures" });
+                lsttabbinding.Add(new TabBindings { TabName = "Details" });
+                lsttabbinding.Add(new TabBindings { TabName = "Stats" });
+                TabSection.Bindings = lsttabbinding;
+                TabSection.Bind("");
+                TabSection.SelectedIndexChanged += TabSection_SelectedIndexChanged;
                 WinnerseedStackLayout.Children.Add(WinnerSeedLabel);
 
                 WinnerGrid.Children.Add(WinnerNameStackLayout, 0, 0);
@@ -572,15 +607,52 @@ namespace RenraRix
                 winnerlayout.Children.Add(WinnerGrid);
 
                 TournamentContent.Children.Add(OpponentScrollView);
+                TournamentFooter.Children.Add(UsersignupButton);
+                TournamentFooter.Children.Add(SignUpSheetButton);
+
+                void FillDetailGrid(Grid detailGrid, View title, View value)
+                {
+                    detailGrid.ColumnSpacing = 0;
+                    detailGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(15, GridUnitType.Absolute) });
+                    detailGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(CustomStyles.DetailsTabLabelWidth, GridUnitType.Absolute) });
+                    detailGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Absolute) });
+                    detailGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                    detailGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10, GridUnitType.Absolute) });
+                    detailGrid.Children.Add(title, 1, 0);
+                    detailGrid.Children.Add(value, 3, 0);
+                }
+                FillDetailGrid(StartDateGrid, new MyLabel { Text = "Start date", Style = CustomStyles.DarkBlueLabelStyle }, StartDate);
+                FillDetailGrid(ThirdForthPayOffGrid, new MyLabel { Text = "3rd/4th place play-off", Style = CustomStyles.DarkBlueLabelStyle }, ThirdForthPayOff);
+                FillDetailGrid(NumberOfMatchGrid, NumberOfMatchLabel, NumberOfMatch);
+                FillDetailGrid(GroupdGrid, new MyLabel { Text = "Groups", Style = CustomStyles.DarkBlueLabelStyle }, Groups);
+                DetailsView = new StackLayout { Padding = new Thickness(0, 5), IsVisible = false, Children = { StartDateGrid, ThirdForthPayOffGrid, NumberOfMatchGrid, GroupdGrid, DescriptionGrid } };
+
+                stkPlayerStateList.Children.Add(playerStateListView);
+                StatsView = new StackLayout { IsVisible = false, Children = { stkPlayerStateList } };
+
+                MainContentStackLayout.Children.Add(TournamentContent);
+                MainContentStackLayout.Children.Add(TournamentFooter);
+                MainContentStackLayout.Children.Add(AllFixtureViewContentView);
+                MainContentStackLayout.Children.Add(DetailsView);
+                MainContentStackLayout.Children.Add(StatsView);
 
 				FavoriteToolBarItem favoriteToolBarItem= new FavoriteToolBarItem(MethodExtensions.FixtureTitleString,FavoriteType.Tournament,TournamentId);
 				ToolbarItems.Add(favoriteToolBarItem);
 
-				favoriteSubView = new Views.Community.SubView.FavoriteSubView(null);
+				favoriteSubView = new Views.Community.SubView.FavoriteSubView();
+				if (isFav.IsNull())
+				{
+					favoriteSubView.IsVisible = false;
+				}
+				else
+				{
+					favoriteSubView.IsFav = isFav.Value;
+				}
+				favoriteSubView.UpdateImageWithFrame();
 
 				StackLayout ChildStackLayout = new StackLayout
                 {
-                    Children = { TabSection, NoContentStackLayout, MainContentStackLayout, fixturesListHeaderDescriptionLabel, favoriteSubView, PlayerStatsLabel }
+                    Children = { TabSection, NoContentStackLayout, MainContentStackLayout, favoriteSubView, PlayerStatsLabel }
                 };
 
                 MyFooter = new FooterView(this, FooterNavigation.Common, DisplayHelper.PrimaryScreenWidth);
@@ -589,18 +661,21 @@ namespace RenraRix
 
                 ContentView ChildContentView = new ContentView
                 {
-                    Content = ChildStackLayout
+                    Content = new ScrollView { Content = ChildStackLayout }
                 };
 
-                HeaderView = new HeaderWithLableView(MethodExtensions.FixtureTitleString);
-                Grid grid = new Grid { RowSpacing = 0 };
-                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(0, GridUnitType.Absolute) });
+                HeaderView = new HeaderWithLableView();
+                HeaderView.HeaderlblText.Text = MethodExtensions.FixtureTitleString;
+                HeaderView.LeagueButtonClicked += BannerView_LeagueButtonClicked;
+                Grid grid = new Grid { RowSpacing = 0, VerticalOptions = LayoutOptions.FillAndExpand };
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
                 grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
                 grid.Children.Add(ChildContentView, 0, 0);
                 grid.Children.Add(MyFooter, 0, 1);
 
-                Content = grid;
+                PageContent = new StackLayout { Spacing = 0, Children = { MyHeader, HeaderView, grid } };
+                UpdateContent();
 
                 favoriteToolBarItem.LoadData((int)ActivityType.Tournament, TournamentId);
 
@@ -931,8 +1006,8 @@ namespace RenraRix
                             {
                                 user.ParticipantImageUrlVisible = (user.ParticipantImageUrl != null);
                                 user.InitialsVisible = ! user.ParticipantImageUrlVisible;
-                                user.Initials = user.ParticipantName.PlayerShortName();
-                                user.InitialsBackgroundColor = user.Initials.GetHSLForInitials();
+                                user.Initials = MethodExtensions.PlayerShortName(user.ParticipantName);
+                                user.InitialsBackgroundColor = MethodExtensions.GetHSLForInitials(user.Initials);
                             }
                             CircleImage circleImage = new CircleImage
                             {
@@ -955,7 +1030,7 @@ namespace RenraRix
                                 HorizontalTextAlignment = TextAlignment.Center,
                                 VerticalTextAlignment = TextAlignment.Center,
                                 Text = item.StatsList.FirstOrDefault().Initials,
-                                BackgroundColor = item.StatsList.FirstOrDefault().InitialsBackgroundColor
+                                BackgroundColor = (Color)item.StatsList.FirstOrDefault().InitialsBackgroundColor
                             };
 
                             Xamarin.Forms.PancakeView.PancakeView pan = new Xamarin.Forms.PancakeView.PancakeView
