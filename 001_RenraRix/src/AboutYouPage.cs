@@ -74,6 +74,57 @@ namespace RenraRix
 
         public string selecteddateofbirth { get; set; }
         bool IsEventFired { get; set; }
+
+        /// <summary>
+        /// Date of birth and gender of the participant being onboarded, the last one in
+        /// App.OnBoardingDetails.ParticipantList. One picker serves as both datepicker and
+        /// nullableDatePicker, so leaving it and pressing Next check the same date.
+        /// </summary>
+        public AboutYouPage()
+        {
+            ParticipantList = App.OnBoardingDetails.ParticipantList;
+            SelectedParticipant = ParticipantList.LastOrDefault();
+
+            MyHeader = new HeaderView(MyHeaderType.BeforeLoginWithLogoWithBack, "");
+            MyHeader.Header.BackgroundColor = CustomColors.CustomLimeHex;
+            progressView = new RegistrationProgressView(2);
+
+            var lblHeading = new MyLabel { Text = "ABOUT YOU", HorizontalOptions = LayoutOptions.Fill, HorizontalTextAlignment = TextAlignment.Center, TextColor = CustomColors.CustomMaroonRGB, FontSize = CustomFonts.RALRINORFontSize16, Style = CustomStyles.RALRINORBoldLabelStyle };
+            innerStackLayout = new StackLayout { Spacing = 10, Children = { lblHeading } };
+
+            var lblDob = new MyLabel { Text = "What is your date of birth?", Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Black };
+            DobIcon = new MyImage { Source = CustomImages.CalenderBlueIconImageSource, TintColor = CustomColors.PrimaryColorHex, HeightRequest = 20, Margin = new Thickness(10, 0, 0, 0) };
+            datepicker = nullableDatePicker = new CustomDatePickerWithPlaceholder { NullText = "DD/MM/YYYY", Format = "dd/MM/yyyy", HorizontalOptions = LayoutOptions.FillAndExpand, DateChosenCommand = SelectDateChosenCommand };
+            datepicker.DateSelected += Datepicker_DateSelected;
+            datepicker.Unfocused += DatePicker_Unfocused;
+            var frmDob = new Frame { Padding = 2, CornerRadius = 5, BorderColor = Color.FromHex("#BCBCBC"), BackgroundColor = Color.White, HasShadow = false, Content = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 5, Children = { DobIcon, datepicker } } };
+
+            var lblGender = new MyLabel { Text = "What is your gender?", Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Black };
+            FemaleButton = new Button { Text = "Female", Style = CustomStyles.RALRINORRoundBorderButtonStyle, HorizontalOptions = LayoutOptions.FillAndExpand, CommandParameter = OnBoardingGender.Female };
+            MaleButton = new Button { Text = "Male", Style = CustomStyles.RALRINORRoundBorderButtonStyle, HorizontalOptions = LayoutOptions.FillAndExpand, CommandParameter = OnBoardingGender.Male };
+            FemaleButton.Clicked += GenderButton_Clicked;
+            MaleButton.Clicked += GenderButton_Clicked;
+
+            var LetsgoBtn = new Button { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand, Text = "Next", TextColor = Color.Black, BackgroundColor = CustomColors.CustomLimeHex, BorderColor = CustomColors.CustomLimeHex, Style = CustomStyles.RALRINORButtonStyle };
+            LetsgoBtn.Clicked += LetsgoBtn_Clicked;
+
+            mainLayout = new StackLayout
+            {
+                Spacing = 20,
+                Padding = new Thickness(20, 40, 20, 20),
+                BackgroundColor = Color.White,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Children = { innerStackLayout, lblDob, frmDob, lblGender, new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, Children = { FemaleButton, MaleButton } }, LetsgoBtn }
+            };
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children = { MyHeader, progressView, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+            };
+            UpdateContent();
+        }
         private void Datepicker_DateSelected(object sender, DateChangedEventArgs e)
         {
         }

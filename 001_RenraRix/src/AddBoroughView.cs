@@ -68,6 +68,91 @@ namespace RenraRix
         #endregion
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// Cancel, title and Done on top and the borough list below; the list loads when the page
+        /// appears. Picks are stored on the participant being onboarded, the last one in
+        /// App.OnBoardingDetails.ParticipantList.
+        /// </summary>
+        public AddBoroughView()
+        {
+            ProgressLoadingView = new LoadingView("Loading");
+            ParticipantList = App.OnBoardingDetails.ParticipantList;
+            SelectedParticipant = ParticipantList.LastOrDefault();
+
+            var cancelLabel = new MyLabel { Text = "Cancel", VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Red, Style = CustomStyles.RALRINORRegularLabelStyle };
+            var cancelCV = new ContentView { Content = cancelLabel, Padding = new Thickness(10, 5, 10, 5) };
+            var cancelTGR = new TapGestureRecognizer();
+            cancelTGR.Tapped += CancelTGR_Tapped;
+            cancelCV.GestureRecognizers.Add(cancelTGR);
+
+            var headerTextLabel = new MyLabel { Text = "Add boroughs", HorizontalOptions = LayoutOptions.CenterAndExpand, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, Style = CustomStyles.RALRINORRegularLabelStyle };
+
+            var doneLabel = new MyLabel { Text = "Done", HorizontalOptions = LayoutOptions.End, HorizontalTextAlignment = TextAlignment.End, VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, TextColor = CustomColors.CustomDodgerBlueHex, Style = CustomStyles.RALRINORRegularLabelStyle };
+            var doneCV = new ContentView { Content = doneLabel, Padding = new Thickness(10, 5, 10, 5) };
+            var doneTGR = new TapGestureRecognizer();
+            doneTGR.Tapped += DoneTGR_TappedAsync;
+            doneCV.GestureRecognizers.Add(doneTGR);
+
+            Header = new Grid
+            {
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                },
+                Style = CustomStyles.HeaderBarGridStyle,
+                BackgroundColor = Color.Transparent,
+                Padding = Device.RuntimePlatform == Device.Android ? new Thickness(10, 15, 10, 10) : DependencyService.Get<IDevice>().deviceHasNotch() ? new Thickness(10, 15, 10, 10) : new Thickness(10, 25, 10, 5),
+                ColumnSpacing = 0
+            };
+            Header.Children.Add(cancelCV, 0, 0);
+            Header.Children.Add(headerTextLabel, 1, 0);
+            Header.Children.Add(doneCV, 2, 0);
+
+            BoroughLabel = new MyLabel { Text = App.OnBoardingDetails.IsAddedByParentOrGuardian ? "What are their home boroughs?" : "What are your home boroughs?", Style = CustomStyles.RALRINORRegularLabelStyle, FontSize = CustomFonts.RALRINORFontSize16, TextColor = Color.Black };
+            BoroughdetailStackLayout = new StackLayout { Spacing = 5, Children = { BoroughLabel } };
+
+            // One row a borough: its name and the check image; a tap toggles it through the
+            // row's SelectBoroughCommand.
+            BoroughList = new ListView
+            {
+                HasUnevenRows = true,
+                SeparatorVisibility = SeparatorVisibility.Default,
+                ItemTemplate = new DataTemplate(() =>
+                {
+                    var nameLabel = new MyLabel { Style = CustomStyles.RALRINORRegularLabelStyle, FontSize = CustomFonts.RALRINORFontSize14, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand };
+                    nameLabel.SetBinding(Label.TextProperty, nameof(BoroughMultiSelectList.value));
+                    nameLabel.SetBinding(Label.TextColorProperty, nameof(BoroughMultiSelectList.SelectedTextColor));
+                    var checkImage = new Image { HeightRequest = 20, WidthRequest = 20, VerticalOptions = LayoutOptions.Center };
+                    checkImage.SetBinding(Image.SourceProperty, nameof(BoroughMultiSelectList.SelectedImageName));
+                    var row = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(10), Children = { nameLabel, checkImage } };
+                    var rowTGR = new TapGestureRecognizer();
+                    rowTGR.SetBinding(TapGestureRecognizer.CommandProperty, nameof(BoroughMultiSelectList.SelectBoroughCommand));
+                    rowTGR.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+                    row.GestureRecognizers.Add(rowTGR);
+                    return new ViewCell { View = row };
+                })
+            };
+            BoroughListfrm = new Frame { Padding = 0, CornerRadius = 5, BorderColor = Color.FromHex("#BCBCBC"), BackgroundColor = Color.White, HasShadow = false, IsClippedToBounds = true, IsVisible = false };
+            BoroughStack = new StackLayout { Spacing = 10, Children = { BoroughdetailStackLayout, BoroughListfrm } };
+
+            InnerContentStackLayout = new StackLayout { Spacing = 10, Children = { BoroughStack } };
+            mainLayout = new StackLayout { Spacing = 10, Padding = new Thickness(20, 20, 20, 0), BackgroundColor = Color.White, VerticalOptions = LayoutOptions.FillAndExpand, Children = { InnerContentStackLayout } };
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children = { Header, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+            };
+            UpdateContent();
+        }
+
+        #endregion
+
         #region Private Methodes
 
         #region Get Borugh List

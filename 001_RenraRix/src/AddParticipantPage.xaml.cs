@@ -61,6 +61,67 @@ namespace RenraRix
         }
 
         #endregion
+        #region - Constructor -
+        /// <summary>
+        /// Cancel, title and Done on top, the name entries of the participant being added (built on
+        /// the first OnAppearing) and the row to add another.
+        /// </summary>
+        public AddParticipantPage()
+        {
+            IsLoaded = true;
+            BindParticipants();
+
+            var cancelLabel = new MyLabel { Text = "Cancel", VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Red, Style = CustomStyles.RALRINORRegularLabelStyle };
+            var cancelCV = new ContentView { Content = cancelLabel, Padding = new Thickness(10, 5, 10, 5) };
+            var cancelParticipantTGR = new TapGestureRecognizer();
+            cancelParticipantTGR.Tapped += CancelParticipantTGR_Tapped;
+            cancelCV.GestureRecognizers.Add(cancelParticipantTGR);
+
+            var headerTextLabel = new MyLabel { Text = "Add participant", HorizontalOptions = LayoutOptions.CenterAndExpand, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, Style = CustomStyles.RALRINORRegularLabelStyle };
+
+            var doneLabel = new MyLabel { Text = "Done", HorizontalOptions = LayoutOptions.End, HorizontalTextAlignment = TextAlignment.End, VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, TextColor = CustomColors.CustomDodgerBlueHex, Style = CustomStyles.RALRINORRegularLabelStyle };
+            var doneCV = new ContentView { Content = doneLabel, Padding = new Thickness(10, 5, 10, 5) };
+            var doneParticipantTGR = new TapGestureRecognizer();
+            doneParticipantTGR.Tapped += DoneParticipantTGR_Tapped;
+            doneCV.GestureRecognizers.Add(doneParticipantTGR);
+
+            Header = new Grid
+            {
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                    new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                },
+                Style = CustomStyles.HeaderBarGridStyle,
+                BackgroundColor = Color.Transparent,
+                Padding = Device.RuntimePlatform == Device.Android ? new Thickness(10, 15, 10, 10) : DependencyService.Get<IDevice>().deviceHasNotch() ? new Thickness(10, 15, 10, 10) : new Thickness(10, 25, 10, 5),
+                ColumnSpacing = 0
+            };
+            Header.Children.Add(cancelCV, 0, 0);
+            Header.Children.Add(headerTextLabel, 1, 0);
+            Header.Children.Add(doneCV, 2, 0);
+
+            MainParticipantStackLayout = new StackLayout { Spacing = 10 };
+
+            var addImage = new Image { Source = CustomImages.CircleAddButtonImageSource, HeightRequest = CustomStyles.RALRINORAddImageSize, WidthRequest = CustomStyles.RALRINORAddImageSize };
+            var lblAdd = new MyLabel { Text = "Add another participant", VerticalOptions = LayoutOptions.Center, Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14 };
+            var newParticipantLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, Children = { addImage, lblAdd } };
+            var newParticipantTGR = new TapGestureRecognizer();
+            newParticipantTGR.Tapped += NewParticipantTGR_Tapped;
+            newParticipantLayout.GestureRecognizers.Add(newParticipantTGR);
+
+            mainLayout = new StackLayout { Spacing = 20, Padding = new Thickness(20, 20, 20, 20), BackgroundColor = Color.White, VerticalOptions = LayoutOptions.FillAndExpand, Children = { MainParticipantStackLayout, newParticipantLayout } };
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children = { Header, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+            };
+            UpdateContent();
+        }
+        #endregion
         #region- Events -
         private void CancelParticipantTGR_Tapped(object sender, EventArgs e)
         {

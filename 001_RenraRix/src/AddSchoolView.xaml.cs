@@ -134,6 +134,57 @@ namespace RenraRix
         bool _isAllowToSearch = false;
         public string selectedSchoolname { get; set; }
 
+        /// <summary>
+        /// Cancel, title and Done on top, the school entry and the list of names below it; typing
+        /// filters the list and picking a name fills the entry.
+        /// </summary>
+        public AddSchoolView()
+        {
+            var cancelLabel = new MyLabel { Text = "Cancel", VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Red, Style = CustomStyles.RALRINORRegularLabelStyle };
+            var cancelCV = new ContentView { Content = cancelLabel, Padding = new Thickness(10, 5, 10, 5) };
+            var cancelTGR = new TapGestureRecognizer();
+            cancelTGR.Tapped += CancelTGR_Tapped;
+            cancelCV.GestureRecognizers.Add(cancelTGR);
+
+            var headerTextLabel = new MyLabel { Text = "Add school", HorizontalOptions = LayoutOptions.CenterAndExpand, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, Style = CustomStyles.RALRINORRegularLabelStyle };
+
+            var doneLabel = new MyLabel { Text = "Done", HorizontalOptions = LayoutOptions.End, HorizontalTextAlignment = TextAlignment.End, VerticalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize14, TextColor = CustomColors.CustomDodgerBlueHex, Style = CustomStyles.RALRINORRegularLabelStyle };
+            var doneCV = new ContentView { Content = doneLabel, Padding = new Thickness(10, 5, 10, 5) };
+            var doneTGR = new TapGestureRecognizer();
+            doneTGR.Tapped += DoneTGR_Tapped;
+            doneCV.GestureRecognizers.Add(doneTGR);
+
+            Header.Children.Add(cancelCV, 0, 0);
+            Header.Children.Add(headerTextLabel, 1, 0);
+            Header.Children.Add(doneCV, 2, 0);
+
+            SchoolLabel.Text = "What's the name of your school?";
+            SchooldetailStackLayout.Children.Add(SchoolLabel);
+            SchoolStack.Children.Add(SchoolIcon);
+            SchoolStack.Children.Add(SchoolEntry);
+            Schoolfrm.Content = SchoolStack;
+            SchoolEntry.TextChanged += SchoolEntry_TextChanged;
+
+            SetUpSchoolListTemplate();
+            SchoolList = new DLToolkit.Forms.Controls.FlowListView { ItemTemplate = SchoolNamesListTemplate, HasUnevenRows = true, SeparatorVisibility = SeparatorVisibility.None };
+            SchoolList.ItemSelected += SchoolList_ItemSelected;
+            SchoolList.FlowItemTapped += SchoolList_FlowItemTapped;
+
+            InnerContentStackLayout.Children.Add(SchooldetailStackLayout);
+            InnerContentStackLayout.Children.Add(Schoolfrm);
+            InnerContentStackLayout.Children.Add(SchoolListfrm);
+            mainLayout.Children.Add(InnerContentStackLayout);
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children = { Header, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+            };
+            UpdateContent();
+            LoadSchoolData();
+        }
+
 
         /// <summary>
         /// Filters the full name list by case-insensitive substring as the user types. For example,

@@ -90,6 +90,70 @@ namespace RenraRix
 
         #region Constructor
 
+        /// <summary>
+        /// Three entries that open the pickers when focused: home boroughs, location (boroughs for
+        /// managers, else a postcode) and school. Managers only fill in the location. The picked
+        /// values come back through the pickers' static events.
+        /// </summary>
+        public BoroughAndSchoolPage()
+        {
+            ProgressLoadingView = new LoadingView("Loading");
+            ParticipantList = App.OnBoardingDetails.ParticipantList;
+            SelectedParticipant = ParticipantList.LastOrDefault();
+
+            MyHeader = new HeaderView(MyHeaderType.BeforeLoginWithLogoWithBack, "");
+            MyHeader.Header.BackgroundColor = CustomColors.CustomLimeHex;
+            var progressView = new RegistrationProgressView(2);
+
+            BoroughSchoolLabel = new MyLabel { Text = "WHERE ARE YOU FROM?", HorizontalOptions = LayoutOptions.Fill, HorizontalTextAlignment = TextAlignment.Center, TextColor = CustomColors.CustomMaroonRGB, FontSize = CustomFonts.RALRINORFontSize16, Style = CustomStyles.RALRINORBoldLabelStyle };
+            descLabel = new MyLabel { Text = "Tell us where you live and go to school so we can show you what's on near you.", HorizontalTextAlignment = TextAlignment.Center, FontSize = CustomFonts.RALRINORFontSize12, Style = CustomStyles.RALRINORRegularLabelStyle };
+            DescStackLayout = new StackLayout { Spacing = 10, Children = { BoroughSchoolLabel, descLabel } };
+
+            lblBorough = new MyLabel { Text = "Which are your home boroughs?", Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Black };
+            imgBorough = new Image { Source = CustomImages.RALRINORLocationImageSource, HeightRequest = 20, Margin = new Thickness(10, 0, 0, 0) };
+            EntryBorough = new MyEntry { Placeholder = "Choose your boroughs", Style = CustomStyles.MyEntryStyle, bgColor = Color.White, FontSize = CustomFonts.RALRINORFontSize14 };
+            EntryBorough.Focused += EntryBorough_Focused;
+            stkBorough = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 2, Children = { imgBorough, EntryBorough } };
+            frmBorough = new Frame { Padding = 2, CornerRadius = 5, BorderColor = Color.FromHex("#BCBCBC"), BackgroundColor = Color.White, HasShadow = false, Content = stkBorough };
+            stkMainborough = new StackLayout { Spacing = 5, Children = { lblBorough, frmBorough }, IsVisible = !App.OnBoardingDetails.IsManager };
+
+            LocationLabel = new MyLabel { Text = App.OnBoardingDetails.IsManager ? "Which boroughs do you manage?" : "What's your home postcode?", Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Black };
+            LocationIcon = new Image { Source = CustomImages.RALRINORLocationImageSource, HeightRequest = 20, Margin = new Thickness(10, 0, 0, 0) };
+            LocationEntry = new MyEntry { Placeholder = App.OnBoardingDetails.IsManager ? "Choose boroughs" : "Add your postcode", Style = CustomStyles.MyEntryStyle, bgColor = Color.White, FontSize = CustomFonts.RALRINORFontSize14 };
+            LocationEntry.Focused += LocationEntry_Focused;
+            LocationStack = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 2, Children = { LocationIcon, LocationEntry } };
+            Locationfrm = new Frame { Padding = 2, CornerRadius = 5, BorderColor = Color.FromHex("#BCBCBC"), BackgroundColor = Color.White, HasShadow = false, Content = LocationStack };
+            LocationdetailStackLayout = new StackLayout { Spacing = 5, Children = { LocationLabel, Locationfrm } };
+
+            SchoolNameLabel = new MyLabel { Text = "Which school do you go to?", Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14, TextColor = Color.Black };
+            SchoolIcon = new Image { Source = CustomImages.RALRINORSchoolImageSource, HeightRequest = 20, Margin = new Thickness(10, 0, 0, 0) };
+            SchoolEntry = new MyEntry { Placeholder = "Add your school", Style = CustomStyles.MyEntryStyle, bgColor = Color.White, FontSize = CustomFonts.RALRINORFontSize14 };
+            SchoolEntry.Focused += SchoolEntry_Focused;
+            SchoolStack = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 2, Children = { SchoolIcon, SchoolEntry } };
+            Schoolfrm = new Frame { Padding = 2, CornerRadius = 5, BorderColor = Color.FromHex("#BCBCBC"), BackgroundColor = Color.White, HasShadow = false, Content = SchoolStack };
+            SchooldetailLayout = new StackLayout { Spacing = 5, Children = { SchoolNameLabel, Schoolfrm }, IsVisible = !App.OnBoardingDetails.IsManager };
+
+            BoroughSchoolStackLayout = new StackLayout { Spacing = 20, Children = { stkMainborough, LocationdetailStackLayout, SchooldetailLayout } };
+
+            letsgoBtn = new Button { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand, Text = "Next", TextColor = Color.Black, BackgroundColor = CustomColors.CustomLimeHex, BorderColor = CustomColors.CustomLimeHex, Style = CustomStyles.RALRINORButtonStyle, IsEnabled = false };
+            letsgoBtn.Clicked += LetsgoBtn_Clicked;
+
+            AddPostCodeView.SelectedPostcodeEvent += LocationSelected;
+            AddSchoolView.SelectedSchoolNameEvent += SchoolSelected;
+            AddBoroughView.SelectedBoroughEvent += BoroughsSelected;
+
+            InnerContentStackLayout = new StackLayout { Spacing = 30, Children = { DescStackLayout, BoroughSchoolStackLayout } };
+            mainLayout = new StackLayout { Spacing = 30, Padding = new Thickness(20, 40, 20, 20), BackgroundColor = Color.White, VerticalOptions = LayoutOptions.FillAndExpand, Children = { InnerContentStackLayout, letsgoBtn } };
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children = { MyHeader, progressView, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+            };
+            UpdateContent();
+        }
+
         #endregion
 
         #region Private Methodes

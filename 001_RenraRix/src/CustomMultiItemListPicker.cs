@@ -110,6 +110,24 @@ namespace RenraRix
 		{
 			HorizontalOptions = LayoutOptions.FillAndExpand;
 
+			// The field: the summary label and the arrow in a framed grid; a tap on it opens the
+			// popup list.
+			PickerLabel = new MyLabel { Style = CustomStyles.MyPickerLabelStyle, LineBreakMode = LineBreakMode.TailTruncation, TextColor = Color.Black };
+			drpImg = new MyImage { TintColor = CustomColors.GetColorFromString(Helpers.Settings.AppThemeColor1, CustomColors.CustomBlueHex), Source = CustomImages.drpBlueArrowImageSource };
+			InnerCell = new Grid { Style = CustomStyles.MyPickerDropdownLabelGridStyle };
+			InnerCell.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+			InnerCell.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10, GridUnitType.Absolute) });
+			InnerCell.Children.Add(PickerLabel, 0, 0);
+			InnerCell.Children.Add(drpImg, 1, 0);
+			Innerfrm = new Frame { HorizontalOptions = LayoutOptions.Fill, VerticalOptions = LayoutOptions.CenterAndExpand, CornerRadius = 7, HasShadow = false, Padding = 10, IsClippedToBounds = true, BackgroundColor = CustomColors.CustomScreenBackGroundColorHex, Content = InnerCell };
+			var tapClick = new TapGestureRecognizer();
+			tapClick.Tapped += (sender, e) => ForceFoucas();
+			PickerLabel.GestureRecognizers.Add(tapClick);
+			drpImg.GestureRecognizers.Add(tapClick);
+			Innerfrm.GestureRecognizers.Add(tapClick);
+			MyPicker = new CustomMultiItemListPickerView();
+			Content = Innerfrm;
+
 			// MyPicker and PickerLabel are used directly after this call, so ItemSource must leave
 			// them created; the try in ItemSource would hide any failure.
 			ItemSource(new List<MultiSelectList>());
@@ -224,6 +242,34 @@ namespace RenraRix
 				{
 				}
 			};
+		}
+
+		/// <summary>
+		/// title is the placeholder and the popup's title; unit names what a count of selected
+		/// entries shows (e.g. "3 Item(s) Selected"), which pickers that are not member pickers
+		/// (allowMultiSelect false) show instead of the names; _noBGColor leaves the field without
+		/// a fill; showTitleWithSelectedMember lists every selected name.
+		/// </summary>
+		public CustomMultiItemListPicker(string title, bool allowMultiSelect, bool _noBGColor, string unit, bool allowMultiSelectWithTick = false, bool makeGreen = false, bool isFixture = false, bool showTitleWithSelectedMember = false, bool isSkipClear = false, bool isActivity = false, bool isCheckedEnbale = false, bool isMobilePhone = false, bool isTeam = false) : this()
+		{
+			Title = title;
+			MessageText = unit;
+			ShowGeneralMessage = !allowMultiSelect;
+			showSelectedValue = showTitleWithSelectedMember;
+			PickerLabel.Text = title;
+			MyPicker.TitleLable.Text = title;
+			if (_noBGColor)
+			{
+				Innerfrm.BackgroundColor = Color.Transparent;
+			}
+		}
+
+		/// <summary>
+		/// The same picker, for the callers that name the seventh and eighth flags isCaptain and
+		/// isOfficial.
+		/// </summary>
+		public CustomMultiItemListPicker(string title, bool allowMultiSelect, bool _noBGColor, string unit, bool allowMultiSelectWithTick, bool makeGreen, bool isCaptain, bool isOfficial, bool isSkipClear, bool isActivity, bool enableAll, bool isTeam) : this(title, allowMultiSelect, _noBGColor, unit)
+		{
 		}
 
 		public bool AllowEmpty { get; set; }

@@ -382,6 +382,14 @@ namespace RenraRix
         }
 
         /// <summary>
+        /// The same header with its title already set.
+        /// </summary>
+        public HeaderWithLableView(string headerText) : this()
+        {
+            HeaderlblText.Text = headerText;
+        }
+
+        /// <summary>
         /// Each configuring method stores its inputs and then rebuilds the whole item list. Flags
         /// set by earlier calls are kept, so calls add up rather than reset.
         /// </summary>

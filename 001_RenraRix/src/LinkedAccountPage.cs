@@ -42,6 +42,63 @@ namespace RenraRix
         StackLayout stkmylinkedAccountList;
 
         /// <summary>
+        /// The page looks the same whether it opens right after login (true) or from the menu
+        /// (false): the current user on top, the linked accounts to switch to below, and the
+        /// add-account row; the list itself loads on every OnAppearing.
+        /// </summary>
+        public LinkedAccountPage(bool isFromLogin)
+        {
+            ProgressLoadingView = new PopupLayoutModel.LoadingView("Loading");
+
+            crossImage = new MyImage { Source = CustomImages.BlackCrossImageSource, HeightRequest = CustomStyles.SearchViewHeight - 20, WidthRequest = CustomStyles.SearchViewHeight - 20, HorizontalOptions = LayoutOptions.EndAndExpand };
+            var closeTGR = new TapGestureRecognizer();
+            closeTGR.Tapped += Close_Tapped;
+            crossImage.GestureRecognizers.Add(closeTGR);
+            headerSL = new StackLayout { Padding = new Thickness(30, 10, 30, 10), HeightRequest = CustomStyles.SearchViewHeight, Orientation = StackOrientation.Horizontal, Children = { crossImage } };
+
+            ProfileImage = new CircleImage { Style = CustomStyles.MemberImageStyle, Source = "DefaultUser.png", HorizontalOptions = LayoutOptions.CenterAndExpand };
+            if (string.IsNullOrEmpty(Settings.ProfilePhoto))
+            {
+                ProfileImage.TintColor = CustomColors.FooterTintTextColor;
+            }
+            else
+            {
+                ProfileImage.Source = Settings.ProfilePhoto;
+            }
+            lblCurrentUser = new MyLabel { Style = CustomStyles.AppNavBoldLabelStyle, Text = CustomStrings.currentUserTxt };
+            lblUsername = new MyLabel { Style = CustomStyles.AppNavBoldLabelStyle, Text = Settings.FirstName, LineBreakMode = LineBreakMode.WordWrap };
+            var nameLayout = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.CenterAndExpand, Spacing = 5, Children = { lblCurrentUser, lblUsername } };
+
+            lblSwitchUser = new MyLabel { Style = CustomStyles.AppNavMyLabelStyle, Text = "Switch to:", HorizontalOptions = LayoutOptions.CenterAndExpand };
+            mylinkedAccountList = new CustomListView { ItemTemplate = new DataTemplate(typeof(LinkedAccountSubView)), HasUnevenRows = true, SeparatorVisibility = SeparatorVisibility.None, BackgroundColor = Color.Transparent };
+            mylinkedAccountList.ItemTapped += MyLinkedAccountListData_Itemselected;
+            stkmylinkedAccountList = new StackLayout { Spacing = 10, IsVisible = false, Children = { lblSwitchUser, mylinkedAccountList } };
+
+            addImage = new MyImage { Source = CustomImages.CircleAddButtonImageSource, HeightRequest = 30, WidthRequest = 30 };
+            lbladdNewLinkedAccount = new MyLabel { Style = CustomStyles.AppNavMyLabelStyle, Text = CustomStrings.addNewLinkedAccTxt, VerticalOptions = LayoutOptions.Center };
+            var addLayout = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.CenterAndExpand, Spacing = 10, Children = { addImage, lbladdNewLinkedAccount } };
+            var addTGR = new TapGestureRecognizer();
+            addTGR.Tapped += AddNewLinkedAccount_Tapped;
+            addLayout.GestureRecognizers.Add(addTGR);
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = CustomColors.CustomLightSkinColor,
+                Children =
+                {
+                    headerSL,
+                    new ScrollView
+                    {
+                        VerticalOptions = LayoutOptions.FillAndExpand,
+                        Content = new StackLayout { Spacing = 30, Padding = new Thickness(10, 30, 10, 30), Children = { ProfileImage, nameLayout, stkmylinkedAccountList, addLayout } }
+                    }
+                }
+            };
+            UpdateContent();
+        }
+
+        /// <summary>
         /// Switching only rewrites the stored user name, first name and photo, then reopens
         /// community home as that account.
         /// </summary>

@@ -4,6 +4,7 @@ using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -130,6 +131,57 @@ namespace RenraRix
         private HeaderView MyHeader;
         #endregion
 
+        #endregion
+
+        #region Constructor
+        /// <summary>
+        /// Two switches, notifications and e-mails, for the participant being onboarded (the last
+        /// of App.OnBoardingDetails.ParticipantList), then "Let's go" or "Maybe later".
+        /// </summary>
+        public NotificationAndEmailUpdatesPage()
+        {
+            ProgressLoadingView = new LoadingView("Loading");
+            ParticipantList = App.OnBoardingDetails.ParticipantList;
+            SelectedParticipant = ParticipantList.LastOrDefault();
+            IsLoaded = true;
+
+            MyHeader = new HeaderView(MyHeaderType.BeforeLoginWithLogo, "");
+            MyHeader.Header.BackgroundColor = CustomColors.CustomLimeHex;
+            var progressView = new RegistrationProgressView(6);
+
+            var lblHeading = new MyLabel { Text = "STAY UP TO DATE", HorizontalOptions = LayoutOptions.Fill, HorizontalTextAlignment = TextAlignment.Center, TextColor = CustomColors.CustomMaroonRGB, FontSize = CustomFonts.RALRINORFontSize16, Style = CustomStyles.RALRINORBoldLabelStyle };
+            innerStackLayout = new StackLayout { Spacing = 10, Children = { lblHeading } };
+
+            NotificationSwitch = new Image { Source = CustomImages.SwicthOffImageSource, HeightRequest = 30, HorizontalOptions = LayoutOptions.End };
+            var notificationTGR = new TapGestureRecognizer { CommandParameter = "notification" };
+            notificationTGR.Tapped += NotificationEmailTGR_Tapped;
+            NotificationSwitch.GestureRecognizers.Add(notificationTGR);
+            var notificationRow = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { new MyLabel { Text = "Notifications", HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center, Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14 }, NotificationSwitch } };
+
+            EmailSwitch = new Image { Source = CustomImages.SwicthOffImageSource, HeightRequest = 30, HorizontalOptions = LayoutOptions.End };
+            var emailTGR = new TapGestureRecognizer { CommandParameter = "email" };
+            emailTGR.Tapped += NotificationEmailTGR_Tapped;
+            EmailSwitch.GestureRecognizers.Add(emailTGR);
+            var emailRow = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { new MyLabel { Text = "E-mail updates", HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center, Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14 }, EmailSwitch } };
+
+            var LetsgoBtn = new Button { HorizontalOptions = LayoutOptions.FillAndExpand, Text = "Let's go", TextColor = Color.Black, BackgroundColor = CustomColors.CustomLimeHex, BorderColor = CustomColors.CustomLimeHex, Style = CustomStyles.RALRINORButtonStyle };
+            LetsgoBtn.Clicked += LetsgoBtn_Clicked;
+            var lblMaybeLater = new MyLabel { Text = "Maybe later", HorizontalOptions = LayoutOptions.Center, Style = CustomStyles.RALRINORRegularLabelStyle, FontSize = CustomFonts.RALRINORFontSize14 };
+            var maybelaterTxtTGR = new TapGestureRecognizer();
+            maybelaterTxtTGR.Tapped += MaybelaterTxtTGR_Tapped;
+            lblMaybeLater.GestureRecognizers.Add(maybelaterTxtTGR);
+            btnLayout = new StackLayout { Spacing = 15, VerticalOptions = LayoutOptions.EndAndExpand, Children = { LetsgoBtn, lblMaybeLater } };
+
+            mainLayout = new StackLayout { Spacing = 30, Padding = new Thickness(20, 40, 20, 20), BackgroundColor = Color.White, VerticalOptions = LayoutOptions.FillAndExpand, Children = { innerStackLayout, notificationRow, emailRow, btnLayout } };
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children = { MyHeader, progressView, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+            };
+            UpdateContent();
+        }
         #endregion
         #region Events
         private void BackBtnTGR_Tapped(object sender, EventArgs e)

@@ -32,6 +32,43 @@ namespace RenraRix
 
         public ObservableCollection<int> IndicatorsList { get; set; }
 
+        /// <summary>
+        /// The slides in a carousel over the page colour of the slide on show, with a dot per slide
+        /// and the register and login buttons below.
+        /// </summary>
+        public OnBoardingPage()
+        {
+            NavigationPage.SetHasNavigationBar(this, false);
+            BindOnBoardingList();
+            SetupDataTemplates();
+
+            carouselView = new CustomCarouselViewControl
+            {
+                ItemsSource = OnBoardingList,
+                ItemTemplate = new OnBoardingTemplateSelector { ImageLayoutOneTemplate = imageLayoutOneTemplate, ImageLayoutTwoTemplate = imageLayoutTwoTemplate, ImageLayoutThreeTemplate = imageLayoutThreeTemplate }
+            };
+            carouselView.PositionSelected += CarouselView_PositionSelected;
+            carouselView.Scrolled += CarouselView_Scrolled;
+
+            indicators = new CarouselIndicators { Spacing = 8 };
+            foreach (var slide in IndicatorsList)
+            {
+                indicators.Children.Add(new BoxView { HeightRequest = 8, WidthRequest = 8, CornerRadius = 4, Color = Color.White });
+            }
+
+            registerButton = new Button { Text = "Register", TextColor = Color.Black, BackgroundColor = CustomColors.CustomLimeHex, BorderColor = CustomColors.CustomLimeHex, Style = CustomStyles.RALRINORButtonStyle };
+            registerButton.Clicked += RegisterButton_Clicked;
+            loginButton = new Button { Text = "Login", Style = CustomStyles.RALRINORRoundBorderButtonStyle };
+            loginButton.Clicked += LoginButton_Clicked;
+
+            ScreenView = new Grid { RowSpacing = 0, RowDefinitions = { new RowDefinition { Height = new GridLength(1, GridUnitType.Star) }, new RowDefinition { Height = GridLength.Auto } } };
+            ScreenView.Children.Add(carouselView, 0, 0);
+            ScreenView.Children.Add(new StackLayout { Padding = new Thickness(20), Spacing = 15, Children = { indicators, registerButton, loginButton } }, 0, 1);
+
+            BackgroundColor = Color.FromHex(OnBoardingList[CPosition].BgColor);
+            Content = ScreenView;
+        }
+
         public void BindOnBoardingList()
         {
             OnBoardingList = new ObservableCollection<CarouselModel>();

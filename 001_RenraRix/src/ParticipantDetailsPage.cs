@@ -57,6 +57,38 @@ namespace RenraRix
 		public string SelectedInterests { get; set; }
 
 		#endregion
+
+		/// <summary>
+		/// Shows who is about to be saved, the last participant of App.OnBoardingDetails; Next
+		/// saves it.
+		/// </summary>
+		public ParticipantDetailsPage()
+		{
+			ProgressLoadingView = new PopupLayoutModel.LoadingView("Loading");
+			ParticipantList = App.OnBoardingDetails.ParticipantList;
+			SelectedParticipant = ParticipantList.LastOrDefault();
+
+			MyHeader = new HeaderView(MyHeaderType.BeforeLoginWithLogoWithBack, "");
+			MyHeader.Header.BackgroundColor = CustomColors.CustomLimeHex;
+			var progressView = new RegistrationProgressView(5);
+
+			var lblHeading = new MyLabel { Text = "PARTICIPANT DETAILS", HorizontalOptions = LayoutOptions.Fill, HorizontalTextAlignment = TextAlignment.Center, TextColor = CustomColors.CustomMaroonRGB, FontSize = CustomFonts.RALRINORFontSize16, Style = CustomStyles.RALRINORBoldLabelStyle };
+			var lblName = new MyLabel { Text = SelectedParticipant.FirstName + " " + SelectedParticipant.LastName, HorizontalTextAlignment = TextAlignment.Center, Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14 };
+			innerStackLayout = new StackLayout { Spacing = 10, Children = { lblHeading, lblName } };
+
+			var nextButton = new Button { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand, Text = "Next", TextColor = Color.Black, BackgroundColor = CustomColors.CustomLimeHex, BorderColor = CustomColors.CustomLimeHex, Style = CustomStyles.RALRINORButtonStyle };
+			nextButton.Clicked += NextButton_Clicked;
+
+			mainLayout = new StackLayout { Spacing = 30, Padding = new Thickness(20, 40, 20, 20), BackgroundColor = Color.White, VerticalOptions = LayoutOptions.FillAndExpand, Children = { innerStackLayout, nextButton } };
+
+			PageContent = new StackLayout
+			{
+				Spacing = 0,
+				BackgroundColor = Color.White,
+				Children = { MyHeader, progressView, new ScrollView { VerticalOptions = LayoutOptions.FillAndExpand, Content = mainLayout } }
+			};
+			UpdateContent();
+		}
 		private void BackBtnTGR_Tapped(object sender, EventArgs e)
 		{
 			try

@@ -6,8 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace RenraRix
 {
@@ -57,6 +55,48 @@ namespace RenraRix
 		}
 
 		#endregion
+
+		/// <summary>
+		/// The participants added so far (App.OnBoardingDetails), the row to add another and Next;
+		/// the rows are drawn on the first OnAppearing.
+		/// </summary>
+		public ParticipantListPage()
+		{
+			ProgressLoadingView = new PopupLayoutModel.LoadingView("Loading");
+			ParticipantList = App.OnBoardingDetails.ParticipantList;
+			IsLoaded = true;
+
+			MyHeader = new HeaderView(MyHeaderType.BeforeLoginWithLogo, "");
+			MyHeader.Header.BackgroundColor = CustomColors.CustomLimeHex;
+
+			var lblHeading = new MyLabel { Text = "YOUR PARTICIPANTS", HorizontalOptions = LayoutOptions.Fill, HorizontalTextAlignment = TextAlignment.Center, TextColor = CustomColors.CustomMaroonRGB, FontSize = CustomFonts.RALRINORFontSize16, Style = CustomStyles.RALRINORBoldLabelStyle };
+			innerStackLayout = new StackLayout { Spacing = 10, Children = { lblHeading } };
+
+			ParticListMainStack = new StackLayout { Spacing = 10 };
+			ParticListSV = new ScrollView { Content = ParticListMainStack };
+			SepratorView = new BoxView { HeightRequest = 1, BackgroundColor = Color.FromHex("#BCBCBC"), IsVisible = ParticipantList != null && ParticipantList.Count > 0 };
+
+			AddButton = new Image { Source = CustomImages.CircleAddButtonImageSource, HeightRequest = CustomStyles.RALRINORAddImageSize, WidthRequest = CustomStyles.RALRINORAddImageSize };
+			var lblAdd = new MyLabel { Text = "Add another participant", VerticalOptions = LayoutOptions.Center, Style = CustomStyles.RALRINORCondensedBoldLabelStyle, FontSize = CustomFonts.RALRINORFontSize14 };
+			AddParticipantStackLayout = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, Children = { AddButton, lblAdd } };
+			var addParticipantTGR = new TapGestureRecognizer();
+			addParticipantTGR.Tapped += AddParticipantTGR_Tapped;
+			AddParticipantStackLayout.GestureRecognizers.Add(addParticipantTGR);
+			AddPartMainStackLayout = new StackLayout { Spacing = 15, Children = { ParticListSV, SepratorView, AddParticipantStackLayout } };
+
+			var nextButton = new Button { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.EndAndExpand, Text = "Next", TextColor = Color.Black, BackgroundColor = CustomColors.CustomLimeHex, BorderColor = CustomColors.CustomLimeHex, Style = CustomStyles.RALRINORButtonStyle };
+			nextButton.Clicked += NextButton_Clicked;
+
+			mainLayout = new StackLayout { Spacing = 30, Padding = new Thickness(20, 40, 20, 20), BackgroundColor = Color.White, VerticalOptions = LayoutOptions.FillAndExpand, Children = { innerStackLayout, AddPartMainStackLayout, nextButton } };
+
+			PageContent = new StackLayout
+			{
+				Spacing = 0,
+				BackgroundColor = Color.White,
+				Children = { MyHeader, mainLayout }
+			};
+			UpdateContent();
+		}
 
 		/// <summary>
 		/// Appends one row per participant without clearing first. Callers must clear

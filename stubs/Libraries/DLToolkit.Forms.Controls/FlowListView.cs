@@ -1,4 +1,5 @@
 // Stand-in for DLToolkit.Forms.Controls' FlowListView: a ListView filled from FlowItemsSource, one item a row.
+using System;
 using System.Collections;
 using Xamarin.Forms;
 
@@ -12,6 +13,14 @@ namespace DLToolkit.Forms.Controls
         {
             get => (IList)GetValue(FlowItemsSourceProperty);
             set => SetValue(FlowItemsSourceProperty, value);
+        }
+
+        // Raised with the tapped item itself.
+        public event EventHandler<ItemTappedEventArgs> FlowItemTapped;
+
+        public FlowListView()
+        {
+            ItemTapped += (sender, e) => FlowItemTapped?.Invoke(this, e);
         }
     }
 }

@@ -53,6 +53,56 @@ namespace RenraRix.Views.Activities.Membership
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// Title and close on top, the promotions carousel, and the button for the promotion on
+        /// show.
+        /// </summary>
+        public MembershipsPromotePage()
+        {
+            progressLoadingView = new ViewModels.PopupLayoutModel.LoadingView("Loading");
+
+            lblPageTitle = new MyLabel { Text = "Promotions", FontFamily = "Nunito-Bold", FontSize = CustomFonts.H3, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand };
+            closeImage = new MyImage { Source = CustomImages.BlackCrossImageSource, HeightRequest = 25, WidthRequest = 25, HorizontalOptions = LayoutOptions.End };
+            ClosePromotionClickTRG = new TapGestureRecognizer();
+            ClosePromotionClickTRG.Tapped += ClosePromotion_Tapped;
+            closeImage.GestureRecognizers.Add(ClosePromotionClickTRG);
+
+            carouselView = new CustomCarouselViewControl { ItemsSource = promotions, VerticalOptions = LayoutOptions.FillAndExpand };
+            carouselView.PositionSelected += CarouselView_PositionSelected;
+            LoadData();
+
+            btnGetMembership = new MyButton { Style = CustomStyles.SaveButtonStyle, Command = GetPromotionButtonCommand, Margin = new Thickness(20, 10, 20, 20) };
+
+            PageContent = new StackLayout
+            {
+                Spacing = 0,
+                BackgroundColor = Color.White,
+                Children =
+                {
+                    new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(20, 15, 20, 5), Children = { lblPageTitle, closeImage } },
+                    carouselView,
+                    btnGetMembership
+                }
+            };
+            UpdateContent();
+        }
+
+        /// <summary>
+        /// Opens on the first promotion; the button follows the carousel from there.
+        /// </summary>
+        public MembershipsPromotePage(List<Promotion> promotions) : this()
+        {
+            this.promotions = promotions;
+            GetPromotion = promotions[CurrentDisplayItem];
+            btnGetMembership.Text = GetPromotion.PromotionButtonText;
+            btnGetMembership.CommandParameter = GetPromotion;
+            carouselView.ItemsSource = promotions;
+        }
+
+        #endregion
+
         #region Page Life Cycle Event
 
         protected override void OnAppearing()

@@ -98,6 +98,14 @@ namespace RenraRix.Views.Community.SubView
         }
 
         /// <summary>
+        /// The same star for the given item; a null input is filled in later through LoadData.
+        /// </summary>
+        public FavoriteSubView(ManuallyFavoriteInput manuallyFavoriteInput) : this()
+        {
+            ManuallyFavoriteInput = manuallyFavoriteInput;
+        }
+
+        /// <summary>
         /// ManuallyFavoriteInput must be set, through LoadData or binding, before a tap, or this
         /// throws. There is no guard against a second tap while a request is still running.
         /// </summary>
