@@ -18,6 +18,7 @@ using RenraRix.ViewModels.League;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
 using ListData = RenraRix.ViewModels.Pickers.ListData;
+using MatchType = RenraRix.Common.MatchType;
 
 namespace RenraRix
 {

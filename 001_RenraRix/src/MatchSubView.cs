@@ -40,7 +40,8 @@ namespace RenraRix
                 Padding = 5,
                 ColumnSpacing = 5,
                 RowSpacing = 0,
-            }.BackgroundColor(item.IsParticipantOneWinner ? CustomColors.CustomLightBlueHex : Color.Transparent);
+                BackgroundColor = item.IsParticipantOneWinner ? CustomColors.CustomLightBlueHex : Color.Transparent
+            };
 
             var userNameLabel = new MyLabelWithUnderLine()
             {
@@ -91,7 +92,8 @@ namespace RenraRix
                 Padding = 5,
                 ColumnSpacing = 5,
                 RowSpacing = 0,
-            }.BackgroundColor(item.IsParticipantTwoWinner ? CustomColors.CustomLightBlueHex : Color.Transparent);
+                BackgroundColor = item.IsParticipantTwoWinner ? CustomColors.CustomLightBlueHex : Color.Transparent
+            };
 
             var userNameDaysLabel = new MyLabelWithUnderLine()
             {
@@ -259,7 +261,8 @@ namespace RenraRix
                 Children = { grid, gridone, noteslabel },
                 Spacing = CustomStyles.FormsIconWidth,
                 Padding = CustomStyles.FormsIconWidth,
-            }.BackgroundColor(CustomColors.CustomLightGrayBackgroundHex);
+                BackgroundColor = CustomColors.CustomLightGrayBackgroundHex
+            };
             Content = MainstackLayout;
         }
 

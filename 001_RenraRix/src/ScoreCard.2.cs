@@ -2,20 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RenraRix.Common;
-using RenraRix.Helper;
 using RenraRix.Services;
-using RenraRix.Services.Interface;
 using RenraRix.ViewModels.PopupLayoutModel;
 using Unity;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
 using System.Linq.Expressions;
-using RenraRix.ViewModels.Enum;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels;
 using LabelHtml.Forms.Plugin.Abstractions;
 using DLToolkit.Forms.Controls;
-using RenraRix.ViewModels.PopupPages;
 
 
 namespace RenraRix

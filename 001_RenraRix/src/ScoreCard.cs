@@ -1,13 +1,11 @@
 using FFImageLoading.Forms;
 using RenraRix.Api;
 using RenraRix.Common;
-using RenraRix.Common.RestrictionViewModels.Tournament;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.League;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.ViewModels.Tournament;
 using RenraRix.Views.Teams;
 using Plugin.DeviceInfo;
 using Sharpnado.MaterialFrame;

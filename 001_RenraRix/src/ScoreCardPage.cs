@@ -40,7 +40,30 @@ namespace RenraRix
 
             scoreCard = new ScoreCard(Model);
             slScorecard.Children.Add(scoreCard);
+            scoreCard.ReloadResult += ScoreCard_ReloadResult;
             UpdateContent();
+        }
+
+        /// <summary>
+        /// Swaps in a card built from the reloaded result (after a home participant change), as
+        /// AddTeamLeagueMatchResultPage does, and lays it out since OnAppearing will not run again.
+        /// </summary>
+        private void ScoreCard_ReloadResult(object sender, MatchResultView e)
+        {
+            try
+            {
+                scoreCard.ReloadResult -= ScoreCard_ReloadResult;
+                slScorecard.Children.Remove(scoreCard);
+                scoreCard = new ScoreCard(e);
+                slScorecard.Children.Add(scoreCard);
+                scoreCard.ReloadResult += ScoreCard_ReloadResult;
+                scoreCard.OnAppearing();
+            }
+            catch (Exception exc)
+            {
+                ExceptionHelper.CommanException(exc);
+                MethodExtensions.ErrorMessage();
+            }
         }
 
         protected override void OnAppearing()

@@ -10,7 +10,10 @@ using RestSharp.Portable;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using RenraRix.Helpers;
 using Xamarin.Forms;
+using CheckBox = RenraRix.Controls.CheckBox;
 
 namespace RenraRix.ViewModels.League
 {
@@ -18,7 +21,6 @@ namespace RenraRix.ViewModels.League
     {
         private IDownloader downloader;
         RenraRix.ViewModels.PopupLayoutModel.LoadingView ProgressLoadingView;
-        private IFixtureChatService _fixtureChatService;
         public MyButton CancelButton { get; set; }
         /************************** views ********************************************/
         public MyImage imgSubMatchHelpTextHome { get; set; }
@@ -77,7 +79,7 @@ namespace RenraRix.ViewModels.League
                 // Subscribing before navigation makes sure a delete made in the viewer is reported
                 // back to this screen.
                 viewPhoto.ImageDeleted += ViewPhotoPage_ImageDeleted;
-                 await page.Navigation.PushForwardAsync(viewPhoto);
+                 await page.Navigation.PushAsync(viewPhoto);
             }
         }
 
@@ -127,9 +129,54 @@ namespace RenraRix.ViewModels.League
         MyLabel paymentHeaderLabel;
         CustomListPicker teamPaymentPicker;
 
-        public LeagueViewModel(IFixtureChatService fixtureChatService)
+        public LeagueViewModel()
         {
-            _fixtureChatService = fixtureChatService;
+        }
+
+        /// <summary>
+        /// Saves the chosen home participant with the fixture's own date, time and venue, then
+        /// fetches the result screen again. Null, after the message is shown, when either fails.
+        /// </summary>
+        public async Task<RenraRix.Common.MatchResultView> SaveHomeParticipantAndReloadResult(RenraRix.Common.MatchResultView model, string homeParticipantId)
+        {
+            Model = model;
+            var input = new LeagueMatchInput
+            {
+                MatchId = model.Match.Id,
+                DivisionId = model.Match.DivisionId,
+                ParticipantOne = model.Match.Home.ParticipantId,
+                ParticipantTwo = model.Match.Away.ParticipantId,
+                HomeParticipantId = homeParticipantId,
+                Time = model.Match.Time,
+                Venue = model.Match.VenueId,
+                Result = MatchResult.None,
+                PlayedOnForMobile = model.Match.PlayedOn?.ToString("dd-MM-yyyy"),
+                Username = Settings.UserName,
+                Id = Settings.CurrentCommunityId.StripCollectionName(),
+                Season = model.Match.SeasonId,
+                LeagueId = model.League != null ? model.ActivityId : null,
+                TournamentId = model.Tournament != null ? model.ActivityId : null
+            };
+            var response = await new TeamServices().SaveTeamFixture(new SaveTeamFixtureObj { LeagueMatchInput = input });
+            if (response != "Success")
+            {
+                await MethodExtensions.ErrorMessage(null, response);
+                return null;
+            }
+            var result = await new PlayerLeagueServices().GetFixtureDetails(new RenraRix.Common.MatchResultView
+            {
+                Username = Settings.UserName,
+                ActivityId = model.ActivityId,
+                MatchId = model.Match.Id,
+                ActivityType = model.ActivityType,
+                Id = Settings.CurrentCommunityId.StripCollectionName()
+            });
+            if (result == null || !string.IsNullOrEmpty(result.ErrorMessage))
+            {
+                await MethodExtensions.ErrorMessage(null, result?.ErrorMessage);
+                return null;
+            }
+            return result;
         }
 
         public RenraRix.Common.MatchResultView Model { get; private set; }
