@@ -2,11 +2,9 @@ using DLToolkit.Forms.Controls;
 using RenraRix.Common;
 using RenraRix.Controls;
 using RenraRix.Helpers;
-using RenraRix.MethodExtension;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.Views.Popups;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -138,6 +136,300 @@ namespace RenraRix
         private FixtureCalendarView fixtureCalendarView;
 
         #endregion Labels/Button/ImageIcon
+
+        #region Constructor
+
+        /// <summary>
+        /// The community's fixture list: an upcoming tab and a results tab, each with its own
+        /// filters. The community Fixture tile passes the activity and its ids; the parameterless
+        /// form opens the same community-wide list.
+        /// </summary>
+        public AllFixtureList() : this(ActivityType.TournamentBracketQualification, string.Empty, string.Empty, string.Empty, 0, 1, null)
+        {
+        }
+
+        public AllFixtureList(ActivityType activityType, string playerLeagueId, string teamLeagueId, string teamId, int seasonNumber, int currentDivision, List<SelectListItem> participantQueryList)
+        {
+            try
+            {
+                this.activityType = activityType;
+                this.PlayerLeagueId = playerLeagueId;
+                this.TeamLeagueId = teamLeagueId;
+                this.teamId = teamId;
+                this.SeasonNumber = seasonNumber;
+                this.CurrentDivision = currentDivision;
+                this.ParticipantQueryList = participantQueryList;
+
+                this.isInit = true;
+                this.isFirstTime = true;
+                this.isResultFirstTime = true;
+                this.CurrentActiveTab = "0";
+                this.fixturePageNo = 1;
+                this.isListView = this.isFixtureTabListView = this.isResultTabListView = true;
+                this.FixtureTabCategoryFilterData = new List<MultiSelectList>();
+                this.ResultTabCategoryFilterData = new List<MultiSelectList>();
+                this.UpcomingFixtureTabText = CustomStrings.FixtureHeaderText;
+
+                NavigationPage.SetHasNavigationBar(this, false);
+                progressLoadingView = new LoadingView("Loading");
+                MyHeader = new HeaderView(MyHeaderType.AfterSelectCommunityWithBack, "");
+                MyFooterView = new FooterView();
+
+                #region Header and tabs
+                FixtureHeaderlbl = new MyLabel
+                {
+                    Style = CustomStyles.MyTabHeaderLabelStyle,
+                    Text = MethodExtensions.FixtureTitleString,
+                    FontSize = CustomFonts.H0,
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
+                    HorizontalTextAlignment = TextAlignment.Start
+                };
+                tgrFilter = new TapGestureRecognizer();
+                tgrFilter.Tapped += TgrFilter_Tapped;
+                imgFilter = new MyImage
+                {
+                    Source = CustomImages.FilterImageSource,
+                    HeightRequest = 25,
+                    MinimumHeightRequest = 25,
+                    HorizontalOptions = LayoutOptions.CenterAndExpand,
+                    TintColor = Color.Black
+                };
+                imgFilter.GestureRecognizers.Add(tgrFilter);
+                lblFilter = new MyLabel
+                {
+                    Style = CustomStyles.MyTabHeaderLabelStyle,
+                    Text = "Filter",
+                    TextColor = Color.Black,
+                    FontSize = CustomFonts.H2,
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
+                    HorizontalTextAlignment = TextAlignment.Start
+                };
+                lblFilter.GestureRecognizers.Add(tgrFilter);
+                gridFixtureFilterHeader = new Grid
+                {
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                    },
+                    Padding = new Thickness(15, 15, 15, 5),
+                    ColumnSpacing = 5
+                };
+                gridFixtureFilterHeader.Children.Add(FixtureHeaderlbl, 0, 0);
+                gridFixtureFilterHeader.Children.Add(imgFilter, 1, 0);
+                gridFixtureFilterHeader.Children.Add(lblFilter, 2, 0);
+
+                tabBindings = new List<TabBindings>();
+                tabView = new TabView(true, false, true)
+                {
+                    TabBackgroundColor = Color.White,
+                    TextColor = CustomColors.IXVODEXDarkGray,
+                    SelectedTabBoxColor = CustomColors.PrimaryColorHex,
+                    TabFontSize = CustomFonts.H4,
+                    IsBold = true
+                };
+                tabView.SelectedIndexChanged += TabView_SelectedIndexChanged;
+                shadowImageForTab = new MyImage
+                {
+                    Aspect = Aspect.AspectFill,
+                    VerticalOptions = LayoutOptions.End,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Source = CustomImages.HorizontalShadowImgImageSource,
+                    HeightRequest = 7,
+                    MinimumHeightRequest = 7
+                };
+                fixturesListHeaderDescriptionLabel = new MyLabel
+                {
+                    Style = CustomStyles.DarkBlueBlackGrayBoldLabel,
+                    Text = MethodExtensions.FixtureTitleString,
+                    FontSize = CustomFonts.H2,
+                    Margin = new Thickness(15, 5, 15, 0),
+                    HorizontalOptions = LayoutOptions.StartAndExpand
+                };
+                #endregion
+
+                #region Fixture Filter
+                lblFilterViewHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "SELECT VIEW", Margin = new Thickness(5, 10, 5, 0) };
+                lblFilterTeamHeader = new MyLabel { Style = CustomStyles.LeftAllignBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "Select your team", Margin = new Thickness(5, 10, 5, 0) };
+                lblFilterCategoryHeader = new MyLabel { Style = CustomStyles.LeftAllignBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(5, 10, 5, 0) };
+                lblFilterCompetitionHeader = new MyLabel { Style = CustomStyles.LeftAllignBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "Select fixture type", Margin = new Thickness(5, 10, 5, 0) };
+                lblFilterDateRangeHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "DATE RANGE", Margin = new Thickness(5, 5, 5, 0) };
+                lblFilterMatchStatusHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "MATCH STATUS", Margin = new Thickness(5, 0, 5, 0) };
+
+                radioList = new RoundRadioButton("List View", false, false) { ClassId = "0", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioCalendar = new RoundRadioButton("Calendar View", false, false) { ClassId = "1", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioAll = new RoundRadioButton("All", false, false) { ClassId = "00", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioComingUp = new RoundRadioButton("Coming up", false, false) { ClassId = "11", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioNotPlayed = new RoundRadioButton("Not Played", false, false) { ClassId = "22", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioCompleted = new RoundRadioButton("Completed", false, false) { ClassId = "33", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioList.CheckChanged += RadioList_CheckChanged;
+                radioCalendar.CheckChanged += RadioList_CheckChanged;
+                radioAll.CheckChanged += RadioList_CheckChanged;
+                radioComingUp.CheckChanged += RadioList_CheckChanged;
+                radioNotPlayed.CheckChanged += RadioList_CheckChanged;
+                radioCompleted.CheckChanged += RadioList_CheckChanged;
+
+                pickerTeam = new CustomListPicker("All Teams") { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                pickerTeam.ItemSelected += PickerTeam_ItemSelected;
+                pickerTeamCategory = new CustomMultiItemListPicker { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                pickerTeamCategory.PopupClosed += pickerTeamCategory_PopupClosed;
+                pickerCompetition = new CustomListPicker("All Fixtures") { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                pickerCompetition.ItemSelected += PickerCompetition_ItemSelected;
+                pickerFromDate = new CustomDatePicker(CustomStrings.FixtureCalender_FromDate, false) { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                pickerFromDate.DateChanged += FromDateChanged;
+                pickerToDate = new CustomDatePicker(CustomStrings.FixtureCalender_ToDate, false) { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                pickerToDate.DateChanged += ToDateChanged;
+
+                slFilterView = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(20, 0, 20, 0), Children = { radioList, radioCalendar } };
+                slTeamFilterView = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { lblFilterTeamHeader, pickerTeam } };
+                slCategoryFilterView = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { lblFilterCategoryHeader, pickerTeamCategory, lblFilterCompetitionHeader, pickerCompetition } };
+                slFilterDateRange = new StackLayout
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Margin = 0,
+                    Children =
+                    {
+                        lblFilterDateRangeHeader,
+                        new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { pickerFromDate, pickerToDate } }
+                    }
+                };
+                slFilterMatchStatus = new StackLayout
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Margin = 0,
+                    Children =
+                    {
+                        lblFilterMatchStatusHeader,
+                        new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 0, Children = { radioAll, radioComingUp, radioNotPlayed, radioCompleted } }
+                    }
+                };
+
+                btnSeeFixture = new Button
+                {
+                    Margin = new Thickness(0, 10, 0, 0),
+                    BackgroundColor = Color.FromHex("#F0B429"),
+                    Text = "SEE FIXTURES",
+                    FontSize = CustomFonts.H4,
+                    TextColor = Color.White,
+                    FontAttributes = FontAttributes.Bold,
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                btnSeeFixture.Clicked += BtnSeeFixture_Clicked;
+                btnClearFilter = new Button
+                {
+                    Margin = new Thickness(0, 10, 0, 0),
+                    BackgroundColor = Color.FromHex("#1F70B4"),
+                    Text = "CLEAR FILTERS",
+                    FontSize = CustomFonts.H4,
+                    TextColor = Color.White,
+                    FontAttributes = FontAttributes.Bold,
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                btnClearFilter.Clicked += BtnClearFilter_Clicked;
+                gridFilterButton = new Grid
+                {
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    },
+                    Margin = new Thickness(5, 5, 5, 0),
+                    Padding = 5
+                };
+                gridFilterButton.Children.Add(btnSeeFixture, 0, 0);
+                gridFilterButton.Children.Add(btnClearFilter, 1, 0);
+
+                slFixtureFilter = new StackLayout
+                {
+                    Padding = new Thickness(10, 0, 10, 10),
+                    IsVisible = false,
+                    Children =
+                    {
+                        lblFilterViewHeader,
+                        slFilterView,
+                        slTeamFilterView,
+                        slCategoryFilterView,
+                        slFilterDateRange,
+                        slFilterMatchStatus,
+                        gridFilterButton
+                    }
+                };
+                #endregion
+
+                #region Lists
+                lblNoMessageForFixtureTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Fixture found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                lblNoMessageForResultTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Result found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                lblNoMessageForFixtureCalendarTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Match found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+
+                fixtureTabLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+                fixtureTabLoadMoreButton.Clicked += FixtureTabLoadMoreButton_Clicked;
+                resultTabLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+                resultTabLoadMoreButton.Clicked += FixtureTabLoadMoreButton_Clicked;
+                fixturetabTabCalendarLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+                fixturetabTabCalendarLoadMoreButton.Clicked += FixturetabTabCalendarLoadMoreButton_Clicked;
+                resultTabCalendarLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+                resultTabCalendarLoadMoreButton.Clicked += ResultTabCalendarLoadMoreButton_Clicked;
+
+                slFixtureTabFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                slResultTabFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0, IsVisible = false };
+                slFixtureTabCalendarFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                slResultTabCalendarFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                slFixtureCalendar = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 2, IsVisible = false };
+                fixturesCalendarScrollView = new MyScrollView { Content = slFixtureTabCalendarFixturesList, IsVisible = false };
+                resultsCalendarScrollView = new MyScrollView { Content = slResultTabCalendarFixturesList, IsVisible = false };
+                #endregion
+
+                // Filters, calendar and both tabs' lists share one scroll area; visibility decides
+                // which of them shows.
+                MyScrollView = new ScrollView
+                {
+                    Padding = new Thickness(0),
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    Content = new StackLayout
+                    {
+                        Spacing = 0,
+                        VerticalOptions = LayoutOptions.FillAndExpand,
+                        BackgroundColor = Color.White,
+                        Children =
+                        {
+                            gridFixtureFilterHeader,
+                            tabView,
+                            shadowImageForTab,
+                            fixturesListHeaderDescriptionLabel,
+                            slFixtureFilter,
+                            slFixtureCalendar,
+                            fixturesCalendarScrollView,
+                            resultsCalendarScrollView,
+                            slFixtureTabFixturesList,
+                            slResultTabFixturesList
+                        }
+                    }
+                };
+
+                PageContent = new StackLayout
+                {
+                    Spacing = 0,
+                    BackgroundColor = Color.White,
+                    Children =
+                    {
+                        MyHeader,
+                        new ContentView { Content = MyScrollView, VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand },
+                        MyFooterView
+                    }
+                };
+
+                LoadTab();
+                UpdateContent();
+                Content.SizeChanged += flo;
+            }
+            catch (Exception ex)
+            {
+                ExceptionHelper.CommanException(ex);
+            }
+        }
+
+        #endregion Constructor
 
         #region Overridden Methods
 

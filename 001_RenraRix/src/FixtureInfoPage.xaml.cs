@@ -2,7 +2,6 @@ using RenraRix.Common;
 using RenraRix.Common.Models.Fixtures;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.Helpers;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.Teams.SubView;
@@ -15,7 +14,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using RenraRix.ViewModels.SubView;
 using FFImageLoading.Forms;
 
 namespace RenraRix
@@ -155,6 +153,345 @@ namespace RenraRix
 				ExceptionHelper.CommanException(ex);
 			}
 		}
+
+        /// <summary>
+        /// Opens one fixture: its details, the team sheets (team fixtures only) and the
+        /// scorecard. loadScorecardTab or loadTeamSheetTab opens that tab on first appearance,
+        /// as "Enter result" and the finder's result link ask for.
+        /// </summary>
+        public FixtureInfoPage(FixtureListItem item, bool loadScorecardTab = false, bool loadTeamSheetTab = false) : this()
+        {
+            try
+            {
+                this.item = item;
+                this.loadScorecardTab = loadScorecardTab;
+                this.loadTeamSheetTab = loadTeamSheetTab;
+                IsFirstTime = true;
+                squadOldIndex = 0;
+                DefaultDate = item.PlayedOn ?? DateTime.Now;
+
+                ProgressLoadingView = new LoadingView("Loading");
+                MyHeader = new HeaderView();
+                MyFooter = new FooterView();
+                approvingTeamSheetWarningView = new ApprovingTeamSheetWarningView();
+                teamSheetLicenseCardDetail = new TeamSheetLicenseCardDetail
+                {
+                    HomeTeamId = item.HomeTeamID,
+                    AwayTeamId = item.AwayTeamID
+                };
+                HomeMemberList = new ObservableCollection<CaptainWrappedSelectItem>();
+                AwayMemberList = new ObservableCollection<CaptainWrappedSelectItem>();
+                aiMemberList = new ActivityIndicator { Color = CustomColors.PrimaryColor, IsVisible = false, IsRunning = false, HorizontalOptions = LayoutOptions.CenterAndExpand };
+
+                #region Tabs
+                tabBindings = new List<TabBindings>();
+                tabView = new TabView(true, false, true)
+                {
+                    TabBackgroundColor = Color.White,
+                    TextColor = CustomColors.IXVODEXDarkGray,
+                    SelectedTabBoxColor = CustomColors.PrimaryColorHex,
+                    TabFontSize = CustomFonts.H4,
+                    IsBold = true
+                };
+                tabView.SelectedIndexChanged += TabView_SelectedIndexChanged;
+                slSlider = new StackLayout { Padding = new Thickness(10, 10, 10, 0), Spacing = 0, Children = { tabView } };
+                #endregion
+
+                #region Fixture info
+                fixtureSubView = new AllFixtureSubView(item, Settings.IsAdministrator, true, false, item.LockFixtureDates, item.TeamType, 0, item.DateErrorMsgForApp, item.DateErrorMsgForApp, false, false, false);
+
+                lblFixtureLocationHeader = new MyLabel { Style = CustomStyles.MyTabHeaderLabelStyle, Text = "Fixture details", FontSize = CustomFonts.H2 };
+                slLocationHeader = new StackLayout { Padding = new Thickness(15, 10, 15, 0), Children = { lblFixtureLocationHeader } };
+
+                lblCompetitionNameHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Competition", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblCompetitionName = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = item.ActivityName, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureDateHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Date", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureDate = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureTimeHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Time", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureTime = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureHomeTeamHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Home", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureHomeTeamName = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = item.ParticipantOne, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblVenueHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Venue", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblVenueName = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = item.VenueName, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblVenueAddressHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Address", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblVenueAddressName = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = item.VenueAddress, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblVenueNotesHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Venue notes", VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblVenueNotes = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = item.VenueNotes, VerticalOptions = LayoutOptions.CenterAndExpand };
+
+                if (item.PlayedOn.HasValue)
+                {
+                    lblFixtureDate.Text = string.Format("{0} {1}", DefaultDate.ToString("ddd"), DefaultDate.ConvertDateFormat());
+                }
+                if (item.Time.IsNotNullOrEmpty() && item.Time != "00:00")
+                {
+                    lblFixtureTime.Text = $"{item.Time}:00".ConvertTimeFormat();
+                }
+
+                imgEditDate = new MyImage { Source = CustomImages.EditButtonImageSource, HeightRequest = 20, WidthRequest = 20, HorizontalOptions = LayoutOptions.End, IsVisible = item.CanEditDate };
+                imgEditTime = new MyImage { Source = CustomImages.EditButtonImageSource, HeightRequest = 20, WidthRequest = 20, HorizontalOptions = LayoutOptions.End, IsVisible = item.CanEditDate };
+                imgEditVenue = new MyImage { Source = CustomImages.EditButtonImageSource, HeightRequest = 20, WidthRequest = 20, HorizontalOptions = LayoutOptions.End, IsVisible = item.CanEditVenue };
+
+                frmFixtureDate = new CustomFrameBorder { Padding = 8, HasShadow = false, Content = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { lblFixtureDate, imgEditDate } } };
+                frmFixtureTime = new CustomFrameBorder { Padding = 8, HasShadow = false, Content = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { lblFixtureTime, imgEditTime } } };
+                frmFixtureHomeTeamName = new CustomFrameBorder { Padding = 8, HasShadow = false, Content = lblFixtureHomeTeamName };
+                frmVenueName = new CustomFrameBorder { Padding = 8, HasShadow = false, Content = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { lblVenueName, imgEditVenue } } };
+
+                // The pickers are not placed in the layout; tapping a value opens the picker's
+                // popup, and its change handler saves the fixture.
+                pickerDate = new CustomDatePicker("Date");
+                pickerDate.SetDate(item.PlayedOn);
+                pickerDate.DateChanged += PickerDate_DateChanged;
+                pickerTime = new CustomTimePicker("Time");
+                if (item.Time.IsNotNullOrEmpty() && item.Time.Contains(":"))
+                {
+                    pickerTime.SetTime(new TimeSpan(Convert.ToInt16(item.Time.Split(':')[0]), Convert.ToInt16(item.Time.Split(':')[1]), 0));
+                }
+                pickerTime.TimeChanged += PickerTime_TimeChanged;
+                pickerVenue = new CustomListPicker("Venue");
+                if (item.Venues.IsNotNullOrEmpty())
+                {
+                    pickerVenue.ItemSource(item.Venues.Select(x => new ListData { Title = x.Text, Value = x.Value }).ToList());
+                    var venue = item.Venues.FirstOrDefault(x => x.Value == item.Venue);
+                    if (venue.IsNotNull())
+                    {
+                        pickerVenue.SetItemValue(new ListData { Title = venue.Text, Value = venue.Value });
+                    }
+                }
+                pickerVenue.ItemSelected += PickerVenue_ItemSelected;
+
+                tgrDate = new TapGestureRecognizer();
+                tgrDate.Tapped += TgrDate_Tapped;
+                tgrTime = new TapGestureRecognizer();
+                tgrTime.Tapped += TgrTime_Tapped;
+                tgrVenue = new TapGestureRecognizer();
+                tgrVenue.Tapped += TgrVenue_Tapped;
+                if (item.CanEditDate)
+                {
+                    frmFixtureDate.GestureRecognizers.Add(tgrDate);
+                    frmFixtureTime.GestureRecognizers.Add(tgrTime);
+                }
+                if (item.CanEditVenue)
+                {
+                    frmVenueName.GestureRecognizers.Add(tgrVenue);
+                }
+
+                gridFixtureLocationDetail = new Grid
+                {
+                    Padding = new Thickness(15, 5, 15, 5),
+                    ColumnSpacing = 10,
+                    RowSpacing = 5,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    }
+                };
+                gridFixtureLocationDetail.Children.Add(lblCompetitionNameHeader, 0, 0);
+                gridFixtureLocationDetail.Children.Add(lblCompetitionName, 1, 0);
+                gridFixtureLocationDetail.Children.Add(lblFixtureDateHeader, 0, 1);
+                gridFixtureLocationDetail.Children.Add(frmFixtureDate, 1, 1);
+                gridFixtureLocationDetail.Children.Add(lblFixtureTimeHeader, 0, 2);
+                gridFixtureLocationDetail.Children.Add(frmFixtureTime, 1, 2);
+                gridFixtureLocationDetail.Children.Add(lblFixtureHomeTeamHeader, 0, 3);
+                gridFixtureLocationDetail.Children.Add(frmFixtureHomeTeamName, 1, 3);
+                gridFixtureLocationDetail.Children.Add(lblVenueHeader, 0, 4);
+                gridFixtureLocationDetail.Children.Add(frmVenueName, 1, 4);
+                gridFixtureLocationDetail.Children.Add(lblVenueAddressHeader, 0, 5);
+                gridFixtureLocationDetail.Children.Add(lblVenueAddressName, 1, 5);
+                gridFixtureLocationDetail.Children.Add(lblVenueNotesHeader, 0, 6);
+                gridFixtureLocationDetail.Children.Add(lblVenueNotes, 1, 6);
+
+                // The small map opens the full-screen map popup; both show the venue address.
+                MapView = new GroupTeamPlayMapView { HeightRequest = 150, MinimumHeightRequest = 150, Address = item.VenueAddress, ActivityName = item.VenueName };
+                MapView.PinClicked += MapView_PinClicked;
+                MapView.NoLocationFound += MapView_NoLocationFound;
+                mapSubView = new MapSubView();
+                mapSubView.MapView.Address = item.VenueAddress;
+                mapSubView.MapView.ActivityName = item.VenueName;
+                fullScreenMapTGR = new TapGestureRecognizer();
+                fullScreenMapTGR.Tapped += MapTGR_Tapped;
+                fullScreenIcon = new MyImage { Source = CustomImages.ExpandImageSource, HeightRequest = 30, WidthRequest = 30 };
+                fullScreenIcon.GestureRecognizers.Add(fullScreenMapTGR);
+                mapLayout = new AbsoluteLayout { Padding = 0, HeightRequest = 160 };
+                AbsoluteLayout.SetLayoutFlags(MapView, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(MapView, new Rectangle(0, 0, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(fullScreenIcon, AbsoluteLayoutFlags.PositionProportional);
+                AbsoluteLayout.SetLayoutBounds(fullScreenIcon, new Rectangle(0.95, 0.05, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+                mapLayout.Children.Add(MapView);
+                mapLayout.Children.Add(fullScreenIcon);
+
+                // Fixture change request row, shown where the fixture allows change requests.
+                fixtureAcceptDeclineSubView = new FixtureAcceptDeclineSubView(item);
+                fixtureStatusSubView = new FixtureStatusSubView(item);
+                fixtureStatusSubView.RaiseNewRequest += FixtureStatusSubView_RaiseNewRequest;
+                fixtureRequestIcon = new MyImage { Source = CustomImages.CalenderBlueIconImageSource, HeightRequest = 25, WidthRequest = 25, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFixtureRequest = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = "Fixture change request", VerticalOptions = LayoutOptions.CenterAndExpand };
+                imgRightArrow = new MyImage { Source = CustomImages.RightNextImageSource, HeightRequest = 20, WidthRequest = 20, VerticalOptions = LayoutOptions.CenterAndExpand };
+                gridFixtureRequest = new Grid
+                {
+                    Padding = new Thickness(15, 10, 15, 10),
+                    ColumnSpacing = 10,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                gridFixtureRequest.Children.Add(fixtureRequestIcon, 0, 0);
+                gridFixtureRequest.Children.Add(lblFixtureRequest, 1, 0);
+                gridFixtureRequest.Children.Add(imgRightArrow, 2, 0);
+                tgrFixtureChangerequest = new TapGestureRecognizer();
+                tgrFixtureChangerequest.Tapped += TgrFixtureChangerequest_Tapped;
+                gridFixtureRequest.GestureRecognizers.Add(tgrFixtureChangerequest);
+                slFixtureRequest = new StackLayout { Padding = 0, IsVisible = item.CanUseChangeRequest, Children = { gridFixtureRequest } };
+
+                slFixtureInfo = new StackLayout
+                {
+                    Spacing = 5,
+                    Padding = new Thickness(0, 0, 0, 10),
+                    Children = { fixtureSubView, slFixtureRequest, slLocationHeader, gridFixtureLocationDetail, mapLayout }
+                };
+                FixtureInfoScrollView = new ScrollView { Content = slFixtureInfo, VerticalOptions = LayoutOptions.FillAndExpand };
+                #endregion
+
+                #region Team sheets
+                imgShadow = new MyImage { Aspect = Aspect.AspectFill, HorizontalOptions = LayoutOptions.FillAndExpand, Source = CustomImages.HorizontalShadowImgImageSource, HeightRequest = 7, MinimumHeightRequest = 7 };
+                lblTeamSheetLockHeader = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+                lblTeamSheetApproveHeader = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = "Team sheet approval", VerticalOptions = LayoutOptions.CenterAndExpand, IsVisible = false };
+                // The ClassId of each button ("Approved" or "Rejected") is sent as OpposingTS.
+                btnApprove = new MyButton { Text = "Approve", Style = CustomStyles.SaveButtonStyleforTeam, BackgroundColor = CustomColors.IXVODEXGreenColorHex, BorderColor = CustomColors.IXVODEXGreenColorHex, TextColor = Color.White, CornerRadius = 10, ClassId = "Approved" };
+                btnApprove.Clicked += ApproveButton_Clicked;
+                btnDispute = new MyButton { Text = "Dispute", Style = CustomStyles.SaveButtonStyleforTeam, BackgroundColor = CustomColors.DarkRedColor, BorderColor = CustomColors.DarkRedColor, TextColor = Color.White, CornerRadius = 10, ClassId = "Rejected" };
+                btnDispute.Clicked += DisputeButton_Clicked;
+                gridTeamSheetApproval = new Grid
+                {
+                    Padding = 10,
+                    ColumnSpacing = 5,
+                    IsVisible = false,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+
+                lblLicenceCardHeader = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, VerticalOptions = LayoutOptions.CenterAndExpand };
+                gridLicenceCard = new Grid
+                {
+                    Padding = 10,
+                    IsVisible = false,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                gridLicenceCard.Children.Add(lblLicenceCardHeader, 0, 0);
+                gridLicenceCard.Children.Add(new MyImage { Source = CustomImages.RightNextImageSource, HeightRequest = 20, WidthRequest = 20 }, 1, 0);
+                tgrLicenceCard = new TapGestureRecognizer();
+                tgrLicenceCard.Tapped += TgrLicenceCard_Tapped;
+                gridLicenceCard.GestureRecognizers.Add(tgrLicenceCard);
+                coloredSeparatorView = new ColoredSeparatorView(CustomColors.IXVODEXLightSkinColor);
+
+                // Kits: each side's kit image with its switch button over it.
+                imgHomeKit = new MyImage { Aspect = Aspect.AspectFit };
+                imgAwayKit = new MyImage { Aspect = Aspect.AspectFit };
+                SwitchToHomeKit = new MyButton { Text = "Switch kit", Style = CustomStyles.FixtureSubViewButtonStyle, IsVisible = false };
+                SwitchToHomeKit.Clicked += SwitchToHomeKit_Clicked;
+                SwitchToawayKit = new MyButton { Text = "Switch kit", Style = CustomStyles.FixtureSubViewButtonStyle, IsVisible = false };
+                SwitchToawayKit.Clicked += SwitchToawayKit_Clicked;
+                AbsHomeKitImage = new AbsoluteLayout { HeightRequest = 120, HorizontalOptions = LayoutOptions.FillAndExpand, IsVisible = false };
+                AbsAwayKitImage = new AbsoluteLayout { HeightRequest = 120, HorizontalOptions = LayoutOptions.FillAndExpand, IsVisible = false };
+                foreach (var kit in new[] { new { Layout = AbsHomeKitImage, Image = imgHomeKit, Button = SwitchToHomeKit }, new { Layout = AbsAwayKitImage, Image = imgAwayKit, Button = SwitchToawayKit } })
+                {
+                    AbsoluteLayout.SetLayoutFlags(kit.Image, AbsoluteLayoutFlags.All);
+                    AbsoluteLayout.SetLayoutBounds(kit.Image, new Rectangle(0, 0, 1, 1));
+                    AbsoluteLayout.SetLayoutFlags(kit.Button, AbsoluteLayoutFlags.PositionProportional);
+                    AbsoluteLayout.SetLayoutBounds(kit.Button, new Rectangle(0.5, 1, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
+                    kit.Layout.Children.Add(kit.Image);
+                    kit.Layout.Children.Add(kit.Button);
+                }
+                KitImageSL = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(10, 0, 10, 0), IsVisible = false, Children = { AbsHomeKitImage, AbsAwayKitImage } };
+
+                lblHome = new MyLabel { Style = CustomStyles.MyTabHeaderLabelStyle, Text = "Home", HorizontalOptions = LayoutOptions.CenterAndExpand };
+                lblAway = new MyLabel { Style = CustomStyles.MyTabHeaderLabelStyle, Text = "Away", HorizontalOptions = LayoutOptions.CenterAndExpand };
+                lsHomeTeamMembers = new CustomListView
+                {
+                    ItemTemplate = new DataTemplate(typeof(RoleCellView)),
+                    ItemsSource = HomeMemberList,
+                    SeparatorVisibility = SeparatorVisibility.None,
+                    HasUnevenRows = false,
+                    RowHeight = 40,
+                    IsEnableScroll = false,
+                    IsEnableVerticalScrollIndicator = false
+                };
+                lsAwayTeamMembers = new CustomListView
+                {
+                    ItemTemplate = new DataTemplate(typeof(RoleCellView)),
+                    ItemsSource = AwayMemberList,
+                    SeparatorVisibility = SeparatorVisibility.None,
+                    HasUnevenRows = false,
+                    RowHeight = 40,
+                    IsEnableScroll = false,
+                    IsEnableVerticalScrollIndicator = false
+                };
+                slHomeMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { lsHomeTeamMembers } };
+                slAwayMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { lsAwayTeamMembers } };
+                gridTeamMember = new Grid
+                {
+                    Padding = new Thickness(10, 5, 10, 10),
+                    ColumnSpacing = 10,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    }
+                };
+                gridTeamMember.Children.Add(KitImageSL, 0, 0);
+                Grid.SetColumnSpan(KitImageSL, 2);
+                gridTeamMember.Children.Add(lblHome, 0, 1);
+                gridTeamMember.Children.Add(lblAway, 1, 1);
+                gridTeamMember.Children.Add(slHomeMemberListView, 0, 2);
+                gridTeamMember.Children.Add(slAwayMemberListView, 1, 2);
+
+                // LoadMembersAsync fills this section the first time the tab opens.
+                slTeamSheets = new StackLayout { Spacing = 0, Padding = 0 };
+                TeamSheetsScrollView = new ScrollView { Content = slTeamSheets, VerticalOptions = LayoutOptions.FillAndExpand, IsVisible = false };
+                #endregion
+
+                #region Scorecard
+                imgScorecardShadow = new MyImage { Aspect = Aspect.AspectFill, HorizontalOptions = LayoutOptions.FillAndExpand, Source = CustomImages.HorizontalShadowImgImageSource, HeightRequest = 7, MinimumHeightRequest = 7 };
+                // LoadScorecard adds the result view here the first time the tab opens.
+                slScorecard = new StackLayout { Spacing = 0, Padding = 0, Children = { imgScorecardShadow } };
+                ScorecardScrollView = new ScrollView { Content = slScorecard, VerticalOptions = LayoutOptions.FillAndExpand, IsVisible = false };
+                #endregion
+
+                clFixtureInfo = new StackLayout
+                {
+                    Spacing = 0,
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    Children = { FixtureInfoScrollView, TeamSheetsScrollView, ScorecardScrollView }
+                };
+
+                PageContent = new StackLayout
+                {
+                    Spacing = 0,
+                    BackgroundColor = Color.White,
+                    Children = { MyHeader, slSlider, clFixtureInfo, MyFooter }
+                };
+
+                LoadTab();
+                UpdateContent();
+                SizeChanged += FixtureInfoPage_SizeChanged;
+            }
+            catch (Exception ex)
+            {
+                ExceptionHelper.CommanException(ex);
+            }
+        }
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
@@ -716,7 +1053,7 @@ namespace RenraRix
                     default:
                         break;
                     case FixtureState.None:
-                        fixtureChangeRequestSubView = new FixtureChangeRequestSubView(item);
+                        fixtureChangeRequestSubView = new FixtureChangeRequestSubView(item, false);
                         ShowPopup(fixtureChangeRequestSubView, 0, 0, true);
                         break;
 

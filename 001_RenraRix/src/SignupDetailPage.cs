@@ -16,12 +16,10 @@ using RenraRix.ViewModels.Pickers;
 using Xamarin.Essentials;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Controls;
-using static RenraRix.Common.ChatResponse;
 using RenraRix.Helpers;
 using RenraRix.Views.Activities.GroupPlay.SubViews;
 using RenraRix.Common.Models.GroupPlay;
 using RenraRix.Views.ActivityFinder;
-using static RenraRix.Common.GroupPlayLadderSignupV_2Input;
 using RenraRix.Views.FitnessTrackers;
 
 namespace RenraRix
@@ -414,6 +412,282 @@ namespace RenraRix
         }
         public bool IsVirtualSignupBookable => model.Bookable;
 
+        #endregion
+
+        #region Constructor
+        /// <summary>
+        /// Shows one signup (session, course, membership ...) from the detail the caller loaded
+        /// for a date. makeAvailableFromFeed books or marks the member attending at once, as the
+        /// feed's shortcut asks; isFromMyPlay keeps the pages underneath when it comes back from
+        /// the finder.
+        /// </summary>
+        public SignupDetailPage(DisplayGroupPlayManagerView model, bool makeAvailableFromFeed = false, bool isFromMyPlay = false)
+        {
+            try
+            {
+                this.model = model;
+                this.isFromMyPlay = isFromMyPlay;
+                Category = model.Category;
+                groupplayServices = new GroupPlayServices();
+                membershipService = new MembershipService();
+                isFirstTime = true;
+                sessionPageCount = 1;
+                IsFirstTimeMapLoad = true;
+                StatusPickerData = new List<ListData>();
+                EmailBehav = new EmailValidatorBehavior();
+
+                progressLoadingView = new LoadingView("Loading");
+                myHeader = new HeaderView();
+                myFooter = new FooterView();
+
+                #region Banner and shortcuts
+                imgSignupBanner = new CachedImage { Aspect = Aspect.AspectFill, HeightRequest = 150, Source = Settings.CurrentCommunityBigBannerImageUrl };
+                tgrMapDirection = new TapGestureRecognizer { CommandParameter = model.GroupPlayInput?.Location };
+                tgrMapDirection.Tapped += TgrDirection_Tapped;
+                tgrAddToCalendar = new TapGestureRecognizer();
+                tgrAddToCalendar.Tapped += TgrAddToCalendar_Tapped;
+                tgrShare = new TapGestureRecognizer();
+                tgrShare.Tapped += TgrShare_Tapped;
+                stkDirections = ShortcutLayout(CustomImages.directionsImgSource, "Directions", tgrMapDirection);
+                stkAddToCalendar = ShortcutLayout(CustomImages.CalenderBlueIconImageSource, "Add to calendar", tgrAddToCalendar);
+                stkShare = ShortcutLayout(CustomImages.ShareLinkIconImageSource, "Share", tgrShare);
+                gridDCS = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 0, BackgroundColor = Color.White, Children = { stkDirections, stkAddToCalendar, stkShare } };
+                // The shortcut row sits over the bottom of the banner; UpdateBannerShortcut sizes
+                // it and pads the banner for it.
+                SignUpHeaderMain = new AbsoluteLayout { Padding = 0 };
+                AbsoluteLayout.SetLayoutFlags(imgSignupBanner, AbsoluteLayoutFlags.All);
+                AbsoluteLayout.SetLayoutBounds(imgSignupBanner, new Rectangle(0, 0, 1, 1));
+                AbsoluteLayout.SetLayoutFlags(gridDCS, AbsoluteLayoutFlags.PositionProportional | AbsoluteLayoutFlags.WidthProportional);
+                AbsoluteLayout.SetLayoutBounds(gridDCS, new Rectangle(0, 1, 1, AbsoluteLayout.AutoSize));
+                SignUpHeaderMain.Children.Add(imgSignupBanner);
+                SignUpHeaderMain.Children.Add(gridDCS);
+                bannerSL = new StackLayout { Padding = 0, Spacing = 0, Children = { SignUpHeaderMain } };
+                #endregion
+
+                #region Title, dates, price and places
+                lblSignupTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, FontSize = CustomFonts.H0 };
+                lblSUDateTime = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, IsVisible = false };
+                lblSUOrganiser = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, IsVisible = false };
+                lblSignupLocationHeader = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, FontAttributes = FontAttributes.Bold, IsVisible = false };
+                lblSignupLocation = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, IsVisible = false };
+                lblSignupLocationDist = new MyLabel { Style = CustomStyles.MyLabelStyle, IsVisible = false };
+                stkSignupDetail = new StackLayout { Spacing = 2, Children = { lblSUDateTime, lblSUOrganiser, lblSignupLocationHeader, lblSignupLocation, lblSignupLocationDist } };
+
+                lblNextSignupTimeTitle = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, IsVisible = false };
+                lblNextSignupTime = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, IsVisible = false };
+                lblNextSignupRepeat = new MyLabel { Style = CustomStyles.MyLabelStyle, IsVisible = false };
+                stkSessionDateTime = new StackLayout { Spacing = 2, Children = { lblNextSignupTimeTitle, lblNextSignupTime, lblNextSignupRepeat } };
+
+                lblPrice = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, FontAttributes = FontAttributes.Bold, IsVisible = false };
+                PundIconImg = new MyImage { Source = CustomImages.DollerImageSource, HeightRequest = 20, WidthRequest = 20 };
+                lblPaymentAmount = new MyLabel { Style = CustomStyles.MyLabelBlackStyle };
+                grdPaymentDetails = new Grid
+                {
+                    ColumnSpacing = 5,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    }
+                };
+                StandardPriceGrid = new Grid
+                {
+                    Padding = new Thickness(30, 0, 0, 0),
+                    ColumnSpacing = 5,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(2, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) }
+                    }
+                };
+                tierPriceSL = new StackLayout { Padding = 0, Spacing = 0, IsVisible = false };
+                grdTieredPricingPaymentDetails = new Grid { Padding = 0 };
+                slTieredPricing = new StackLayout { Spacing = 5, IsVisible = false, Children = { grdPaymentDetails, StandardPriceGrid, grdTieredPricingPaymentDetails } };
+
+                lblRemainingSport = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, IsVisible = false };
+                lblRemainingSportDeadline = new MyLabel { Style = CustomStyles.MyLabelStyle, IsVisible = false };
+                stkRemaining = new StackLayout { Spacing = 2, Children = { lblRemainingSport, lblRemainingSportDeadline } };
+                lblUserCurrentStatus = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, TextColor = CustomColors.IXVODEXGreenColorHex, IsVisible = false };
+
+                // LoadProfilePic places these three in the attendee row it builds.
+                lblHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblRemaining = new MyLabel { Style = CustomStyles.MyLabelStyle, VerticalOptions = LayoutOptions.CenterAndExpand, IsVisible = false };
+                lblSignupFullForCount = new MyLabel { Style = CustomStyles.MyLabelStyle, VerticalOptions = LayoutOptions.CenterAndExpand, IsVisible = false };
+                tgrPLayerList = new TapGestureRecognizer();
+                tgrPLayerList.Tapped += TgrPLayerList_Tapped;
+                slMemberList = new StackLayout { Padding = 0, Spacing = 0 };
+                #endregion
+
+                #region Sign up with a partner
+                chkPartner = new RenraRix.Controls.CheckBox { DefaultText = "Sign up with partner", IsVisible = false };
+                MemberPicker = new CustomListPicker("Select partner", displaySearch: true);
+                MemberPicker.ItemSearched += MemberPicker_ItemSearched;
+                AddNewButton = new MyButton { Style = CustomStyles.SaveButtonStyle, Text = "New" };
+                MemberNameEntry = new MyEntry { Placeholder = "Name" };
+                MemberEmailEntry = new MyEntry { Placeholder = "Email", Keyboard = Keyboard.Email };
+                SignupPartnerCheckedGrid = new Grid
+                {
+                    ColumnSpacing = 5,
+                    IsVisible = false,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                SignupPartnerMemberCheckedGrid = new Grid
+                {
+                    ColumnSpacing = 5,
+                    IsVisible = false,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                SignUpWithParnerMainLayout = new StackLayout { Spacing = 5, IsVisible = false };
+                SignupWithPartnerStack = new StackLayout { Spacing = 0, IsVisible = false, Children = { SignUpWithParnerMainLayout } };
+                #endregion
+
+                #region Membership application
+                lblAwaitingApplication = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Awaiting approval", TextColor = Color.White };
+                AwaitingApprovalFrame = new Frame { BackgroundColor = CustomColors.PrimaryColor, HasShadow = false, CornerRadius = 5, Padding = new Thickness(10, 5, 10, 5), HorizontalOptions = LayoutOptions.Center };
+                lblCancelApplication = new MyLabel { Style = CustomStyles.MyLabelStyle };
+                tgrCancelApplication = new TapGestureRecognizer();
+                tgrCancelApplication.Tapped += CancelApplication_Tapped;
+                lblApplyMessage = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "You can only apply for one membership at a time.", HorizontalTextAlignment = TextAlignment.Center, IsVisible = false };
+                lblClosingDate = new MyLabel { Style = CustomStyles.MyLabelStyle, HorizontalTextAlignment = TextAlignment.Center };
+                AwaitingApprovalMainFrame = new Frame { HasShadow = false, Padding = 0, BackgroundColor = Color.Transparent, IsVisible = false };
+                #endregion
+
+                #region About, add-ons, sessions, map and chat
+                tgrReadMore = new TapGestureRecognizer();
+                tgrReadMore.Tapped += TgrReadMore_Tapped;
+                lblAboutDetail = new MyLabel { Style = CustomStyles.MyLabelStyle };
+                lblAboutDetail.GestureRecognizers.Add(tgrReadMore);
+                lblAboutFullDetail = new MyHyperLinkLabel { TextColor = Color.Gray, IsVisible = false };
+                lblAboutFullDetail.GestureRecognizers.Add(tgrReadMore);
+                stkAbout = new StackLayout { Spacing = 5, Children = { new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "About" }, lblAboutDetail, lblAboutFullDetail } };
+
+                lblAddOnsTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Add-ons" };
+                stkAddOns = new StackLayout { Spacing = 5, IsVisible = false };
+
+                lblUpCominingTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Upcoming sessions", IsVisible = false };
+                btnLoadMore = new MyButton { Text = "Load more", Style = CustomStyles.DarkBlueLabelStyle, VerticalOptions = LayoutOptions.CenterAndExpand };
+                btnLoadMore.Clicked += SessionBtnLoadMore_Clicked;
+                stkUpcoming = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, Padding = 0 };
+                stkUpcomingScrollView = new MyScrollView { Orientation = ScrollOrientation.Horizontal, Content = stkUpcoming, IsVisible = false };
+
+                stkMap = new StackLayout { Spacing = 5 };
+
+                PlayChat = new GroupTeamChatView();
+                PlayChat.RefreshGPTP += PlayChat_RefreshGPTP;
+                lblChatTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Chat", IsVisible = false };
+                customFrameontentChat = new CustomFrame { HasShadow = false, Padding = 0, CornerRadius = 10, Radius = 10, Content = PlayChat, IsVisible = false };
+                stkChat = new StackLayout { Spacing = 5, IsVisible = false, Children = { lblChatTitle, customFrameontentChat } };
+
+                tgrBookingDownload = new TapGestureRecognizer();
+                tgrBookingDownload.Tapped += BookingDownload_Clicked;
+                slBookingDownload = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, IsVisible = false, Children = { new MyImage { Source = CustomImages.DescriptionImageSource, HeightRequest = 20, WidthRequest = 20 }, new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = "Download booking confirmation" } } };
+                slBookingDownload.GestureRecognizers.Add(tgrBookingDownload);
+                imgShadow = new MyImage { Aspect = Aspect.AspectFill, HorizontalOptions = LayoutOptions.FillAndExpand, Source = CustomImages.HorizontalShadowImgImageSource, HeightRequest = 7, MinimumHeightRequest = 7 };
+                #endregion
+
+                #region Footer: status, book, notify me, cancel
+                StatusLabel = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = "Status", VerticalOptions = LayoutOptions.CenterAndExpand };
+                StatusPicker = new CustomListPicker("Status") { HorizontalOptions = LayoutOptions.FillAndExpand };
+                StatusPicker.ItemSelected += StatusPicker_SelectedIndexChanged;
+                StatusStack = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, IsVisible = false, HorizontalOptions = LayoutOptions.FillAndExpand, Children = { StatusLabel, StatusPicker } };
+                btnBook = new MyButton { Style = CustomStyles.SignUpButtonStyle, HorizontalOptions = LayoutOptions.CenterAndExpand, IsVisible = false };
+                btnBook.Clicked += BtnBook_Clicked;
+                btnGoToTool = new MyButton { Style = CustomStyles.SignUpButtonStyle, HorizontalOptions = LayoutOptions.CenterAndExpand, IsVisible = false };
+                btnGoToTool.Clicked += BtnGoToTool_Clicked;
+                NotifyIcon = new MyImage { Source = CustomImages.SoundIconImageSource, HeightRequest = 20, WidthRequest = 20 };
+                lblNotifyMe = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = "Notify me when a place comes free", VerticalOptions = LayoutOptions.CenterAndExpand };
+                slNotifyMe = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, IsVisible = false, HorizontalOptions = LayoutOptions.CenterAndExpand, Children = { NotifyIcon, lblNotifyMe } };
+                CancelBookingClick = new TapGestureRecognizer();
+                CancelBookingClick.Tapped += CancelBookingClick_Tapped;
+                CancelBookingSL = new CustomFrame { HasShadow = false, Padding = new Thickness(10, 5, 10, 5), CornerRadius = 5, Radius = 5, HorizontalOptions = LayoutOptions.CenterAndExpand, IsVisible = false, Content = new MyLabel { Style = CustomStyles.MyLabelBlackStyle, Text = "Cancel booking" } };
+                CancelBookingSL.GestureRecognizers.Add(CancelBookingClick);
+                lblSignupFullForFooter = new MyLabel { Style = CustomStyles.MyLabelStyle, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                stkFooter = new StackLayout { Padding = new Thickness(15, 5, 15, 5), Spacing = 5, Children = { lblSignupFullForFooter, StatusStack, btnBook, btnGoToTool, slNotifyMe, CancelBookingSL } };
+                lblCancelled = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "This session has been cancelled", TextColor = Color.White, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand };
+                // A cancelled session covers the footer with this frame (LoadData).
+                FooterDisableFrame = new Frame { HasShadow = false, Padding = 10, BackgroundColor = CustomColors.DarkRedColor, IsVisible = false };
+                FooterGrid = new Grid { Padding = 0, BackgroundColor = Color.White };
+                FooterGrid.Children.Add(stkFooter, 0, 0);
+                #endregion
+
+                PageContent = new StackLayout
+                {
+                    Spacing = 0,
+                    BackgroundColor = Color.White,
+                    Children =
+                    {
+                        myHeader,
+                        new ContentView
+                        {
+                            VerticalOptions = LayoutOptions.FillAndExpand,
+                            HorizontalOptions = LayoutOptions.FillAndExpand,
+                            Content = new ScrollView
+                            {
+                                Padding = 0,
+                                VerticalOptions = LayoutOptions.FillAndExpand,
+                                Content = new StackLayout
+                                {
+                                    Spacing = 0,
+                                    Children =
+                                    {
+                                        bannerSL,
+                                        new StackLayout
+                                        {
+                                            Padding = new Thickness(15, 10, 15, 10),
+                                            Spacing = 10,
+                                            Children =
+                                            {
+                                                lblSignupTitle, stkSignupDetail, stkSessionDateTime, lblPrice, slTieredPricing, stkRemaining,
+                                                lblUserCurrentStatus, slMemberList, SignupWithPartnerStack, AwaitingApprovalMainFrame, stkAbout,
+                                                stkAddOns, lblUpCominingTitle, stkUpcomingScrollView, stkMap, stkChat, slBookingDownload
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        },
+                        imgShadow,
+                        FooterGrid,
+                        myFooter
+                    }
+                };
+                UpdateContent();
+
+                LoadData(true, makeAvailableFromFeed);
+            }
+            catch (Exception ex)
+            {
+                ex.CommanException();
+            }
+        }
+
+        /// <summary>
+        /// One banner shortcut: icon over its name, opened by the given tap.
+        /// </summary>
+        StackLayout ShortcutLayout(ImageSource icon, string text, TapGestureRecognizer tap)
+        {
+            var layout = new StackLayout
+            {
+                Padding = 5,
+                Spacing = 2,
+                Children =
+                {
+                    new MyImage { Source = icon, HeightRequest = 20, WidthRequest = 20, HorizontalOptions = LayoutOptions.CenterAndExpand },
+                    new MyLabel { Style = CustomStyles.MyLabelStyle, Text = text, HorizontalOptions = LayoutOptions.CenterAndExpand }
+                }
+            };
+            layout.GestureRecognizers.Add(tap);
+            return layout;
+        }
         #endregion
 
         /// <summary>
@@ -2275,7 +2549,7 @@ namespace RenraRix
                     }
                 }
 
-                PlayChat.UpdateChatView(RenraRix.Helpers.Settings.CurrentCommunityId, RenraRix.Helpers.Settings.CurrentCommunityName);
+                PlayChat.UpdateChatView(RenraRix.Helpers.Settings.CurrentCommunityId, RenraRix.Helpers.Settings.CurrentCommunityName, null);
             }
             catch (Exception ex)
             {
@@ -2304,7 +2578,7 @@ namespace RenraRix
                     CanOverrideUserPrices = model.IsAdminOrOrganiser && model.GroupPlayInput.Amount.IsNotNull() && model.GroupPlayInput.Amount > 0
                 };
 
-                Application.Current.MainPage.Navigation.PushAsync(new InviteGroupMembers(model.Group.Id, true, false, model.JoinUpUrl, model.GroupPlayManagerName, AddMemberType.Signup, model.GroupPlayManagerId, model.GpType, model.GroupPlayInput.Id, model.SessionSelectedDate.ToString("dd-MM-yyyy"), addMemberArg, model));
+                Application.Current.MainPage.Navigation.PushAsync(new InviteGroupMembers(model.Group.Id, true, false, model.JoinUpUrl, model.GroupPlayManagerName, AddMemberType.SignUp, model.GroupPlayManagerId, model.GpType, model.GroupPlayInput.Id, model.SessionSelectedDate.ToString("dd-MM-yyyy"), addMemberArg, model));
             }
             catch (Exception ex)
             {

@@ -335,6 +335,380 @@ namespace RenraRix
             model = null;
         }
 
+        /// <summary>
+        /// Opens the hub of the team the caller has already loaded: home (contacts, kit, fixture
+        /// dates, player ranking), squad, fixtures and results tabs. isFromMyPlay keeps the pages
+        /// underneath when the hub comes back from the finder.
+        /// </summary>
+        public TeamHubPage(TeamHubView model, bool isFromMyPlay = false)
+        {
+            try
+            {
+                this.model = model;
+                this.isFromMyPlay = isFromMyPlay;
+                this.teamId = model?.Team?.TeamId;
+                squadOldIndex = 0;
+
+                progressLoadingView = new LoadingView("Loading");
+                myHeader = new HeaderView();
+                myFooter = new FooterView();
+                teamRoleSelectionView = new TeamRoleSelectionView();
+                teamRoleSelectionView.SaveClicked += TeamRoleSelectionView_SaveClicked;
+
+                TeamMemberList = new ObservableCollection<CaptainWrappedSelectItem>();
+                AppliedMembersList = new ObservableCollection<CaptainWrappedSelectItem>();
+                EligibleMemberList = new ObservableCollection<CaptainWrappedSelectItem>();
+                NotEligibleMemberList = new ObservableCollection<CaptainWrappedSelectItem>();
+                NotInTeamMemberList = new ObservableCollection<CaptainWrappedSelectItem>();
+
+                // Tap recognizers; their handlers are attached in OnAppearing.
+                captainSelectionTGR = new TapGestureRecognizer();
+                squadMemberMessageTGR = new TapGestureRecognizer();
+                squadMemberPaymentTGR = new TapGestureRecognizer();
+                squadTabTGR = new TapGestureRecognizer();
+                searchTGR = new TapGestureRecognizer();
+                memberSelectionTGR = new TapGestureRecognizer();
+                tgrFilter = new TapGestureRecognizer();
+                tgrFixtureDate = new TapGestureRecognizer();
+                tgrFixtureFilterClose = new TapGestureRecognizer();
+                tgrUploadTeamLogo = new TapGestureRecognizer();
+                tgrVerifyCrew = new TapGestureRecognizer();
+
+                #region Team header
+                teamIcon = new CircleImage { HeightRequest = 60, WidthRequest = 60, Aspect = Aspect.AspectFill, VerticalOptions = LayoutOptions.CenterAndExpand };
+                teamNameLabel = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, HorizontalOptions = LayoutOptions.StartAndExpand };
+                teamNameSL = new StackLayout { Spacing = 5, VerticalOptions = LayoutOptions.CenterAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand, Children = { teamNameLabel } };
+                lblVerifyCrewButton = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Verify team", TextColor = Color.White };
+                frmVerifyCrewButton = new CustomFrameBorder { Padding = new Thickness(10, 5, 10, 5), HasShadow = false, BackgroundColor = CustomColors.IXVODEXGreenColorHex, HorizontalOptions = LayoutOptions.Start, Content = lblVerifyCrewButton };
+                frmVerifyCrewButton.GestureRecognizers.Add(tgrVerifyCrew);
+                imgVerified = new MyImage { Source = CustomImages.GreenCheckImageSource, HeightRequest = 15, WidthRequest = 15 };
+                lblVerifiedButton = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Verified" };
+                frmVerifiedButton = new CustomFrameBorder { Padding = new Thickness(10, 5, 10, 5), HasShadow = false, HorizontalOptions = LayoutOptions.Start, Content = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 5, Children = { imgVerified, lblVerifiedButton } } };
+                bool isTeamVerified = model.IsNotNull() && model.Team.IsNotNull() && model.Team.IsTeamVerified;
+                frmVerifiedButton.IsVisible = isTeamVerified;
+                frmVerifyCrewButton.IsVisible = model.IsNotNull() && model.ShowVerifyTeamButton && !isTeamVerified;
+                teamNameSL.Children.Add(frmVerifyCrewButton);
+                teamNameSL.Children.Add(frmVerifiedButton);
+                teamNameHeaderSL = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(15, 10, 15, 10), Spacing = 10, Children = { teamIcon, teamNameSL } };
+                #endregion
+
+                #region Tabs
+                tabBindings = new List<TabBindings>();
+                tabView = new TabView(true, false, true)
+                {
+                    TabBackgroundColor = Color.White,
+                    TextColor = CustomColors.IXVODEXDarkGray,
+                    SelectedTabBoxColor = CustomColors.PrimaryColorHex,
+                    TabFontSize = CustomFonts.H4,
+                    IsBold = true
+                };
+                tabView.SelectedIndexChanged += TabView_SelectedIndexChanged;
+                shadowImageForTab = new MyImage { Aspect = Aspect.AspectFill, HorizontalOptions = LayoutOptions.FillAndExpand, Source = CustomImages.HorizontalShadowImgImageSource, HeightRequest = 7, MinimumHeightRequest = 7 };
+                #endregion
+
+                #region Home tab
+                teamContactHeaderLabel = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Team contacts" };
+                teamContactHeaderDescriptionLabel = new MyLabel { Style = CustomStyles.MyLabelStyle };
+                teamContactsListSL = new Grid { Padding = 0, ColumnSpacing = 10, RowSpacing = 0 };
+                teamContactsScrollView = new MyScrollView { Orientation = ScrollOrientation.Horizontal, Content = teamContactsListSL };
+                teamContactsSL = new StackLayout { Padding = new Thickness(15, 10, 15, 0), Spacing = 5, Children = { teamContactHeaderLabel, teamContactHeaderDescriptionLabel, teamContactsScrollView } };
+
+                KitColorHeaderLabel = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Kit colours", Margin = new Thickness(15, 10, 15, 0), IsVisible = false };
+                imgHomeKit = new MyImage { Aspect = Aspect.AspectFit };
+                imgAwayKit = new MyImage { Aspect = Aspect.AspectFit };
+                lblHomeKit = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Home", HorizontalTextAlignment = TextAlignment.Center };
+                lblAwayKit = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Away", HorizontalTextAlignment = TextAlignment.Center };
+                AbsHomeKitImage = new AbsoluteLayout { HeightRequest = 120, WidthRequest = 100, IsVisible = false };
+                AbsAwayKitImage = new AbsoluteLayout { HeightRequest = 120, WidthRequest = 100, IsVisible = false };
+                foreach (var kit in new[] { new { Layout = AbsHomeKitImage, Image = imgHomeKit, Label = lblHomeKit }, new { Layout = AbsAwayKitImage, Image = imgAwayKit, Label = lblAwayKit } })
+                {
+                    AbsoluteLayout.SetLayoutFlags(kit.Image, AbsoluteLayoutFlags.All);
+                    AbsoluteLayout.SetLayoutBounds(kit.Image, new Xamarin.Forms.Rectangle(0, 0, 1, 0.8));
+                    AbsoluteLayout.SetLayoutFlags(kit.Label, AbsoluteLayoutFlags.All);
+                    AbsoluteLayout.SetLayoutBounds(kit.Label, new Xamarin.Forms.Rectangle(0, 1, 1, 0.2));
+                    kit.Layout.Children.Add(kit.Image);
+                    kit.Layout.Children.Add(kit.Label);
+                }
+                KitImageSL = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(15, 0, 15, 0), Spacing = 20, IsVisible = false, Children = { AbsHomeKitImage, AbsAwayKitImage } };
+
+                fixtureHeaderLabel = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = MethodExtensions.FixtureTitleString };
+                fixturesHeaderDescriptionLabel = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Tap a date to see its fixtures." };
+                fixturesDateSL = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = 0, Spacing = 5 };
+                fixturesDateSLScrollView = new MyScrollView { Orientation = ScrollOrientation.Horizontal, Content = fixturesDateSL };
+                homefixturesSL = new StackLayout { Padding = 0, Spacing = 5 };
+                homeFixturesSLScrollView = new MyScrollView { Content = homefixturesSL };
+                teamfixturesSL = new StackLayout { Padding = new Thickness(15, 10, 15, 0), Spacing = 5, IsVisible = false, Children = { fixtureHeaderLabel, fixturesHeaderDescriptionLabel, fixturesDateSLScrollView, homeFixturesSLScrollView } };
+
+                lblPlayerRankingHeader = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Player ranking" };
+                lblPlayerRankingDescriptionHeader = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "The team's players in ranking order." };
+                slPlayerRanking = new StackLayout { Padding = new Thickness(15, 10, 15, 10), Spacing = 5, IsVisible = false };
+
+                homeTabSL = new StackLayout { Padding = 0, Spacing = 10, Children = { teamContactsSL, KitColorHeaderLabel, KitImageSL, teamfixturesSL, slPlayerRanking } };
+                #endregion
+
+                #region Squad tab
+                inTheTeamLabel = new MyLabel { Style = CustomStyles.TeamHubSquadActiveTabMyLabelStyle, Text = "In the team", ClassId = "0" };
+                appliedTeamLabel = new MyLabel { Style = CustomStyles.TeamHubSquadTabMyLabelStyle, Text = "Applied", ClassId = "1" };
+                eligibleTeamLabel = new MyLabel { Style = CustomStyles.TeamHubSquadTabMyLabelStyle, Text = "Eligible", ClassId = "2" };
+                notEligibleTeamLabel = new MyLabel { Style = CustomStyles.TeamHubSquadTabMyLabelStyle, Text = "Not eligible", ClassId = "3" };
+                notInTheTeamLabel = new MyLabel { Style = CustomStyles.TeamHubSquadTabMyLabelStyle, Text = "Not in the team", ClassId = "4" };
+                foreach (var label in new[] { inTheTeamLabel, appliedTeamLabel, eligibleTeamLabel, notEligibleTeamLabel, notInTheTeamLabel })
+                {
+                    label.GestureRecognizers.Add(squadTabTGR);
+                }
+                // LoadTeamDetail fills the squad tab labels, CM view or not.
+                squadTabSection = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(15, 10, 15, 5), Spacing = 15 };
+
+                teamSearchEntry = new MyEntry { Placeholder = "Search", HorizontalOptions = LayoutOptions.FillAndExpand, ReturnCommand = _searchCommand };
+                frmSearchLayout = new CustomFrameBorder { Padding = new Thickness(10, 0, 10, 0), HasShadow = false, Content = teamSearchEntry };
+                searchImage = new MyImage { Source = CustomImages.NewSearchIconImageSource, HeightRequest = 25, WidthRequest = 25, VerticalOptions = LayoutOptions.CenterAndExpand };
+                searchImage.GestureRecognizers.Add(searchTGR);
+                SearchView = new Grid
+                {
+                    Padding = new Thickness(15, 0, 15, 5),
+                    ColumnSpacing = 10,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                SearchView.Children.Add(frmSearchLayout, 0, 0);
+                SearchView.Children.Add(searchImage, 1, 0);
+                squadShadowImage = new MyImage { Aspect = Aspect.AspectFill, HorizontalOptions = LayoutOptions.FillAndExpand, Source = CustomImages.HorizontalShadowImgImageSource, HeightRequest = 7, MinimumHeightRequest = 7 };
+                squadTabOtherDetailSL = new StackLayout { Padding = 0, Spacing = 0, IsVisible = false, Children = { squadTabSection, SearchView, squadShadowImage } };
+
+                squadMessageIcon = new MyImage { Source = CustomImages.SquarEmailImageSource, HeightRequest = 30, WidthRequest = 30 };
+                squadMessageLabel = new MyLabel { Style = CustomStyles.TeamHubSquadMessagePaymentTabMyLabelStyle, Text = "Message squad", VerticalOptions = LayoutOptions.CenterAndExpand };
+                squadMessageRightArrow = new MyImage { Source = CustomImages.RightNextImageSource, HeightRequest = 20, WidthRequest = 20 };
+                squadPaymentIcon = new MyImage { Source = CustomImages.PaymentCardImageSource, HeightRequest = 30, WidthRequest = 30 };
+                squadPaymentLabel = new MyLabel { Style = CustomStyles.TeamHubSquadMessagePaymentTabMyLabelStyle, Text = "Request payment", VerticalOptions = LayoutOptions.CenterAndExpand };
+                squadPaymentRightArrow = new MyImage { Source = CustomImages.RightNextImageSource, HeightRequest = 20, WidthRequest = 20 };
+                var squadMessageSL = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, IsVisible = model.IsNotNull() && model.CanSendMessage, Children = { squadMessageIcon, squadMessageLabel, squadMessageRightArrow } };
+                squadMessageSL.GestureRecognizers.Add(squadMemberMessageTGR);
+                var squadPaymentSL = new StackLayout { Orientation = StackOrientation.Horizontal, Spacing = 10, IsVisible = model.IsNotNull() && model.CanEditSquad, Children = { squadPaymentIcon, squadPaymentLabel, squadPaymentRightArrow } };
+                squadPaymentSL.GestureRecognizers.Add(squadMemberPaymentTGR);
+                squadMemberPaymentGrid = new Grid
+                {
+                    Padding = new Thickness(15, 5, 15, 5),
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    }
+                };
+                squadMemberPaymentGrid.Children.Add(squadMessageSL, 0, 0);
+                squadMemberPaymentGrid.Children.Add(squadPaymentSL, 1, 0);
+
+                aiMemberList = new ActivityIndicator { Color = CustomColors.PrimaryColor, IsVisible = false, IsRunning = false, HorizontalOptions = LayoutOptions.CenterAndExpand };
+
+                TeamMemberListView = SquadListView(TeamMemberList);
+                AppliedMemberListView = SquadListView(AppliedMembersList);
+                EligibleMemberListView = SquadListView(EligibleMemberList);
+                NotEligibleMemberListView = SquadListView(NotEligibleMemberList);
+                NotInTeamMemberListView = SquadListView(NotInTeamMemberList);
+                slTeamMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { TeamMemberListView } };
+                slAppliedMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { AppliedMemberListView } };
+                slEligibleMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { EligibleMemberListView } };
+                slNotEligibleMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { NotEligibleMemberListView } };
+                slNotInTeamMemberListView = new StackLayout { Padding = 0, Spacing = 0, Children = { NotInTeamMemberListView } };
+
+                // One panel per squad list, side by side in the carousel; the first panel, the
+                // team itself, is the one shown when the squad tab opens.
+                inTheTeamMemberSL = new StackLayout { Padding = 0, Spacing = 0, Children = { squadMemberPaymentGrid, new ColoredSeparatorView(CustomColors.IXVODEXLightSkinColor), aiMemberList, slTeamMemberListView } };
+                appliedTeamMembersSL = new StackLayout { Padding = 0, Spacing = 0, Children = { slAppliedMemberListView } };
+                eligibleTeamMembersSL = new StackLayout { Padding = 0, Spacing = 0, Children = { slEligibleMemberListView } };
+                notEligibleTeamMembersSL = new StackLayout { Padding = 0, Spacing = 0, Children = { slNotEligibleMemberListView } };
+                notInTeamMembersSL = new StackLayout { Padding = 0, Spacing = 0, Children = { slNotInTeamMemberListView } };
+                squadTabSL = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = 0, Spacing = 0, IsVisible = false };
+                clsquad = new CarouselLayout { Orientation = ScrollOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Content = squadTabSL, IsVisible = false };
+                clsquad.OnSwipe += Clsquad_OnSwipe;
+
+                removeFromSquadButton = new Button { Text = "Remove from squad", Style = CustomStyles.SaveButtonStyle };
+                removeFromSquadButton.Clicked += RemoveFromSquadButton_Clicked;
+                addToSquadButton = new Button { Text = "Add to squad", Style = CustomStyles.SaveButtonStyle };
+                addToSquadButton.Clicked += AddToSquadButton_Clicked;
+                btnReject = new Button { Text = "Reject", Style = CustomStyles.SaveButtonStyle, BackgroundColor = CustomColors.DarkRedColor };
+                btnReject.Clicked += BtnReject_Clicked;
+                teamButtonGrid = new Grid { Padding = new Thickness(15, 5, 15, 5), IsVisible = false };
+                teamButtonGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                teamButtonGrid.Children.Add(removeFromSquadButton, 0, 0);
+                #endregion
+
+                #region Fixtures and results tabs
+                fixturesListHeaderDescriptionLabel = new MyLabel { Style = CustomStyles.DarkBlueBlackGrayBoldLabel, Text = CustomStrings.FixtureHeaderText, FontSize = CustomFonts.H2, VerticalOptions = LayoutOptions.CenterAndExpand };
+                imgFilter = new MyImage { Source = CustomImages.FilterImageSource, HeightRequest = 25, WidthRequest = 25, TintColor = Color.Black };
+                imgFilter.GestureRecognizers.Add(tgrFilter);
+                lblFilter = new MyLabel { Style = CustomStyles.MyTabHeaderLabelStyle, Text = "Filter", TextColor = Color.Black, VerticalOptions = LayoutOptions.CenterAndExpand };
+                lblFilter.GestureRecognizers.Add(tgrFilter);
+                imgFilterClose = new MyImage { Source = CustomImages.RedCrossImageSource, HeightRequest = 25, WidthRequest = 25, IsVisible = false };
+                imgFilterClose.GestureRecognizers.Add(tgrFixtureFilterClose);
+                gridFixtureFilterHeader = new Grid
+                {
+                    Padding = new Thickness(15, 10, 15, 5),
+                    ColumnSpacing = 5,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) }
+                    }
+                };
+                gridFixtureFilterHeader.Children.Add(fixturesListHeaderDescriptionLabel, 0, 0);
+                gridFixtureFilterHeader.Children.Add(imgFilter, 1, 0);
+                gridFixtureFilterHeader.Children.Add(lblFilter, 2, 0);
+                gridFixtureFilterHeader.Children.Add(imgFilterClose, 3, 0);
+
+                lblFilterViewHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "SELECT VIEW", Margin = new Thickness(5, 10, 5, 0) };
+                lblFilterDateRangeHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "DATE RANGE", Margin = new Thickness(5, 5, 5, 0) };
+                lblFilterMatchStatusHeader = new MyLabel { Style = CustomStyles.CenterBlackNunitoSansLabel, HorizontalOptions = LayoutOptions.FillAndExpand, Text = "MATCH STATUS", Margin = new Thickness(5, 0, 5, 0) };
+                radioList = new RoundRadioButton("List View", false, false) { ClassId = "0", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioCalendar = new RoundRadioButton("Calendar View", false, false) { ClassId = "1", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioAll = new RoundRadioButton("All", false, false) { ClassId = "00", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioComingUp = new RoundRadioButton("Coming up", false, false) { ClassId = "11", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioNotPlayed = new RoundRadioButton("Not Played", false, false) { ClassId = "22", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                radioCompleted = new RoundRadioButton("Completed", false, false) { ClassId = "33", AnimationDuration = 50, HeightRequest = 30, HorizontalOptions = LayoutOptions.FillAndExpand };
+                pickerFromDate = new CustomDatePicker(CustomStrings.FixtureCalender_FromDate, false) { HorizontalOptions = LayoutOptions.FillAndExpand };
+                pickerToDate = new CustomDatePicker(CustomStrings.FixtureCalender_ToDate, false) { HorizontalOptions = LayoutOptions.FillAndExpand };
+                slFilterView = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(20, 0, 20, 0), Children = { radioList, radioCalendar } };
+                slFilterDateRange = new StackLayout
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Children =
+                    {
+                        lblFilterDateRangeHeader,
+                        new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Children = { pickerFromDate, pickerToDate } }
+                    }
+                };
+                slFilterMatchStatus = new StackLayout
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Children =
+                    {
+                        lblFilterMatchStatusHeader,
+                        new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, Children = { radioAll, radioComingUp, radioNotPlayed, radioCompleted } }
+                    }
+                };
+                btnSeeFixture = new Button { Margin = new Thickness(0, 10, 0, 0), BackgroundColor = Color.FromHex("#F0B429"), Text = "SEE FIXTURES", FontSize = CustomFonts.H4, TextColor = Color.White, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.FillAndExpand };
+                btnSeeFixture.Clicked += BtnSeeFixture_Clicked;
+                btnClearFilter = new Button { Margin = new Thickness(0, 10, 0, 0), BackgroundColor = Color.FromHex("#1F70B4"), Text = "CLEAR FILTERS", FontSize = CustomFonts.H4, TextColor = Color.White, FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.FillAndExpand };
+                btnClearFilter.Clicked += BtnClearFilter_Clicked;
+                gridFilterButton = new Grid
+                {
+                    Padding = 5,
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                        new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) }
+                    }
+                };
+                gridFilterButton.Children.Add(btnSeeFixture, 0, 0);
+                gridFilterButton.Children.Add(btnClearFilter, 1, 0);
+                // The filter, its header and the calendar are moved into whichever of the two
+                // tabs opens (TabView_SelectedIndexChanged).
+                slFixtureFilter = new StackLayout { Padding = new Thickness(10, 0, 10, 10), IsVisible = false, Children = { lblFilterViewHeader, slFilterView, slFilterDateRange, slFilterMatchStatus, gridFilterButton } };
+                slFixtureCalendar = new StackLayout { HorizontalOptions = LayoutOptions.FillAndExpand, Margin = 2, IsVisible = false };
+
+                lblNoMessageForFixtureTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Fixture found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                lblNoMessageForResultTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Result found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                lblNoMessageForFixtureCalendarTab = new MyLabel { Style = CustomStyles.RedFontInNunitoSansLabel, Text = "No Match found", FontSize = CustomFonts.H0, HorizontalOptions = LayoutOptions.CenterAndExpand };
+                fixtureTabLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+                resultTabLoadMoreButton = new MyButton { Text = "Load More...", Style = CustomStyles.DarkBlueLabelStyle, HorizontalOptions = LayoutOptions.FillAndExpand };
+
+                slFixtureTabFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                slResultTabFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                slFixtureTabCalendarFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                slResultTabCalendarFixturesList = new StackLayout { Margin = new Thickness(5, 10, 5, 0), Spacing = 0 };
+                fixturesCalendarScrollView = new MyScrollView { Content = slFixtureTabCalendarFixturesList, IsVisible = false };
+                resultsCalendarScrollView = new MyScrollView { Content = slResultTabCalendarFixturesList, IsVisible = false };
+
+                slFixtureFilterHeaderOuter = new StackLayout { Padding = 0, Spacing = 0 };
+                slFixtureFilterOuter = new StackLayout { Padding = 0, Spacing = 0 };
+                slFixtureCalendarOuter = new StackLayout { Padding = 0, Spacing = 0 };
+                slResultFilterHeaderOuter = new StackLayout { Padding = 0, Spacing = 0 };
+                slResultFilterOuter = new StackLayout { Padding = 0, Spacing = 0 };
+                slResultCalendarOuter = new StackLayout { Padding = 0, Spacing = 0 };
+                slFixtureTab = new StackLayout { Padding = 0, Spacing = 0, IsVisible = false, Children = { slFixtureFilterHeaderOuter, slFixtureFilterOuter, slFixtureCalendarOuter, fixturesCalendarScrollView, slFixtureTabFixturesList } };
+                slResultsTab = new StackLayout { Padding = 0, Spacing = 0, IsVisible = false, Children = { slResultFilterHeaderOuter, slResultFilterOuter, slResultCalendarOuter, resultsCalendarScrollView, slResultTabFixturesList } };
+                #endregion
+
+                joinTeamButton = new Button { Text = "Join team", Style = CustomStyles.SaveButtonStyle };
+                joinTeamButtonFrame = new CustomShadowFrame { Padding = 0, Margin = new Thickness(15, 5, 15, 5), HasShadow = false, Content = joinTeamButton, IsVisible = false };
+
+                PageContent = new StackLayout
+                {
+                    Spacing = 0,
+                    BackgroundColor = Color.White,
+                    Children =
+                    {
+                        myHeader,
+                        new ContentView
+                        {
+                            VerticalOptions = LayoutOptions.FillAndExpand,
+                            HorizontalOptions = LayoutOptions.FillAndExpand,
+                            Content = new ScrollView
+                            {
+                                Padding = 0,
+                                VerticalOptions = LayoutOptions.FillAndExpand,
+                                Content = new StackLayout
+                                {
+                                    Spacing = 0,
+                                    Children = { teamNameHeaderSL, tabView, shadowImageForTab, homeTabSL, squadTabOtherDetailSL, clsquad, slFixtureTab, slResultsTab }
+                                }
+                            }
+                        },
+                        teamButtonGrid,
+                        joinTeamButtonFrame,
+                        myFooter
+                    }
+                };
+
+                LoadTab();
+                UpdateContent();
+                // Each squad panel is one page wide, so the carousel scrolls a page per list.
+                Content.SizeChanged += (sender, e) =>
+                {
+                    if (Content.Width > 0)
+                    {
+                        foreach (var panel in new[] { inTheTeamMemberSL, appliedTeamMembersSL, eligibleTeamMembersSL, notEligibleTeamMembersSL, notInTeamMembersSL })
+                        {
+                            panel.WidthRequest = Content.Width;
+                        }
+                    }
+                };
+
+                // The caller has already loaded the team, so the hub is filled from it here;
+                // OnAppearing loads only when no team was given.
+                if (model.IsNotNull())
+                {
+                    LoadTeamDetail();
+                }
+            }
+            catch (Exception ex)
+            {
+                ex.CommanException();
+            }
+        }
+
+        CustomListView SquadListView(ObservableCollection<CaptainWrappedSelectItem> members)
+        {
+            var listView = new CustomListView
+            {
+                ItemTemplate = new DataTemplate(typeof(RoleCellView)),
+                ItemsSource = members,
+                SeparatorVisibility = SeparatorVisibility.None,
+                HasUnevenRows = false,
+                RowHeight = 40,
+                Margin = new Thickness(15, 0, 15, 0),
+                IsEnableScroll = false,
+                IsEnableVerticalScrollIndicator = false
+            };
+            listView.ItemSelected += TeamMemberListView_ItemSelected;
+            return listView;
+        }
+
+
         protected override void OnAppearing()
         {
             base.OnAppearing();
