@@ -435,6 +435,8 @@ namespace RenraRix
                 fixturesHeaderDescriptionLabel = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Tap a date to see its fixtures." };
                 fixturesDateSL = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = 0, Spacing = 5 };
                 fixturesDateSLScrollView = new MyScrollView { Orientation = ScrollOrientation.Horizontal, Content = fixturesDateSL };
+                // The date strip greys the previously tapped day; it starts as an empty day.
+                slFixtureDatePrevious = new StackLayout();
                 homefixturesSL = new StackLayout { Padding = 0, Spacing = 5 };
                 homeFixturesSLScrollView = new MyScrollView { Content = homefixturesSL };
                 teamfixturesSL = new StackLayout { Padding = new Thickness(15, 10, 15, 0), Spacing = 5, IsVisible = false, Children = { fixtureHeaderLabel, fixturesHeaderDescriptionLabel, fixturesDateSLScrollView, homeFixturesSLScrollView } };
