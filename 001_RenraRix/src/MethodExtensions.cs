@@ -1409,7 +1409,7 @@ namespace RenraRix
         /// <param name="groupPlayTime"></param>
         /// <param name="formate"></param>
         /// <returns></returns>
-        public static string GroupPlayDateTime(DateTime? groupPlayDate, TimeSpan? groupPlayTime, string formate = "dd/MM/yyyy HH:mm")
+        public static string GroupPlayDateTime(this DateTime? groupPlayDate, TimeSpan? groupPlayTime, string formate = "dd/MM/yyyy HH:mm")
         {
             try
             {

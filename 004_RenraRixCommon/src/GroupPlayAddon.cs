@@ -7,7 +7,7 @@ namespace RenraRix.Common
     {
         public string Name { get; set; }
         public bool Owned { get; set; }
-        public double? BestPrice { get; set; }
+        public Pricing BestPrice { get; set; }
         public int? SpacesLeft { get; set; }
     }
 }

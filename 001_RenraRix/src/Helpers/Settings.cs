@@ -415,7 +415,15 @@ namespace RenraRix.Helpers
 
         private const string AppleHealthLastSyncKey = "AppleHealthLastSync_Key";
 
+        private const string RolerIdKey = "RolerId_Key";
+
         #endregion
+
+        public static string RolerId
+        {
+            get => AppSettings.GetValueOrDefault(RolerIdKey, string.Empty);
+            set => AppSettings.AddOrUpdateValue(RolerIdKey, value);
+        }
 
         /// <summary>
         /// Stored under country_key. Reads empty when unset.
