@@ -4,7 +4,6 @@ using RenraRix.Common.Models.Community;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.Views.Community_menu_pages;
 using Xamarin.Forms;
 using RenraRix.ViewModels.Community;
 

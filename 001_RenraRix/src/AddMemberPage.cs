@@ -1,7 +1,6 @@
 using System;
 
 using Xamarin.Forms;
-using RenraRix.LocalDb;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

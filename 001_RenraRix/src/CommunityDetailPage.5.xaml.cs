@@ -1,14 +1,10 @@
 using Plugin.DeviceInfo;
-using RenraRix.Bindings;
 using RenraRix.Common;
 using RenraRix.Common.Models.Community;
-using RenraRix.Common.Models.KYCDetails;
 using RenraRix.Common.Models.PlayerStats;
 using RenraRix.Common.Models.Users;
 using RenraRix.Helpers;
-using RenraRix.Models;
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.AthleteViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -4,19 +4,14 @@ using System.Linq;
 using Xamarin.Forms;
 using FFImageLoading.Forms;
 using RenraRix.Common.Services;
-using RenraRix.Common.Models.MyPlay;
 using RenraRix.Common.Models.Community;
-using RenraRix.Common.Models.Event;
 using RenraRix.Common.Models;
-using RenraRix.Common.Service.WebServices;
 using RenraRix.Common;
 using RenraRix.Views.Community.SubView;
-using RenraRix.Common.Manager;
 
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 using TinyOAuth1;
-using RenraRix.ViewModels.Community.SubViewModel;
 using CarouselView.FormsPlugin.Abstractions;
 using System.Net.Http;
 using RenraRix.Views.Community;
@@ -25,7 +20,6 @@ using Xamarin.Essentials;
 using static Xamarin.Forms.Internals.DeviceInfo;
 using Sharpnado.MaterialFrame;
 using Sharpnado.Presentation.Forms;
-using RenraRix.ViewModels.InputValidatorModel;
 using Microsoft.AppCenter.Analytics;
 
 namespace RenraRix {

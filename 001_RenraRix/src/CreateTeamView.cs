@@ -250,7 +250,7 @@ namespace RenraRix
 
             chkcaptainlayout = new StackLayout() { Padding = 4, Spacing = 5 };
             drpCaptainPicker = new CustomMultiItemListPicker("Select " + MethodExtensions.TeamCaptainPluralString, true, true, MethodExtensions.TeamCaptainPluralString);
-            drpClubNamesPicker = new CustomListPicker("Select Organisation / Club") { ShowLabel = true };
+            drpClubNamesPicker = new CustomListPicker("Select Organisation / Club");
             ProgressLoadingView = new LoadingView("Loading");
             IconView = new BoxView { Style = CustomStyles.FormsAutoHeightIconViewStyle, BackgroundColor = CustomColors.CustomGreenColorHex };
             EmailBehav = new EmailValidatorBehavior();

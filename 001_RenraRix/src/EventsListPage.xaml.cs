@@ -1,9 +1,7 @@
 using RenraRix.Common;
 using RenraRix.Common.Models.Users;
-using RenraRix.Common.Records.Community.ActivityAndSchedules;
 using RenraRix.Controls;
 using RenraRix.Helpers;
-using RenraRix.Resources;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.Community.SubView;

@@ -7,9 +7,6 @@ using RenraRix.ViewModels;
 using RenraRix.Controls;
 using Xamarin.Forms.PancakeView;
 using RenraRix.ViewModels.Pickers;
-using static RenraRix.Common.FinderViewBaseModel;
-using static RenraRix.Common.SessionsDate;
-using RenraRix.Services.User;
 using System.Globalization;
 using RenraRix.ViewModels.PopupLayoutModel;
 
@@ -1330,7 +1327,7 @@ namespace RenraRix
             {
 
 
-                foreach (RoundCheckbox item in (((StackLayout)((StackLayout)(((StackLayout)(filtersSL.Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0]))).Children.SingleOrDefault(x=>x.StyleId.IsNotNullAndEmpty() && x.StyleId == groupName)))).Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0] + "|" + currentKey.Split('|')[1] + "RadioList")).Children)
+                foreach (RoundCheckbox item in ((StackLayout)(((StackLayout)((StackLayout)(((StackLayout)(filtersSL.Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0]))).Children.SingleOrDefault(x=>x.StyleId.IsNotNullAndEmpty() && x.StyleId == groupName)))).Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0] + "|" + currentKey.Split('|')[1] + "RadioList"))).Children)
                 {
                     if (item.ClassId.Contains(currentKey.Split('|')[0] + "|" + currentKey.Split('|')[1]) && item.ClassId != currentKey)
                     {

@@ -1,6 +1,5 @@
 using System;
 using RenraRix.Common;
-using RenraRix.CustomViews;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 

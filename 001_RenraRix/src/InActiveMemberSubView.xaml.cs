@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RenraRix.Common;
-using RenraRix.Common.Localization;
 using RenraRix.Controls;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.Pickers;
@@ -404,7 +403,7 @@ namespace RenraRix
                         {
                             // A single-choice list. Its first item is the label with an empty
                             // value, so picking it clears the field.
-                            var customPicker = new CustomListPicker(DataField.Label, null, null, true, null, null, CloseOnSelection: false, false, true, false, false)
+                            var customPicker = new CustomListPicker(DataField.Label, null, null, true, null, null, false, false, true, false, false)
                             {
                                 IsEnabled = DataField.CanEdit,
                                 ClassId = DataField.FieldName
@@ -625,9 +624,9 @@ namespace RenraRix
                             // The three pickers use ClassIds FieldName + "/dd", "/mm" and "/yyyy".
                             // DayPicker_ItemSelected and ValidateDateForLinkedData depend on these
                             // exact suffixes.
-                            var DayPicker = new CustomListPicker("Day", null, null, true, null, null, CloseOnSelection: false, false, false, false, false) { IsEnabled = DataField.CanEdit, ClassId = DataField.FieldName + "/dd" };
-                            var MonthPicker = new CustomListPicker("Month", null, null, true, null, null, CloseOnSelection: false, false, false, false, false) { IsEnabled = DataField.CanEdit, ClassId = DataField.FieldName + "/mm" };
-                            var YearPicker = new CustomListPicker("Year", null, null, true, null, null, CloseOnSelection: false, false, false, false, false) { IsEnabled = DataField.CanEdit, ClassId = DataField.FieldName + "/yyyy" };
+                            var DayPicker = new CustomListPicker("Day", null, null, true, null, null, false, false, false, false, false) { IsEnabled = DataField.CanEdit, ClassId = DataField.FieldName + "/dd" };
+                            var MonthPicker = new CustomListPicker("Month", null, null, true, null, null, false, false, false, false, false) { IsEnabled = DataField.CanEdit, ClassId = DataField.FieldName + "/mm" };
+                            var YearPicker = new CustomListPicker("Year", null, null, true, null, null, false, false, false, false, false) { IsEnabled = DataField.CanEdit, ClassId = DataField.FieldName + "/yyyy" };
                             DayPicker.ItemSelected += DayPicker_ItemSelected;
                             MonthPicker.ItemSelected += DayPicker_ItemSelected;
                             YearPicker.ItemSelected += DayPicker_ItemSelected;

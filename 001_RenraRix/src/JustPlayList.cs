@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using RenraRix.Common;
 using RenraRix.Helpers;
-using RenraRix.Resources.Styles;
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.CustomViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using Xamarin.Forms;
 

@@ -11,7 +11,6 @@ using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.Activities.Events.SubView;
 using Xamarin.Forms;
-using static RenraRix.Common.Models.AdminSideMenuModel;
 
 namespace RenraRix
 {
@@ -135,7 +134,7 @@ namespace RenraRix
         /// </summary>
         public LinkedDataTeamEligibiltyPage(string _TeamOrGroupPlayManagerId, string _MemberId, string _EmailId, LinkedDataPartialViewForLinkedData _data, string _playername, string _categoryId, bool _isFromSignups = false, string _CommunityId = "",
             string _GroupPlayAction = "", MembershipData _membershipData = null, bool isFromEvent = false, string eventId = "", string _teamTypeId = "", bool _IsAdminOrOrganizer = true, GpType gpType = GpType.Normal, double? _MemberSignupAmount = 0, bool _onlyForSave = false, DateTime? groupPlayDate = null, string partnerMemberId = "", bool _IsPartnerSignedup = false,
-            AddMemberInput addMemberInput = null, AddMemberType addMemberType = AddMemberType.None, EventCategoryTeamSubViewModel _eventCategoryTeamSubViewModel = null, EventCompetitionPaymentModel _eventCompetitionPaymentModel = null, MultipleTeamConfirmPopupModel _multipleTeamConfirmPopupModel = null)
+            AddMemberInput model = null, AddMemberType addMemberType = AddMemberType.None, EventCategoryTeamSubViewModel _eventCategoryTeamSubViewModel = null, EventCompetitionPaymentModel _eventCompetitionPaymentModel = null, MultipleTeamConfirmPopupModel _multipleTeamConfirmPopupModel = null)
         {
             TeamOrGroupPlayManagerId = _TeamOrGroupPlayManagerId;
             MemberId = _MemberId;
@@ -160,7 +159,7 @@ namespace RenraRix
             eventCompetitionPaymentModel = _eventCompetitionPaymentModel;
             multipleTeamConfirmPopupModel = _multipleTeamConfirmPopupModel;
 
-            this.addMemberInput = addMemberInput;
+            this.addMemberInput = model;
             this.addMemberType = addMemberType;
 
             // An empty action keeps the "MakeAvailable" default rather than sending a blank

@@ -6,9 +6,6 @@ using RenraRix.ViewModels;
 using RenraRix.Common;
 using RenraRix.Helpers;
 using System.Linq;
-using RenraRix.Views.FlowlistTemplates.Fixtures;
-using RenraRix.ViewModels.FixtureDetailPageViewModels;
-using RenraRix.Views.FlowlistTemplates;
 
 namespace RenraRix
 {

@@ -64,9 +64,9 @@ namespace RenraRix
             DefaultText = CustomStrings.ManageJustPlay_Invite_Members_In_Order_Label,
             TextColor = CustomColors.CustomLabelColor
         };
-        readonly CustomListPicker GroupList = new CustomListPicker("Select Groups", needToReset: true);
+        readonly CustomListPicker GroupList = new CustomListPicker("Select Groups");
 
-        readonly CustomListPicker InvitationList = new CustomListPicker("Select Existing", needToReset: true);
+        readonly CustomListPicker InvitationList = new CustomListPicker("Select Existing");
         readonly MemberListContent MemberLayout = new MemberListContent { IsVisible = false };
 
         readonly StackLayout MemberStackLayout = new StackLayout { Padding = 5, Spacing = 5 };
@@ -997,7 +997,7 @@ namespace RenraRix
             #endregion
 
             // CheckValidModel returns "Success" or a message to show to the user.
-            string validationmessage = SaveJustPlayInputModel.CheckValidModel();
+            string validationmessage = JustPlayUtility.CheckValidModel(SaveJustPlayInputModel);
             if (validationmessage == "Success")
             {
                 #region CALL SERVICE

@@ -8,7 +8,6 @@ using RenraRix.Views.Payment;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static RenraRix.Common.InputModels;
 
 namespace RenraRix
 {

@@ -1265,7 +1265,7 @@ namespace RenraRix
             return date;
         }
 
-        public static string setTime(float TimeValue)
+        public static string setTime(this float TimeValue)
         {
             // This only swaps the separator and does not turn the fraction into minutes: 10.5
             // gives "10.50", then "10:50". String.Format uses the current culture, so where the
@@ -1280,7 +1280,7 @@ namespace RenraRix
             return ChangeTime;
         }
 
-        public static float SetTimeSlidervalue(float TimeValue)
+        public static float SetTimeSlidervalue(this float TimeValue)
         {
             // Quarter-hour fractions become minutes after the dot. 10.25 gives 10.15, 10.5 gives
             // 10.30 (10.3 as a float), and 10.75 gives 10.45. Any other fraction is returned as
@@ -1409,7 +1409,7 @@ namespace RenraRix
         /// <param name="groupPlayTime"></param>
         /// <param name="formate"></param>
         /// <returns></returns>
-        public static string GroupPlayDateTime(DateTime? groupPlayDate, TimeSpan? groupPlayTime, string formate = "dd/MM/yyyy HH:mm")
+        public static string GroupPlayDateTime(this DateTime? groupPlayDate, TimeSpan? groupPlayTime, string formate = "dd/MM/yyyy HH:mm")
         {
             try
             {
@@ -1668,7 +1668,7 @@ namespace RenraRix
             return score;
         }
 
-        public static Color GetHSLForInitials(string initials)
+        public static Color GetHSLForInitials(this string initials)
         {
             if (initials.IsNotNullOrEmpty())
             {
@@ -1691,7 +1691,7 @@ namespace RenraRix
             // Null or empty initials give hue 0 with the same saturation and lightness.
             return (Color)ColorConverters.FromHsl(0f, 70f, 50f);
         }
-        public static string PlayerShortName(string name)
+        public static string PlayerShortName(this string name)
         {
             var finalName = string.Empty;
             if (name.IsNotNullAndEmpty())

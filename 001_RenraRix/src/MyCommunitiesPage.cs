@@ -696,7 +696,7 @@ namespace RenraRix
                     {
                         try
                         {
-                            Application.Current.MainPage.Navigation.PushAsync(new ManageCommunity());
+                            Application.Current.MainPage.Navigation.PushAsync(new ManageCommunity(false));
                         }
                         catch (Exception ex)
                         {

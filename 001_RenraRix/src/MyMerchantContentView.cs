@@ -401,15 +401,14 @@ namespace RenraRix
                 _input.communityName = _communityName;
                 _input.activity = "Message from " + Settings.FirstName;
                 _input.UserName = Settings.UserName;
-                List<member> member = new List<member>();
+                List<member> memberList = new List<member>();
                 member newItem = new member();
                 newItem.Key = _MemberId;
                 newItem.Value = _memberName;
-                member.Add(newItem);
+                memberList.Add(newItem);
                 // The loading popup is closed after the push, so ClosePopup targets the page now
                 // on top, not the one that opened the popup.
-                await Application.Current.MainPage.Navigation.PushAsync(new MessageView(_input, member, false, false,
-                    onBackButtonClicked: null, onDoneButtonClicked: null, onGroupNameClicked: null, onNextButtonClicked: null));
+                await Application.Current.MainPage.Navigation.PushAsync(new MessageView(_input, memberList, false, false));
                 ((CustomContentPage)(((NavigationPage)
                         Xamarin.Forms.Application.Current.MainPage)).CurrentPage).ClosePopup();
             }

@@ -2,9 +2,9 @@ using System;
 using Xamarin.Forms;
 using RenraRix.Common;
 using FFImageLoading.Forms;
-using RenraRix.Errors;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Helpers;
+using RenraRix.ViewModels;
 
 namespace RenraRix
 {

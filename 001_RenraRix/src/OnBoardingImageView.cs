@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static RenraRix.Common.Enums;
 using RenraRix.Common;
 
 namespace RenraRix

@@ -2,7 +2,6 @@ using System;
 using DLToolkit.Forms.Controls;
 using RenraRix.Common;
 using RenraRix.Helpers;
-using RenraRix.Models;
 using RenraRix.Services;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
@@ -11,6 +10,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Switch = Xamarin.Forms.Switch;
+using Application = Xamarin.Forms.Application;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 
 namespace RenraRix
 {

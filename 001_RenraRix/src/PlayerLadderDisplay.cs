@@ -13,7 +13,6 @@ using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.ViewModels.WebViewRenderer;
 using RenraRix.Views.Community.SubView;
 using RenraRix.Helpers;
-using RenraRix.ViewModels.FlexButton;
 
 namespace RenraRix
 {
@@ -736,7 +735,7 @@ namespace RenraRix
 		        else
 		        {
 			        Application.Current.MainPage.Navigation.PushAsync(new InviteGroupMembers(arrayList[0].Value,
-				        true, false, JoinupUrl: arrayList[0].JoinupUrl,laddername:laddername));
+				        true, false, arrayList[0].JoinupUrl,laddername));
 		        }
 	        }
 	        else if (arrayList.Count > 1)

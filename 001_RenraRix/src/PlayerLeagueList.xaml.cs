@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using RenraRix.Common;
 using RenraRix.Helpers;
-using RenraRix.Presentation.BindingContext;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.Views.Usercontrols;
-using RenraRix.ViewUtilities;
 using Xamarin.Forms;
 
 namespace RenraRix

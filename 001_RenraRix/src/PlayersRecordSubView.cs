@@ -636,21 +636,13 @@ namespace RenraRix
                     IsVisible = teamSheetApproval.Status != TeamSheetApprovalStatus.Pending
                 };
 
-                // The picker is built with isEnabled and isVisible set to false, so the current
-                // status is displayed but cannot be chosen here.
+                // The picker is disabled, so the current status is displayed but cannot be
+                // chosen here.
                 CustomListPicker StatusPicker = new CustomListPicker("Select",
                               null,
-                              Color.Black,
-                              hasBorder: true,
-                              HeightRequest: null,
-                              BackgroundColor: null,
-                              isEnabled: false,
-                              isVisible: false,
-                              IsThemeColor: false,
-                              isNoneItem: false,
-                              canReset: false)
+                              Color.Black)
                 {
-
+                    IsEnabled = false,
                     ClassId = playerTypeEnum.ToString() + "|status"
                 };
                 // The status is stored as the picker value string "0", "1" or "2", not as the

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.TemplateCell;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Helpers;
 

@@ -6,7 +6,6 @@ using RenraRix.Common;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Helpers;
-using static RenraRix.PopupView;
 
 namespace RenraRix
 {

@@ -20,7 +20,6 @@ using Button = Xamarin.Forms.Button;
 using Color = Xamarin.Forms.Color;
 using Image = Xamarin.Forms.Image;
 using CheckBox = RenraRix.Controls.CheckBox;
-using RenraRix.ViewModels.CustomLableViews;
 using RenraRix.ViewModels.Pickers;
 
 namespace RenraRix

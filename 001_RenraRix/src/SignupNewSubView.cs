@@ -7,7 +7,6 @@ using RenraRix.Common.Models.GroupPlay;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Globalization;
-using RenraRix.Common.Models.Manage;
 using RenraRix.Common;
 using RenraRix.Common.Models.Community;
 using RenraRix.Views.Challenges;

@@ -5,14 +5,12 @@ using System.Threading.Tasks;
 using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
-using RenraRix.ViewModels.QuickServices;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.Common.Models.GroupPlay;
 using RenraRix.Common.Models.Payments;
 using RenraRix.Views.PaymentFlow;
-using RenraRix.Models;
 
 namespace RenraRix
 {

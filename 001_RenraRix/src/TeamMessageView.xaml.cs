@@ -6,8 +6,6 @@ using Xamarin.Forms;
 
 using DLToolkit.Forms.Controls;
 
-using RenraRix.Api.Controllers;
-using RenraRix.Api.Common;
 using RenraRix.Common;
 using RenraRix.Helpers;
 

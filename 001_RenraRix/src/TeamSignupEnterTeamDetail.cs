@@ -1333,7 +1333,7 @@ namespace RenraRix
                     };
                     // With the pay gate on, sign-up continues inside the payment page, which
                     // receives the prepared model. Nothing is sent from here.
-                    Application.Current.MainPage.Navigation.PushAsync(new MakePayment(payment: makePaymentModel, teamId: null, movePlayer: MPModel, isbookingPayment: false, bookingEndDateTime: null, isFacilityBooking: false, facilityBookingID: "", IsGroupPlay: true, groupPlayManagerModel: Model));
+                    Application.Current.MainPage.Navigation.PushAsync(new MakePayment(makePaymentModel, null, MPModel, _IsTeamSignup: true, _TeamSignupDetail: Model));
                 }
 
                 else

@@ -2,8 +2,6 @@ using System;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 using RenraRix.Common;
-using RenraRix.Common.Models.Club;
-using RenraRix.Common.Models.Subscription;
 using RenraRix.ViewModels;
 using Stripe;
 using Xamarin.Forms;

@@ -548,17 +548,17 @@ namespace RenraRix
                                 // The three pickers share the field name plus a part suffix.
                                 // DayPicker_ItemSelected uses the suffix to store each part under
                                 // its own key.
-                                RenraRix.ViewModels.Pickers.CustomListPicker DayPicker = new ViewModels.Pickers.CustomListPicker("Day", IsPicker: true)
+                                RenraRix.ViewModels.Pickers.CustomListPicker DayPicker = new ViewModels.Pickers.CustomListPicker("Day")
                                 {
                                     IsEnabled = DataField.CanEdit,
                                     ClassId = DataField.FieldName + "/dd"
                                 };
-                                RenraRix.ViewModels.Pickers.CustomListPicker MonthPicker = new ViewModels.Pickers.CustomListPicker("Month", IsPicker: true)
+                                RenraRix.ViewModels.Pickers.CustomListPicker MonthPicker = new ViewModels.Pickers.CustomListPicker("Month")
                                 {
                                     IsEnabled = DataField.CanEdit,
                                     ClassId = DataField.FieldName + "/mm"
                                 };
-                                RenraRix.ViewModels.Pickers.CustomListPicker YearPicker = new ViewModels.Pickers.CustomListPicker("Year", IsPicker: true)
+                                RenraRix.ViewModels.Pickers.CustomListPicker YearPicker = new ViewModels.Pickers.CustomListPicker("Year")
                                 {
                                     IsEnabled = DataField.CanEdit,
                                     ClassId = DataField.FieldName + "/yyyy"

@@ -20,6 +20,7 @@ namespace RenraRix.Common
         public Models.GroupPlay.SessionType SessionType { get; set; }
         public bool Bookable { get; set; }
         public bool PayFromBalance { get; set; }
+        public bool CanOverrideUserPrices { get; set; }
 
     }
 }

@@ -17,7 +17,7 @@ namespace RenraRix.Common
         public string BookingUrl { get; set; }
         public bool HasSpaces { get; set; }
         public double? EstimatedProRataPrice { get; set; }
-        public DateTime? RenewalDate { get; set; }
+        public string RenewalDate { get; set; }
         public int ActiveUserMembershipCount { get; set; }
         public int AwaitingApprovalUserMembershipCount { get; set; }
         public MembershipProductDetail MembershipProduct { get; set; }

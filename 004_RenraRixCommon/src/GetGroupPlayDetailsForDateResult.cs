@@ -5,7 +5,7 @@ namespace RenraRix.Common
     /// <summary>
     /// One session of an activity on the chosen date: its players by status, price and pay-gate,
     /// payment recipient, place, chat and the next session. The lower-case lists are the chat's
-    /// views of the same players; groupPlayId names the activity.
+    /// views of the same players (member id as Key, name as Value); groupPlayId names the activity.
     /// </summary>
     public class GetGroupPlayDetailsForDateResult
     {
@@ -52,12 +52,12 @@ namespace RenraRix.Common
         public int AttendedPlayersWithProfilePicCount { get; set; }
         public List<MemberWithProfilePic> NotifyParticipantWithPic { get; set; }
         public int NotifyParticipantWithPicCount { get; set; }
-        public List<MemberWithProfilePic> allPlayers { get; set; }
-        public List<MemberWithProfilePic> teamPlayers { get; set; }
-        public List<MemberWithProfilePic> availablePlayers { get; set; }
-        public List<MemberWithProfilePic> reservedPlayers { get; set; }
-        public List<MemberWithProfilePic> notAvailablePlayers { get; set; }
-        public List<MemberWithProfilePic> attendedPlayers { get; set; }
+        public List<member> allPlayers { get; set; }
+        public List<member> teamPlayers { get; set; }
+        public List<member> availablePlayers { get; set; }
+        public List<member> reservedPlayers { get; set; }
+        public List<member> notAvailablePlayers { get; set; }
+        public List<member> attendedPlayers { get; set; }
         public List<ChatItem> chatPosts { get; set; }
     }
 }

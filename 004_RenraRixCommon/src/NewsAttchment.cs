@@ -1,12 +1,14 @@
 namespace RenraRix.Common
 {
     /// <summary>
-    /// A photo or video of a news item.
+    /// A photo, video or file of a news item.
     /// </summary>
     public class NewsAttchment
     {
         public string URL { get; set; }
 
         public string ContentType { get; set; }
+
+        public string FileName { get; set; }
     }
 }

@@ -27,6 +27,17 @@ namespace RenraRix.Common
     }
 
     /// <summary>
+    /// A recipient picked for a message: Key is the member id that goes into nameList, Value the
+    /// name shown. (Kept in this file: a member.cs would clash with Member.cs on case-blind disks.)
+    /// </summary>
+    public class member
+    {
+        public string Key { get; set; }
+
+        public string Value { get; set; }
+    }
+
+    /// <summary>
     /// Member entry used when building a payment request, including team context.
     /// </summary>
     public class PaymentRequestMember

@@ -367,13 +367,21 @@ namespace RenraRix.Server.Routes
                     result[key + "Count"] = players[key].AsArray().Count;
                 }
             }
-            result["allPlayers"] = players["AllPlayersWithProfilePic"].DeepClone();
-            result["teamPlayers"] = players["TeamPlayersWithProfilePic"].DeepClone();
-            result["availablePlayers"] = players["AvailablePlayersWithProfilePic"].DeepClone();
-            result["reservedPlayers"] = players["ReservedPlayersWithProfilePic"].DeepClone();
-            result["notAvailablePlayers"] = players["NotAvailablePlayersWithProfilePic"].DeepClone();
-            result["attendedPlayers"] = players["AttendedPlayersWithProfilePic"].DeepClone();
+            result["allPlayers"] = KeyValues(players["AllPlayersWithProfilePic"]);
+            result["teamPlayers"] = KeyValues(players["TeamPlayersWithProfilePic"]);
+            result["availablePlayers"] = KeyValues(players["AvailablePlayersWithProfilePic"]);
+            result["reservedPlayers"] = KeyValues(players["ReservedPlayersWithProfilePic"]);
+            result["notAvailablePlayers"] = KeyValues(players["NotAvailablePlayersWithProfilePic"]);
+            result["attendedPlayers"] = KeyValues(players["AttendedPlayersWithProfilePic"]);
             return result;
+        }
+
+        /// <summary>
+        /// The chat's form of a player list: id as Key, name as Value.
+        /// </summary>
+        static JsonArray KeyValues(JsonNode players)
+        {
+            return new JsonArray(players.AsArray().Select(p => (JsonNode)new JsonObject { ["Key"] = p["Id"]?.DeepClone(), ["Value"] = p["Name"]?.DeepClone() }).ToArray());
         }
 
         /// <summary>

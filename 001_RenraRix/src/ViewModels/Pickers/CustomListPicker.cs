@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Xamarin.Forms;
 using System.Windows.Input;
-using RenraRix.boot;
 using Rg.Plugins.Popup.Services;
 using RenraRix.Helpers;
 using RenraRix.Views;
@@ -631,6 +630,7 @@ namespace RenraRix.ViewModels.Pickers
     {
         public string Title { get; set; }
         public string Value { get; set; }
+        public Color Background { get; set; }
 
         /// <summary>
         /// Setting _Selected directly skips the Background change and the notification; use

@@ -138,7 +138,7 @@ namespace RenraRix.Views.FitnessTrackers
                 {
                     // This call is not awaited, so the page push may still be running when the
                     // handler returns.
-                    Application.Current.MainPage.Navigation.PushAsync(new MakePayment(MakePaymentModel, movePlayerModel: MovePlayerModel, isFromBetting: false, betInviteDetailsBetResult: null, IsPaymentSheet: IsPaymentSheet, Message: Message));
+                    Application.Current.MainPage.Navigation.PushAsync(new MakePayment(MakePaymentModel, null, MovePlayerModel, false, null, IsPaymentSheet, Message));
                 }
                 else if (MovePlayerModel.IsNotNull())
                 {

@@ -8,7 +8,6 @@ using Xamarin.Essentials;
 using RenraRix.Common;
 using RenraRix.Common.Services;
 using RenraRix.Common.Models.Events;
-using RenraRix.Common.Utils;
 using RenraRix.Views.ActivityFinder;
 using RenraRix.Common.Models.Finder;
 using RenraRix.Views.Community.SubView;
@@ -17,7 +16,6 @@ using RenraRix.Views.StartupPages;
 using RenraRix.Helpers;
 using RenraRix.Common.Models;
 using Newtonsoft.Json;
-using RenraRix.Common.Models.Schedule;
 using Prism.Navigation;
 
 namespace RenraRix.Views.Activities.Events

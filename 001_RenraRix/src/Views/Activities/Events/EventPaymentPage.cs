@@ -5,7 +5,6 @@ using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
 using RenraRix.Views.Activities.Events.SubView;
-using RenraRix.Views.Communites.JoinCommunity;
 using Plugin.Settings;
 using System;
 using System.Collections.Generic;

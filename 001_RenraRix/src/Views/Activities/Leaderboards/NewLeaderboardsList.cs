@@ -1,14 +1,10 @@
 using RenraRix.Common;
 using RenraRix.Common.Models.Finder;
 using RenraRix.Common.Models.Leaderboard;
-using RenraRix.Common.Models.NewPost;
 using RenraRix.Common.Services;
-using RenraRix.CustomControls;
-using RenraRix.CustomHybridWebView;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.ViewModels.Userprofile;
 using RenraRix.Views.ActivityFinder;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using FFImageLoading.Transformations;
 using FFImageLoading.Work;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
-using RenraRix.Views.Activities.Community.MembershipPage;
-using RenraRix.Views.Activities.Community.MembershipPage.SubViews;
 using RenraRix.Views.Activities.Membership.SubViews;
 using Plugin.Settings;
 using RenraRix.Helpers;

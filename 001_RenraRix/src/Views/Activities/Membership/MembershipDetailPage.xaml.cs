@@ -4,13 +4,11 @@ using RenraRix.Common.Models.Users;
 using RenraRix.Helpers;
 using RenraRix.Views.Activities.Membership.SubViews;
 using RenraRix.Views.Community.SubView;
-using RenraRix.Views.View;
 using RenraRix.ViewModels;
 using System;
 using RenraRix.ViewModels.PopupLayoutModel;
 using Xamarin.Forms;
 using static RenraRix.Helpers.Settings;
-using RenraRix.Interfaces.Services;
 using RenraRix.Common.Models.Finder;
 
 namespace RenraRix.Views.Activities.Membership

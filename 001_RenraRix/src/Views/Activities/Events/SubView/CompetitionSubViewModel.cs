@@ -1,5 +1,4 @@
 using RenraRix.Common;
-using RenraRix.Controls.Helpers;
 using RenraRix.Helpers.Extensions;
 using RenraRix.ViewModels;
 using RenraRix.ViewModels.PopupLayoutModel;
@@ -10,7 +9,6 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static RenraRix.Controls.Helpers.CustomExceptionControl;
 
 namespace RenraRix.Views.Activities.Events.SubView
 {
@@ -22,8 +20,12 @@ namespace RenraRix.Views.Activities.Events.SubView
         string _appliedStatus;
         string _startDate;
         string _entryDeadline;
+        Color _entryDeadlineTextColor;
         string _paymentBadge;
         string _competitionBadge;
+        Color _competitionBadgeTextColor;
+        Color _competitionBadgebackgroundColor;
+        Color _paymentBadgebackgroundColor;
         string _backgroundImage;
         FormattedString _price;
 
@@ -250,7 +252,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                     {
                         var entryPriceSpan = new Span
                         {
-                            Text = $"{comp.EntryPrice.ToString("C", CultureInfo.CreateSpecificCulture("en-gb"))} "
+                            Text = $"{comp.EntryPrice.Value.ToString("C", CultureInfo.CreateSpecificCulture("en-gb"))} "
                         };
                         entryPriceSpan.TextColor = CustomColors.LightRedColorHex;
                         entryPriceSpan.FontSize = CustomFonts.H4;
@@ -267,7 +269,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                     {
                         var latePriceSpan = new Span
                         {
-                            Text = $"{comp.LateEntryPrice.ToString("C", CultureInfo.CreateSpecificCulture("en-gb"))} "
+                            Text = $"{comp.LateEntryPrice.Value.ToString("C", CultureInfo.CreateSpecificCulture("en-gb"))} "
                         };
                         latePriceSpan.TextColor = Color.White;
                         latePriceSpan.FontSize = CustomFonts.H1;
@@ -290,7 +292,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                 {
                     var priceSpan = new Span
                     {
-                        Text = $"{comp.EntryPrice.ToString("C", CultureInfo.CreateSpecificCulture("en-gb"))} "
+                        Text = $"{comp.EntryPrice.Value.ToString("C", CultureInfo.CreateSpecificCulture("en-gb"))} "
                     };
                     priceSpan.TextColor = Color.White;
                     priceSpan.FontSize = CustomFonts.H1;
@@ -445,7 +447,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                     }
                     // The status that was tapped is copied onto the view for the payment page.
                     paygateResult.CompPaygateView.CompetitionPaymentStatusApp = paymentStatus;
-                    await Application.Current.MainPage.Navigation.PushAsync(new EventPaymentPage(paygateResult.CompPaygateView));
+                    await Application.Current.MainPage.Navigation.PushAsync(new EventPaymentPage(paygateResult.CompPaygateView, null, null));
                 }
             }
             catch (Exception ex)

@@ -165,7 +165,7 @@ namespace RenraRix.Views.Activities.Events.SubView
             // pvStack itself follows ViewbackgroundColor.
             this.BackgroundColor = Color.White;
             // ShowCategory hides the whole card, margins included.
-            SetBinding(IsVisibleProperty, "ShowCategory");
+            this.SetBinding(IsVisibleProperty, "ShowCategory");
 
 
         }
@@ -179,6 +179,8 @@ namespace RenraRix.Views.Activities.Events.SubView
         private string _teamCount;
         private string _badge;
         private string _nameFontFamily;
+        private Color _nameTextColor;
+        private Color _viewbackgroundColor;
         private bool _selected;
         private bool _showCategory;
         private bool _showTeamsAccordionImage;
