@@ -93,7 +93,7 @@ namespace RenraRix.Controls
       CheckBoxContainer.BackgroundColor = CheckBoxColor;
       // The mark is hidden rather than swapped, so only the box colour shows when unchecked.
       CheckBoxMark.IsVisible = IsChecked;
-      Effects.ColorTintEffect.SetTintColor(CheckBoxMark, CheckMarkColor);
+      CheckBoxMark.TintColor = CheckMarkColor;
 
       CheckBoxLabel.Text = Text;
       CheckBoxLabel.FontSize = FontSize;
