@@ -21,7 +21,6 @@ using RenraRix.ViewModels.PopupLayoutModel;
 using Rg.Plugins.Popup.Pages;
 using RenraRix.ViewModels.Pickers;
 using RenraRix.Helpers;
-using static RenraRix.Helpers.ManagePushNotifications;
 using RenraRix.Models;
 using CheckBox = RenraRix.Controls.CheckBox;
 

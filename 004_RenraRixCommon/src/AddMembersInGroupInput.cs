@@ -13,7 +13,6 @@ namespace RenraRix.Common
         public string GroupSource { get; set; }
         public string ActivityId { get; set; }
         public string GroupPlayId { get; set; }
-        public bool CanOverrideUserPrices { get; set; }
         public string Username { get; set; }
 		public string CommunityId { get; set; }
 		public GpType GpType { get; set; }
