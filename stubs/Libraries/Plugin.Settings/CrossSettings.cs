@@ -7,9 +7,25 @@ namespace Plugin.Settings
 {
     public static class CrossSettings
     {
-        private static readonly Lazy<ISettings> _current = new Lazy<ISettings>(() => new FileSettings(SettingsPath()));
+        private static FileSettings _current;
 
-        public static ISettings Current => _current.Value;
+        /// <summary>
+        /// The store of the file the setting names now (a new RENRARIX_SETTINGS_FILE, as a new
+        /// device, starts from that file).
+        /// </summary>
+        public static ISettings Current
+        {
+            get
+            {
+                string path = SettingsPath();
+                var current = _current;
+                if (current == null || current.FilePath != path)
+                {
+                    current = _current = new FileSettings(path);
+                }
+                return current;
+            }
+        }
 
         private static string SettingsPath()
         {

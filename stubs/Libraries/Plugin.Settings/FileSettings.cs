@@ -19,6 +19,8 @@ namespace Plugin.Settings
             _path = path;
         }
 
+        public string FilePath => _path;
+
         public string GetValueOrDefault(string key, string defaultValue)
         {
             return Read(key, out string value) ? value : defaultValue;
