@@ -14,7 +14,6 @@ using Android.Content;
 using Android.OS;
 using static Android.Gms.Maps.GoogleMap;
 using Android.Content.Res;
-using RenraRix.ViewModels.GolfCourse;
 
 
 [assembly: ExportRenderer(typeof(CustomCircleMapOverlay), typeof(CustomCircleMapOverlayRenderer))]

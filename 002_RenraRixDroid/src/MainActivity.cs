@@ -1,5 +1,10 @@
 using Android.App;
+using Android.Content.PM;
 using Android.OS;
+using CarouselView.FormsPlugin.Android;
+using FFImageLoading.Forms.Platform;
+using LabelHtml.Forms.Plugin.Droid;
+using Plugin.CurrentActivity;
 using RenraRix.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -17,8 +22,14 @@ namespace RenraRix.Droid
         {
             base.OnCreate(savedInstanceState);
 
+            Xamarin.Essentials.Platform.Init(this, savedInstanceState);
+            CrossCurrentActivity.Current.Init(this, savedInstanceState);
+            Rg.Plugins.Popup.Popup.Init(this);
             Forms.Init(this, savedInstanceState);
             Xamarin.FormsMaps.Init(this, savedInstanceState);
+            CachedImageRenderer.Init(true);
+            CarouselViewRenderer.Init();
+            HtmlLabelRenderer.Initialize();
 
             // These services carry no [assembly: Dependency], and the app reaches them through
             // DependencyService.Get.
@@ -29,6 +40,12 @@ namespace RenraRix.Droid
             DependencyService.Register<IShareable, ShareLinkRenderer>();
 
             LoadApplication(new App(Intent.GetStringExtra("NotificationData")));
+        }
+
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
+        {
+            Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
     }
 }

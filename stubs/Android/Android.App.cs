@@ -46,6 +46,7 @@ namespace Android.App
         public Window Window { get; }
         public Intent Intent { get; }
         protected virtual void OnCreate(Bundle savedInstanceState) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
 
     public class ActionBar : Java.Lang.Object

@@ -55,6 +55,12 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
+    public enum Permission
+    {
+        Denied = -1,
+        Granted = 0
+    }
+
     public class ApplicationInfo : Java.Lang.Object
     {
         public int Uid { get; set; }
