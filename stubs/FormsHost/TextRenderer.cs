@@ -4,7 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using RenraRix.ViewModels.CustomMap;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 
 namespace RenraRix.FormsHost
 {
@@ -124,6 +126,9 @@ namespace RenraRix.FormsHost
                         Add(new ScreenLine("image", SourceText(image.Source)) { Tap = tap });
                     }
                     return;
+                case Map map:
+                    RenderMap(map);
+                    return;
                 case ListView list:
                     RenderList(list);
                     return;
@@ -142,6 +147,38 @@ namespace RenraRix.FormsHost
                 {
                     Walk(child, tap);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A map: its centre, then its pins; the app's own maps (ViewModels.CustomMap) have their pins
+        /// in CustomPins, and a tap on one does what their platform renderers do on a marker tap.
+        /// </summary>
+        void RenderMap(Map map)
+        {
+            var centre = map.VisibleRegion?.Center;
+            Add(new ScreenLine("map", centre == null ? string.Empty : FormattableString.Invariant($"{centre.Value.Latitude:0.####},{centre.Value.Longitude:0.####}")));
+            foreach (var pin in map.Pins)
+            {
+                Add(new ScreenLine("pin", pin.Label) { Value = pin.Address });
+            }
+            IEnumerable<CustomPin> custom = null;
+            Action<string> tapped = null;
+            switch (map)
+            {
+                case CustomCircleMapOverlay circle:
+                    custom = circle.CustomPins;
+                    tapped = id => { circle.SelectedPinId = id; circle.IsPinClicked = true; };
+                    break;
+                case CustomMap customMap:
+                    custom = customMap.CustomPins;
+                    tapped = id => { customMap.SelectedPinId = id; customMap.IsPinClicked = true; };
+                    break;
+            }
+            foreach (var pin in custom ?? Enumerable.Empty<CustomPin>())
+            {
+                var id = pin.Id;
+                Add(new ScreenLine("pin", pin.Pin?.Label) { Value = pin.Pin?.Address, Tap = () => tapped(id) });
             }
         }
 

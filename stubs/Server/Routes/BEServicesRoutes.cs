@@ -40,6 +40,11 @@ namespace RenraRix.Server.Routes
             {
                 header["BannerImageUrl"] = ApplicationServiceUrlServiceRoutes.OwnUrl(request, header.Str("BannerImageUrl"));
             }
+            var results = settings["DisplayConfig"]?["ResultsConfig"];
+            if (results != null)
+            {
+                results["DefaultImageUrl"] = ApplicationServiceUrlServiceRoutes.OwnUrl(request, results.Str("DefaultImageUrl"));
+            }
             return settings;
         }
 
