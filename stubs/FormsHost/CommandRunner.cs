@@ -70,8 +70,11 @@ namespace RenraRix.FormsHost
                 case "back":
                     Back();
                     break;
+                case "follow":
+                    Follow(rest);
+                    break;
                 default:
-                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, answer, back, show, quit)");
+                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, answer, back, follow, show, quit)");
             }
         }
 
@@ -135,6 +138,23 @@ namespace RenraRix.FormsHost
                 throw new CommandException("'" + name + "' is disabled");
             }
             input.Enter(value);
+        }
+
+        /// <summary>
+        /// "follow URL": a link to the address is followed in the web view on the screen.
+        /// </summary>
+        void Follow(string link)
+        {
+            if (dialogs.Any)
+            {
+                throw new CommandException("an alert is open: answer it first");
+            }
+            var web = screen().FirstOrDefault(line => line.Kind == "web" && line.Enter != null);
+            if (web == null)
+            {
+                throw new CommandException("no web view on the screen");
+            }
+            web.Enter(link);
         }
 
         /// <summary>

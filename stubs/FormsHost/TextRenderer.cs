@@ -118,7 +118,7 @@ namespace RenraRix.FormsHost
                     }
                     return;
                 case WebView web:
-                    Add(new ScreenLine("web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource ? "(html)" : string.Empty));
+                    Add(new ScreenLine("web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource ? "(html)" : string.Empty) { Enter = link => Follow(web, link) });
                     return;
                 case Image image:
                     if (tap != null)
@@ -365,6 +365,23 @@ namespace RenraRix.FormsHost
             var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
             var tap = taps.FirstOrDefault(t => t.NumberOfTapsRequired <= 1) ?? taps.FirstOrDefault();
             return tap == null ? null : () => tap.SendTapped(view);
+        }
+
+        /// <summary>
+        /// The user follows a link of the page to an address: the web view tells the app, as a
+        /// platform web view does, and unless the app cancels it shows the address.
+        /// </summary>
+        static void Follow(WebView web, string link)
+        {
+            var controller = (IWebViewController)web;
+            var source = new UrlWebViewSource { Url = link };
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, link);
+            controller.SendNavigating(navigating);
+            if (!navigating.Cancel)
+            {
+                ((IElementController)web).SetValueFromRenderer(WebView.SourceProperty, source);
+                controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, link, WebNavigationResult.Success));
+            }
         }
 
         static Action SpanTap(Label label)

@@ -215,7 +215,7 @@ namespace RenraRix
         public static readonly Style NetworkCommunityScreenHeaderLabel1Style = LabelStyle(CustomFonts.H2, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);
         public static readonly Style NetworkCommunityScreenHeaderLabelSemoBoldStyle = LabelStyle(CustomFonts.H2, CustomColors.CustomLabelColor, FontAttributes.Bold, TextAlignment.Start);
         public static readonly Style NewAllActivityGroupPlayCellGridStyle = LayoutStyle(typeof(Grid), -1, Color.Default, 5, 5);
-        public static readonly Style NewSearchButtonStyle = ImageStyle(typeof(Image), HeaderButtonSize, null);
+        public static readonly Style NewSearchButtonStyle = ImageStyle(typeof(Image), HeaderButtonSize, CustomImages.SearchIconImageSource);
         public static readonly Style NewSearchViewStyle = LayoutStyle(typeof(Grid), EntryHeight, Color.Default, 0, 0);
         public static readonly Style PlayerLeagueRoundButtonStyle = ButtonStyle(CustomColors.CustomGreenColorHex, Color.White, RoundButtonHeight, CustomFonts.H5, RALRINORRoundButtonBorderRadius);
         public static readonly Style PointsTablesInnerSLStyle = LayoutStyle(typeof(StackLayout), -1, Color.Default, 5, 5);
@@ -244,7 +244,7 @@ namespace RenraRix
         public static readonly Style ScreenHeaderLabel1Style = LabelStyle(CustomFonts.H2, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);
         public static readonly Style ScreenHeaderLabel2Style = LabelStyle(CustomFonts.H2, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);
         public static readonly Style ScreenHeaderLabel3Style = LabelStyle(CustomFonts.H2, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);
-        public static readonly Style SearchButtonStyle = ImageStyle(typeof(Image), HeaderButtonSize, null);
+        public static readonly Style SearchButtonStyle = ImageStyle(typeof(Image), HeaderButtonSize, CustomImages.SearchIconImageSource);
         public static readonly Style SearchEntryStyle = InputStyle(typeof(Entry), SearchViewHeightV2, CustomFonts.SearchEntryFontSize);
         public static readonly Style ShareButtonStyle = ButtonStyle(CustomColors.CustomBlueHex, Color.White, SaveButtonHeight, CustomFonts.H5, 5);
         public static readonly Style SignupActiveTabMyLabelStyle = LabelStyle(CustomFonts.H6, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);

@@ -16,6 +16,7 @@ namespace RenraRix.Server.Routes
     public class CommunityServicesRoutes : IRoutes
     {
         const int CommunitiesPageSize = 10;
+        const string CreateCommunityRow = "Create a community";
         const int MembersPageSize = 20;
 
         public void Add(RouteTable routes)
@@ -64,17 +65,20 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// The first page of the user's communities and of their networks.
+        /// The first page of the user's communities, ending with the row that opens the
+        /// create-community page (its id is the row's text, as MyCommunitiesPage reads it), and of
+        /// their networks.
         /// </summary>
         static JsonNode NewMyCommunitiesWithNetworkDetail(RouteRequest request)
         {
             var input = request.Input("BaseCommunityInput");
             var userName = input.Str("Username");
+            var create = new JsonObject { ["Id"] = CreateCommunityRow, ["Name"] = CreateCommunityRow };
             return new JsonObject
             {
                 ["Result"] = new JsonObject
                 {
-                    ["MyCommunities"] = Communities.Array(MyCommunities(request.Store, userName).Take(CommunitiesPageSize).Select(ListItem)),
+                    ["MyCommunities"] = Communities.Array(MyCommunities(request.Store, userName).Take(CommunitiesPageSize).Select(ListItem).Append(create)),
                     ["MyNetworkCommunities"] = Communities.Array(MyNetworks(request.Store, userName).Take(CommunitiesPageSize).Select(ListItem))
                 }
             };

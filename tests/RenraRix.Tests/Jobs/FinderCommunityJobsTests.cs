@@ -1,4 +1,5 @@
 using System.Linq;
+using RenraRix.Server;
 using Xunit;
 
 namespace RenraRix.Tests.Jobs
@@ -67,6 +68,193 @@ namespace RenraRix.Tests.Jobs
                 Assert.Contains("label: Tuesday club night", screen);
                 Assert.Contains("15 December 2026", screen);
             }
+        }
+
+        /// <summary>
+        /// A link of the booking site opened in the app (menu "Booking history") to a community's
+        /// page opens that community's native home instead.
+        /// </summary>
+        [Fact]
+        public void BookingSiteLinkToACommunity_OpensItsNativeHome()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                var screen = host.Do("tap Booking history");
+                Assert.Contains("== SynorexFinderAutoLoginWebViewPage", screen);
+                Assert.Contains("web: https://fenrivex.sportsplatform.example/account/bookinghistorypartial", screen);
+
+                host.Do("follow https://synorex.example/riverside-tennis-club/1/community-details?token=RIV001");
+                screen = host.WaitFor("label: Community | 3 Members");
+                Assert.Contains("== CommunityDetailPage", screen);
+                Assert.Contains("label: Riverside Tennis Club", screen);
+                Assert.Contains("label: Tournaments", screen);
+            }
+        }
+
+        /// <summary>
+        /// My communities lists the user's networks and communities; the search keeps the matching
+        /// ones, and a community opens from the list.
+        /// </summary>
+        [Fact]
+        public void MyCommunities_ListsSearchesAndOpens()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                var screen = host.Do("tap My communities");
+                Assert.Contains("label: FenriVex Sports Network", screen);
+                Assert.Contains("label: Harbour Tennis Club", screen);
+                Assert.Contains("label: Riverside Tennis Club", screen);
+
+                host.Do("type Search my communities = river");
+                screen = host.Do("tap searchFooter.png #1");
+                Assert.Contains("label: Riverside Tennis Club", screen);
+                Assert.DoesNotContain("label: Harbour Tennis Club", screen);
+
+                host.Do("tap Riverside Tennis Club");
+                screen = host.WaitFor("label: Community | 3 Members");
+                Assert.Contains("== CommunityDetailPage", screen);
+            }
+        }
+
+        /// <summary>
+        /// The community search wants at least three characters, then lists the matches; one not
+        /// yet joined offers Join.
+        /// </summary>
+        [Fact]
+        public void FindACommunity_NeedsThreeCharacters()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap searchFooter.png");
+                host.Do("type Search for a new community = pu");
+                var screen = host.Do("tap searchFooter.png #1");
+                Assert.Contains("alert: Warning: Please enter at least 3 characters", screen);
+                host.Do("answer OK");
+
+                host.Do("type Search for a new community = putney");
+                screen = host.Do("tap searchFooter.png #1");
+                Assert.Contains("label: Putney Park Football", screen);
+                Assert.Contains("button: Join", screen);
+            }
+        }
+
+        /// <summary>
+        /// The home of a community: its feature tiles, the about page, the quick links and a tile
+        /// that opens its feature.
+        /// </summary>
+        [Fact]
+        public void CommunityHome_ShowsTilesAboutLinksAndOpensAFeature()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap Riverside Tennis Club");
+                var screen = host.WaitFor("label: Tournaments");
+                Assert.Contains("label: News", screen);
+                Assert.Contains("label: Rewards", screen);
+                Assert.Contains("label: Tournaments", screen);
+
+                screen = host.Do("tap About");
+                Assert.Contains("label: Riverside Tennis Club plays on six floodlit courts by the river.", screen);
+                host.Do("back");
+                screen = host.Do("tap Links");
+                Assert.Contains("label: Club rules", screen);
+                host.Do("back");
+                screen = host.Do("tap News");
+                Assert.Contains("== NewsList", screen);
+                Assert.Contains("label: Courts resurfaced", screen);
+            }
+        }
+
+        /// <summary>
+        /// Joining an open community from the search makes the user a member and opens it.
+        /// </summary>
+        [Fact]
+        public void JoinACommunity_MakesAMemberAndOpensIt()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap searchFooter.png");
+                host.Do("type Search for a new community = putney");
+                host.Do("tap searchFooter.png #1");
+                host.Do("tap Join");
+                var screen = host.WaitFor("label: Community | 1 Members");
+                Assert.Contains("label: Putney Park Football", screen);
+                Assert.Contains(host.Server.Store.All("Members"), m => m.Str("UserName") == "alex@example.com" && m.Str("CommunityId") == "CommunityDocuments/4" && m.Str("State") == null);
+            }
+        }
+
+        /// <summary>
+        /// Leaving a community from its about page, after confirming, ends the membership and goes
+        /// back to the home feed.
+        /// </summary>
+        [Fact]
+        public void LeaveACommunity_AfterConfirming()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap Riverside Tennis Club");
+                host.WaitFor("label: Community | 3 Members");
+                host.Do("tap About");
+                host.WaitFor("button: Leave community");
+                var screen = host.Do("tap Leave community");
+                Assert.Contains("alert: Alert: Are you sure you want to leave this community? [YES] [NO]", screen);
+                screen = host.Do("answer YES");
+                Assert.Contains("alert: Information: You have left the community.", screen);
+                host.Do("answer OK");
+                host.WaitFor("== FeedPostListPage");
+                Assert.DoesNotContain(host.Server.Store.All("Members"), m => m.Str("UserName") == "alex@example.com" && m.Str("CommunityId") == "CommunityDocuments/1");
+            }
+        }
+
+        /// <summary>
+        /// A community is created from My communities (a name is required) with the user as its
+        /// administrator.
+        /// </summary>
+        [Fact]
+        public void CreateACommunity_NeedsANameThenSaves()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap Create a community");
+                var screen = host.Do("tap Save");
+                Assert.Contains("alert: Warning: Please enter name", screen);
+                host.Do("answer OK");
+
+                host.Do("type Name * = Putney Runners");
+                host.Do("tap Select Sport *");
+                host.Do("tap Running");
+                screen = host.Do("tap Save");
+                Assert.Contains("== MyCommunitiesPage", screen);
+                var created = host.Server.Store.Find("Communities", "Name", "Putney Runners");
+                Assert.NotNull(created);
+                Assert.Contains("alex@example.com", created.Strings("Administrators"));
+            }
+        }
+
+        static System.Action SignedIn(string userName, string password, string name)
+        {
+            return () =>
+            {
+                Helpers.Settings.IsFirstTime = false;
+                Helpers.Settings.UserName = userName;
+                Helpers.Settings.Password = password;
+                Helpers.Settings.FirstName = name;
+            };
         }
     }
 }
