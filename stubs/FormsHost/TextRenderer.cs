@@ -4,7 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using RenraRix.ViewModels.CustomMap;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 
 namespace RenraRix.FormsHost
 {
@@ -116,13 +118,16 @@ namespace RenraRix.FormsHost
                     }
                     return;
                 case WebView web:
-                    Add(new ScreenLine("web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource ? "(html)" : string.Empty));
+                    Add(new ScreenLine("web", web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource ? "(html)" : string.Empty) { Enter = link => Follow(web, link) });
                     return;
                 case Image image:
                     if (tap != null)
                     {
                         Add(new ScreenLine("image", SourceText(image.Source)) { Tap = tap });
                     }
+                    return;
+                case Map map:
+                    RenderMap(map);
                     return;
                 case ListView list:
                     RenderList(list);
@@ -142,6 +147,38 @@ namespace RenraRix.FormsHost
                 {
                     Walk(child, tap);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A map: its centre, then its pins; the app's own maps (ViewModels.CustomMap) have their pins
+        /// in CustomPins, and a tap on one does what their platform renderers do on a marker tap.
+        /// </summary>
+        void RenderMap(Map map)
+        {
+            var centre = map.VisibleRegion?.Center;
+            Add(new ScreenLine("map", centre == null ? string.Empty : FormattableString.Invariant($"{centre.Value.Latitude:0.####},{centre.Value.Longitude:0.####}")));
+            foreach (var pin in map.Pins)
+            {
+                Add(new ScreenLine("pin", pin.Label) { Value = pin.Address });
+            }
+            IEnumerable<CustomPin> custom = null;
+            Action<string> tapped = null;
+            switch (map)
+            {
+                case CustomCircleMapOverlay circle:
+                    custom = circle.CustomPins;
+                    tapped = id => { circle.SelectedPinId = id; circle.IsPinClicked = true; };
+                    break;
+                case CustomMap customMap:
+                    custom = customMap.CustomPins;
+                    tapped = id => { customMap.SelectedPinId = id; customMap.IsPinClicked = true; };
+                    break;
+            }
+            foreach (var pin in custom ?? Enumerable.Empty<CustomPin>())
+            {
+                var id = pin.Id;
+                Add(new ScreenLine("pin", pin.Pin?.Label) { Value = pin.Pin?.Address, Tap = () => tapped(id) });
             }
         }
 
@@ -328,6 +365,23 @@ namespace RenraRix.FormsHost
             var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
             var tap = taps.FirstOrDefault(t => t.NumberOfTapsRequired <= 1) ?? taps.FirstOrDefault();
             return tap == null ? null : () => tap.SendTapped(view);
+        }
+
+        /// <summary>
+        /// The user follows a link of the page to an address: the web view tells the app, as a
+        /// platform web view does, and unless the app cancels it shows the address.
+        /// </summary>
+        static void Follow(WebView web, string link)
+        {
+            var controller = (IWebViewController)web;
+            var source = new UrlWebViewSource { Url = link };
+            var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, link);
+            controller.SendNavigating(navigating);
+            if (!navigating.Cancel)
+            {
+                ((IElementController)web).SetValueFromRenderer(WebView.SourceProperty, source);
+                controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, link, WebNavigationResult.Success));
+            }
         }
 
         static Action SpanTap(Label label)
