@@ -61,6 +61,9 @@ namespace RenraRix.FormsHost
                 case "pick":
                     Enter(rest, "picker");
                     break;
+                case "return":
+                    Return(rest);
+                    break;
                 case "answer":
                     if (!dialogs.Answer(rest))
                     {
@@ -71,7 +74,7 @@ namespace RenraRix.FormsHost
                     Back();
                     break;
                 default:
-                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, answer, back, show, quit)");
+                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, return, answer, back, show, quit)");
             }
         }
 
@@ -135,6 +138,23 @@ namespace RenraRix.FormsHost
                 throw new CommandException("'" + name + "' is disabled");
             }
             input.Enter(value);
+        }
+
+        /// <summary>
+        /// "return NAME": the keyboard's return key in that entry or search bar.
+        /// </summary>
+        void Return(string name)
+        {
+            if (dialogs.Any)
+            {
+                throw new CommandException("an alert is open: answer it first");
+            }
+            var input = Find(name, line => line.Return != null).FirstOrDefault();
+            if (input == null)
+            {
+                throw new CommandException("no entry/search named '" + name + "' on the screen");
+            }
+            input.Return();
         }
 
         /// <summary>

@@ -45,6 +45,11 @@ namespace RenraRix.FormsHost
         /// </summary>
         public Action<string> Enter { get; set; }
 
+        /// <summary>
+        /// The keyboard's return key in the element (entries, search bars).
+        /// </summary>
+        public Action Return { get; set; }
+
         public override string ToString()
         {
             var indent = Depth == 0 ? string.Empty : new string(' ', 2 * (Depth - 1)) + (ItemStart ? "- " : "  ");

@@ -86,13 +86,13 @@ namespace RenraRix.FormsHost
                     Add(new ScreenLine("button", SourceText(imageButton.Source)) { Tap = imageButton.SendClicked, Enabled = enabled });
                     return;
                 case Entry entry:
-                    Add(new ScreenLine("entry", Name(entry.Placeholder)) { Value = entry.IsPassword ? new string('*', (entry.Text ?? string.Empty).Length) : entry.Text ?? string.Empty, Enter = value => entry.Text = value, Enabled = enabled && !entry.IsReadOnly });
+                    Add(new ScreenLine("entry", Name(entry.Placeholder)) { Value = entry.IsPassword ? new string('*', (entry.Text ?? string.Empty).Length) : entry.Text ?? string.Empty, Enter = value => entry.Text = value, Return = entry.SendCompleted, Enabled = enabled && !entry.IsReadOnly });
                     return;
                 case Editor editor:
                     Add(new ScreenLine("editor", Name(editor.Placeholder)) { Value = editor.Text ?? string.Empty, Enter = value => editor.Text = value, Enabled = enabled && !editor.IsReadOnly });
                     return;
                 case SearchBar search:
-                    Add(new ScreenLine("search", Name(search.Placeholder)) { Value = search.Text ?? string.Empty, Enter = value => search.Text = value, Enabled = enabled });
+                    Add(new ScreenLine("search", Name(search.Placeholder)) { Value = search.Text ?? string.Empty, Enter = value => search.Text = value, Return = search.OnSearchButtonPressed, Enabled = enabled });
                     return;
                 case Switch toggle:
                     Add(new ScreenLine("switch", Name(null)) { Value = toggle.IsToggled ? "on" : "off", Tap = () => toggle.IsToggled = !toggle.IsToggled, Enabled = enabled });

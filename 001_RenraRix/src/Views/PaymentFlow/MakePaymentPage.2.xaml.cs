@@ -360,9 +360,11 @@ namespace RenraRix.Views.PaymentFlow
 
         private static T GetResource<T>(string key)
         {
-            // Throws if the key is missing or holds another type, and needs Application.Current
-            // set, so the page can only be built after the app's resources are loaded.
-            return (T)Application.Current.Resources[key];
+            // Needs Application.Current set, so the page can only be built after the app's
+            // resources are loaded. As a StaticResource in XAML, an OnPlatform value gives this
+            // platform's value; a value of another type (a Style as a font name) leaves the default.
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? (T)onPlatform : value is T typed ? typed : default(T);
         }
 
         private static Label CreateHeadingLabel(string text)

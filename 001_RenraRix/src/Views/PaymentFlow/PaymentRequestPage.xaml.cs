@@ -9,6 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace RenraRix.Views.PaymentFlow
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PaymentRequestPage : ContentPage, ICustomContentPage
     {
         private CustomMultiItemListPicker pickerRecipients;
@@ -89,7 +90,7 @@ namespace RenraRix.Views.PaymentFlow
                 pickerRecipients.PickerLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
                 // The picker's selection is bound two-way by name to SelectedMembers, which
                 // SendRequestCommand is expected to read.
-                pickerRecipients.SetBinding(CustomMultiItemListPicker.SelectItemsProperty, "SelectedMembers");
+                pickerRecipients.SetBinding(CustomMultiItemListPicker.SelectItemsProperty, "SelectedMembers", BindingMode.TwoWay);
                 pickerRecipients.Innerfrm.BackgroundColor = CustomColors.CustomLightSkinColor;
 
                 pickerRecipients.InnerCell.HeightRequest = pickerRecipients.InnerCell.MinimumHeightRequest = 40;

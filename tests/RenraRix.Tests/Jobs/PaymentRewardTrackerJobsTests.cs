@@ -1,0 +1,150 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using RenraRix.FormsHost;
+using RenraRix.Helpers;
+using RenraRix.Server;
+using Xunit;
+
+namespace RenraRix.Tests.Jobs
+{
+    /// <summary>
+    /// Payments, rewards, fitness trackers, help links and the subscription check, run through the
+    /// app on the headless phone as a signed-in user.
+    /// </summary>
+    [Collection("Host")]
+    public class PaymentRewardTrackerJobsTests
+    {
+        const string Riverside = "51.46,-0.21";
+
+        static Host SignedIn(string userName, string password, string firstName)
+        {
+            var host = AppHost.Start(() =>
+            {
+                Settings.IsFirstTime = false;
+                Settings.UserName = userName;
+                Settings.Password = password;
+                Settings.FirstName = firstName;
+            }, Riverside);
+            host.WaitFor("== FeedPostListPage");
+            if (host.Screen.Contains("button: Agree"))
+            {
+                host.Do("tap Agree");
+            }
+            return host;
+        }
+
+        /// <summary>
+        /// Menu, My communities, then a tap on the community (its home page, or a promotion over it).
+        /// </summary>
+        static void OpenCommunity(Host host, string name)
+        {
+            host.Do("tap footer_setting.png");
+            host.WaitFor("== MenuListPage");
+            host.Do("tap My communities");
+            host.WaitFor(name);
+            host.Do("tap " + name);
+        }
+
+        static void OpenPayments(Host host)
+        {
+            OpenCommunity(host, "Riverside Tennis Club");
+            host.WaitFor("label: Payments");
+            host.Do("tap Payments");
+            host.WaitFor("== PaymentHomePage");
+        }
+
+        [Fact]
+        public void Payments_ShowMyBalanceAndTransactions()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenPayments(host);
+                var screen = host.WaitFor("£14.00");
+                Assert.Contains("label: Sam Jones", screen);
+
+                host.Do("tap Transactions");
+                screen = host.WaitFor("-£6.00");
+                Assert.Contains("£20.00", screen);
+                Assert.Contains("09 April 2024, 19:30", screen);
+            }
+        }
+
+        [Fact]
+        public void MakePayment_CardDeclined_ShowsTheDeclineAndRecordsNothing()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenPayments(host);
+                host.Do("tap Make Payment");
+                host.WaitFor("== MakePaymentPage");
+                host.Do("tap drpBlueArrow.png");
+                host.Do("tap Sam Jones");
+                host.Do("type Enter Amount = 5");
+                host.Do("type 16-Digit Card Number = 4000000000000002");
+                host.Do("type Expiry Month = 12");
+                host.Do("type Expiry Year = 30");
+                host.Do("type CVV Code = 123");
+                host.Do("type Description = Court fee");
+                host.Do("tap Confirm Payment");
+
+                host.WaitFor("alert: Your card was declined.");
+                host.Do("answer Close");
+                Assert.Contains("== MakePaymentPage", host.Screen);
+                Assert.Equal(2, host.Server.Store.All("PaymentLogs").Count);
+            }
+        }
+
+        [Fact]
+        public void CreditPayment_AdminCreditsAMember()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenPayments(host);
+                host.Do("tap Credit Payment");
+                host.WaitFor("== PaymentRequestPage");
+                host.Do("tap drpBlueArrow.png");
+                host.Do("type Search = Alex");
+                host.Do("return Search");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap Alex Smith");
+                host.Do("tap Done");
+                host.Do("type £ = 10");
+                host.Do("type Description = Rained off");
+                host.Do("tap Make Credit");
+
+                host.WaitFor("alert: Users successfully credited");
+                var credit = host.Server.Store.All("PaymentLogs").Single(l => l.Str("Description") == "Rained off");
+                Assert.Equal("members/1", credit.Str("MemberId"));
+                Assert.Equal("TopUp", credit.Str("Type"));
+                Assert.Equal(10, credit.Num("Amount"));
+            }
+        }
+
+        [Fact]
+        public void AddNews_RefusedWithoutSubscription_OpenWithOne()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenCommunity(host, "Harbour Tennis Club");
+                host.WaitFor("== MembershipsPromotePage");
+                host.Do("tap blackcancel.png");
+                host.WaitFor("label: News");
+                host.Do("tap News");
+                host.WaitFor("== NewsList");
+                host.Do("tap Add Post");
+                var screen = host.WaitFor("label: Upgrade required");
+                Assert.DoesNotContain("== ManageNews", screen);
+            }
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenCommunity(host, "Riverside Tennis Club");
+                host.WaitFor("label: News");
+                host.Do("tap News");
+                host.WaitFor("== NewsList");
+                host.Do("tap Add Post");
+                var screen = host.WaitFor("== ManageNews");
+                Assert.DoesNotContain("Upgrade required", screen);
+            }
+        }
+    }
+}
