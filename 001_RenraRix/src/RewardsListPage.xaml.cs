@@ -415,15 +415,15 @@ namespace RenraRix
             // These paths must match the property names. They resolve against the page because
             // BindingContext is set to this, and the setters raise change notification when a list
             // is replaced.
-            lvAllRewards.SetBinding(ItemsView.ItemsSourceProperty, new Binding("AllRewardList"));
+            lvAllRewards.SetBinding(ListView.ItemsSourceProperty, new Binding("AllRewardList"));
 
             slAllRewardList.Children.Add(lvAllRewards);
             slAllRewardList.Children.Add(btnLoadMoreForAllRewards);
 
-            lvRedeemedRewards.SetBinding(ItemsView.ItemsSourceProperty, new Binding("RedeemedRewardList"));
+            lvRedeemedRewards.SetBinding(ListView.ItemsSourceProperty, new Binding("RedeemedRewardList"));
             slRedeemedRewardList.Children.Add(lvRedeemedRewards);
             slRedeemedRewardList.Children.Add(btnLoadMoreForRedeemedRewards);
-            lvStatement.SetBinding(ItemsView.ItemsSourceProperty, new Binding("StatementList"));
+            lvStatement.SetBinding(ListView.ItemsSourceProperty, new Binding("StatementList"));
             slStatementList.Children.Add(lvStatement);
             slStatementList.Children.Add(btnLoadMoreForRewardStatement);
             pageFooter.IsVisible = ShowFooter;

@@ -7,7 +7,8 @@ namespace RenraRix.Server.Routes
     /// <summary>
     /// The app configuration of one app name ("AppConfigs" in the seed). Its service address is
     /// this server's own, so the client keeps talking to the stand-in; image paths in the seed are
-    /// relative to this server.
+    /// relative to this server. A record marked InMaintenance is answered with 503, as the backend
+    /// answers while it is down for maintenance.
     /// </summary>
     public class ApplicationServiceUrlServiceRoutes : IRoutes
     {
@@ -22,6 +23,10 @@ namespace RenraRix.Server.Routes
             if (record == null)
             {
                 return new JsonObject { ["Result"] = null };
+            }
+            if (record.Bool("InMaintenance"))
+            {
+                request.StatusCode = 503;
             }
             var config = record.DeepClone().AsObject();
             config["ServiceUrl"] = request.BaseUrl + RouteTable.ServicePath;

@@ -24,6 +24,9 @@ namespace RenraRix.Tests.Jobs
                 Settings.UserName = userName;
                 Settings.Password = password;
                 Settings.FirstName = firstName;
+                // The sizes the login page keeps on a phone (this host lays out no page).
+                Settings.ContentWidth = "392";
+                Settings.ContentHeight = "850";
             }, Riverside);
             host.WaitFor("== FeedPostListPage");
             if (host.Screen.Contains("button: Agree"))
@@ -117,6 +120,72 @@ namespace RenraRix.Tests.Jobs
                 Assert.Equal("members/1", credit.Str("MemberId"));
                 Assert.Equal("TopUp", credit.Str("Type"));
                 Assert.Equal(10, credit.Num("Amount"));
+            }
+        }
+
+        [Fact]
+        public void Rewards_ShowBalanceAndRedeemAReward()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenCommunity(host, "Riverside Tennis Club");
+                host.WaitFor("label: Rewards");
+                host.Do("tap Rewards");
+                var screen = host.WaitFor("label: Free court hour");
+                Assert.Contains("label: 80 points", screen);
+                Assert.Contains("label: Reward unlocked at 120 points", screen);
+
+                host.Do("tap Go to reward");
+                host.WaitFor("== RewardDetailPage");
+                host.Do("tap Redeem for 50 pts");
+                host.Do("answer Redeem");
+                host.WaitFor("web: https://riverside.example/rewards/court");
+                var redeemed = host.Server.Store.All("RewardPoints").Single(p => p.Str("Action") == "REDEEM");
+                Assert.Equal("alex@example.com", redeemed.Str("UserName"));
+                Assert.Equal("rewards/1", redeemed.Str("RewardId"));
+
+                host.Do("back");
+                host.WaitFor("label: 30 points");
+            }
+        }
+
+        [Fact]
+        public void FitnessTrackers_DisconnectStrava_ConnectIsCancelledBySignIn()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                host.Do("tap footer_setting.png");
+                host.Do("tap Fitness trackers");
+                host.WaitFor("== FitnessTrackersPage");
+                host.Do("tap Disconnect");
+                host.Do("answer Disconnect");
+                host.WaitFor("label: Strava\nbutton: Connect");
+                Assert.Empty(host.Server.Store.Where("TrackerConnections", c => c.Str("UserName") == "alex@example.com"));
+
+                host.Do("tap Connect");
+                Assert.Contains(host.Output, line => line.StartsWith("[sign-in] https://www.strava.com/oauth/authorize") && line.EndsWith("cancelled"));
+                Assert.Empty(host.Server.Store.Where("TrackerConnections", c => c.Str("UserName") == "alex@example.com"));
+            }
+        }
+
+        [Fact]
+        public void Maintenance_StatusLinkOpensInTheBrowser()
+        {
+            using (var server = BackendServer.Start(0))
+            {
+                server.Store.Find("AppConfigs", "AppName", "fenrivex")["InMaintenance"] = true;
+                using (var host = AppHost.Start(() =>
+                {
+                    Settings.IsFirstTime = false;
+                    Settings.UserName = "alex@example.com";
+                    Settings.Password = "Alex!2024";
+                    Settings.FirstName = "Alex";
+                }, null, server.Url))
+                {
+                    host.WaitFor("== MaintenancePage");
+                    host.Do("tap Track our status here.");
+                    Assert.Contains("[browser] https://status.example/", host.Output);
+                }
             }
         }
 
