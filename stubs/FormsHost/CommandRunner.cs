@@ -61,6 +61,9 @@ namespace RenraRix.FormsHost
                 case "pick":
                     Enter(rest, "picker");
                     break;
+                case "return":
+                    Return(rest);
+                    break;
                 case "answer":
                     if (!dialogs.Answer(rest))
                     {
@@ -74,7 +77,7 @@ namespace RenraRix.FormsHost
                     Follow(rest);
                     break;
                 default:
-                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, answer, back, follow, show, quit)");
+                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, return, answer, back, follow, show, quit)");
             }
         }
 
@@ -155,6 +158,23 @@ namespace RenraRix.FormsHost
                 throw new CommandException("no web view on the screen");
             }
             web.Enter(link);
+        }
+
+        /// <summary>
+        /// "return NAME": the keyboard's return key in that entry or search bar.
+        /// </summary>
+        void Return(string name)
+        {
+            if (dialogs.Any)
+            {
+                throw new CommandException("an alert is open: answer it first");
+            }
+            var input = Find(name, line => line.Return != null).FirstOrDefault();
+            if (input == null)
+            {
+                throw new CommandException("no entry/search named '" + name + "' on the screen");
+            }
+            input.Return();
         }
 
         /// <summary>
