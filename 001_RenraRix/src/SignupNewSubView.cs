@@ -519,7 +519,7 @@ namespace RenraRix
                 }
                 else
                 {
-                    await ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).DisplayAlert(ApplicationConfiguration.SubscriptionLockTitleApp, ApplicationConfiguration.SubscriptionLockDescriptionApp, "Ok");
+                    await ((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage.DisplayAlert(ApplicationConfiguration.SubscriptionLockTitleApp, ApplicationConfiguration.SubscriptionLockDescriptionApp, "Ok");
                 }
             }
             catch (Exception ex)

@@ -39,7 +39,7 @@ namespace RenraRix.Server.Routes
                 ["Name"] = participant.Str("Name"),
                 ["UnitLabel"] = challenge.Str("UnitLabel"),
                 ["Challenge"] = challenge.DeepClone(),
-                ["ChallengeParticipant"] = participant.DeepClone(),
+                ["ChallengeParticipant"] = ChallengeClientRoutes.ParticipantView(challenge, participant),
                 ["ParticipantId"] = participant.Str("ParticipantId"),
                 ["CanViewParticipantsPhotosAndVideos"] = own || admin,
                 ["CanDeleteEntries"] = own
@@ -50,7 +50,7 @@ namespace RenraRix.Server.Routes
         /// Ids are sent with or without their collection prefix ("challenges/1" or "1"); a path
         /// value keeps an escaped slash ("members%2F1").
         /// </summary>
-        static bool SameId(string a, string b)
+        internal static bool SameId(string a, string b)
         {
             string Bare(string id)
             {
@@ -63,7 +63,7 @@ namespace RenraRix.Server.Routes
         /// <summary>
         /// The user name in the X-User header, or null when it is missing or not readable.
         /// </summary>
-        static string User(string header)
+        internal static string User(string header)
         {
             if (string.IsNullOrEmpty(header))
             {

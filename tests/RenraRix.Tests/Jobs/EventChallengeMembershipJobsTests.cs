@@ -90,6 +90,105 @@ namespace RenraRix.Tests
             }
         }
 
+        [Fact]
+        public void J47_BrowseChallenges_CurrentCompletedAndMine()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                var screen = host.WaitFor("label: Club 5k");
+                Assert.Contains("label: Winter step count", screen);
+                Assert.DoesNotContain("Summer serve speed", screen);
+                Assert.Contains("Summer serve speed", host.Do("tap Completed challenges"));
+                screen = host.Do("tap My challenges");
+                Assert.Contains("label: Club 5k", screen);
+                Assert.DoesNotContain("Winter step count", screen);
+            }
+        }
+
+        [Fact]
+        public void J47_ALockedChallenge_ShowsTheUpgradeNotice()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                host.WaitFor("label: Winter step count");
+                var screen = host.Do("tap Winter step count");
+                Assert.Contains("alert: Upgrade required: This feature needs a subscription for this community.", screen);
+                host.Do("answer Ok");
+                Assert.Contains("== ChallengeListPage", host.Screen);
+            }
+        }
+
+        [Fact]
+        public void J48_ViewAChallenge_LeaderboardInfoAndMilestones()
+        {
+            using (var host = OpenChallenge())
+            {
+                var screen = host.Screen;
+                Assert.True(screen.IndexOf("label: Sam Jones") < screen.IndexOf("label: Alex Smith"));
+                Assert.Contains("Run 5k on any course and enter your best time.", host.Do("tap Info"));
+                screen = host.Do("tap Milestones");
+                Assert.Contains("label: 00:30:00", screen);
+                Assert.Contains("label: 20 pts", screen);
+            }
+        }
+
+        [Fact]
+        public void J49_EnterAResult_IsSentForApproval()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Do("tap Enter result");
+                host.Do("type HH = 00");
+                host.Do("type MM = 24");
+                host.Do("type SS = 30");
+                host.Do("tap Submit");
+                host.WaitFor("alert: Your result has been sent for approval");
+                var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
+                Assert.Equal(3, entries.Count);
+                Assert.Equal("00:24:30", entries[2].Str("TimeResult"));
+                Assert.Equal("AwaitingApproval", entries[2].Str("ChallengeEntryState"));
+            }
+        }
+
+        [Fact]
+        public void J50_ViewMyAttempts_AndDeleteOne()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Do("tap i #2");
+                host.WaitFor("label: 00:26:30 - pending approval");
+                host.Do("tap deleteAccount #2");
+                host.WaitFor("alert: Attempt deleted");
+                var screen = host.Do("answer OK");
+                Assert.DoesNotContain("00:26:30", screen);
+                var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
+                Assert.Single(entries);
+            }
+        }
+
+        [Fact]
+        public void J52_AnAdminApprovesAnAttempt()
+        {
+            using (var host = OpenChallenge("sam@example.com", "Sam!2024"))
+            {
+                host.Do("tap Approve");
+                host.WaitFor("label: Awaiting approval");
+                host.Do("tap Approve #2");
+                var entry = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"][1];
+                Assert.Equal("EntryAccepted", entry.Str("ChallengeEntryState"));
+                Assert.DoesNotContain("label: Awaiting approval", host.Screen);
+            }
+        }
+
+        static Host OpenChallenge(string userName = "alex@example.com", string password = "Alex!2024")
+        {
+            var host = OpenTile("Challenges", userName, password);
+            host.WaitFor("label: Club 5k");
+            host.Do("tap Club 5k");
+            host.WaitFor("label: Alex Smith");
+            return host;
+        }
+
         static Host OpenEvent()
         {
             var host = OpenTile("Events");

@@ -107,7 +107,7 @@ namespace RenraRix.Views.Challenges
             var resultSpan = new Span
             {
                 FontAttributes = FontAttributes.Bold,
-                FontFamily = (string)Application.Current.Resources["DefaultFontFamily"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["DefaultFontFamily"],
                 FontSize = (double)Application.Current.Resources["Title2FontSize"],
                 TextColor = Color.FromHex("#3399FF")
             };
@@ -116,7 +116,7 @@ namespace RenraRix.Views.Challenges
             var pendingSpan = new Span
             {
                 FontAttributes = FontAttributes.Bold,
-                FontFamily = (string)Application.Current.Resources["DefaultFontFamily"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["DefaultFontFamily"],
                 FontSize = (double)Application.Current.Resources["CalloutFontSize"],
                 TextColor = Color.FromHex("#F19D0B")
             };
@@ -136,7 +136,7 @@ namespace RenraRix.Views.Challenges
             var dateLabel = new Label
             {
                 Margin = new Thickness(0, 0, 5, 0),
-                FontFamily = (string)Application.Current.Resources["DefaultFontFamily"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["DefaultFontFamily"],
                 FontSize = (double)Application.Current.Resources["SubheadFontSize"],
                 HorizontalOptions = LayoutOptions.End,
                 TextColor = Color.White,

@@ -142,7 +142,10 @@ namespace RenraRix.Views.Challenges
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current.Resources[key];
+            var resource = Application.Current.Resources[key];
+            // The font families are OnPlatform values in App.xaml; as a StaticResource they give the
+            // platform's value.
+            return resource is OnPlatform<string> platformValue ? (string)platformValue : resource;
         }
     }
 }

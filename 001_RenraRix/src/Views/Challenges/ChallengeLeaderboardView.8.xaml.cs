@@ -41,7 +41,7 @@ namespace RenraRix.Views.Challenges
 
                 Span targetSpan = new Span
                 {
-                    FontFamily = (string)Application.Current.Resources["DefaultFontFamily"],
+                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["DefaultFontFamily"],
                     FontSize = (double)Application.Current.Resources["Caption1FontSize"]
                 };
                 // Binding paths are strings, so renaming Target or its members on the item breaks
@@ -50,7 +50,7 @@ namespace RenraRix.Views.Challenges
 
                 Span unitSpan = new Span
                 {
-                    FontFamily = (string)Application.Current.Resources["DefaultFontFamily"],
+                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["DefaultFontFamily"],
                     FontSize = (double)Application.Current.Resources["Caption1FontSize"]
                 };
                 // The unit comes from the page view model rather than the item, so an entry placed
@@ -130,7 +130,7 @@ namespace RenraRix.Views.Challenges
                 // column; longer text is cut off.
                 Label nameLabel = new Label
                 {
-                    FontFamily = (string)Application.Current.Resources["DefaultFontFamily"],
+                    FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["DefaultFontFamily"],
                     FontSize = (double)Application.Current.Resources["Caption1FontSize"],
                     HorizontalOptions = LayoutOptions.Center,
                     VerticalOptions = LayoutOptions.Center,
