@@ -281,7 +281,10 @@ namespace RenraRix.Server.Routes
             {
                 return Failed("This membership is not active");
             }
-            Cancel(store, mine, request.Body?["CancelImmediately"]?.GetValue<bool>() ?? false);
+            // Only a recurring subscription can run to the end of its period; a one-off
+            // membership ends at once, as the app's cancel popup tells the member.
+            var product = store.Find("MembershipProducts", "Id", mine.Str("MembershipProductId"));
+            Cancel(store, mine, (request.Body?["CancelImmediately"]?.GetValue<bool>() ?? false) || !product.Bool("IsRecurring"));
             return new JsonObject { ["IsSuccess"] = true };
         }
 

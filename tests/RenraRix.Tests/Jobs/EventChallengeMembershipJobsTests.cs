@@ -189,6 +189,60 @@ namespace RenraRix.Tests
             return host;
         }
 
+        [Fact]
+        public void J53_BuyAMembership_OpensTheBookingPage_AndTheSubscriptionLinkTheUnpaidPage()
+        {
+            using (var host = OpenMembership("Adult annual membership", "sam@example.com", "Sam!2024"))
+            {
+                var screen = host.Do("tap Subscribe");
+                Assert.Contains("== SynorexFinderAutoLoginWebViewPage", screen);
+                Assert.Contains("web: " + host.ServerUrl + "membership/1/membershipproducts/1?", screen);
+            }
+            using (var host = OpenMembership("Monthly flexi membership"))
+            {
+                Assert.Contains("label: Price: £8.00 per month", host.Screen);
+                var screen = host.Do("tap Manage Payments");
+                Assert.Contains("web: " + host.ServerUrl + "membership/subscription.html?id=usermemberships%2F3", screen);
+            }
+        }
+
+        [Fact]
+        public void J54_CancelMyMembership_EndsAOneOffMembershipAtOnce()
+        {
+            using (var host = OpenMembership("Adult annual membership"))
+            {
+                host.Do("tap Cancel");
+                host.WaitFor("label: It will terminate immediately.");
+                var screen = host.Do("tap Yes");
+                Assert.Contains("label: Cancelled", screen);
+                Assert.Contains("button: Subscribe", screen);
+                Assert.Equal("Cancelled", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/1").Str("Status"));
+            }
+        }
+
+        [Fact]
+        public void J55_AnAdminAcceptsAMembershipApplication()
+        {
+            using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
+            {
+                host.Do("tap Manage Members");
+                host.WaitFor("label: Pending approval");
+                host.Do("tap radio_uncheck.png");
+                var screen = host.Do("tap Accept");
+                Assert.Contains("label: Active", screen);
+                Assert.Equal("Active", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/2").Str("Status"));
+            }
+        }
+
+        static Host OpenMembership(string name, string userName = "alex@example.com", string password = "Alex!2024")
+        {
+            var host = OpenTile("Memberships", userName, password);
+            host.WaitFor("label: " + name);
+            host.Do("tap " + name);
+            host.WaitFor("== MembershipDetailPage");
+            return host;
+        }
+
         static Host OpenEvent()
         {
             var host = OpenTile("Events");
