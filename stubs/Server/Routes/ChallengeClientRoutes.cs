@@ -30,6 +30,10 @@ namespace RenraRix.Server.Routes
             routes.Map("PUT", Challenge + "/Attempt", UpdateAttempt);
             routes.Map("POST", Challenge + "/Attempt", CreateAttempt);
             routes.Map("POST", Challenge + "/DeleteEntry/{participantId}/{entryId}", DeleteEntry);
+            routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/{position:int}/TeamTrackerGroup/{userId}", GetTeam);
+            routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/ApproveReject/{teamTrackerGroupId}/{userId}/{applicantId}/{reject}", ApproveRejectApplicant);
+            routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/Challenge/cancelapplication/{challengeId}/{**rest}", LeaveTeam);
+            routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/TeamTrackerGroupDelete/TeamTrackerGroup/{containerId}/{userId}", DeleteTeam);
         }
 
         static JsonNode GetCommunityChallenges(RouteRequest request)
@@ -105,7 +109,8 @@ namespace RenraRix.Server.Routes
             var attempts = challenge["NumberAttempts"] == null ? (int?)null : challenge.Int("NumberAttempts");
             int used = mine == null ? 0 : ActivityData.List(mine, "ChallengeEntries").Count;
             int remaining = attempts == null ? int.MaxValue : Math.Max(attempts.Value - used, 0);
-            var myResult = mine == null ? new JsonObject { ["Key"] = 0, ["Value"] = null } : new JsonObject { ["Key"] = mine.Int("Position"), ["Value"] = mine };
+            var team = mine == null ? null : TeamRanked(store, challenge).FirstOrDefault(t => Store.Same(t.Group.Str("Id"), mine.Str("TeamTrackerGroupId")));
+            var myResult = mine == null ? new JsonObject { ["Key"] = 0, ["Value"] = null } : new JsonObject { ["Key"] = team?.Position ?? mine.Int("Position"), ["Value"] = mine };
             return new JsonObject
             {
                 ["Id"] = challenge.Str("Id"),
@@ -137,7 +142,8 @@ namespace RenraRix.Server.Routes
                 ["ChallengeDateTime"] = start == null || end == null ? null : start.Value.ToString("d MMM yyyy", CultureInfo.InvariantCulture) + " - " + end.Value.ToString("d MMM yyyy", CultureInfo.InvariantCulture),
                 ["ChallengeStartingIn"] = start != null && start.Value > DateTime.Now ? "Starts in " + Math.Ceiling((start.Value - DateTime.Now).TotalDays) + " days" : null,
                 ["IsFavorite"] = Favourite(store, challenge, user),
-                ["ManageTeam"] = false
+                ["ManageTeam"] = team != null && Leads(team.Group, memberId),
+                ["TeamTrackerGroup"] = team?.Group.DeepClone()
             };
         }
 
@@ -150,6 +156,21 @@ namespace RenraRix.Server.Routes
             }
             int offset = int.Parse(request.Value("offset"), CultureInfo.InvariantCulture);
             int pageSize = int.Parse(request.Value("pageSize"), CultureInfo.InvariantCulture);
+            if (IsTeamChallenge(challenge))
+            {
+                return new JsonArray(TeamRanked(request.Store, challenge).Skip(offset).Take(pageSize).Select(t => (JsonNode)new JsonObject
+                {
+                    ["Position"] = t.Position,
+                    ["Name"] = t.Group.Str("Name"),
+                    ["TeamName"] = t.Group.Str("Name"),
+                    ["TeamId"] = t.Group.Str("Id"),
+                    ["TeamTrackerGroupId"] = t.Group.Str("Id"),
+                    ["ContainerId"] = t.Group.Str("ContainerId"),
+                    ["Score"] = t.Score,
+                    ["Count"] = t.Members.Count,
+                    ["ShowInfo"] = true
+                }).ToArray());
+            }
             return new JsonArray(Ranked(request.Store, challenge).Where(p => Score(challenge, p) != null).Skip(offset).Take(pageSize).Select(p => (JsonNode)new JsonObject
             {
                 ["Position"] = p.Int("Position"),
@@ -320,7 +341,156 @@ namespace RenraRix.Server.Routes
             return new JsonObject { ["Result"] = "Attempt deleted" };
         }
 
+        /// <summary>
+        /// The team at a place of a team challenge's leaderboard (the community's team challenge
+        /// the user is in, else the first): its members, and for its leaders the applicants.
+        /// </summary>
+        static JsonNode GetTeam(RouteRequest request)
+        {
+            var store = request.Store;
+            var userId = request.Value("userId");
+            int position = int.Parse(request.Value("position"), CultureInfo.InvariantCulture);
+            var challenges = store.Where("Challenges", c => ActivityData.SameCommunity(c.Str("CommunityId"), request.Value("communityId")) && IsTeamChallenge(c))
+                .OrderBy(c => Participant(store, c, userId) == null).ToList();
+            foreach (var challenge in challenges)
+            {
+                var team = TeamRanked(store, challenge).FirstOrDefault(t => t.Position == position);
+                if (team == null)
+                {
+                    continue;
+                }
+                bool leader = Leads(team.Group, userId);
+                var applicants = store.Where("ChallengeApplicants", a => Store.Same(a.Str("TeamTrackerGroupId"), team.Group.Str("Id")));
+                return new JsonObject
+                {
+                    ["Id"] = challenge.Str("Id"),
+                    ["CommunityId"] = challenge.Str("CommunityId"),
+                    ["UserId"] = userId,
+                    ["Name"] = team.Group.Str("Name"),
+                    ["Challenge"] = challenge.DeepClone(),
+                    ["TeamTrackerGroup"] = team.Group.DeepClone(),
+                    ["ParticipantList"] = new JsonArray(team.Members.Select((m, i) => (JsonNode)new JsonObject { ["Key"] = i + 1, ["Value"] = m.DeepClone() }).ToArray()),
+                    ["ShowPositions"] = true,
+                    ["ManageTeam"] = leader,
+                    ["IsLeader"] = leader,
+                    ["Applicants"] = leader ? new JsonArray(applicants.Select(a => a.DeepClone()).ToArray()) : new JsonArray(),
+                    ["ApplicantCount"] = applicants.Count(),
+                    ["JoinUrl"] = request.BaseUrl + "challenge/" + Communities.StripCollection(challenge.Str("Id")) + "/team/" + Communities.StripCollection(team.Group.Str("Id"))
+                };
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// A team leader takes an applicant into the team, or turns them away.
+        /// </summary>
+        static JsonNode ApproveRejectApplicant(RouteRequest request)
+        {
+            var store = request.Store;
+            var group = store.Where("TeamTrackerGroups", g => ChallengeServicesRoutes.SameId(g.Str("Id"), request.Value("teamTrackerGroupId"))).FirstOrDefault();
+            var applicant = store.Where("ChallengeApplicants", a => ChallengeServicesRoutes.SameId(a.Str("Id"), request.Value("applicantId"))).FirstOrDefault();
+            if (group == null || applicant == null || !Leads(group, request.Value("userId")))
+            {
+                request.StatusCode = 403;
+                return null;
+            }
+            store.All("ChallengeApplicants").Remove(applicant);
+            if (!bool.Parse(request.Value("reject")))
+            {
+                var member = ActivityData.Member(store, applicant.Str("ParticipantId"));
+                store.Insert("ChallengeParticipants", new JsonObject
+                {
+                    ["Id"] = store.NewId("challengeparticipants"),
+                    ["ChallengeId"] = group.Str("ChallengeId"),
+                    ["ParticipantId"] = applicant.Str("ParticipantId"),
+                    ["UserName"] = member?.Str("UserName"),
+                    ["Name"] = applicant.Str("Name"),
+                    ["ParticipantImage"] = "",
+                    ["TeamTrackerGroupId"] = group.Str("Id"),
+                    ["ChallengeEntries"] = new JsonArray()
+                });
+            }
+            return new JsonObject();
+        }
+
+        /// <summary>
+        /// A member leaves their team (or a leader removes them): the last path segment is the
+        /// member (the group play manager before it may be empty).
+        /// </summary>
+        static JsonNode LeaveTeam(RouteRequest request)
+        {
+            var store = request.Store;
+            var challenge = Find(request);
+            var memberId = Uri.UnescapeDataString(request.Value("rest").Split('/').Last());
+            var participant = challenge == null ? null : Participant(store, challenge, memberId);
+            var group = participant == null ? null : store.Find("TeamTrackerGroups", "Id", participant.Str("TeamTrackerGroupId"));
+            var user = ActivityData.MemberOf(store, ChallengeServicesRoutes.User(request.Header("X-User")), challenge?.Str("CommunityId"));
+            if (participant == null || user == null || (!Store.Same(user.Str("MemberId"), memberId) && !Leads(group, user.Str("MemberId"))))
+            {
+                return new JsonObject { ["Message"] = "This member could not be removed" };
+            }
+            store.All("ChallengeParticipants").Remove(participant);
+            return new JsonObject { ["Message"] = null };
+        }
+
+        /// <summary>
+        /// A leader deletes their team; its members leave the challenge.
+        /// </summary>
+        static JsonNode DeleteTeam(RouteRequest request)
+        {
+            var store = request.Store;
+            var group = store.Where("TeamTrackerGroups", g => ChallengeServicesRoutes.SameId(g.Str("ContainerId"), request.Value("containerId"))).FirstOrDefault();
+            if (group == null || !Leads(group, request.Value("userId")))
+            {
+                return new JsonObject { ["IsSuccess"] = false, ["ExceptionMessage"] = "Only a team leader can delete the team" };
+            }
+            store.All("TeamTrackerGroups").Remove(group);
+            store.All("ChallengeParticipants").RemoveAll(p => Store.Same(p.Str("TeamTrackerGroupId"), group.Str("Id")));
+            store.All("ChallengeApplicants").RemoveAll(a => Store.Same(a.Str("TeamTrackerGroupId"), group.Str("Id")));
+            return new JsonObject { ["IsSuccess"] = true };
+        }
+
         #region Results
+
+        static bool Leads(JsonObject group, string memberId)
+        {
+            return group != null && ActivityData.List(group, "Leaders").Any(l => ChallengeServicesRoutes.SameId(l?.GetValue<string>(), memberId));
+        }
+
+        static bool IsTeamChallenge(JsonObject challenge)
+        {
+            return challenge.Str("ChallengeParticipantType") == "TeamTracker";
+        }
+
+        sealed class Team
+        {
+            public JsonObject Group;
+            public List<JsonObject> Members;
+            public int Position;
+            public string Score;
+        }
+
+        /// <summary>
+        /// A team challenge's teams, ranked by the sum of their members' results.
+        /// </summary>
+        static List<Team> TeamRanked(Store store, JsonObject challenge)
+        {
+            bool lowest = challenge.Str("ChallengeBest") == "Lowest";
+            var views = Participants(store, challenge).Select(p => ParticipantView(challenge, p)).ToList();
+            var teams = store.Where("TeamTrackerGroups", g => ChallengeServicesRoutes.SameId(g.Str("ChallengeId"), challenge.Str("Id"))).Select(g =>
+            {
+                var members = views.Where(v => Store.Same(v.Str("TeamTrackerGroupId"), g.Str("Id"))).ToList();
+                double total = members.Where(m => m["OverallValue"] != null).Sum(m => m.Num("OverallValue"));
+                members.ForEach(m => m.Remove("OverallValue"));
+                return (Team: new Team { Group = g, Members = members, Score = total.ToString(CultureInfo.InvariantCulture) }, Total: total);
+            }).ToList();
+            var ordered = teams.OrderBy(t => lowest ? t.Total : -t.Total).Select(t => t.Team).ToList();
+            for (int i = 0; i < ordered.Count; i++)
+            {
+                ordered[i].Position = i + 1;
+            }
+            return ordered;
+        }
 
         static JsonObject Find(RouteRequest request)
         {
@@ -337,7 +507,8 @@ namespace RenraRix.Server.Routes
         /// </summary>
         static JsonObject Participant(Store store, JsonObject challenge, string id)
         {
-            return Participants(store, challenge).FirstOrDefault(p => ChallengeServicesRoutes.SameId(p.Str("ParticipantId"), id) || ChallengeServicesRoutes.SameId(p.Str("Id"), id));
+            var participants = Participants(store, challenge).ToList();
+            return participants.FirstOrDefault(p => ChallengeServicesRoutes.SameId(p.Str("ParticipantId"), id)) ?? participants.FirstOrDefault(p => ChallengeServicesRoutes.SameId(p.Str("Id"), id));
         }
 
         static bool Ended(JsonObject challenge)

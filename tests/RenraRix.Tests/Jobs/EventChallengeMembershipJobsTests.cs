@@ -167,6 +167,24 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J51_ATeamLeaderTakesAnApplicantIntoTheTeam()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                host.WaitFor("label: Club relay teams");
+                host.Do("tap Club relay teams");
+                var screen = host.WaitFor("label: Riverside Rockets");
+                Assert.True(screen.IndexOf("label: Net Ninjas") < screen.IndexOf("label: Riverside Rockets"));
+                host.Do("tap Manage team");
+                host.WaitFor("label: Jamie Smith");
+                screen = host.Do("tap Approve");
+                Assert.DoesNotContain("label: Applicants", screen);
+                Assert.Contains("label: Remove", screen);
+                Assert.Single(host.Server.Store.Where("ChallengeParticipants", p => p.Str("ParticipantId") == "members/3" && p.Str("TeamTrackerGroupId") == "teamtrackergroups/1"));
+            }
+        }
+
+        [Fact]
         public void J52_AnAdminApprovesAnAttempt()
         {
             using (var host = OpenChallenge("sam@example.com", "Sam!2024"))

@@ -237,7 +237,10 @@ namespace RenraRix.Views.Challenges {
                 if (element is VisualElement visual && visual.Resources.TryGetValue(key, out var value))
                     return (T)value;
             }
-            return (T)Application.Current.Resources[key];
+            var resource = Application.Current.Resources[key];
+            // The font families are OnPlatform values in App.xaml; as a StaticResource they give the
+            // platform's value.
+            return resource is OnPlatform<string> platformValue ? (T)(object)(string)platformValue : (T)resource;
         }
     }
 }
