@@ -1,0 +1,273 @@
+using RenraRix.FormsHost;
+using RenraRix.Server;
+using RenraRix.Helpers;
+using Xunit;
+
+namespace RenraRix.Tests
+{
+    /// <summary>
+    /// Events, challenges and memberships of Riverside Tennis Club, reached from its community home.
+    /// </summary>
+    [Collection("Host")]
+    public class EventChallengeMembershipJobsTests
+    {
+        static Host SignedIn(string userName, string password)
+        {
+            return AppHost.Start(() =>
+            {
+                Settings.IsFirstTime = false;
+                Settings.UserName = userName;
+                Settings.Password = password;
+                Settings.FirstName = userName;
+            }, "51.46,-0.21");
+        }
+
+        /// <summary>
+        /// Signs in and opens the feature tile of Riverside Tennis Club's home.
+        /// </summary>
+        static Host OpenTile(string tile, string userName = "alex@example.com", string password = "Alex!2024")
+        {
+            var host = SignedIn(userName, password);
+            host.WaitFor("== FeedPostListPage");
+            host.Do("tap footer_setting.png");
+            host.Do("tap My communities");
+            host.WaitFor("Riverside Tennis Club");
+            host.Do("tap Riverside Tennis Club");
+            host.WaitFor("label: " + tile);
+            host.Do("tap " + tile);
+            return host;
+        }
+
+        [Fact]
+        public void J45_BrowseEvents_ShowsTheCompetitionsAndMyEntries()
+        {
+            using (var host = OpenEvent())
+            {
+                var screen = host.Screen;
+                Assert.Contains("label: Singles plate", screen);
+                host.Do("tap My Entries");
+                screen = host.WaitFor("label: Open 1");
+                Assert.Contains("button: Unpaid", screen);
+                Assert.DoesNotContain("label: Mixed doubles cup", screen);
+            }
+        }
+
+        [Fact]
+        public void J46_EnterACompetition_OpensTheBackendsBookingPage()
+        {
+            using (var host = OpenEvent())
+            {
+                host.Do("tap Enter");
+                host.WaitFor("label: Recommended");
+                host.Do("tap Open");
+                var screen = host.Do("tap Enter");
+                Assert.Contains("== SynorexFinderAutoLoginWebViewPage", screen);
+                Assert.Matches("web: " + host.ServerUrl + "BookCompetitionTeam/1/1/1/1\\?", screen);
+            }
+        }
+
+        [Fact]
+        public void J46_PayTheEntryFee_CardDeclined_ThenPaidFromTheBalance()
+        {
+            using (var host = OpenEvent())
+            {
+                host.Do("tap My Entries");
+                host.WaitFor("button: Unpaid");
+                host.Do("tap Unpaid");
+                host.WaitFor("label: Mixed doubles cup entry fee");
+                host.Do("type Card Number = 4000000000000002");
+                host.Do("type MM = 12");
+                host.Do("type YY = 30");
+                host.Do("type CVC = 123");
+                host.Do("tap Confirm Payment");
+                host.WaitFor("alert: Your card was declined.");
+                host.Do("answer Close");
+                Assert.Equal("Unpaid", host.Server.Store.Find("CompetitionPayments", "Id", "competitionpayments/1").Str("PaymentStatus"));
+                host.Do("tap Pay from your balance (£14)");
+                var screen = host.WaitFor("button: Paid");
+                Assert.Contains("== EventsDisplayPage", screen);
+                Assert.Equal("Paid", host.Server.Store.Find("CompetitionPayments", "Id", "competitionpayments/1").Str("PaymentStatus"));
+            }
+        }
+
+        [Fact]
+        public void J47_BrowseChallenges_CurrentCompletedAndMine()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                var screen = host.WaitFor("label: Club 5k");
+                Assert.Contains("label: Winter step count", screen);
+                Assert.DoesNotContain("Summer serve speed", screen);
+                Assert.Contains("Summer serve speed", host.Do("tap Completed challenges"));
+                screen = host.Do("tap My challenges");
+                Assert.Contains("label: Club 5k", screen);
+                Assert.DoesNotContain("Winter step count", screen);
+            }
+        }
+
+        [Fact]
+        public void J47_ALockedChallenge_ShowsTheUpgradeNotice()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                host.WaitFor("label: Winter step count");
+                var screen = host.Do("tap Winter step count");
+                Assert.Contains("alert: Upgrade required: This feature needs a subscription for this community.", screen);
+                host.Do("answer Ok");
+                Assert.Contains("== ChallengeListPage", host.Screen);
+            }
+        }
+
+        [Fact]
+        public void J48_ViewAChallenge_LeaderboardInfoAndMilestones()
+        {
+            using (var host = OpenChallenge())
+            {
+                var screen = host.Screen;
+                Assert.True(screen.IndexOf("label: Sam Jones") < screen.IndexOf("label: Alex Smith"));
+                Assert.Contains("Run 5k on any course and enter your best time.", host.Do("tap Info"));
+                screen = host.Do("tap Milestones");
+                Assert.Contains("label: 00:30:00", screen);
+                Assert.Contains("label: 20 pts", screen);
+            }
+        }
+
+        [Fact]
+        public void J49_EnterAResult_IsSentForApproval()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Do("tap Enter result");
+                host.Do("type HH = 00");
+                host.Do("type MM = 24");
+                host.Do("type SS = 30");
+                host.Do("tap Submit");
+                host.WaitFor("alert: Your result has been sent for approval");
+                var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
+                Assert.Equal(3, entries.Count);
+                Assert.Equal("00:24:30", entries[2].Str("TimeResult"));
+                Assert.Equal("AwaitingApproval", entries[2].Str("ChallengeEntryState"));
+            }
+        }
+
+        [Fact]
+        public void J50_ViewMyAttempts_AndDeleteOne()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Do("tap i #2");
+                host.WaitFor("label: 00:26:30 - pending approval");
+                host.Do("tap deleteAccount #2");
+                host.WaitFor("alert: Attempt deleted");
+                var screen = host.Do("answer OK");
+                Assert.DoesNotContain("00:26:30", screen);
+                var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
+                Assert.Single(entries);
+            }
+        }
+
+        [Fact]
+        public void J51_ATeamLeaderTakesAnApplicantIntoTheTeam()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                host.WaitFor("label: Club relay teams");
+                host.Do("tap Club relay teams");
+                var screen = host.WaitFor("label: Riverside Rockets");
+                Assert.True(screen.IndexOf("label: Net Ninjas") < screen.IndexOf("label: Riverside Rockets"));
+                host.Do("tap Manage team");
+                host.WaitFor("label: Jamie Smith");
+                screen = host.Do("tap Approve");
+                Assert.DoesNotContain("label: Applicants", screen);
+                Assert.Contains("label: Remove", screen);
+                Assert.Single(host.Server.Store.Where("ChallengeParticipants", p => p.Str("ParticipantId") == "members/3" && p.Str("TeamTrackerGroupId") == "teamtrackergroups/1"));
+            }
+        }
+
+        [Fact]
+        public void J52_AnAdminApprovesAnAttempt()
+        {
+            using (var host = OpenChallenge("sam@example.com", "Sam!2024"))
+            {
+                host.Do("tap Approve");
+                host.WaitFor("label: Awaiting approval");
+                host.Do("tap Approve #2");
+                var entry = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"][1];
+                Assert.Equal("EntryAccepted", entry.Str("ChallengeEntryState"));
+                Assert.DoesNotContain("label: Awaiting approval", host.Screen);
+            }
+        }
+
+        static Host OpenChallenge(string userName = "alex@example.com", string password = "Alex!2024")
+        {
+            var host = OpenTile("Challenges", userName, password);
+            host.WaitFor("label: Club 5k");
+            host.Do("tap Club 5k");
+            host.WaitFor("label: Alex Smith");
+            return host;
+        }
+
+        [Fact]
+        public void J53_BuyAMembership_OpensTheBookingPage_AndTheSubscriptionLinkTheUnpaidPage()
+        {
+            using (var host = OpenMembership("Adult annual membership", "sam@example.com", "Sam!2024"))
+            {
+                var screen = host.Do("tap Subscribe");
+                Assert.Contains("== SynorexFinderAutoLoginWebViewPage", screen);
+                Assert.Contains("web: " + host.ServerUrl + "membership/1/membershipproducts/1?", screen);
+            }
+            using (var host = OpenMembership("Monthly flexi membership"))
+            {
+                Assert.Contains("label: Price: £8.00 per month", host.Screen);
+                var screen = host.Do("tap Manage Payments");
+                Assert.Contains("web: " + host.ServerUrl + "membership/subscription.html?id=usermemberships%2F3", screen);
+            }
+        }
+
+        [Fact]
+        public void J54_CancelMyMembership_EndsAOneOffMembershipAtOnce()
+        {
+            using (var host = OpenMembership("Adult annual membership"))
+            {
+                host.Do("tap Cancel");
+                host.WaitFor("label: It will terminate immediately.");
+                var screen = host.Do("tap Yes");
+                Assert.Contains("label: Cancelled", screen);
+                Assert.Contains("button: Subscribe", screen);
+                Assert.Equal("Cancelled", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/1").Str("Status"));
+            }
+        }
+
+        [Fact]
+        public void J55_AnAdminAcceptsAMembershipApplication()
+        {
+            using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
+            {
+                host.Do("tap Manage Members");
+                host.WaitFor("label: Pending approval");
+                host.Do("tap radio_uncheck.png");
+                var screen = host.Do("tap Accept");
+                Assert.Contains("label: Active", screen);
+                Assert.Equal("Active", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/2").Str("Status"));
+            }
+        }
+
+        static Host OpenMembership(string name, string userName = "alex@example.com", string password = "Alex!2024")
+        {
+            var host = OpenTile("Memberships", userName, password);
+            host.WaitFor("label: " + name);
+            host.Do("tap " + name);
+            host.WaitFor("== MembershipDetailPage");
+            return host;
+        }
+
+        static Host OpenEvent()
+        {
+            var host = OpenTile("Events");
+            host.WaitFor("Spring open tournament - 17th Apr 2027");
+            host.Do("tap Spring open tournament - 17th Apr 2027");
+            host.WaitFor("label: Mixed doubles cup");
+            return host;
+        }
+    }
+}
