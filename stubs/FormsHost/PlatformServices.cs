@@ -105,7 +105,7 @@ namespace RenraRix.FormsHost
 
         public IIsolatedStorageFile GetUserStoreForApplication()
         {
-            throw new NotSupportedException("The headless host has no isolated storage.");
+            return new HostIsolatedStorage();
         }
 
         public void OpenUriAction(Uri uri)

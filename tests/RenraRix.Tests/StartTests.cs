@@ -1,3 +1,4 @@
+using RenraRix.Helpers;
 using Xunit;
 
 namespace RenraRix.Tests
@@ -5,12 +6,46 @@ namespace RenraRix.Tests
     [Collection("Host")]
     public class StartTests
     {
+        /// <summary>
+        /// What a sign-in on an earlier run leaves on the device (LoginViewFinder also clears the
+        /// first-time flag).
+        /// </summary>
+        internal static void SavedLogin(string userName, string password, string firstName)
+        {
+            Settings.IsFirstTime = false;
+            Settings.UserName = userName;
+            Settings.Password = password;
+            Settings.FirstName = firstName;
+        }
+
         [Fact]
-        public void FirstLaunch_ShowsTheFinder()
+        public void FirstLaunch_ShowsTheFinderWithItsSettingsFromTheBackend()
         {
             using (var host = AppHost.Start())
             {
-                host.WaitFor("== BEActivityFinderHomePage");
+                var screen = host.WaitFor("button: Find Clubs");
+                Assert.StartsWith("== BEActivityFinderHomePage", screen);
+                Assert.Contains("label: Find sport near you", screen);
+            }
+        }
+
+        [Fact]
+        public void ReturningUser_SignsInInTheBackgroundAndSeesTheFeed()
+        {
+            using (var host = AppHost.Start(() => SavedLogin("alex@example.com", "Alex!2024", "Alex Smith")))
+            {
+                host.WaitFor("== FeedPostListPage");
+            }
+        }
+
+        [Fact]
+        public void ReturningUser_WhoseLoginTheBackendRefuses_LandsOnTheLoginScreen()
+        {
+            using (var host = AppHost.Start(() => SavedLogin("alex@example.com", "Changed!2024", "Alex Smith")))
+            {
+                host.WaitFor("Username or password is incorrect");
+                host.Do("answer Cancel");
+                host.WaitFor("== LoginViewFinder");
             }
         }
     }
