@@ -3,13 +3,15 @@ using System.Collections.Generic;
 namespace RenraRix.Common
 {
     /// <summary>
-    /// Sign-up form and the registration details the server sends for it. Errors starts empty.
+    /// Sign-up form and the registration details the server sends for it. Errors starts empty;
+    /// MessagesRead starts as a set of choices (the notification popup writes into it).
     /// </summary>
     public class RegisterUserModel
     {
         public RegisterUserModel()
         {
             Errors = new List<string>();
+            MessagesRead = new MessagesRead();
         }
 
         public string UserName { get; set; }

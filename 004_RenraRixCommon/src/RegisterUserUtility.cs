@@ -58,10 +58,6 @@ namespace RenraRix.Common
             {
                 return "Please insert second name";
             }
-            else if (string.IsNullOrEmpty(CountryValue))
-            {
-                return "Please select any country";
-            }
             return "Success";
         }
     }

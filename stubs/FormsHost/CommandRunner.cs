@@ -70,8 +70,13 @@ namespace RenraRix.FormsHost
                 case "back":
                     Back();
                     break;
+                case "resume":
+                    // The user leaves the app (home, or a settings screen it opened) and comes back.
+                    app.SendSleep();
+                    app.SendResume();
+                    break;
                 default:
-                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, answer, back, show, quit)");
+                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, answer, back, resume, show, quit)");
             }
         }
 

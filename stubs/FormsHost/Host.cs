@@ -80,7 +80,7 @@ namespace RenraRix.FormsHost
         }
 
         /// <summary>
-        /// Runs a command (tap TEXT [#N], type NAME = VALUE, pick NAME = ITEM, answer BUTTON, back),
+        /// Runs a command (tap TEXT [#N], type NAME = VALUE, pick NAME = ITEM, answer BUTTON, back, resume),
         /// waits until the app has settled and returns the screen. A command that can't be done
         /// throws CommandException.
         /// </summary>

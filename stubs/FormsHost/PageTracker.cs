@@ -1,4 +1,4 @@
-// Headless host: the renderer's part in page life (platform-enabled pages, Appearing/Disappearing).
+// Headless host: the renderer's part in page life (platform-enabled pages, Appearing/Disappearing, screen size).
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -8,8 +8,9 @@ namespace RenraRix.FormsHost
 {
     /// <summary>
     /// The renderer's part in page life: it makes shown pages platform-enabled (so their alerts
-    /// arrive) and sends Appearing and Disappearing when the main page changes and on pushes, pops
-    /// and modals, as a phone's renderers do once the change is on screen.
+    /// arrive), sends Appearing and Disappearing when the main page changes and on pushes, pops
+    /// and modals, as a phone's renderers do once the change is on screen, and lays shown pages out
+    /// on the screen.
     /// </summary>
     sealed class PageTracker
     {
@@ -58,6 +59,9 @@ namespace RenraRix.FormsHost
                 if (watched.Add(page))
                 {
                     page.PropertyChanged += PageChanged;
+                    // A renderer is made for each view of the page, now and when one is added.
+                    Enable(page);
+                    page.DescendantAdded += (sender, e) => Enable(e.Element);
                 }
             }
             var chain = Chain();
@@ -70,6 +74,24 @@ namespace RenraRix.FormsHost
             foreach (var page in chain.Where(p => !before.Contains(p)))
             {
                 ((IPageController)page).SendAppearing();
+            }
+            // As a renderer does, the shown pages get the screen's size (their SizeChanged fires).
+            var screen = new Rectangle(Point.Zero, Device.Info.ScaledScreenSize);
+            foreach (var page in chain.Where(p => p.Bounds != screen))
+            {
+                page.Layout(screen);
+            }
+        }
+
+        static void Enable(Element element)
+        {
+            if (element is VisualElement visual)
+            {
+                visual.IsPlatformEnabled = true;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+            {
+                Enable(child);
             }
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 
@@ -86,13 +87,13 @@ namespace RenraRix.FormsHost
                     Add(new ScreenLine("button", SourceText(imageButton.Source)) { Tap = imageButton.SendClicked, Enabled = enabled });
                     return;
                 case Entry entry:
-                    Add(new ScreenLine("entry", Name(entry.Placeholder)) { Value = entry.IsPassword ? new string('*', (entry.Text ?? string.Empty).Length) : entry.Text ?? string.Empty, Enter = value => entry.Text = value, Enabled = enabled && !entry.IsReadOnly });
+                    Add(new ScreenLine("entry", Name(entry.Placeholder)) { Value = entry.IsPassword ? new string('*', (entry.Text ?? string.Empty).Length) : entry.Text ?? string.Empty, Enter = value => Type(entry, value), Enabled = enabled && !entry.IsReadOnly });
                     return;
                 case Editor editor:
-                    Add(new ScreenLine("editor", Name(editor.Placeholder)) { Value = editor.Text ?? string.Empty, Enter = value => editor.Text = value, Enabled = enabled && !editor.IsReadOnly });
+                    Add(new ScreenLine("editor", Name(editor.Placeholder)) { Value = editor.Text ?? string.Empty, Enter = value => Type(editor, value), Enabled = enabled && !editor.IsReadOnly });
                     return;
                 case SearchBar search:
-                    Add(new ScreenLine("search", Name(search.Placeholder)) { Value = search.Text ?? string.Empty, Enter = value => search.Text = value, Enabled = enabled });
+                    Add(new ScreenLine("search", Name(search.Placeholder)) { Value = search.Text ?? string.Empty, Enter = value => Type(search, value), Enabled = enabled });
                     return;
                 case Switch toggle:
                     Add(new ScreenLine("switch", Name(null)) { Value = toggle.IsToggled ? "on" : "off", Tap = () => toggle.IsToggled = !toggle.IsToggled, Enabled = enabled });
@@ -360,6 +361,23 @@ namespace RenraRix.FormsHost
                     return source?.GetType().Name ?? string.Empty;
             }
         }
+
+        /// <summary>
+        /// Typing as on a phone: the field takes the focus, gets the text and gives the focus up
+        /// again (its Focused and Unfocused handlers run).
+        /// </summary>
+        static void Type(InputView input, string value)
+        {
+            var controller = (IElementController)input;
+            controller.SetValueFromRenderer(IsFocusedKey, true);
+            input.Text = value;
+            controller.SetValueFromRenderer(IsFocusedKey, false);
+        }
+
+        /// <summary>
+        /// IsFocused is read-only; renderers set it through this key, which Forms keeps internal.
+        /// </summary>
+        static readonly BindablePropertyKey IsFocusedKey = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
 
         static void Pick(Picker picker, string value)
         {

@@ -45,10 +45,9 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void Register_NeedsBothNamesAndACountry()
+        public void Register_NeedsBothNames()
         {
             var input = Filled();
-            Assert.Equal("Please select any country", RegisterUserUtility.IsValidRegisterUserDetail(input, true, ""));
             input.SecondName = "";
             Assert.Equal("Please insert second name", RegisterUserUtility.IsValidRegisterUserDetail(input, true, "GB"));
             input.FirstName = null;
