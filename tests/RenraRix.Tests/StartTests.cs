@@ -39,6 +39,16 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void ReturningUser_WithAnExpiredSubscription_SeesTheExpiryPage()
+        {
+            using (var host = AppHost.Start(() => SavedLogin("jo@example.com", "Jo!2024", "Jo Brown")))
+            {
+                var screen = host.WaitFor("== SubscriptionExpired");
+                Assert.Contains("Subscription Expired", screen);
+            }
+        }
+
+        [Fact]
         public void ReturningUser_WhoseLoginTheBackendRefuses_LandsOnTheLoginScreen()
         {
             using (var host = AppHost.Start(() => SavedLogin("alex@example.com", "Changed!2024", "Alex Smith")))
