@@ -76,8 +76,13 @@ namespace RenraRix.FormsHost
                 case "follow":
                     Follow(rest);
                     break;
+                case "resume":
+                    // The user leaves the app (home, or a settings screen it opened) and comes back.
+                    app.SendSleep();
+                    app.SendResume();
+                    break;
                 default:
-                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, return, answer, back, follow, show, quit)");
+                    throw new CommandException("unknown command '" + verb + "' (tap, type, pick, return, answer, back, follow, resume, show, quit)");
             }
         }
 

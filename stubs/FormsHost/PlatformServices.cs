@@ -105,7 +105,7 @@ namespace RenraRix.FormsHost
 
         public IIsolatedStorageFile GetUserStoreForApplication()
         {
-            return new HostIsolatedStorage(AppContext.GetData("RENRARIX_DEVICE_DIR") as string);
+            return new HostIsolatedStorage();
         }
 
         public void OpenUriAction(Uri uri)
