@@ -281,9 +281,9 @@ namespace RenraRix
                 input.UserName = Settings.UserName;
                 input.RavenId = Settings.CurrentCommunityId;
                 input.SignupSheetId = Sheet.Id;
-                // SelectedItem is read as text; if the group has no members nothing was
-                // preselected, and a null here lands in the catch and shows the generic error.
-                input.Member = PlayerPicker.SelectedItem.ToString();
+                // If the group has no members nothing was preselected, and a null here lands in
+                // the catch and shows the generic error.
+                input.Member = PlayerPicker.SelectedItem.Value;
                 // This adds a member on the admin's behalf, so it is not marked as a self sign-up.
                 input.SelfSignup = false;
 
@@ -337,7 +337,7 @@ namespace RenraRix
         {
             try
             {
-                // Only "tournamentDisplay" and "ladderDisplay" reload the sheet; any other Source
+                // Only "tournamentDisplay" and "displayLadder" reload the sheet; any other Source
                 // keeps the current Sheet, so the screen is redrawn from the data it already
                 // holds.
                 switch (Source)
@@ -350,7 +350,7 @@ namespace RenraRix
                         InnerName = obj.TournamentName;
                         Sheet = obj.SignupSheet;
                         break;
-                    case "ladderDisplay":
+                    case "displayLadder":
                         // Same rule for ladders: the previous page must be a PlayerLadderDisplay,
                         // or the cast fails and the page closes.
                         DisplayLadderView obj1 = await ((PlayerLadderDisplay)Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]).loadData();

@@ -290,7 +290,7 @@ namespace RenraRix.Server.Routes
             view["BookingWindowCompareVal"] = BookingWindow(manager, date);
             view["AutoAvailable"] = manager.Bool("AutoAvailable");
             view["AlreadyGroupMember"] = memberId != null && ActivityData.Contains(ActivityData.List(manager, "JoinedMembers"), memberId);
-            view["IsAlreadyMember"] = memberId != null && StatusOf(session, memberId) != null;
+            view["IsAlreadyMember"] = memberId != null;
             view["EnableParticipantNotifySafe"] = true;
             view["MaxSpaces"] = max;
             view["RemainingSport"] = max == 0 ? 0 : Math.Max(max - attending, 0);
@@ -435,7 +435,7 @@ namespace RenraRix.Server.Routes
             var pairs = new JsonArray();
             foreach (var pair in ActivityData.List(session, "Pairs"))
             {
-                pairs.Add(new JsonObject { ["Id"] = pair.Str("Id"), ["Members"] = ActivityData.Pics(store, pair.Strings("Members")) });
+                pairs.Add(new JsonObject { ["Id"] = pair.Str("Id"), ["Members"] = KeyValues(ActivityData.Pics(store, pair.Strings("Members"))) });
             }
             view["AvailablePlayersPair"] = pairs;
             return view;
@@ -759,10 +759,10 @@ namespace RenraRix.Server.Routes
                         break;
                 }
             }
-            if (pair != null && joining)
+            if ((pair != null || manager.Str("GpType") == "Pairs") && joining)
             {
                 var pairs = ActivityData.List(session, "Pairs");
-                var slotId = string.IsNullOrEmpty(pair.Str("Id")) ? store.NewId("slot") : pair.Str("Id");
+                var slotId = string.IsNullOrEmpty(pair?.Str("Id")) ? store.NewId("slot") : pair.Str("Id");
                 var slot = pairs.OfType<JsonObject>().FirstOrDefault(p => Store.Same(p.Str("Id"), slotId));
                 if (slot == null)
                 {
@@ -929,7 +929,7 @@ namespace RenraRix.Server.Routes
             {
                 return "You are not a member of this community";
             }
-            if (teams.Count == 0 || teams.Any(t => string.IsNullOrWhiteSpace(t.Str("Name")) && string.IsNullOrEmpty(t.Str("ExistingTeamId"))))
+            if (teams.Count == 0 || teams.Any(t => string.IsNullOrWhiteSpace(TeamName(manager, t)) && string.IsNullOrEmpty(t.Str("ExistingTeamId"))))
             {
                 return "Every team needs a name";
             }
@@ -956,10 +956,25 @@ namespace RenraRix.Server.Routes
             {
                 var record = team.DeepClone().AsObject();
                 record["Id"] = store.NewId("signupteams");
+                record["Name"] = TeamName(manager, team);
                 record["SignedUpBy"] = member.Str("MemberId");
                 ActivityData.List(session, "Teams").Add(record);
             }
             return null;
+        }
+
+        /// <summary>
+        /// A team's name as typed, else made of its category and type (the auto-generated naming).
+        /// </summary>
+        static string TeamName(JsonObject manager, JsonObject team)
+        {
+            var name = string.IsNullOrWhiteSpace(team.Str("Name")) ? team.Str("ResultantName") : team.Str("Name");
+            if (!string.IsNullOrWhiteSpace(name))
+            {
+                return name;
+            }
+            string Text(string list, string value) => ActivityData.List(manager, list).OfType<JsonObject>().FirstOrDefault(x => x.Str("Value") == value)?.Str("Text");
+            return string.Join(" ", new[] { Text("TeamCategories", team.Str("CategoryId")), Text("TeamTypes", team.Str("TeamTypeId")) }.Where(x => !string.IsNullOrEmpty(x)));
         }
 
         /// <summary>

@@ -53,6 +53,7 @@ namespace RenraRix.Server.Routes
                 ["MemberName"] = member.Str("Name"),
                 ["QuickPlayString"] = ActivityData.Community(store, input.Str("CommunityId"))?.Str("QuickPlayString") ?? "Just play",
                 ["Arrangements"] = arrangements,
+                ["AllArrangements"] = arrangements.DeepClone(),
                 ["Errors"] = new JsonArray()
             };
         }
@@ -253,7 +254,8 @@ namespace RenraRix.Server.Routes
                     ["Order"] = order++,
                     ["MemberId"] = id,
                     ["Name"] = ActivityData.Name(store, id),
-                    ["Attending"] = ActivityData.Contains(ActivityData.List(game, "InterestedMembers"), id) ? true : null
+                    ["Attending"] = ActivityData.Contains(ActivityData.List(game, "InterestedMembers"), id) ? true : null,
+                    ["Notified"] = !game.Bool("WithPreferenceList") || order - 1 < game.Int("NumberOfPeople")
                 });
             }
             var arranger = ActivityData.Member(store, game.Str("ArrangerId"));

@@ -147,6 +147,8 @@ namespace RenraRix.Server.Routes
                 };
             });
             var page = matches.AsEnumerable().Reverse().Skip((pageNumber - 1) * MatchPageSize).Take(MatchPageSize);
+            var sheet = store.Where("SignupSheets", s => SameId(s.Str("ActivityId"), ladder.Str("LadderId"))).FirstOrDefault();
+            bool signedUp = sheet != null && memberId != null && ActivityData.List(sheet, "SignedUp").Concat(ActivityData.List(sheet, "Overflow")).Any(p => SameId(p.Str("Id"), memberId));
             return Reply("GetLadderDetails", new JsonObject
             {
                 ["Id"] = Tail(ladder.Str("CommunityId")),
@@ -183,6 +185,9 @@ namespace RenraRix.Server.Routes
                 ["PageNumber"] = pageNumber,
                 ["IsUserMember"] = member != null,
                 ["IsUserAdministrator"] = IsOrganiser(ladder, member),
+                ["SignupSheet"] = sheet?.DeepClone(),
+                ["IsGroupMember"] = member != null,
+                ["AlreadySignedUp"] = signedUp,
                 ["CurrentUserCanEditMatch"] = IsOrganiser(ladder, member) || order.Any(p => SameId(p, memberId)),
                 ["IsFavourite"] = false,
                 ["Settings"] = Settings(),

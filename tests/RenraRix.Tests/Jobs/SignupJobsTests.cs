@@ -1,0 +1,249 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using RenraRix.FormsHost;
+using RenraRix.Helpers;
+using RenraRix.Server;
+using Xunit;
+
+namespace RenraRix.Tests
+{
+    /// <summary>
+    /// Signups, sessions, team entries, just-play games and signup sheets of Riverside Tennis Club,
+    /// reached from its community home.
+    /// </summary>
+    [Collection("Host")]
+    public class SignupJobsTests
+    {
+        const string Alex = "alex@example.com";
+        const string Sam = "sam@example.com";
+
+        static Host SignedIn(string userName)
+        {
+            var host = AppHost.Start(() =>
+            {
+                Settings.IsFirstTime = false;
+                Settings.UserName = userName;
+                Settings.Password = userName == Sam ? "Sam!2024" : "Alex!2024";
+                Settings.FirstName = userName == Sam ? "Sam" : "Alex";
+            }, "51.46,-0.21");
+            host.WaitFor("== FeedPostListPage");
+            return host;
+        }
+
+        /// <summary>
+        /// Signs in and opens a feature tile of Riverside Tennis Club's home.
+        /// </summary>
+        static Host OpenTile(string tile, string userName = Alex)
+        {
+            var host = SignedIn(userName);
+            host.Do("tap footer_setting.png");
+            host.Do("tap My communities");
+            host.WaitFor("Riverside Tennis Club");
+            host.Do("tap Riverside Tennis Club");
+            host.WaitFor("label: " + tile);
+            host.Do("tap " + tile);
+            return host;
+        }
+
+        /// <summary>
+        /// Opens a signup of a tile's list.
+        /// </summary>
+        static Host OpenSignup(string tile, string signup, string userName = Alex)
+        {
+            var host = OpenTile(tile, userName);
+            host.WaitFor("label: " + signup);
+            host.Do("tap " + signup);
+            host.WaitFor("== SignupDetailPage");
+            host.WaitFor("label: About");
+            return host;
+        }
+
+        static JsonObject Session(Host host, string managerId)
+        {
+            return host.Server.Store.Where("GroupPlays", s => s.Str("GroupPlayManagerId") == managerId).First();
+        }
+
+        [Fact]
+        public void J28_BrowseSignups_ListsTheSessionsByCategory()
+        {
+            using (var host = OpenTile("Signups"))
+            {
+                var screen = host.WaitFor("label: Thursday doubles");
+                Assert.Contains("== SignupListPage", screen);
+                Assert.Contains("label: Club sessions", screen);
+                Assert.Contains("label: Tuesday club night", screen);
+                Assert.Contains("label: 1 attending", screen);
+            }
+        }
+
+        [Fact]
+        public void J28_ASignupOutsideTheCommunitysSubscription_IsLocked()
+        {
+            using (var host = OpenTile("Courses"))
+            {
+                host.WaitFor("label: Improvers course");
+                var screen = host.Do("tap Improvers course");
+                Assert.Contains("alert: Upgrade required", screen);
+                Assert.DoesNotContain("== SignupDetailPage", screen);
+            }
+        }
+
+        [Fact]
+        public void J29_SignUpForASession_BooksAPlace()
+        {
+            using (var host = OpenSignup("Signups", "Thursday doubles"))
+            {
+                host.Do("tap Book");
+                host.WaitFor("label: You have Signed Up");
+                Assert.Contains("members/1", Session(host, "groupplaymanagers/2").Strings("AvailablePlayers"));
+            }
+        }
+
+        [Fact]
+        public void J30_SignUpATeam_PaidOffline_EntersTheTeam()
+        {
+            using (var host = OpenSignup("Signups", "Summer team cup", Sam))
+            {
+                host.Do("tap 0 attending");
+                host.WaitFor("button: Enter Team");
+                host.Do("tap Enter Team");
+                host.WaitFor("button: Create A New Team");
+                host.Do("tap Create A New Team");
+                host.Do("tap Sign Up");
+                host.WaitFor("label: Charge = £20");
+                host.Do("tap Pay offline");
+                host.Do("answer Pay offline");
+                host.WaitFor("Payment successful");
+                var team = Session(host, "groupplaymanagers/4")["Teams"].AsArray().Single();
+                Assert.Equal("Mixed Fours", team.Str("Name"));
+                Assert.Equal("members/2", team.Str("SignedUpBy"));
+            }
+        }
+
+        [Fact]
+        public void J31_OrganiserMarksAPlayerAttended()
+        {
+            using (var host = OpenSignup("Courses", "Beginners course", Sam))
+            {
+                host.Do("tap 1 attending");
+                host.WaitFor("label: Jamie Smith");
+                host.Do("tap radio_uncheck.png");
+                host.Do("tap Attended");
+                host.WaitFor("label: 1 Attended");
+                var session = Session(host, "groupplaymanagers/3");
+                Assert.Contains("members/3", session.Strings("AttendedPlayers"));
+                Assert.DoesNotContain("members/3", session.Strings("AvailablePlayers"));
+            }
+        }
+
+        [Fact]
+        public void J32_MyActivities_ListsTheSessionsIAmSignedUpFor()
+        {
+            using (var host = SignedIn(Alex))
+            {
+                host.Do("tap footer_setting.png");
+                host.Do("tap My activities");
+                var screen = host.WaitFor("label: Tuesday club night");
+                Assert.Contains("== MyActivityPage", screen);
+                Assert.DoesNotContain("label: Thursday doubles", screen);
+            }
+        }
+
+        [Fact]
+        public void J33_ArrangeAGame_InvitesTheChosenMember()
+        {
+            using (var host = OpenTile("Just play", Sam))
+            {
+                host.WaitFor("label: 09 Jan");
+                host.Do("tap Add new");
+                host.Do("tap Next");
+                host.Do("tap Date");
+                host.Do("tap Done");
+                host.Do("tap Time");
+                for (int i = 0; i < 6; i++)
+                {
+                    host.Do("tap uparrow.png");
+                }
+                host.Do("tap Done");
+                host.Do("type Location (e.g. court number) = Court 2");
+                host.Do("tap Next");
+                host.Do("type Number of people = 4");
+                host.Do("tap Next");
+                host.Do("tap Select Groups");
+                host.Do("tap Saturday regulars");
+                host.Do("tap Alex Smith");
+                host.Do("tap down_greenarrow.png");
+                host.Do("tap Send");
+                host.WaitFor("== JustPlayList");
+                var game = host.Server.Store.All("JustPlayArrangements").Single(g => g.Str("LocationNonMap") == "Court 2");
+                Assert.Equal(new[] { "members/1" }, game.Strings("Invited"));
+                Assert.Equal("members/2", game.Str("ArrangerId"));
+            }
+        }
+
+        [Fact]
+        public void J33_ArrangingAGameWithoutASubscription_ShowsTheUpgrade()
+        {
+            using (var host = OpenTile("Just play"))
+            {
+                host.WaitFor("label: 09 Jan");
+                var screen = host.Do("tap Add new");
+                Assert.Contains("label: Upgrade required", screen);
+                Assert.DoesNotContain("== ManageJustPlay", screen);
+            }
+        }
+
+        [Fact]
+        public void J34_PayForASignupOffline_SignsUpAndRecordsThePayment()
+        {
+            using (var host = OpenSignup("Signups", "Tuesday club night", Sam))
+            {
+                host.Do("tap Book");
+                host.WaitFor("label: Charge = £6");
+                host.Do("tap Pay offline");
+                host.Do("answer Pay offline");
+                host.WaitFor("Payment successful");
+                Assert.Contains("members/2", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
+                Assert.Contains(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/2" && p.Num("Amount") == 6 && p.Bool("IsOutstanding"));
+            }
+        }
+
+        [Fact]
+        public void J34_PayForASignupByCard_TheDeclineIsShownAndNothingIsBooked()
+        {
+            using (var host = OpenSignup("Signups", "Tuesday club night", Sam))
+            {
+                host.Do("tap Book");
+                host.WaitFor("label: Charge = £6");
+                host.Do("type Card Number = 4242424242424242");
+                host.Do("type Expiry Date(MM) = 12");
+                host.Do("type Expiry Date(YY) = 30");
+                host.Do("type CVC = 123");
+                host.Do("tap Pay Now");
+                host.WaitFor("alert: Your card was declined.");
+                Assert.DoesNotContain("members/2", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
+            }
+        }
+
+        [Fact]
+        public void J42_OrganiserAddsAMemberToTheSignupSheet()
+        {
+            using (var host = OpenTile("Ladders", Sam))
+            {
+                host.WaitFor("label: Singles Ladder");
+                host.Do("tap Singles Ladder");
+                host.WaitFor("button: Sign-up Sheet");
+                host.Do("tap Sign-up Sheet");
+                host.WaitFor("== DisplaySignupSheet");
+                host.Do("tap Alex Smith");
+                host.Do("tap Sam Jones");
+                host.Do("tap Add Member");
+                var screen = host.Do("tap downarrow.png");
+                Assert.Contains("button: Move to Overflow", screen);
+                Assert.Contains("label: Sam Jones", screen);
+                var sheet = host.Server.Store.Find("SignupSheets", "Id", "signupsheets/1");
+                Assert.Contains(sheet["SignedUp"].AsArray(), p => p.Str("Id") == "members/2");
+            }
+        }
+    }
+}
