@@ -32,7 +32,10 @@ namespace RenraRix.Common
         public string JoinUpUrl { get; set; }
         public string BookingUrl { get; set; }
         public string ChallengeId { get; set; }
-        public Models.ChallengeType ChallengeType { get; set; }
+        /// <summary>
+        /// Null for a signup that is no challenge.
+        /// </summary>
+        public Models.ChallengeType? ChallengeType { get; set; }
         public string SelectedDate { get; set; }
         public DateTime SessionSelectedDate { get; set; }
         public string CurrentGroupPlay { get; set; }

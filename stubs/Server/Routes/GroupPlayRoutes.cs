@@ -144,6 +144,7 @@ namespace RenraRix.Server.Routes
                 }
             }
             list["HasUpgradedFeature"] = mine.Select(s => ActivityData.Community(store, s.manager.Str("CommunityId"))).Any(c => c != null && c.Bool("HasUpgradedFeature"));
+            list["PageSize"] = ListPageSize;
             return list;
         }
 

@@ -247,8 +247,23 @@ namespace RenraRix.Server.Routes
                 field["Isvalid"] = valid;
                 formValid &= valid;
             }
+            // The shown fields take the values the form sends in ListOfFieldsValue.
+            var shown = (input?["UserDataToDisplayForMobile"] as JsonArray)?.DeepClone().AsArray() ?? new JsonArray();
+            var values = (input?["ListOfFieldsValue"] as JsonArray)?.OfType<JsonObject>().ToList() ?? new List<JsonObject>();
+            foreach (var field in shown)
+            {
+                var sent = values.FirstOrDefault(v => v.Str("Text") == field.Str("FieldName"));
+                if (sent != null)
+                {
+                    field["UsersValue"] = sent.Str("Value");
+                }
+                var valid = ValueFits(field.Str("DataType"), field.Str("UsersValue"), field.Bool("IsRequired"));
+                field["Isvalid"] = valid;
+                formValid &= valid;
+            }
             var result = input.DeepClone().AsObject();
             result["UserDataForMobile"] = fields;
+            result["UserDataToDisplayForMobile"] = shown;
             result["IsFormValid"] = formValid;
             return Result(result);
         }

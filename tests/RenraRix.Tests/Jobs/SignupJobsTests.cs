@@ -100,6 +100,27 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J29_ASessionAskingForDetails_TakesThemBeforePayment()
+        {
+            using (var host = OpenSignup("Courses", "Beginners course"))
+            {
+                host.Do("tap Book");
+                var screen = host.WaitFor("label: Date of birth *");
+                Assert.Contains("button: Join (disabled)", screen);
+                host.Do("tap Year");
+                host.Do("tap 1990");
+                host.Do("tap Month");
+                host.Do("tap Mar");
+                host.Do("tap Day");
+                host.Do("tap 14");
+                Assert.DoesNotContain("button: Join (disabled)", host.Do("tap Check Eligibility"));
+                host.Do("tap Join");
+                host.WaitFor("label: Charge = £30");
+                Assert.Contains(host.Output, line => line.StartsWith("[toast] Now eligible!"));
+            }
+        }
+
+        [Fact]
         public void J30_SignUpATeam_PaidOffline_EntersTheTeam()
         {
             using (var host = OpenSignup("Signups", "Summer team cup", Sam))
@@ -146,6 +167,7 @@ namespace RenraRix.Tests
                 var screen = host.WaitFor("label: Tuesday club night");
                 Assert.Contains("== MyActivityPage", screen);
                 Assert.DoesNotContain("label: Thursday doubles", screen);
+                Assert.DoesNotContain("button: Load more", screen);
             }
         }
 
