@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using RenraRix.Common.Models.FeedPost;
 
@@ -12,6 +13,8 @@ namespace RenraRix
         public string Id { get; set; }
         public string FeedId { get; set; }
         public PostType PostType { get; set; }
+        public string Title { get; set; }
+        public DateTime CreatedDate { get; set; }
         public string Content { get; set; }
         public bool IsRead { get; set; }
         public List<FeedAction> FeedActions { get; set; }

@@ -583,6 +583,7 @@ namespace RenraRix
 
                 PlayChat = new GroupTeamChatView();
                 PlayChat.RefreshGPTP += PlayChat_RefreshGPTP;
+                PlayChat.ShowSubscriptionUpgradePopup += (sender, e) => ShowSubscriptionUpgradeView();
                 lblChatTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Chat", IsVisible = false };
                 customFrameontentChat = new CustomFrame { HasShadow = false, Padding = 0, CornerRadius = 10, Radius = 10, Content = PlayChat, IsVisible = false };
                 stkChat = new StackLayout { Spacing = 5, IsVisible = false, Children = { lblChatTitle, customFrameontentChat } };

@@ -3,7 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
 namespace RenraRix.FormsHost
@@ -339,6 +341,11 @@ namespace RenraRix.FormsHost
         static string LabelText(Label label)
         {
             var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+            if (label.TextType == TextType.Html && text != null)
+            {
+                // An HTML label shows its text without the markup, as a phone draws it.
+                text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "<br\\s*/?>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", string.Empty));
+            }
             return Transform(text, label.TextTransform);
         }
 

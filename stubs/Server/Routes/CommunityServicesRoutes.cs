@@ -636,6 +636,7 @@ namespace RenraRix.Server.Routes
                 ["IsUserRequester"] = record != null && record.Str("State") == "Requested",
                 ["IsUserAdministrator"] = Communities.IsAdmin(community, userName),
                 ["IsUserFollower"] = Communities.IsFollower(store, userName, id),
+                ["IsFavouriteCommunity"] = store.Where("Favourites", f => Store.Same(f.Str("UserName"), userName) && Communities.Same(f.Str("ActivityId"), id)).Any(),
                 ["IsNetworkAdmin"] = Communities.IsAdmin(community.Bool("IsNetwork") ? community : network, userName),
                 ["Settings"] = settings,
                 ["Theme"] = new JsonObject

@@ -367,6 +367,7 @@ namespace RenraRix.Server.Routes
                     result[key + "Count"] = players[key].AsArray().Count;
                 }
             }
+            result["AllPlayersWithState"] = players["AllPlayersWithState"].DeepClone();
             result["allPlayers"] = KeyValues(players["AllPlayersWithProfilePic"]);
             result["teamPlayers"] = KeyValues(players["TeamPlayersWithProfilePic"]);
             result["availablePlayers"] = KeyValues(players["AvailablePlayersWithProfilePic"]);
@@ -431,6 +432,9 @@ namespace RenraRix.Server.Routes
             Put("TeamPlayersWithProfilePic", captains);
             Put("NotifyParticipantWithPic", Players(session, "NotifyMe"));
             Put("AllPlayersWithProfilePic", all, false);
+            // The chat reads each player's state here (the app knows Active only; others are left out).
+            view["AllPlayersWithState"] = new JsonArray(all.Where(id => ActivityData.Member(store, id) is JsonObject mb && Communities.IsActive(mb))
+                .Select(id => (JsonNode)new JsonObject { ["Id"] = id, ["Name"] = ActivityData.Name(store, id), ["State"] = "Active" }).ToArray());
             Put("MembersWithProfilePic", store.Where("Members", mb => ActivityData.SameCommunity(mb.Str("CommunityId"), manager.Str("CommunityId"))).Select(mb => mb.Str("MemberId")), false);
             var pairs = new JsonArray();
             foreach (var pair in ActivityData.List(session, "Pairs"))

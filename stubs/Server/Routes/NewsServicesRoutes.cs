@@ -1,5 +1,6 @@
 // Backend stand-in: the routes of 004's NewsServices (and the news form ManageNews posts itself).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -172,17 +173,27 @@ namespace RenraRix.Server.Routes
             var groups = store.Where("Groups", g => Communities.Same(g.Str("CommunityId"), community.Str("Id"))).ToList();
             view["CommunityGroups"] = Communities.Array(new[] { (JsonNode)new JsonObject { ["Text"] = AllMembers, ["Value"] = AllMembers, ["Selected"] = true } }
                 .Concat(groups.Select(g => (JsonNode)new JsonObject { ["Text"] = g.Str("GroupName"), ["Value"] = g.Str("GroupName"), ["Selected"] = false })));
-            view["CommunityGroupsDetails"] = Communities.Array(new[] { (JsonNode)new JsonObject { ["GroupName"] = AllMembers, ["MemberCount"] = Communities.ActiveMembers(store, community.Str("Id")).Count() } }
+            var active = Communities.ActiveMembers(store, community.Str("Id")).ToList();
+            view["CommunityGroupsDetails"] = Communities.Array(new[] { (JsonNode)new JsonObject { ["GroupName"] = AllMembers, ["MemberCount"] = active.Count, ["SendMessageMembers"] = Recipients(active) } }
                 .Concat(groups.Select(g => (JsonNode)new JsonObject
                 {
                     ["GroupId"] = g.Str("GroupId"),
                     ["GroupName"] = g.Str("GroupName"),
                     ["GroupDescription"] = g.Str("GroupDescription"),
-                    ["MemberCount"] = g.Strings("MemberIds").Count()
+                    ["MemberCount"] = g.Strings("MemberIds").Count(),
+                    ["SendMessageMembers"] = Recipients(active.Where(m => g.Strings("MemberIds").Any(id => Store.Same(id, m.Str("MemberId")))))
                 })));
             view["IsUserAdministrator"] = Communities.IsAdmin(community, input.Str("Username"));
             view["AllowAnyonePostNews"] = community.Bool("AllowAnyonePostNews");
             return new JsonObject { ["Result"] = view };
+        }
+
+        /// <summary>
+        /// The members a news item to a group notifies (ManageNews counts them).
+        /// </summary>
+        static JsonArray Recipients(IEnumerable<JsonObject> members)
+        {
+            return Communities.Array(members.Select(m => (JsonNode)new JsonObject { ["MemberId"] = m.Str("MemberId"), ["MemberName"] = m.Str("Name"), ["MemberEmailAddress"] = m.Str("EmailAddress") }));
         }
     }
 }

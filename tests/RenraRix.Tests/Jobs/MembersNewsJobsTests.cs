@@ -1,0 +1,264 @@
+using System.Linq;
+using RenraRix.FormsHost;
+using RenraRix.Helpers;
+using RenraRix.Server;
+using Xamarin.Forms;
+using Xunit;
+
+namespace RenraRix.Tests.Jobs
+{
+    /// <summary>
+    /// Members, favourites, the home feed, news, messages and chat, run through the app on the
+    /// headless phone as a signed-in user.
+    /// </summary>
+    [Collection("Host")]
+    public class MembersNewsJobsTests
+    {
+        const string Riverside = "51.46,-0.21";
+
+        static Host SignedIn(string userName, string password, string firstName)
+        {
+            var host = AppHost.Start(() =>
+            {
+                Settings.IsFirstTime = false;
+                Settings.UserName = userName;
+                Settings.Password = password;
+                Settings.FirstName = firstName;
+            }, Riverside);
+            host.WaitFor("== FeedPostListPage");
+            if (host.Screen.Contains("button: Agree"))
+            {
+                host.Do("tap Agree");
+            }
+            return host;
+        }
+
+        static void OpenFromMenu(Host host, string item, string page)
+        {
+            host.Do("tap footer_setting.png");
+            host.WaitFor("== MenuListPage");
+            host.Do("tap " + item);
+            host.WaitFor(page);
+        }
+
+        static void OpenRiversideNews(Host host)
+        {
+            OpenFromMenu(host, "My communities", "Riverside Tennis Club");
+            host.Do("tap Riverside Tennis Club");
+            host.WaitFor("label: News");
+            host.Do("tap News");
+            host.WaitFor("label: Courts resurfaced");
+        }
+
+        static void OpenSaturdaySession(Host host)
+        {
+            OpenFromMenu(host, "My activities", "Saturday social tennis");
+            host.Do("tap Saturday social tennis");
+            host.WaitFor("label: Balls are in the club house.");
+        }
+
+        [Fact]
+        public void Members_BrowseAndViewOne_MessagingNeedsASubscription()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenFromMenu(host, "My communities", "Riverside Tennis Club");
+                host.Do("tap Riverside Tennis Club");
+                host.WaitFor("label: Members");
+                host.Do("tap Members");
+                var list = host.WaitFor("== MemberListPage");
+                host.WaitFor("label: Sam Jones");
+                Assert.Contains("label: Jamie Smith", host.Screen);
+                host.Do("tap Sam Jones");
+                var detail = host.WaitFor("label: sam@example.com");
+                Assert.Contains("label: Message Sam Jones", detail);
+                host.Do("tap Message Sam Jones");
+                var refused = host.WaitFor("label: Upgrade required");
+                Assert.DoesNotContain("== MessageView", refused);
+            }
+        }
+
+        [Fact]
+        public void InviteExistingMembers_AddsThemToTheSessionGroup()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenSaturdaySession(host);
+                host.Do("tap Share");
+                host.WaitFor("== InviteGroupMembers");
+                host.Do("tap Select participants from your existing members");
+                host.WaitFor("== GroupMembers");
+                host.Do("tap Community Members");
+                host.WaitFor("label: Jamie Smith");
+                host.Do("tap Add");
+                host.WaitFor("Please select the members");
+                host.Do("answer Close");
+                host.Do("tap Jamie Smith");
+                host.Do("tap Add");
+                host.WaitFor("== InviteGroupMembers");
+                var group = host.Server.Store.Find("Groups", "GroupId", "groups/3");
+                Assert.Contains("members/3", group.Strings("MemberIds"));
+            }
+        }
+
+        [Fact]
+        public void FavouriteACommunity_StaysStarred()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenFromMenu(host, "My communities", "FenriVex Sports Network");
+                host.Do("tap FenriVex Sports Network");
+                host.WaitFor("image: star.png");
+                host.Do("tap star.png");
+                host.WaitFor("image: starfill.png");
+                Assert.Contains(host.Server.Store.All("Favourites"), f => f.Str("UserName") == "alex@example.com" && f.Str("ActivityId").EndsWith("/3"));
+                host.Do("back");
+                host.WaitFor("== MyCommunitiesPage");
+                host.Do("tap FenriVex Sports Network");
+                host.WaitFor("image: starfill.png");
+            }
+        }
+
+        [Fact]
+        public void HomeFeed_ShowsThePostsOfMyCommunities()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                var feed = host.WaitFor("label: Summer league fixtures are out");
+                Assert.Contains("label: Saturday social tennis", feed);
+                Assert.Contains("label: FenriVex app update", feed);
+            }
+        }
+
+        [Fact]
+        public void News_ReadPlayVideoAndDelete()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenRiversideNews(host);
+                host.Do("tap All six courts have new surfaces and are open again.");
+                host.WaitFor("== NewsDetailPage");
+                Assert.Contains("label: Courts resurfaced", host.Screen);
+                host.Do("back");
+                host.WaitFor("== NewsList");
+                host.Do("tap Play Video");
+                host.WaitFor("== VideoDisplayPage");
+                host.Do("tap playicon.png");
+                host.WaitFor("image: pauseicon.png");
+                host.Do("back");
+                host.WaitFor("label: Courts resurfaced");
+                host.Do("tap Delete #3");
+                Assert.DoesNotContain("Courts resurfaced", host.WaitFor("label: Club night moves to Tuesday"));
+                Assert.Null(host.Server.Store.Find("News", "Id", "news/1"));
+            }
+        }
+
+        [Fact]
+        public void News_AMemberCannotDeleteOthersPosts()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenRiversideNews(host);
+                Assert.DoesNotContain("button: Delete", host.Screen);
+                Assert.DoesNotContain("button: Add Post", host.Screen);
+            }
+        }
+
+        [Fact]
+        public void PostNews_NeedsATitle_ThenReachesTheMembers()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenRiversideNews(host);
+                host.Do("tap Add Post");
+                host.WaitFor("== ManageNews");
+                host.WaitFor("label: All Members");
+                host.Do("type Write your news here = The spring ladder starts on Monday.");
+                host.Do("tap Save");
+                host.WaitFor("Please insert title");
+                host.Do("answer Cancel");
+                host.Do("type Title = Ladder starts");
+                host.Do("tap Save");
+                var list = host.WaitFor("label: Ladder starts");
+                Assert.Contains("== NewsList", list);
+                Assert.Contains("[toast] Your message has been sent to 3 recipients", host.Output);
+                Assert.Contains(host.Server.Store.All("News"), n => n.Str("Title") == "Ladder starts" && n.Str("Body") == "The spring ladder starts on Monday.");
+            }
+        }
+
+        /// <summary>
+        /// The thread page has no way in here (the notification list that opens it is not in the
+        /// app), so the test opens it as that list's cell does.
+        /// </summary>
+        [Fact]
+        public void MessageThread_ReadAndReply()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                Device.BeginInvokeOnMainThread(() => Application.Current.MainPage.Navigation.PushAsync(new Messanging("messages/1")));
+                host.WaitFor("label: Can you bring the new balls on Tuesday?");
+                host.Do("tap Post");
+                host.WaitFor("Please enter message");
+                host.Do("answer Ok");
+                host.Do("type Type your message = And the scorecards.");
+                host.Do("tap Post");
+                host.WaitFor("label: And the scorecards.");
+                var thread = host.Server.Store.Find("MessageThreads", "MessageId", "messages/1");
+                Assert.Equal("And the scorecards.", thread["Posts"].AsArray().Last().Str("Body"));
+            }
+        }
+
+        [Fact]
+        public void MessageAMember_SendsThemAThread()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenRiversideNews(host);
+                host.Do("tap Show 1 Comments");
+                host.WaitFor("label: Great news!");
+                host.Do("tap Alex Smith");
+                host.WaitFor("label: Message Alex Smith");
+                host.Do("tap Message Alex Smith");
+                host.WaitFor("== MessageView");
+                host.Do("type Subject = Balls");
+                host.Do("type Message = Please bring the new balls.");
+                host.Do("tap Send");
+                host.WaitFor("== NewsList");
+                Assert.Contains("[toast] Your message was sent", host.Output);
+                Assert.Contains(host.Server.Store.All("MessageThreads"), t => t.Str("Subject") == "Balls" && t.Strings("Participants").Contains("alex@example.com"));
+            }
+        }
+
+        [Fact]
+        public void SessionChat_PostAndReply()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenSaturdaySession(host);
+                host.Do("type Write Here = Courts 1 and 2 today");
+                host.Do("tap Post");
+                host.WaitFor("label: Courts 1 and 2 today");
+                Assert.Contains("[toast] Your message has been sent to 2 recipients", host.Output);
+                host.Do("type Write a reply = Bring water");
+                host.Do("tap Reply");
+                host.WaitFor("label: 1 reply");
+                var chats = host.Server.Store.Find("GroupPlays", "Id", "groupplays/6-202701161000")["Chats"].AsArray();
+                Assert.Contains(chats, c => c.Str("Body") == "Courts 1 and 2 today" && c["Comments"].AsArray().Any(r => r.Str("Body") == "Bring water"));
+            }
+        }
+
+        [Fact]
+        public void SessionChat_RefusedWithoutSubscription()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenSaturdaySession(host);
+                host.Do("type Write Here = See you there");
+                host.Do("tap Post");
+                host.WaitFor("label: Upgrade required");
+                var chats = host.Server.Store.Find("GroupPlays", "Id", "groupplays/6-202701161000")["Chats"].AsArray();
+                Assert.Single(chats);
+            }
+        }
+    }
+}
