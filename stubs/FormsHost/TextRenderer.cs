@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Runtime.CompilerServices;
-using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
 namespace RenraRix.FormsHost
@@ -344,7 +343,7 @@ namespace RenraRix.FormsHost
             if (label.TextType == TextType.Html && text != null)
             {
                 // An HTML label shows its text without the markup, as a phone draws it.
-                text = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(text, "<br\\s*/?>", "\n", RegexOptions.IgnoreCase), "<[^>]*>", string.Empty));
+                text = WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(text, "<br\\s*/?>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase), "<[^>]*>", string.Empty));
             }
             return Transform(text, label.TextTransform);
         }
