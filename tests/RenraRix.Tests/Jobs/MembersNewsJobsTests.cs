@@ -66,7 +66,7 @@ namespace RenraRix.Tests.Jobs
                 host.Do("tap Riverside Tennis Club");
                 host.WaitFor("label: Members");
                 host.Do("tap Members");
-                var list = host.WaitFor("== MemberListPage");
+                host.WaitFor("== MemberListPage");
                 host.WaitFor("label: Sam Jones");
                 Assert.Contains("label: Jamie Smith", host.Screen);
                 host.Do("tap Sam Jones");
