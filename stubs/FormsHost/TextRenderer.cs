@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using RenraRix.ViewModels.CustomMap;
@@ -394,6 +395,11 @@ namespace RenraRix.FormsHost
         static string LabelText(Label label)
         {
             var text = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+            if (label.TextType == TextType.Html && text != null)
+            {
+                // An HTML label shows its text without the markup, as a phone draws it.
+                text = WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(text, "<br\\s*/?>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase), "<[^>]*>", string.Empty));
+            }
             return Transform(text, label.TextTransform);
         }
 
