@@ -59,7 +59,7 @@ namespace RenraRix.FormsHost
                     Enter(rest, "entry", "editor", "search");
                     break;
                 case "pick":
-                    Enter(rest, "picker");
+                    Enter(rest, "picker", "date", "time");
                     break;
                 case "answer":
                     if (!dialogs.Answer(rest))
@@ -110,7 +110,7 @@ namespace RenraRix.FormsHost
         }
 
         /// <summary>
-        /// "type NAME = VALUE" or "pick NAME = ITEM".
+        /// "type NAME = VALUE" or "pick NAME = ITEM" (a date as 2030-06-20, a time as 18:30).
         /// </summary>
         void Enter(string rest, params string[] kinds)
         {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
@@ -104,10 +105,10 @@ namespace RenraRix.FormsHost
                     Add(new ScreenLine("picker", Name(picker.Title)) { Value = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : string.Empty, Enter = value => Pick(picker, value), Enabled = enabled });
                     return;
                 case DatePicker date:
-                    Add(new ScreenLine("date", date.Date.ToString(date.Format)) { Enabled = enabled });
+                    Add(new ScreenLine("date", Name(null, "date")) { Value = date.Date.ToString(date.Format), Enter = value => date.Date = DateTime.Parse(value, CultureInfo.InvariantCulture), Enabled = enabled });
                     return;
                 case TimePicker time:
-                    Add(new ScreenLine("time", DateTime.Today.Add(time.Time).ToString(time.Format)) { Enabled = enabled });
+                    Add(new ScreenLine("time", Name(null, "time")) { Value = DateTime.Today.Add(time.Time).ToString(time.Format), Enter = value => time.Time = TimeSpan.Parse(value, CultureInfo.InvariantCulture), Enabled = enabled });
                     return;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning)
@@ -372,16 +373,17 @@ namespace RenraRix.FormsHost
         }
 
         /// <summary>
-        /// An input's name: its placeholder or title, else the text of the label just before it.
+        /// An input's name: its placeholder or title, else the text of the label just before it,
+        /// else the fallback.
         /// </summary>
-        string Name(string own)
+        string Name(string own, string fallback = "")
         {
             if (!string.IsNullOrEmpty(own))
             {
                 return own;
             }
             var previous = lines.LastOrDefault();
-            return previous != null && previous.Kind == "label" ? previous.Text : string.Empty;
+            return previous != null && previous.Kind == "label" ? previous.Text : fallback;
         }
 
         void Add(ScreenLine line)

@@ -302,19 +302,24 @@ namespace RenraRix.Server.Routes
                 ["Id"] = Tail(fixture.Str("CommunityId")),
                 ["MatchId"] = fixture.Str("MatchId"),
                 ["ActivityId"] = fixture.Str("ActivityId"),
-                ["ActivityType"] = isTournament ? "tournament" : activity.Str("LeagueType") == "Singles" ? "playerleague" : "league",
+                // The result screens save by this name: a team league's scorecard as "league", its
+                // plain result screen as "ladder".
+                ["ActivityType"] = isTournament ? "tournament" : activity.Str("LeagueType") == "Singles" ? "playerleague" : activity.Bool("IncludeScorecard") ? "league" : "ladder",
                 ["ActivityName"] = fixture.Str("ActivityName"),
                 ["HomeName"] = home?.Str("TeamName"),
                 ["AwayName"] = away?.Str("TeamName"),
                 ["HomeTeam"] = new JsonObject { ["Id"] = home?.Str("TeamId"), ["Name"] = home?.Str("TeamName"), ["Members"] = Strings(home?.Strings("Members") ?? Enumerable.Empty<string>()) },
                 ["AwayTeam"] = new JsonObject { ["Id"] = away?.Str("TeamId"), ["Name"] = away?.Str("TeamName"), ["Members"] = Strings(away?.Strings("Members") ?? Enumerable.Empty<string>()) },
+                ["ParticipantList"] = new JsonArray(
+                    new JsonObject { ["Text"] = home?.Str("TeamName"), ["Value"] = home?.Str("TeamId") },
+                    new JsonObject { ["Text"] = away?.Str("TeamName"), ["Value"] = away?.Str("TeamId") }),
                 ["AllHomeTeamMembers"] = Array((home?.Strings("Members") ?? Enumerable.Empty<string>()).Select(id => (JsonNode)new JsonObject { ["Text"] = MemberName(store, id), ["Value"] = id })),
                 ["AllAwayTeamMembers"] = Array((away?.Strings("Members") ?? Enumerable.Empty<string>()).Select(id => (JsonNode)new JsonObject { ["Text"] = MemberName(store, id), ["Value"] = id })),
                 ["Match"] = new JsonObject
                 {
                     ["Id"] = fixture.Str("MatchId"),
                     ["Result"] = fixture["Result"]?.DeepClone() ?? "None",
-                    ["HomeParticipantId"] = fixture.Str("HomeTeamId"),
+                    ["HomeParticipantId"] = fixture.Str("HomeParticipantId") ?? fixture.Str("HomeTeamId"),
                     ["PlayedOn"] = fixture.Str("PlayedOn"),
                     ["Time"] = fixture.Str("Time"),
                     ["VenueId"] = fixture.Str("VenueId"),
@@ -331,6 +336,15 @@ namespace RenraRix.Server.Routes
                         ["AwayPayment"] = new JsonObject { ["IsPaymentReceived"] = awayPaid }
                     },
                     ["MatchCardAttachment"] = fixture.Str("MatchCardUrl") == null ? null : new JsonObject { ["Url"] = fixture.Str("MatchCardUrl") }
+                },
+                ["ActivitySettings"] = new JsonObject
+                {
+                    ["TeamType"] = activity.Str("TeamType"),
+                    ["NumberOfMRU"] = activity.Int("NumberOfMRU"),
+                    ["IncludeMatchElementsInMatchScreen"] = activity.Str("MatchElements") ?? "MRU",
+                    ["HasDraws"] = !isTournament,
+                    ["HasWalkovers"] = (activity["WalkoverReasons"] as JsonArray)?.Count > 0,
+                    ["IncludeScorecard"] = activity.Bool("IncludeScorecard")
                 },
                 ["League"] = isTournament ? null : new JsonObject { ["LeagueType"] = activity.Str("LeagueType"), ["IncludeScorecard"] = activity.Bool("IncludeScorecard") },
                 ["Tournament"] = isTournament ? new JsonObject { ["TeamType"] = activity.Str("TeamType"), ["IncludeScoreCard"] = activity.Bool("IncludeScorecard") } : null,
@@ -406,8 +420,10 @@ namespace RenraRix.Server.Routes
                 return "The fixture fee must be paid before the result can be entered";
             }
             var match = view["Match"];
-            var homeScores = match?["Home"]?["Scores"] as JsonArray;
-            var awayScores = match?["Away"]?["Scores"] as JsonArray;
+            // A side's scores, or its single score (MRU) from a one-score result screen.
+            JsonArray SideScores(string side) => match?[side]?["Scores"] as JsonArray ?? (match?[side]?["MRU"] == null ? null : new JsonArray(match[side]["MRU"].DeepClone()));
+            var homeScores = SideScores("Home");
+            var awayScores = SideScores("Away");
             if (view.Bool("Reset"))
             {
                 fixture["HomeScores"] = new JsonArray();

@@ -270,6 +270,7 @@ namespace RenraRix.Server.Routes
                 ["ActivityId"] = fixture.Str("ActivityId"),
                 ["ActivityType"] = fixture.Str("ActivityType"),
                 ["ActivityName"] = fixture.Str("ActivityName"),
+                ["TeamType"] = Activity(store, fixture)?.Str("TeamType"),
                 ["DivisionId"] = fixture.Str("DivisionId"),
                 ["SeasonId"] = fixture.Str("SeasonId"),
                 ["RoundIndex"] = fixture.Int("RoundIndex"),
@@ -278,7 +279,7 @@ namespace RenraRix.Server.Routes
                 ["ParticipantTwo"] = away?.Str("TeamName"),
                 ["ParticipantOneId"] = fixture.Str("HomeTeamId"),
                 ["ParticipantTwoId"] = fixture.Str("AwayTeamId"),
-                ["HomeParticipantId"] = fixture.Str("HomeTeamId"),
+                ["HomeParticipantId"] = fixture.Str("HomeParticipantId") ?? fixture.Str("HomeTeamId"),
                 ["HomeTeamID"] = fixture.Str("HomeTeamId"),
                 ["AwayTeamID"] = fixture.Str("AwayTeamId"),
                 ["PlayedOn"] = fixture.Str("PlayedOn"),
@@ -302,6 +303,7 @@ namespace RenraRix.Server.Routes
                 ["ChangeRequest"] = request?.DeepClone(),
                 ["CanRespond"] = request != null && myTeam != null && IsCaptain(myTeam, memberId) && !SameId(request["RequestedByTeam"].Str("Id"), myTeam.Str("TeamId")),
                 ["MyTeam"] = myTeam == null ? null : new JsonObject { ["Id"] = myTeam.Str("TeamId"), ["Name"] = myTeam.Str("TeamName") },
+                ["MatchResult"] = fixture["Result"]?.DeepClone() ?? "None",
                 ["ShowScores"] = IsPlayed(fixture),
                 ["HomeScore"] = IsPlayed(fixture) ? Scores(fixture, "HomeScores").Sum() : (double?)null,
                 ["AwayScore"] = IsPlayed(fixture) ? Scores(fixture, "AwayScores").Sum() : (double?)null,
@@ -310,28 +312,68 @@ namespace RenraRix.Server.Routes
                 ["ResultString"] = IsPlayed(fixture) ? Scores(fixture, "HomeScores").Sum() + " - " + Scores(fixture, "AwayScores").Sum() : null,
                 ["CurrentMember"] = member == null ? null : new JsonObject { ["Id"] = member.Str("MemberId"), ["MemberId"] = member.Str("MemberId"), ["Name"] = member.Str("Name"), ["IsAdmin"] = IsOrganiser(Activity(store, fixture), member) }
             };
-            var play = myTeam == null ? null : store.Where("TeamPlays", p => SameId(p.Str("FixtureId"), fixture.Str("MatchId")) && SameId(p.Str("TeamId"), myTeam.Str("TeamId"))).FirstOrDefault();
+            JsonObject Play(JsonObject team) => team == null ? null : store.Where("TeamPlays", p => SameId(p.Str("FixtureId"), fixture.Str("MatchId")) && SameId(p.Str("TeamId"), team.Str("TeamId"))).FirstOrDefault();
+            var play = Play(myTeam);
             if (play != null)
             {
                 item["CalendarMatchId"] = play.Str("Id");
                 item["TeamsheetStatus"] = PlayerStatus(play, memberId);
+                item["TeamsheetDetails"] = SheetDetails(store, play, memberId);
+            }
+            else
+            {
+                item["TeamsheetStatus"] = "Empty";
+            }
+            // A captain picks the team sheet of the side they captain.
+            if (IsCaptain(home, memberId) && Play(home) != null)
+            {
+                item["HomeTeamsheetDetails"] = SheetDetails(store, Play(home), memberId);
+            }
+            if (IsCaptain(away, memberId) && Play(away) != null)
+            {
+                item["AwayTeamsheetDetails"] = SheetDetails(store, Play(away), memberId);
             }
             return item;
         }
 
         /// <summary>
-        /// A member's availability in a team play: the name of the list that holds them.
+        /// A team play's sheet as the fixture card shows it: the member's status and the count of
+        /// each list; the team's members on no list are pending.
+        /// </summary>
+        static JsonObject SheetDetails(Store store, JsonObject play, string memberId)
+        {
+            var members = Team(store, play.Str("TeamId"))?.Strings("Members").ToList() ?? new List<string>();
+            var answered = new[] { "Selected", "Reserved", "Available", "NotAvailable" }.SelectMany(l => play.Strings(l)).ToList();
+            return new JsonObject
+            {
+                ["TeamsheetStatus"] = PlayerStatus(play, memberId),
+                ["CalendarMatchId"] = play.Str("Id"),
+                ["SelectedCount"] = play.Strings("Selected").Count(),
+                ["AvailableCount"] = play.Strings("Available").Count(),
+                ["NotAvailableCount"] = play.Strings("NotAvailable").Count(),
+                ["ReservedCount"] = play.Strings("Reserved").Count(),
+                ["PendingCount"] = members.Count(id => !answered.Any(a => SameId(a, id))),
+                ["TeamManagerId"] = play.Str("TeamManagerId"),
+                ["TeamId"] = play.Str("TeamId")
+            };
+        }
+
+        /// <summary>
+        /// A member's availability in a team play as the fixture card reads it: picked by the
+        /// captain (Selected list) "PlayerStatusNone", said they can play (Available list)
+        /// "Selected", on no list yet "Available" (both answers offered), else the list's name.
         /// </summary>
         public static string PlayerStatus(JsonObject play, string memberId)
         {
-            foreach (var status in new[] { "Selected", "Reserved", "Available", "NotAvailable" })
+            var statuses = new[] { ("Selected", "PlayerStatusNone"), ("Reserved", "Reserved"), ("Available", "Selected"), ("NotAvailable", "NotAvailable") };
+            foreach (var (list, status) in statuses)
             {
-                if (play.Strings(status).Any(id => SameId(id, memberId)))
+                if (play.Strings(list).Any(id => SameId(id, memberId)))
                 {
                     return status;
                 }
             }
-            return "PlayerStatusNone";
+            return "Available";
         }
 
         public static JsonObject Reply(string method, JsonNode value)

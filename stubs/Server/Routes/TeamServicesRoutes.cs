@@ -478,7 +478,7 @@ namespace RenraRix.Server.Routes
             {
                 ["HomeTeamSheetPlayers"] = MemberItems(store, Sheet(home)),
                 ["AwayTeamSheetPlayers"] = MemberItems(store, Sheet(away)),
-                ["HomeParticipantId"] = fixture.Str("HomeTeamId"),
+                ["HomeParticipantId"] = fixture.Str("HomeParticipantId") ?? fixture.Str("HomeTeamId"),
                 ["AwayParticipantId"] = fixture.Str("AwayTeamId"),
                 ["IsHomeCaptainOrTm"] = IsCaptain(home, memberId),
                 ["IsAwayCaptainOrTm"] = IsCaptain(away, memberId),
@@ -503,7 +503,8 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// An organiser or captain sets the fixture's date ("dd-MM-yyyy"), time and venue.
+        /// An organiser or captain sets the fixture's date ("dd-MM-yyyy"), time, venue and which side
+        /// plays at home.
         /// </summary>
         static JsonNode SaveTeamFixture(RouteRequest request)
         {
@@ -537,6 +538,10 @@ namespace RenraRix.Server.Routes
             fixture["PlayedOn"] = Iso(day.Value);
             fixture["Time"] = time;
             fixture["VenueId"] = string.IsNullOrEmpty(input.Str("Venue")) ? null : input.Str("Venue");
+            if (SameId(input.Str("HomeParticipantId"), fixture.Str("HomeTeamId")) || SameId(input.Str("HomeParticipantId"), fixture.Str("AwayTeamId")))
+            {
+                fixture["HomeParticipantId"] = input.Str("HomeParticipantId");
+            }
             return Reply("SaveTeamFixture", "Success");
         }
 
@@ -620,13 +625,11 @@ namespace RenraRix.Server.Routes
                 fixture["FixtureState"] = method == "AcceptChangeRequest" ? "ChangeRequestAccepted" : "ChangeRequestRejected";
                 return Reply(method, "Success");
             }
-            if (method == "RaiseNewRequest" && pending)
+            // The first request is saved from the fixture's form; "Raise New Request" on an open
+            // or answered one replaces it.
+            if (method == "SaveChangeRequest" && pending)
             {
                 return Reply(method, "This fixture already has an open change request");
-            }
-            if (method == "SaveChangeRequest" && !pending)
-            {
-                return Reply(method, "There is no open change request to change");
             }
             var proposed = input["ChangeRequest"];
             var date = ParseDay(proposed.Str("ProposedDateForMobile"));
