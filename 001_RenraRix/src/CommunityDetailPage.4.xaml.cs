@@ -178,6 +178,7 @@ namespace RenraRix
 
                         MethodExtensions.TeamCaptainSingleString = responce.Settings.TeamCaptainSingleString;
                         MethodExtensions.TeamCaptainPluralString = responce.Settings.TeamCaptainPluralString;
+                        MethodExtensions.CommunityFollowEnable = responce.Settings.EnableFollow;
                     }
                     // The promotion page is pushed on top of this one. Processing does not stop,
                     // so a booking URL can still push a second page after it.

@@ -110,7 +110,8 @@ namespace RenraRix.FormsHost
         }
 
         /// <summary>
-        /// "type NAME = VALUE" or "pick NAME = ITEM" (a date as 2030-06-20, a time as 18:30).
+        /// "type NAME = VALUE" or "pick NAME = ITEM" (a date as 2030-06-20, a time as 18:30); "NAME #N"
+        /// for the N-th input of that name ("#2" for the second one without a name).
         /// </summary>
         void Enter(string rest, params string[] kinds)
         {
@@ -125,7 +126,14 @@ namespace RenraRix.FormsHost
             }
             var name = rest.Substring(0, equals).Trim();
             var value = rest.Substring(equals + 1).Trim();
-            var input = Find(name, line => kinds.Contains(line.Kind) && line.Enter != null).FirstOrDefault();
+            var nth = 1;
+            var hash = name.LastIndexOf('#');
+            if (hash >= 0 && (hash == 0 || name[hash - 1] == ' ') && int.TryParse(name.Substring(hash + 1), out var n))
+            {
+                nth = n;
+                name = name.Substring(0, hash).Trim();
+            }
+            var input = Find(name, line => kinds.Contains(line.Kind) && line.Enter != null).Skip(nth - 1).FirstOrDefault();
             if (input == null)
             {
                 throw new CommandException("no " + string.Join("/", kinds) + " named '" + name + "' on the screen");

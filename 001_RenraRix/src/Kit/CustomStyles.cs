@@ -175,7 +175,8 @@ namespace RenraRix
         public static readonly Style MyCheckBoxStyle = CheckBoxStyle(CustomFonts.H5);
         public static readonly Style MyCommentsLabelStyle = LabelStyle(CustomFonts.H5, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);
         public static readonly Style MyEditorStyle = InputStyle(typeof(Editor), 100, CustomFonts.EntryFontSize);
-        public static readonly Style MyEntryStyle = new Style(typeof(View)) { Setters = { new Setter { Property = VisualElement.HeightRequestProperty, Value = 50.0 }, new Setter { Property = Label.TextColorProperty, Value = CustomColors.CustomLabelColor }, new Setter { Property = VisualElement.BackgroundColorProperty, Value = CustomColors.CustomLightSkinColor } } };
+        // Also set on views without text (CustomTimeEntry), so it holds View properties only.
+        public static readonly Style MyEntryStyle = new Style(typeof(View)) { Setters = { new Setter { Property = VisualElement.HeightRequestProperty, Value = 50.0 }, new Setter { Property = VisualElement.BackgroundColorProperty, Value = CustomColors.CustomLightSkinColor } } };
         public static readonly Style MyGridWithIconStyle = LayoutStyle(typeof(Grid), -1, Color.Default, 5, 5);
         public static readonly Style MyH5CheckBoxStyle = CheckBoxStyle(CustomFonts.H5);
         public static readonly Style MyH5LabelStyle = LabelStyle(CustomFonts.H5, CustomColors.CustomLabelColor, FontAttributes.None, TextAlignment.Start);

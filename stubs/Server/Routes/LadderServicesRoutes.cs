@@ -147,7 +147,7 @@ namespace RenraRix.Server.Routes
                 };
             });
             var page = matches.AsEnumerable().Reverse().Skip((pageNumber - 1) * MatchPageSize).Take(MatchPageSize);
-            return Reply("GetLadderDetails", new JsonObject
+            var view = new JsonObject
             {
                 ["Id"] = Tail(ladder.Str("CommunityId")),
                 ["Name"] = Community(store, ladder.Str("CommunityId"))?.Str("Name"),
@@ -187,7 +187,9 @@ namespace RenraRix.Server.Routes
                 ["IsFavourite"] = false,
                 ["Settings"] = Settings(),
                 ["Errors"] = new JsonArray()
-            });
+            };
+            AddSignupSheet(store, view, ladder.Str("LadderId"), member);
+            return Reply("GetLadderDetails", view);
         }
 
         /// <summary>

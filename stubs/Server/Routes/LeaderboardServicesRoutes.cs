@@ -154,6 +154,7 @@ namespace RenraRix.Server.Routes
                 ["LeaderboardType"] = board.Str("LeaderboardType"),
                 ["NumInputs"] = board.Int("NumInputs"),
                 ["NumInputsString"] = board.Int("NumInputs").ToString(CultureInfo.InvariantCulture),
+                ["InputType"] = board.Str("InputType") ?? "Number",
                 ["ScoreType"] = board.Str("ScoreType"),
                 ["ScoreBest"] = board.Str("ScoreBest"),
                 ["ScoreLabel"] = board.Str("ScoreLabel"),

@@ -376,6 +376,20 @@ namespace RenraRix.Server.Routes
             return "Available";
         }
 
+        /// <summary>
+        /// Adds the signup sheet of a ladder or tournament to its view: the sheet, whether the
+        /// member may sign up (a community member) and whether they already have.
+        /// </summary>
+        public static void AddSignupSheet(Store store, JsonObject view, string activityId, JsonObject member)
+        {
+            var sheet = store.Where("SignupSheets", s => SameId(s.Str("ActivityId"), activityId)).FirstOrDefault();
+            var memberId = member?.Str("MemberId");
+            view["SignupSheet"] = sheet?.DeepClone();
+            view["IsGroupMember"] = member != null;
+            view["AlreadySignedUp"] = sheet != null && memberId != null
+                && new[] { "SignedUp", "Overflow" }.Any(list => (sheet[list] as JsonArray)?.OfType<JsonObject>().Any(p => SameId(p.Str("Id"), memberId)) == true);
+        }
+
         public static JsonObject Reply(string method, JsonNode value)
         {
             return new JsonObject { [method + "Result"] = value };

@@ -98,7 +98,7 @@ namespace RenraRix.Server.Routes
                 }))
             });
             var winner = Side(store, tournament.Str("WinnerTeamId"));
-            return new JsonObject
+            var view = new JsonObject
             {
                 ["Id"] = Tail(tournament.Str("CommunityId")),
                 ["Name"] = community?.Str("Name"),
@@ -136,6 +136,8 @@ namespace RenraRix.Server.Routes
                 ["Settings"] = Settings(),
                 ["Errors"] = new JsonArray()
             };
+            AddSignupSheet(store, view, tournament.Str("TournamentId"), member);
+            return view;
         }
 
         /// <summary>

@@ -124,5 +124,114 @@ namespace RenraRix.Tests
                 Assert.Equal(1, fixture["AwayScores"][0].GetValue<double>());
             }
         }
+
+        [Fact]
+        public void J39_League_ShowsTheTableAndFollows()
+        {
+            using (var host = OpenTile("Leagues"))
+            {
+                host.WaitFor("label: Summer League");
+                host.Do("tap Summer League");
+                var screen = host.WaitFor("label: Division 1");
+                Assert.Matches("button: 1\nlabel: Riverside Reds\nlabel: 1\nlabel: 3", screen);
+                host.Do("tap graydots.png");
+                screen = host.Do("tap Follow");
+                Assert.Contains("You are now following Summer League", screen);
+                Assert.Single(host.Server.Store.Where("Follows", f => f.Str("ActivityId") == "leagues/1"));
+            }
+        }
+
+        [Fact]
+        public void J40_Ladder_EnterAMatchThenDeleteIt()
+        {
+            using (var host = OpenTile("Ladders", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Singles Ladder");
+                host.Do("tap Singles Ladder");
+                host.WaitFor("label: Alex Smith");
+                Assert.Contains("Please select two participants", host.Do("tap Add result"));
+                host.Do("answer Cancel");
+                host.Do("tap uncheck_blank.png");
+                host.Do("tap uncheck_blank.png");
+                host.Do("tap Add result");
+                host.WaitFor("== LadderMatchResult");
+                host.Do("tap Select result");
+                host.Do("tap Sam Jones - Winner");
+                host.Do("type Result = 4");
+                host.Do("type #1 = 6");
+                host.Do("type #2 = 3");
+                host.Do("type #3 = 6");
+                var screen = host.Do("tap Save");
+                Assert.Matches("button: 1\nlabel: Sam Jones", screen);
+                var ladder = Record(host, "Ladders", "LadderId", "ladders/1");
+                Assert.Equal(2, ladder["Matches"].AsArray().Count);
+                host.Do("tap Matches");
+                host.Do("tap redsquareminus.png");
+                host.Do("answer Yes");
+                Assert.Single(ladder["Matches"].AsArray());
+            }
+        }
+
+        [Fact]
+        public void J40_LadderResult_NeedsASubscription()
+        {
+            using (var host = OpenTile("Ladders"))
+            {
+                host.WaitFor("label: Singles Ladder");
+                host.Do("tap Singles Ladder");
+                host.WaitFor("button: Add result");
+                host.Do("tap uncheck_blank.png");
+                var screen = host.Do("tap Add result");
+                Assert.Contains("label: Upgrade required", screen);
+                Assert.DoesNotContain("== LadderMatchResult", screen);
+            }
+        }
+
+        [Fact]
+        public void J41_Tournament_ShowsTheDrawAndSignsUp()
+        {
+            using (var host = OpenTile("Tournaments"))
+            {
+                host.WaitFor("label: Club Cup");
+                host.Do("tap Club Cup");
+                var screen = host.WaitFor("button: Sign-up");
+                Assert.Contains("label: Semi-finals", screen);
+                Assert.Contains("label: Valley Vikings", screen);
+                screen = host.Do("tap Sign-up");
+                Assert.Contains("button: Leave", screen);
+                var sheet = Record(host, "SignupSheets", "Id", "signupsheets/2");
+                Assert.Equal("members/1", sheet["SignedUp"][0].Str("Id"));
+            }
+        }
+
+        [Fact]
+        public void J43_PointsTable_OpensItsReport()
+        {
+            using (var host = OpenTile("Points tables"))
+            {
+                host.WaitFor("label: Inter-club Points");
+                var screen = host.Do("tap Inter-club Points");
+                Assert.Contains("web: " + host.ServerUrl + "riverside-tennis-club/1/report-displaypointtable?innerId=pointstables/1", screen);
+            }
+        }
+
+        [Fact]
+        public void J44_Leaderboard_SavesMyTime()
+        {
+            using (var host = OpenTile("Leaderboards", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Club 5k");
+                host.Do("tap Club 5k");
+                host.WaitFor("label: Sam Jones");
+                host.Do("tap Sam Jones");
+                host.Do("type HH #2 = 00");
+                host.Do("type MM #2 = 22");
+                host.Do("type SS #2 = 10");
+                var screen = host.Do("tap Save results");
+                Assert.Contains("Your Leaderboard has been saved", screen);
+                var row = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray().Single(r => r.Str("ParticipantId") == "members/2");
+                Assert.Equal("00:22:10:00", row.Str("InputValue2"));
+            }
+        }
     }
 }
