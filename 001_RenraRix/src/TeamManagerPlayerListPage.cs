@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using RenraRix.Common;
 using RenraRix.Helpers;
 using RenraRix.ViewModels;
@@ -104,7 +105,10 @@ namespace RenraRix
                 AddSection("Reserve", result.reservedMembersWithProfilePic);
                 AddSection("Available", result.availableMembersWithProfilePic);
                 AddSection("Unavailable", result.notAvailableMembersWithProfilePic);
-                AddSection("Pending", result.MembersWithProfilePic);
+                // The team's members who are on none of the lists above have not answered yet.
+                var answered = new[] { result.selectedMembersWithProfilePic, result.reservedMembersWithProfilePic, result.availableMembersWithProfilePic, result.notAvailableMembersWithProfilePic }
+                    .Where(list => list != null).SelectMany(list => list).Select(m => m.Id).ToList();
+                AddSection("Pending", result.MembersWithProfilePic?.Where(m => !answered.Contains(m.Id)).ToList());
             }
             catch (Exception ex)
             {

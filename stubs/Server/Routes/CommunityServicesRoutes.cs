@@ -139,7 +139,10 @@ namespace RenraRix.Server.Routes
             {
                 ["Activitytype"] = f.Str("Activitytype"),
                 ["DisplayText"] = f.Str("DisplayText"),
-                ["FeatureSubItemList"] = f["Items"]?.DeepClone() ?? new JsonArray()
+                // The player stats tile lists each statistic with its leaders.
+                ["FeatureSubItemList"] = f.Str("Activitytype") == "PlayerStats"
+                    ? Communities.Array(PlayerStatsServicesRoutes.Widgets(store, community.Str("Id"), null).Select(w => (JsonNode)new JsonObject { ["Name"] = w.Str("StatisticName"), ["StatsList"] = w["StatsList"].DeepClone() }))
+                    : f["Items"]?.DeepClone() ?? new JsonArray()
             }));
             view["Promotions"] = Communities.Array(store.Where("Promotions", p => Communities.Same(p.Str("CommunityId"), community.Str("Id"))).Select(p =>
             {

@@ -19,8 +19,16 @@ namespace RenraRix.Server.Routes
         static JsonNode GetCompetitionStats(RouteRequest request)
         {
             var input = request.Input("PlayerStatsInput");
-            var store = request.Store;
-            var records = store.Where("PlayerStats", s => SameId(s.Str("CompetitionId"), input.Str("CompetitionId")) && SameId(s.Str("CommunityId"), input.Str("CommunityId"))).ToList();
+            return Reply("getCompetitionStats", new JsonObject { ["StatsWidgets"] = Widgets(request.Store, input.Str("CommunityId"), input.Str("CompetitionId")) });
+        }
+
+        /// <summary>
+        /// The statistics of a community's competition (all its competitions when none is given),
+        /// each with its members ranked by their total.
+        /// </summary>
+        public static JsonArray Widgets(Store store, string communityId, string competitionId)
+        {
+            var records = store.Where("PlayerStats", s => (competitionId == null || SameId(s.Str("CompetitionId"), competitionId)) && SameId(s.Str("CommunityId"), communityId)).ToList();
             var widgets = records.GroupBy(s => s.Str("StatisticName")).Select(statistic =>
             {
                 var totals = statistic.GroupBy(s => s.Str("MemberId"))
@@ -38,7 +46,7 @@ namespace RenraRix.Server.Routes
                     }))
                 };
             });
-            return Reply("getCompetitionStats", new JsonObject { ["StatsWidgets"] = Array(widgets) });
+            return Array(widgets);
         }
     }
 }
