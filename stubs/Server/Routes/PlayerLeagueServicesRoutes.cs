@@ -337,6 +337,7 @@ namespace RenraRix.Server.Routes
                     },
                     ["MatchCardAttachment"] = fixture.Str("MatchCardUrl") == null ? null : new JsonObject { ["Url"] = fixture.Str("MatchCardUrl") }
                 },
+                ["SportsConfig"] = activity.Str("Sport") == null ? null : new JsonObject { ["Name"] = activity.Str("Sport") },
                 ["ActivitySettings"] = new JsonObject
                 {
                     ["TeamType"] = activity.Str("TeamType"),

@@ -271,6 +271,7 @@ namespace RenraRix.Server.Routes
                 ["ActivityType"] = fixture.Str("ActivityType"),
                 ["ActivityName"] = fixture.Str("ActivityName"),
                 ["TeamType"] = Activity(store, fixture)?.Str("TeamType"),
+                ["SportType"] = Activity(store, fixture)?.Str("Sport"),
                 ["DivisionId"] = fixture.Str("DivisionId"),
                 ["SeasonId"] = fixture.Str("SeasonId"),
                 ["RoundIndex"] = fixture.Int("RoundIndex"),

@@ -126,6 +126,33 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J38_CricketResult_DuckworthLewisTargetNeedsTheSideBattingFirst()
+        {
+            using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Sun 7th Jul 1:00 PM");
+                host.Do("tap Sun 7th Jul 1:00 PM");
+                host.WaitFor("== FixtureInfoPage");
+                host.Do("tap Scorecard");
+                host.WaitFor("button: Calculate DL>>>");
+                host.Do("type Runs = 200");
+                host.Do("tap add_button.png");
+                host.Do("tap add_button.png");
+                host.Do("type Stop = 20");
+                host.Do("type #2 = 100");
+                host.Do("type #3 = 3");
+                host.Do("type Start = 10");
+                host.Do("type #4 = 100");
+                host.Do("type #5 = 3");
+                Assert.Contains("You must set which team batted first", host.Do("tap Calculate DL>>>"));
+                host.Do("answer OK");
+                host.Do("tap uncheck_blank.png");
+                var screen = host.Do("tap Calculate DL>>>");
+                Assert.Contains("button: Calculate DL>>>\nlabel: 248", screen);
+            }
+        }
+
+        [Fact]
         public void J39_League_ShowsTheTableAndFollows()
         {
             using (var host = OpenTile("Leagues"))
