@@ -1,0 +1,264 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using RenraRix.FormsHost;
+using RenraRix.Helpers;
+using RenraRix.Server;
+using Xunit;
+
+namespace RenraRix.Tests
+{
+    /// <summary>
+    /// Teams, fixtures, results, leagues, ladders, tournaments, points tables and leaderboards of
+    /// Riverside Tennis Club.
+    /// </summary>
+    [Collection("Host")]
+    public class TeamLeagueJobsTests
+    {
+        static Host SignedIn(string userName, string password)
+        {
+            var host = AppHost.Start(() =>
+            {
+                Settings.IsFirstTime = false;
+                Settings.UserName = userName;
+                Settings.Password = password;
+                Settings.FirstName = userName;
+            }, "51.46,-0.21");
+            var screen = host.WaitFor("== FeedPostListPage");
+            if (screen.Contains("button: Agree"))
+            {
+                host.Do("tap Agree");
+            }
+            return host;
+        }
+
+        /// <summary>
+        /// Signs in and opens a feature tile of Riverside Tennis Club's home.
+        /// </summary>
+        static Host OpenTile(string tile, string userName = "alex@example.com", string password = "Alex!2024")
+        {
+            var host = SignedIn(userName, password);
+            host.Do("tap footer_setting.png");
+            host.Do("tap My communities");
+            host.WaitFor("Riverside Tennis Club");
+            host.Do("tap Riverside Tennis Club");
+            host.WaitFor("label: " + tile);
+            host.Do("tap " + tile);
+            return host;
+        }
+
+        static JsonObject Record(Host host, string collection, string key, string id)
+        {
+            return host.Server.Store.Where(collection, r => r.Str(key) == id).Single();
+        }
+
+        [Fact]
+        public void J35_MyTeams_OpensTheTeamHubWithItsSquad()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024"))
+            {
+                host.Do("tap footer_setting.png");
+                host.Do("tap My teams");
+                host.WaitFor("label: Riverside Reds");
+                host.Do("tap Riverside Reds");
+                var screen = host.WaitFor("label: Welcome To Riverside Reds Team Hub");
+                Assert.Contains("label: Captain", screen);
+                screen = host.Do("tap Squad");
+                Assert.Contains("label: Sam Jones", screen);
+                Assert.Contains("label: Alex Smith", screen);
+            }
+        }
+
+        [Fact]
+        public void J36_Fixtures_SetMyAvailability()
+        {
+            using (var host = OpenTile("Fixtures"))
+            {
+                host.WaitFor("label: Sat 1st Jun 10:00 AM");
+                var screen = host.Do("tap I'm not available");
+                Assert.Contains("[toast] Changes saved", host.Output);
+                Assert.Contains("members/1", Record(host, "TeamPlays", "Id", "teamplays/2").Strings("NotAvailable"));
+                Assert.DoesNotContain("label: I'm available", screen);
+            }
+        }
+
+        [Fact]
+        public void J37_Fixture_CaptainSendsAChangeRequest()
+        {
+            using (var host = OpenTile("Fixtures"))
+            {
+                host.WaitFor("label: Sat 18th May 2:00 PM");
+                host.Do("tap Sat 18th May 2:00 PM");
+                host.WaitFor("== FixtureInfoPage");
+                host.Do("tap Fixture change request");
+                host.WaitFor("label: 18/05/2030");
+                host.Do("tap 18/05/2030");
+                host.Do("pick date = 2030-05-25");
+                host.Do("tap Done");
+                host.Do("type Add message = Pitch is booked");
+                var screen = host.Do("tap Send Fixture Change Request");
+                Assert.Contains("Your change request was submitted", screen);
+                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/3");
+                Assert.Equal("Pending", fixture.Str("FixtureState"));
+                Assert.Equal("25/05/2030", fixture["ChangeRequest"].Str("ProposedDateForMobile"));
+            }
+        }
+
+        [Fact]
+        public void J38_EnterAResult_SavesTheScores()
+        {
+            using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Sat 18th May 2:00 PM");
+                host.Do("tap Sat 18th May 2:00 PM");
+                host.WaitFor("== FixtureInfoPage");
+                host.Do("tap Scorecard");
+                host.WaitFor("label: Select result");
+                host.Do("tap Select result");
+                host.Do("tap Harbour Hawks - Winner");
+                host.Do("type Goals = 2");
+                host.Do("type  = 1");
+                host.Do("tap Save");
+                Assert.Contains("[toast] Match saved", host.Output);
+                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/3");
+                Assert.Equal(2, fixture["HomeScores"][0].GetValue<double>());
+                Assert.Equal(1, fixture["AwayScores"][0].GetValue<double>());
+            }
+        }
+
+        [Fact]
+        public void J38_CricketResult_DuckworthLewisTargetNeedsTheSideBattingFirst()
+        {
+            using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Sun 7th Jul 1:00 PM");
+                host.Do("tap Sun 7th Jul 1:00 PM");
+                host.WaitFor("== FixtureInfoPage");
+                host.Do("tap Scorecard");
+                host.WaitFor("button: Calculate DL>>>");
+                host.Do("type Runs = 200");
+                host.Do("tap add_button.png");
+                host.Do("tap add_button.png");
+                host.Do("type Stop = 20");
+                host.Do("type #2 = 100");
+                host.Do("type #3 = 3");
+                host.Do("type Start = 10");
+                host.Do("type #4 = 100");
+                host.Do("type #5 = 3");
+                Assert.Contains("You must set which team batted first", host.Do("tap Calculate DL>>>"));
+                host.Do("answer OK");
+                host.Do("tap uncheck_blank.png");
+                var screen = host.Do("tap Calculate DL>>>");
+                Assert.Contains("button: Calculate DL>>>\nlabel: 248", screen);
+            }
+        }
+
+        [Fact]
+        public void J39_League_ShowsTheTableAndFollows()
+        {
+            using (var host = OpenTile("Leagues"))
+            {
+                host.WaitFor("label: Summer League");
+                host.Do("tap Summer League");
+                var screen = host.WaitFor("label: Division 1");
+                Assert.Matches("button: 1\nlabel: Riverside Reds\nlabel: 1\nlabel: 3", screen);
+                host.Do("tap graydots.png");
+                screen = host.Do("tap Follow");
+                Assert.Contains("You are now following Summer League", screen);
+                Assert.Single(host.Server.Store.Where("Follows", f => f.Str("ActivityId") == "leagues/1"));
+            }
+        }
+
+        [Fact]
+        public void J40_Ladder_EnterAMatchThenDeleteIt()
+        {
+            using (var host = OpenTile("Ladders", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Singles Ladder");
+                host.Do("tap Singles Ladder");
+                host.WaitFor("label: Alex Smith");
+                Assert.Contains("Please select two participants", host.Do("tap Add result"));
+                host.Do("answer Cancel");
+                host.Do("tap uncheck_blank.png");
+                host.Do("tap uncheck_blank.png");
+                host.Do("tap Add result");
+                host.WaitFor("== LadderMatchResult");
+                host.Do("tap Select result");
+                host.Do("tap Sam Jones - Winner");
+                host.Do("type Result = 4");
+                host.Do("type #1 = 6");
+                host.Do("type #2 = 3");
+                host.Do("type #3 = 6");
+                var screen = host.Do("tap Save");
+                Assert.Matches("button: 1\nlabel: Sam Jones", screen);
+                var ladder = Record(host, "Ladders", "LadderId", "ladders/1");
+                Assert.Equal(2, ladder["Matches"].AsArray().Count);
+                host.Do("tap Matches");
+                host.Do("tap redsquareminus.png");
+                host.Do("answer Yes");
+                Assert.Single(ladder["Matches"].AsArray());
+            }
+        }
+
+        [Fact]
+        public void J40_LadderResult_NeedsASubscription()
+        {
+            using (var host = OpenTile("Ladders"))
+            {
+                host.WaitFor("label: Singles Ladder");
+                host.Do("tap Singles Ladder");
+                host.WaitFor("button: Add result");
+                host.Do("tap uncheck_blank.png");
+                var screen = host.Do("tap Add result");
+                Assert.Contains("label: Upgrade required", screen);
+                Assert.DoesNotContain("== LadderMatchResult", screen);
+            }
+        }
+
+        [Fact]
+        public void J41_Tournament_ShowsTheDrawAndSignsUp()
+        {
+            using (var host = OpenTile("Tournaments"))
+            {
+                host.WaitFor("label: Club Cup");
+                host.Do("tap Club Cup");
+                var screen = host.WaitFor("button: Sign-up");
+                Assert.Contains("label: Semi-finals", screen);
+                Assert.Contains("label: Valley Vikings", screen);
+                screen = host.Do("tap Sign-up");
+                Assert.Contains("button: Leave", screen);
+                var sheet = Record(host, "SignupSheets", "Id", "signupsheets/2");
+                Assert.Equal("members/1", sheet["SignedUp"][0].Str("Id"));
+            }
+        }
+
+        [Fact]
+        public void J43_PointsTable_OpensItsReport()
+        {
+            using (var host = OpenTile("Points tables"))
+            {
+                host.WaitFor("label: Inter-club Points");
+                var screen = host.Do("tap Inter-club Points");
+                Assert.Contains("web: " + host.ServerUrl + "riverside-tennis-club/1/report-displaypointtable?innerId=pointstables/1", screen);
+            }
+        }
+
+        [Fact]
+        public void J44_Leaderboard_SavesMyTime()
+        {
+            using (var host = OpenTile("Leaderboards", "sam@example.com", "Sam!2024"))
+            {
+                host.WaitFor("label: Club 5k");
+                host.Do("tap Club 5k");
+                host.WaitFor("label: Sam Jones");
+                host.Do("tap Sam Jones");
+                host.Do("type HH #2 = 00");
+                host.Do("type MM #2 = 22");
+                host.Do("type SS #2 = 10");
+                var screen = host.Do("tap Save results");
+                Assert.Contains("Your Leaderboard has been saved", screen);
+                var row = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray().Single(r => r.Str("ParticipantId") == "members/2");
+                Assert.Equal("00:22:10:00", row.Str("InputValue2"));
+            }
+        }
+    }
+}
