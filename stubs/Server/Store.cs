@@ -1,9 +1,11 @@
 // Backend stand-in: the in-memory store seeded from seed.json.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 namespace RenraRix.Server
 {
@@ -17,17 +19,70 @@ namespace RenraRix.Server
         int lastId = 1000;
 
         /// <summary>
-        /// Reads a seed file of the form { "Collection": [ { record }, ... ], ... }.
+        /// Days the seed's dates were moved on when loaded (see Load).
+        /// </summary>
+        public int DateShiftDays { get; private set; }
+
+        /// <summary>
+        /// Reads a seed file of the form { "SeedUntil": "yyyy-MM-ddTHH:mm:ss", "Collection": [ { record }, ... ], ... }.
+        /// The records' dates (and the date stamps ending their ids, "-yyyyMMddHHmm") hold until SeedUntil,
+        /// the seed's first upcoming session; once it has passed they move on by as many whole weeks as
+        /// bring it ahead again, so it stays the next on its weekday and its dates a week older stay past.
         /// </summary>
         public static Store Load(string path)
         {
             var store = new Store();
             var seed = JsonNode.Parse(File.ReadAllText(path)).AsObject();
-            foreach (var collection in seed)
+            if (seed["SeedUntil"] is JsonValue seedUntil)
             {
-                store.All(collection.Key).AddRange(collection.Value.AsArray().Select(r => r.DeepClone().AsObject()));
+                double days = (DateTime.Now - DateTime.ParseExact(seedUntil.GetValue<string>(), "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture)).TotalDays;
+                store.DateShiftDays = days > 0 ? (int)Math.Ceiling(days / 7) * 7 : 0;
+            }
+            foreach (var collection in seed.Where(c => c.Value is JsonArray))
+            {
+                store.All(collection.Key).AddRange(collection.Value.AsArray().Select(r => (JsonObject)store.Shift(r.DeepClone())));
             }
             return store;
+        }
+
+        static readonly Regex SeedDateText = new Regex(@"^(\d{4}-\d{2}-\d{2})(.*)$|^(\d{2}/\d{2}/\d{4})$|^(.*-)(\d{12})$", RegexOptions.Singleline);
+
+        JsonNode Shift(JsonNode node)
+        {
+            if (DateShiftDays != 0 && node is JsonObject obj)
+            {
+                foreach (var key in obj.Select(p => p.Key).ToList())
+                {
+                    var shifted = Shift(obj[key]);
+                    if (!ReferenceEquals(shifted, obj[key]))
+                    {
+                        obj[key] = shifted;
+                    }
+                }
+            }
+            else if (DateShiftDays != 0 && node is JsonArray array)
+            {
+                for (int i = 0; i < array.Count; i++)
+                {
+                    var shifted = Shift(array[i]);
+                    if (!ReferenceEquals(shifted, array[i]))
+                    {
+                        array[i] = shifted;
+                    }
+                }
+            }
+            else if (DateShiftDays != 0 && node is JsonValue value && value.TryGetValue(out string text))
+            {
+                var m = SeedDateText.Match(text);
+                if (m.Success)
+                {
+                    string Moved(string s, string format) => DateTime.TryParseExact(s, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.AddDays(DateShiftDays).ToString(format, CultureInfo.InvariantCulture) : s;
+                    return JsonValue.Create(m.Groups[1].Success ? Moved(m.Groups[1].Value, "yyyy-MM-dd") + m.Groups[2].Value
+                        : m.Groups[3].Success ? Moved(m.Groups[3].Value, "dd/MM/yyyy")
+                        : m.Groups[4].Value + Moved(m.Groups[5].Value, "yyyyMMddHHmm"));
+                }
+            }
+            return node;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using RenraRix.FormsHost;
 using Xunit;
@@ -27,6 +28,18 @@ namespace RenraRix.Tests
             Environment.SetEnvironmentVariable("RENRARIX_SETTINGS_FILE", Path.Combine(folder, "settings.json"));
             saved?.Invoke();
             return Host.Start(new HostOptions { DeviceFolder = folder, Location = location, ServerUrl = serverUrl });
+        }
+
+        /// <summary>
+        /// A date of the seed as the backend has it today (its dates move on by whole weeks), in
+        /// the format given; "o" gives the app's headings' "15th" (e.g. "ddd o MMM" = "Tue 15th Dec").
+        /// </summary>
+        public static string SeedDay(Host host, int year, int month, int day, string format)
+        {
+            var date = new DateTime(year, month, day).AddDays(host.Server.Store.DateShiftDays);
+            int d = date.Day;
+            string ordinal = d + (d % 100 >= 11 && d % 100 <= 13 ? "th" : d % 10 == 1 ? "st" : d % 10 == 2 ? "nd" : d % 10 == 3 ? "rd" : "th");
+            return date.ToString(format.Replace("o", "'" + ordinal + "'"), CultureInfo.InvariantCulture);
         }
     }
 }

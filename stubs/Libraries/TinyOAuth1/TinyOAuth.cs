@@ -1,4 +1,5 @@
-// Stand-in for TinyOAuth1's TinyOAuth: builds the authorization link; the token requests need the provider's server, which is not reachable here.
+// Stand-in for TinyOAuth1's TinyOAuth (Garmin sign-in, an outside service): issues a fresh request token and builds the
+// authorization link, so the sign-in page opens; the access-token exchange needs the provider's server, which is not reachable here.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -16,7 +17,7 @@ namespace TinyOAuth1
 
         public Task<RequestTokenInfo> GetRequestTokenAsync()
         {
-            throw new HttpRequestException("The OAuth provider cannot be reached at " + _config.RequestTokenUrl + ".");
+            return Task.FromResult(new RequestTokenInfo { RequestToken = Guid.NewGuid().ToString("N"), RequestTokenSecret = Guid.NewGuid().ToString("N") });
         }
 
         public string GetAuthorizationUrl(string requestToken)

@@ -264,8 +264,9 @@ namespace RenraRix.Tests
         static Host OpenEvent()
         {
             var host = OpenTile("Events");
-            host.WaitFor("Spring open tournament - 17th Apr 2027");
-            host.Do("tap Spring open tournament - 17th Apr 2027");
+            var title = "Spring open tournament - " + AppHost.SeedDay(host, 2027, 4, 17, "o MMM yyyy");
+            host.WaitFor(title);
+            host.Do("tap " + title);
             host.WaitFor("label: Mixed doubles cup");
             return host;
         }

@@ -57,7 +57,7 @@ namespace RenraRix.Tests.Jobs
                 host.WaitFor("Found 1 Facilities");
                 var screen = host.Do("tap Riverside Courts");
                 Assert.Contains("== BEActivityDetailPage", screen);
-                Assert.Contains("label: 15th December 2026", screen);
+                Assert.Contains("label: " + AppHost.SeedDay(host, 2026, 12, 15, "o MMMM yyyy"), screen);
 
                 host.Do("tap Book");
                 host.WaitFor("== LoginViewFinder");
@@ -66,7 +66,7 @@ namespace RenraRix.Tests.Jobs
                 host.Do("tap Login");
                 screen = host.WaitFor("== SignupDetailPage");
                 Assert.Contains("label: Tuesday club night", screen);
-                Assert.Contains("15 December 2026", screen);
+                Assert.Contains(AppHost.SeedDay(host, 2026, 12, 15, "d MMMM yyyy"), screen);
             }
         }
 

@@ -242,7 +242,7 @@ namespace RenraRix.Tests.Jobs
                 host.Do("type Write a reply = Bring water");
                 host.Do("tap Reply");
                 host.WaitFor("label: 1 reply");
-                var chats = host.Server.Store.Find("GroupPlays", "Id", "groupplays/7-202701161000")["Chats"].AsArray();
+                var chats = host.Server.Store.Find("GroupPlays", "Id", "groupplays/7-" + AppHost.SeedDay(host, 2027, 1, 16, "yyyyMMdd") + "1000")["Chats"].AsArray();
                 Assert.Contains(chats, c => c.Str("Body") == "Courts 1 and 2 today" && c["Comments"].AsArray().Any(r => r.Str("Body") == "Bring water"));
             }
         }
@@ -256,7 +256,7 @@ namespace RenraRix.Tests.Jobs
                 host.Do("type Write Here = See you there");
                 host.Do("tap Post");
                 host.WaitFor("label: Upgrade required");
-                var chats = host.Server.Store.Find("GroupPlays", "Id", "groupplays/7-202701161000")["Chats"].AsArray();
+                var chats = host.Server.Store.Find("GroupPlays", "Id", "groupplays/7-" + AppHost.SeedDay(host, 2027, 1, 16, "yyyyMMdd") + "1000")["Chats"].AsArray();
                 Assert.Single(chats);
             }
         }

@@ -68,7 +68,7 @@ namespace RenraRix.Tests.Jobs
                 host.Do("tap Transactions");
                 screen = host.WaitFor("-£6.00");
                 Assert.Contains("£20.00", screen);
-                Assert.Contains("09 April 2024, 19:30", screen);
+                Assert.Contains(AppHost.SeedDay(host, 2024, 4, 9, "dd MMMM yyyy") + ", 19:30", screen);
             }
         }
 
@@ -165,6 +165,22 @@ namespace RenraRix.Tests.Jobs
                 host.Do("tap Connect");
                 Assert.Contains(host.Output, line => line.StartsWith("[sign-in] https://www.strava.com/oauth/authorize") && line.EndsWith("cancelled"));
                 Assert.Empty(host.Server.Store.Where("TrackerConnections", c => c.Str("UserName") == "alex@example.com"));
+            }
+        }
+
+        [Fact]
+        public void FitnessTrackers_GarminSignInOpens_AndARefusedTokenExchangeLeavesIt()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                host.Do("tap footer_setting.png");
+                host.Do("tap Fitness trackers");
+                host.WaitFor("label: Garmin Connect");
+                host.Do("tap Connect #2");
+                host.WaitFor("web: https://connect.garmin.com/oauthConfirm?oauth_token=");
+                host.Do("follow https://renrarix.example/garmin/callback?oauth_token=t1&oauth_verifier=v1");
+                host.WaitFor("== FitnessTrackersPage");
+                Assert.DoesNotContain(host.Server.Store.All("TrackerConnections"), c => c.Str("TrackerType") == "Garmin");
             }
         }
 

@@ -176,7 +176,7 @@ namespace RenraRix.Tests
         {
             using (var host = OpenTile("Just play", Sam))
             {
-                host.WaitFor("label: 09 Jan");
+                host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
                 host.Do("tap Add new");
                 host.Do("tap Next");
                 host.Do("tap Date");
@@ -208,7 +208,7 @@ namespace RenraRix.Tests
         {
             using (var host = OpenTile("Just play"))
             {
-                host.WaitFor("label: 09 Jan");
+                host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
                 var screen = host.Do("tap Add new");
                 Assert.Contains("label: Upgrade required", screen);
                 Assert.DoesNotContain("== ManageJustPlay", screen);

@@ -73,7 +73,7 @@ namespace RenraRix.Tests
         {
             using (var host = OpenTile("Fixtures"))
             {
-                host.WaitFor("label: Sat 1st Jun 10:00 AM");
+                host.WaitFor("label: " + AppHost.SeedDay(host, 2030, 6, 1, "ddd o MMM") + " 10:00 AM");
                 var screen = host.Do("tap I'm not available");
                 Assert.Contains("[toast] Changes saved", host.Output);
                 Assert.Contains("members/1", Record(host, "TeamPlays", "Id", "teamplays/2").Strings("NotAvailable"));
@@ -86,20 +86,21 @@ namespace RenraRix.Tests
         {
             using (var host = OpenTile("Fixtures"))
             {
-                host.WaitFor("label: Sat 18th May 2:00 PM");
-                host.Do("tap Sat 18th May 2:00 PM");
+                var kickOff = AppHost.SeedDay(host, 2030, 5, 18, "ddd o MMM") + " 2:00 PM";
+                host.WaitFor("label: " + kickOff);
+                host.Do("tap " + kickOff);
                 host.WaitFor("== FixtureInfoPage");
                 host.Do("tap Fixture change request");
-                host.WaitFor("label: 18/05/2030");
-                host.Do("tap 18/05/2030");
-                host.Do("pick date = 2030-05-25");
+                host.WaitFor("label: " + AppHost.SeedDay(host, 2030, 5, 18, "dd/MM/yyyy"));
+                host.Do("tap " + AppHost.SeedDay(host, 2030, 5, 18, "dd/MM/yyyy"));
+                host.Do("pick date = " + AppHost.SeedDay(host, 2030, 5, 25, "yyyy-MM-dd"));
                 host.Do("tap Done");
                 host.Do("type Add message = Pitch is booked");
                 var screen = host.Do("tap Send Fixture Change Request");
                 Assert.Contains("Your change request was submitted", screen);
                 var fixture = Record(host, "Fixtures", "MatchId", "fixtures/3");
                 Assert.Equal("Pending", fixture.Str("FixtureState"));
-                Assert.Equal("25/05/2030", fixture["ChangeRequest"].Str("ProposedDateForMobile"));
+                Assert.Equal(AppHost.SeedDay(host, 2030, 5, 25, "dd/MM/yyyy"), fixture["ChangeRequest"].Str("ProposedDateForMobile"));
             }
         }
 
@@ -108,8 +109,9 @@ namespace RenraRix.Tests
         {
             using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
             {
-                host.WaitFor("label: Sat 18th May 2:00 PM");
-                host.Do("tap Sat 18th May 2:00 PM");
+                var kickOff = AppHost.SeedDay(host, 2030, 5, 18, "ddd o MMM") + " 2:00 PM";
+                host.WaitFor("label: " + kickOff);
+                host.Do("tap " + kickOff);
                 host.WaitFor("== FixtureInfoPage");
                 host.Do("tap Scorecard");
                 host.WaitFor("label: Select result");
@@ -130,8 +132,9 @@ namespace RenraRix.Tests
         {
             using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
             {
-                host.WaitFor("label: Sun 7th Jul 1:00 PM");
-                host.Do("tap Sun 7th Jul 1:00 PM");
+                var start = AppHost.SeedDay(host, 2030, 7, 7, "ddd o MMM") + " 1:00 PM";
+                host.WaitFor("label: " + start);
+                host.Do("tap " + start);
                 host.WaitFor("== FixtureInfoPage");
                 host.Do("tap Scorecard");
                 host.WaitFor("button: Calculate DL>>>");
