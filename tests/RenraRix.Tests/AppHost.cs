@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using RenraRix.FormsHost;
+using RenraRix.Helpers;
 using Xunit;
 
 namespace RenraRix.Tests
@@ -28,6 +29,31 @@ namespace RenraRix.Tests
             Environment.SetEnvironmentVariable("RENRARIX_SETTINGS_FILE", Path.Combine(folder, "settings.json"));
             saved?.Invoke();
             return Host.Start(new HostOptions { DeviceFolder = folder, Location = location, ServerUrl = serverUrl });
+        }
+
+        /// <summary>
+        /// What a sign-in on an earlier run leaves on the device (LoginViewFinder also clears the
+        /// first-time flag).
+        /// </summary>
+        internal static void SavedLogin(string userName, string password, string firstName)
+        {
+            Settings.IsFirstTime = false;
+            Settings.UserName = userName;
+            Settings.Password = password;
+            Settings.FirstName = firstName;
+        }
+
+        /// <summary>
+        /// From a signed-in page: menu, My communities, Riverside Tennis Club, then a feature tile of its home.
+        /// </summary>
+        internal static void OpenRiversideTile(Host host, string tile)
+        {
+            host.Do("tap footer_setting.png");
+            host.Do("tap My communities");
+            host.WaitFor("Riverside Tennis Club");
+            host.Do("tap Riverside Tennis Club");
+            host.WaitFor("label: " + tile);
+            host.Do("tap " + tile);
         }
 
         /// <summary>

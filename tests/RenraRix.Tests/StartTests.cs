@@ -1,4 +1,3 @@
-using RenraRix.Helpers;
 using Xunit;
 
 namespace RenraRix.Tests
@@ -6,18 +5,6 @@ namespace RenraRix.Tests
     [Collection("Host")]
     public class StartTests
     {
-        /// <summary>
-        /// What a sign-in on an earlier run leaves on the device (LoginViewFinder also clears the
-        /// first-time flag).
-        /// </summary>
-        internal static void SavedLogin(string userName, string password, string firstName)
-        {
-            Settings.IsFirstTime = false;
-            Settings.UserName = userName;
-            Settings.Password = password;
-            Settings.FirstName = firstName;
-        }
-
         [Fact]
         public void FirstLaunch_ShowsTheFinderWithItsSettingsFromTheBackend()
         {
@@ -32,7 +19,7 @@ namespace RenraRix.Tests
         [Fact]
         public void ReturningUser_SignsInInTheBackgroundAndSeesTheFeed()
         {
-            using (var host = AppHost.Start(() => SavedLogin("alex@example.com", "Alex!2024", "Alex Smith")))
+            using (var host = AppHost.Start(() => AppHost.SavedLogin("alex@example.com", "Alex!2024", "Alex Smith")))
             {
                 host.WaitFor("== FeedPostListPage");
             }
@@ -41,7 +28,7 @@ namespace RenraRix.Tests
         [Fact]
         public void ReturningUser_WithAnExpiredSubscription_SeesTheExpiryPage()
         {
-            using (var host = AppHost.Start(() => SavedLogin("jo@example.com", "Jo!2024", "Jo Brown")))
+            using (var host = AppHost.Start(() => AppHost.SavedLogin("jo@example.com", "Jo!2024", "Jo Brown")))
             {
                 var screen = host.WaitFor("== SubscriptionExpired");
                 Assert.Contains("Subscription Expired", screen);
@@ -51,7 +38,7 @@ namespace RenraRix.Tests
         [Fact]
         public void ReturningUser_WhoseLoginTheBackendRefuses_LandsOnTheLoginScreen()
         {
-            using (var host = AppHost.Start(() => SavedLogin("alex@example.com", "Changed!2024", "Alex Smith")))
+            using (var host = AppHost.Start(() => AppHost.SavedLogin("alex@example.com", "Changed!2024", "Alex Smith")))
             {
                 host.WaitFor("Username or password is incorrect");
                 host.Do("answer Cancel");

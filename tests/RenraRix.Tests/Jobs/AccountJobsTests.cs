@@ -14,7 +14,7 @@ namespace RenraRix.Tests.Jobs
     {
         static FormsHost.Host SignedIn(string userName, string password, string firstName, string location = null)
         {
-            var host = AppHost.Start(() => StartTests.SavedLogin(userName, password, firstName), location);
+            var host = AppHost.Start(() => AppHost.SavedLogin(userName, password, firstName), location);
             host.WaitFor("== FeedPostListPage");
             return host;
         }

@@ -1,6 +1,5 @@
 using RenraRix.FormsHost;
 using RenraRix.Server;
-using RenraRix.Helpers;
 using Xunit;
 
 namespace RenraRix.Tests
@@ -13,13 +12,7 @@ namespace RenraRix.Tests
     {
         static Host SignedIn(string userName, string password)
         {
-            return AppHost.Start(() =>
-            {
-                Settings.IsFirstTime = false;
-                Settings.UserName = userName;
-                Settings.Password = password;
-                Settings.FirstName = userName;
-            }, "51.46,-0.21");
+            return AppHost.Start(() => AppHost.SavedLogin(userName, password, userName), "51.46,-0.21");
         }
 
         /// <summary>
@@ -29,12 +22,7 @@ namespace RenraRix.Tests
         {
             var host = SignedIn(userName, password);
             host.WaitFor("== FeedPostListPage");
-            host.Do("tap footer_setting.png");
-            host.Do("tap My communities");
-            host.WaitFor("Riverside Tennis Club");
-            host.Do("tap Riverside Tennis Club");
-            host.WaitFor("label: " + tile);
-            host.Do("tap " + tile);
+            AppHost.OpenRiversideTile(host, tile);
             return host;
         }
 

@@ -248,13 +248,7 @@ namespace RenraRix.Tests.Jobs
 
         static System.Action SignedIn(string userName, string password, string name)
         {
-            return () =>
-            {
-                Helpers.Settings.IsFirstTime = false;
-                Helpers.Settings.UserName = userName;
-                Helpers.Settings.Password = password;
-                Helpers.Settings.FirstName = name;
-            };
+            return () => AppHost.SavedLogin(userName, password, name);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using RenraRix.FormsHost;
-using RenraRix.Helpers;
 using RenraRix.Server;
 using Xamarin.Forms;
 using Xunit;
@@ -18,13 +17,7 @@ namespace RenraRix.Tests.Jobs
 
         static Host SignedIn(string userName, string password, string firstName)
         {
-            var host = AppHost.Start(() =>
-            {
-                Settings.IsFirstTime = false;
-                Settings.UserName = userName;
-                Settings.Password = password;
-                Settings.FirstName = firstName;
-            }, Riverside);
+            var host = AppHost.Start(() => AppHost.SavedLogin(userName, password, firstName), Riverside);
             host.WaitFor("== FeedPostListPage");
             if (host.Screen.Contains("button: Agree"))
             {

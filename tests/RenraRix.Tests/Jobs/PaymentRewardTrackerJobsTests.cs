@@ -20,10 +20,7 @@ namespace RenraRix.Tests.Jobs
         {
             var host = AppHost.Start(() =>
             {
-                Settings.IsFirstTime = false;
-                Settings.UserName = userName;
-                Settings.Password = password;
-                Settings.FirstName = firstName;
+                AppHost.SavedLogin(userName, password, firstName);
                 // The sizes the login page keeps on a phone (this host lays out no page).
                 Settings.ContentWidth = "392";
                 Settings.ContentHeight = "850";
@@ -190,13 +187,7 @@ namespace RenraRix.Tests.Jobs
             using (var server = BackendServer.Start(0))
             {
                 server.Store.Find("AppConfigs", "AppName", "fenrivex")["InMaintenance"] = true;
-                using (var host = AppHost.Start(() =>
-                {
-                    Settings.IsFirstTime = false;
-                    Settings.UserName = "alex@example.com";
-                    Settings.Password = "Alex!2024";
-                    Settings.FirstName = "Alex";
-                }, null, server.Url))
+                using (var host = AppHost.Start(() => AppHost.SavedLogin("alex@example.com", "Alex!2024", "Alex"), null, server.Url))
                 {
                     host.WaitFor("== MaintenancePage");
                     host.Do("tap Track our status here.");

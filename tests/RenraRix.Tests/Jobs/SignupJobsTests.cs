@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
-using RenraRix.Helpers;
 using RenraRix.Server;
 using Xunit;
 
@@ -19,13 +18,7 @@ namespace RenraRix.Tests
 
         static Host SignedIn(string userName)
         {
-            var host = AppHost.Start(() =>
-            {
-                Settings.IsFirstTime = false;
-                Settings.UserName = userName;
-                Settings.Password = userName == Sam ? "Sam!2024" : "Alex!2024";
-                Settings.FirstName = userName == Sam ? "Sam" : "Alex";
-            }, "51.46,-0.21");
+            var host = AppHost.Start(() => AppHost.SavedLogin(userName, userName == Sam ? "Sam!2024" : "Alex!2024", userName == Sam ? "Sam" : "Alex"), "51.46,-0.21");
             host.WaitFor("== FeedPostListPage");
             return host;
         }
@@ -36,12 +29,7 @@ namespace RenraRix.Tests
         static Host OpenTile(string tile, string userName = Alex)
         {
             var host = SignedIn(userName);
-            host.Do("tap footer_setting.png");
-            host.Do("tap My communities");
-            host.WaitFor("Riverside Tennis Club");
-            host.Do("tap Riverside Tennis Club");
-            host.WaitFor("label: " + tile);
-            host.Do("tap " + tile);
+            AppHost.OpenRiversideTile(host, tile);
             return host;
         }
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
-using RenraRix.Helpers;
 using RenraRix.Server;
 using Xunit;
 
@@ -16,13 +15,7 @@ namespace RenraRix.Tests
     {
         static Host SignedIn(string userName, string password)
         {
-            var host = AppHost.Start(() =>
-            {
-                Settings.IsFirstTime = false;
-                Settings.UserName = userName;
-                Settings.Password = password;
-                Settings.FirstName = userName;
-            }, "51.46,-0.21");
+            var host = AppHost.Start(() => AppHost.SavedLogin(userName, password, userName), "51.46,-0.21");
             var screen = host.WaitFor("== FeedPostListPage");
             if (screen.Contains("button: Agree"))
             {
@@ -37,12 +30,7 @@ namespace RenraRix.Tests
         static Host OpenTile(string tile, string userName = "alex@example.com", string password = "Alex!2024")
         {
             var host = SignedIn(userName, password);
-            host.Do("tap footer_setting.png");
-            host.Do("tap My communities");
-            host.WaitFor("Riverside Tennis Club");
-            host.Do("tap Riverside Tennis Club");
-            host.WaitFor("label: " + tile);
-            host.Do("tap " + tile);
+            AppHost.OpenRiversideTile(host, tile);
             return host;
         }
 
