@@ -40,7 +40,7 @@ namespace RenraRix.Server
             }
             foreach (var collection in seed.Where(c => c.Value is JsonArray))
             {
-                store.All(collection.Key).AddRange(collection.Value.AsArray().Select(r => (JsonObject)store.Shift(r.DeepClone())));
+                store.All(collection.Key).AddRange(collection.Value.AsArray().Select(r => store.DateShiftDays == 0 ? r.DeepClone().AsObject() : (JsonObject)store.Shift(r.DeepClone())));
             }
             return store;
         }
@@ -49,7 +49,7 @@ namespace RenraRix.Server
 
         JsonNode Shift(JsonNode node)
         {
-            if (DateShiftDays != 0 && node is JsonObject obj)
+            if (node is JsonObject obj)
             {
                 foreach (var key in obj.Select(p => p.Key).ToList())
                 {
@@ -60,7 +60,7 @@ namespace RenraRix.Server
                     }
                 }
             }
-            else if (DateShiftDays != 0 && node is JsonArray array)
+            else if (node is JsonArray array)
             {
                 for (int i = 0; i < array.Count; i++)
                 {
@@ -71,7 +71,7 @@ namespace RenraRix.Server
                     }
                 }
             }
-            else if (DateShiftDays != 0 && node is JsonValue value && value.TryGetValue(out string text))
+            else if (node is JsonValue value && value.TryGetValue(out string text))
             {
                 var m = SeedDateText.Match(text);
                 if (m.Success)

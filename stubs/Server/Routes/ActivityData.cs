@@ -15,36 +15,9 @@ namespace RenraRix.Server.Routes
     {
         public const string CardDeclined = "Your card was declined.";
 
-        /// <summary>
-        /// The app sends community ids with or without their "CommunityDocuments/" prefix.
-        /// </summary>
-        public static string Bare(string id)
-        {
-            const string prefix = "communitydocuments/";
-            return id != null && id.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) ? id.Substring(prefix.Length) : id;
-        }
-
-        public static bool SameCommunity(string a, string b)
-        {
-            return Store.Same(Bare(a), Bare(b));
-        }
-
-        public static JsonObject Community(Store store, string id)
-        {
-            return store.Where("Communities", c => SameCommunity(c.Str("Id"), id)).FirstOrDefault();
-        }
-
         public static JsonObject Member(Store store, string memberId)
         {
             return store.Find("Members", "MemberId", memberId);
-        }
-
-        /// <summary>
-        /// The user's member record in the community.
-        /// </summary>
-        public static JsonObject MemberOf(Store store, string userName, string communityId)
-        {
-            return store.Where("Members", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
         }
 
         public static string Name(Store store, string memberId)

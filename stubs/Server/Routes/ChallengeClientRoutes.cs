@@ -41,10 +41,10 @@ namespace RenraRix.Server.Routes
             var store = request.Store;
             var communityId = request.Value("communityId");
             var user = ChallengeServicesRoutes.User(request.Header("X-User"));
-            var member = ActivityData.MemberOf(store, user, communityId);
-            var challenges = store.Where("Challenges", c => ActivityData.SameCommunity(c.Str("CommunityId"), communityId) && !c.Bool("IsHidden")).ToList();
+            var member = Communities.MemberRecord(store, user, communityId);
+            var challenges = store.Where("Challenges", c => Communities.Same(c.Str("CommunityId"), communityId) && !c.Bool("IsHidden")).ToList();
             JsonArray Partials(IEnumerable<JsonObject> list) => new JsonArray(list.Select(c => (JsonNode)Partial(store, c, user)).ToArray());
-            var community = ActivityData.Community(store, communityId);
+            var community = Communities.Find(store, communityId);
             var evidence = Communities.FeatureSubscription(community ?? new JsonObject(), "EvidenceBasedChallenges");
             var tracker = Communities.FeatureSubscription(community ?? new JsonObject(), "ActivityTrackerChallenges");
             return new JsonObject
@@ -99,7 +99,7 @@ namespace RenraRix.Server.Routes
                 return null;
             }
             var user = ChallengeServicesRoutes.User(request.Header("X-User"));
-            var member = ActivityData.MemberOf(store, user, challenge.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, user, challenge.Str("CommunityId"));
             var memberId = member?.Str("MemberId");
             var ranked = Ranked(store, challenge);
             var mine = ranked.FirstOrDefault(p => Store.Same(p.Str("ParticipantId"), memberId));
@@ -350,7 +350,7 @@ namespace RenraRix.Server.Routes
             var store = request.Store;
             var userId = request.Value("userId");
             int position = int.Parse(request.Value("position"), CultureInfo.InvariantCulture);
-            var challenges = store.Where("Challenges", c => ActivityData.SameCommunity(c.Str("CommunityId"), request.Value("communityId")) && IsTeamChallenge(c))
+            var challenges = store.Where("Challenges", c => Communities.Same(c.Str("CommunityId"), request.Value("communityId")) && IsTeamChallenge(c))
                 .OrderBy(c => Participant(store, c, userId) == null).ToList();
             foreach (var challenge in challenges)
             {
@@ -424,7 +424,7 @@ namespace RenraRix.Server.Routes
             var memberId = Uri.UnescapeDataString(request.Value("rest").Split('/').Last());
             var participant = challenge == null ? null : Participant(store, challenge, memberId);
             var group = participant == null ? null : store.Find("TeamTrackerGroups", "Id", participant.Str("TeamTrackerGroupId"));
-            var user = ActivityData.MemberOf(store, ChallengeServicesRoutes.User(request.Header("X-User")), challenge?.Str("CommunityId"));
+            var user = Communities.MemberRecord(store, ChallengeServicesRoutes.User(request.Header("X-User")), challenge?.Str("CommunityId"));
             if (participant == null || user == null || (!Store.Same(user.Str("MemberId"), memberId) && !Leads(group, user.Str("MemberId"))))
             {
                 return new JsonObject { ["Message"] = "This member could not be removed" };
@@ -494,7 +494,7 @@ namespace RenraRix.Server.Routes
 
         static JsonObject Find(RouteRequest request)
         {
-            return request.Store.Where("Challenges", c => ChallengeServicesRoutes.SameId(c.Str("Id"), request.Value("challengeId")) && ActivityData.SameCommunity(c.Str("CommunityId"), request.Value("communityId"))).FirstOrDefault();
+            return request.Store.Where("Challenges", c => ChallengeServicesRoutes.SameId(c.Str("Id"), request.Value("challengeId")) && Communities.Same(c.Str("CommunityId"), request.Value("communityId"))).FirstOrDefault();
         }
 
         static IEnumerable<JsonObject> Participants(Store store, JsonObject challenge)
@@ -519,8 +519,8 @@ namespace RenraRix.Server.Routes
 
         static bool IsAdmin(Store store, JsonObject challenge, string user)
         {
-            return store.Where("CommunityAdministrators", a => Store.Same(a.Str("UserName"), user) && ActivityData.SameCommunity(a.Str("CommunityId"), challenge.Str("CommunityId"))).Any()
-                || ActivityData.MemberOf(store, user, challenge.Str("CommunityId")).Bool("IsAdministrator");
+            return store.Where("CommunityAdministrators", a => Store.Same(a.Str("UserName"), user) && Communities.Same(a.Str("CommunityId"), challenge.Str("CommunityId"))).Any()
+                || Communities.MemberRecord(store, user, challenge.Str("CommunityId")).Bool("IsAdministrator");
         }
 
         static bool Favourite(Store store, JsonObject challenge, string user)

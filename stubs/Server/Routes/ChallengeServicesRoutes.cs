@@ -23,7 +23,7 @@ namespace RenraRix.Server.Routes
         static JsonNode GetChallengeAttemptsForUser(RouteRequest request)
         {
             var communityId = request.Value("communityId");
-            var challenge = request.Store.Where("Challenges", c => SameId(c.Str("Id"), request.Value("challengeId")) && MerchantRoutes.SameCommunity(c.Str("CommunityId"), communityId)).FirstOrDefault();
+            var challenge = request.Store.Where("Challenges", c => SameId(c.Str("Id"), request.Value("challengeId")) && Communities.Same(c.Str("CommunityId"), communityId)).FirstOrDefault();
             var participant = challenge == null ? null : request.Store.Where("ChallengeParticipants", p => SameId(p.Str("ChallengeId"), challenge.Str("Id"))
                 && (SameId(p.Str("ParticipantId"), request.Value("userId")) || SameId(p.Str("Id"), request.Value("userId")))).FirstOrDefault();
             if (participant == null)
@@ -32,7 +32,7 @@ namespace RenraRix.Server.Routes
             }
             var user = User(request.Header("X-User"));
             var own = Store.Same(participant.Str("UserName"), user);
-            var admin = request.Store.Where("CommunityAdministrators", a => Store.Same(a.Str("UserName"), user) && MerchantRoutes.SameCommunity(a.Str("CommunityId"), communityId)).Any();
+            var admin = request.Store.Where("CommunityAdministrators", a => Store.Same(a.Str("UserName"), user) && Communities.Same(a.Str("CommunityId"), communityId)).Any();
             return new JsonObject
             {
                 ["Id"] = communityId,

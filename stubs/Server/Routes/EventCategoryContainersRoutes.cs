@@ -23,9 +23,9 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var memberId = input.Str("UserId") ?? ActivityData.MemberOf(store, input.Str("Username"), input.Str("Id"))?.Str("MemberId");
+            var memberId = input.Str("UserId") ?? Communities.MemberRecord(store, input.Str("Username"), input.Str("Id"))?.Str("MemberId");
             var containers = new JsonArray();
-            foreach (var container in store.Where("EventContainers", c => ActivityData.SameCommunity(c.Str("CommunityId"), input.Str("Id"))).OrderBy(c => c.Str("StartDate"), StringComparer.Ordinal))
+            foreach (var container in store.Where("EventContainers", c => Communities.Same(c.Str("CommunityId"), input.Str("Id"))).OrderBy(c => c.Str("StartDate"), StringComparer.Ordinal))
             {
                 containers.Add(new JsonObject
                 {

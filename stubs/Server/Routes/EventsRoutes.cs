@@ -33,9 +33,9 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("Username"), input.Str("Id"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("Id"));
             var events = new JsonArray();
-            foreach (var ev in store.Where("Events", e => ActivityData.SameCommunity(e.Str("CommunityId"), input.Str("Id"))).OrderBy(e => e.Str("EventDate"), StringComparer.Ordinal))
+            foreach (var ev in store.Where("Events", e => Communities.Same(e.Str("CommunityId"), input.Str("Id"))).OrderBy(e => e.Str("EventDate"), StringComparer.Ordinal))
             {
                 var date = ActivityData.Date(ev.Str("EventDate"));
                 events.Add(new JsonObject
@@ -62,7 +62,7 @@ namespace RenraRix.Server.Routes
             {
                 return null;
             }
-            var member = ActivityData.MemberOf(store, input.Str("Username"), ev.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), ev.Str("CommunityId"));
             var date = ActivityData.Date(ev.Str("EventDate"));
             var description = ev.Str("Description") ?? string.Empty;
             var competitions = new JsonArray();
@@ -89,10 +89,7 @@ namespace RenraRix.Server.Routes
             double? distance = null;
             if (venue?["Lat"] != null && input["Lat"] != null && input["Lng"] != null && (input.Num("Lat") != 0 || input.Num("Lng") != 0))
             {
-                double Rad(double deg) => deg * Math.PI / 180;
-                double lat1 = Rad(input.Num("Lat")), lat2 = Rad(venue.Num("Lat")), dLat = lat2 - lat1, dLng = Rad(venue.Num("Lng") - input.Num("Lng"));
-                double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Sin(dLng / 2) * Math.Sin(dLng / 2);
-                distance = 3959 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
+                distance = GroupPlayRoutes.Distance(ev, input);
             }
             return new JsonObject
             {
@@ -128,7 +125,7 @@ namespace RenraRix.Server.Routes
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
             var ev = store.Find("Events", "Id", input.Str("InnerId"));
-            var member = ev == null ? null : ActivityData.MemberOf(store, input.Str("Username"), ev.Str("CommunityId"));
+            var member = ev == null ? null : Communities.MemberRecord(store, input.Str("Username"), ev.Str("CommunityId"));
             if (member == null)
             {
                 return null;
@@ -160,7 +157,7 @@ namespace RenraRix.Server.Routes
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
             var comp = store.Find("Competitions", "Id", input.Str("InnerId"));
-            var member = comp == null ? null : ActivityData.MemberOf(store, input.Str("Username"), comp.Str("CommunityId"));
+            var member = comp == null ? null : Communities.MemberRecord(store, input.Str("Username"), comp.Str("CommunityId"));
             if (member == null)
             {
                 return null;
@@ -428,7 +425,7 @@ namespace RenraRix.Server.Routes
         {
             var comp = store.Find("Competitions", "Id", competitionId);
             var category = ActivityData.List(comp ?? new JsonObject(), "Categories").OfType<JsonObject>().FirstOrDefault(c => Store.Same(c.Str("Id"), categoryId));
-            var member = comp == null ? null : ActivityData.MemberOf(store, userName, comp.Str("CommunityId"));
+            var member = comp == null ? null : Communities.MemberRecord(store, userName, comp.Str("CommunityId"));
             string refusal = comp == null || category == null ? "This competition category could not be found"
                 : member == null ? "You are not a member of this community"
                 : !Open(comp) ? "Entries for this competition have closed"

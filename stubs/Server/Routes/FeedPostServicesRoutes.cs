@@ -93,7 +93,7 @@ namespace RenraRix.Server.Routes
 
         static List<JsonObject> Feed(Store store, JsonObject user, List<JsonObject> memberships)
         {
-            return store.Where("FeedPosts", p => string.IsNullOrEmpty(p.Str("CommunityId")) || memberships.Any(m => UserServicesRoutes.SameCommunity(m.Str("CommunityId"), p.Str("CommunityId"))))
+            return store.Where("FeedPosts", p => string.IsNullOrEmpty(p.Str("CommunityId")) || memberships.Any(m => Communities.Same(m.Str("CommunityId"), p.Str("CommunityId"))))
                 .OrderByDescending(p => p.Str("CreatedDate"), StringComparer.Ordinal)
                 .ToList();
         }

@@ -72,7 +72,7 @@ namespace RenraRix.Server.Routes
             int year = int.TryParse(input.Str("Year"), out var y) ? y : now.Year;
             int month = int.TryParse(input.Str("Month"), out var m) ? m : now.Month;
             int? day = int.TryParse(input.Str("Day"), out var d) ? d : (int?)null;
-            var member = ActivityData.MemberOf(store, input.Str("Username"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("CommunityId"));
             var sessions = Managers(store, input.Str("CommunityId"), ActivityData.EnumName(input, "GPTypeFilter", GpTypes))
                 .SelectMany(manager => Dates(manager).Where(date => date.Year == year && date.Month == month).Select(date => (manager, date)))
                 .OrderBy(s => s.date)
@@ -90,7 +90,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("GetSignupListInputModel");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("Username"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("CommunityId"));
             var next = Managers(store, input.Str("CommunityId"), ActivityData.EnumName(input, "GPTypeFilter", GpTypes))
                 .Select(manager => (manager, date: NextDate(manager, DateTime.Now)))
                 .Where(s => s.date != null)
@@ -136,14 +136,14 @@ namespace RenraRix.Server.Routes
             var list = new JsonObject { ["SignupItems"] = new JsonArray(), ["CategoryWiseCountList"] = new JsonArray(), ["FreeInstanceIds"] = new JsonArray() };
             foreach (var s in mine)
             {
-                var member = memberIds.Select(id => ActivityData.Member(store, id)).FirstOrDefault(mb => mb != null && ActivityData.SameCommunity(mb.Str("CommunityId"), s.manager.Str("CommunityId")));
+                var member = memberIds.Select(id => ActivityData.Member(store, id)).FirstOrDefault(mb => mb != null && Communities.Same(mb.Str("CommunityId"), s.manager.Str("CommunityId")));
                 list["SignupItems"].AsArray().Add(Item(store, s.manager, s.date, member, input));
                 if (s.manager.Bool("IsFreeInstance"))
                 {
                     list["FreeInstanceIds"].AsArray().Add(Key(s.manager));
                 }
             }
-            list["HasUpgradedFeature"] = mine.Select(s => ActivityData.Community(store, s.manager.Str("CommunityId"))).Any(c => c != null && c.Bool("HasUpgradedFeature"));
+            list["HasUpgradedFeature"] = mine.Select(s => Communities.Find(store, s.manager.Str("CommunityId"))).Any(c => c != null && c.Bool("HasUpgradedFeature"));
             list["PageSize"] = ListPageSize;
             return list;
         }
@@ -160,7 +160,7 @@ namespace RenraRix.Server.Routes
             {
                 return null;
             }
-            var member = ActivityData.MemberOf(store, input.Str("Username"), manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), manager.Str("CommunityId"));
             var page = Dates(manager).Where(date => date >= DateTime.Now)
                 .Skip(Math.Max(input.Int("PageNumber") - 1, 0) * SessionPageSize).Take(SessionPageSize)
                 .Select(date => (manager, date));
@@ -184,7 +184,7 @@ namespace RenraRix.Server.Routes
                 ["SignupItems"] = items,
                 ["CategoryWiseCountList"] = new JsonArray(),
                 ["FreeInstanceIds"] = free,
-                ["HasUpgradedFeature"] = ActivityData.Community(store, communityId)?.Bool("HasUpgradedFeature") ?? false
+                ["HasUpgradedFeature"] = Communities.Find(store, communityId)?.Bool("HasUpgradedFeature") ?? false
             };
         }
 
@@ -216,8 +216,8 @@ namespace RenraRix.Server.Routes
                 ["RemainingSpot"] = max == 0 ? string.Empty : Math.Max(max - attending, 0) + (max - attending == 1 ? " space remaining" : " spaces remaining"),
                 ["Distance"] = distance == null ? null : distance.Value.ToString("0.#", CultureInfo.InvariantCulture) + " miles",
                 ["IsActive"] = date >= DateTime.Now && !manager.Bool("IsCancelled"),
-                ["CommunityId"] = ActivityData.Bare(manager.Str("CommunityId")),
-                ["CommunityLogo"] = ActivityData.Community(store, manager.Str("CommunityId"))?.Str("Logo"),
+                ["CommunityId"] = Communities.Bare(manager.Str("CommunityId")),
+                ["CommunityLogo"] = Communities.Find(store, manager.Str("CommunityId"))?.Str("Logo"),
                 ["ActivityType"] = manager.Str("ActivityType") ?? "GroupPlay",
                 ["IsFavourite"] = false
             };
@@ -241,13 +241,13 @@ namespace RenraRix.Server.Routes
                 return new JsonObject { ["Errors"] = new JsonArray("This signup could not be found") };
             }
             var date = SessionDate(manager, ActivityData.Date(input.Str("SelectedDateForApp")));
-            var member = ActivityData.MemberOf(store, input.Str("Username"), manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), manager.Str("CommunityId"));
             return Detail(store, manager, date, member);
         }
 
         static JsonObject Detail(Store store, JsonObject manager, DateTime date, JsonObject member)
         {
-            var community = ActivityData.Community(store, manager.Str("CommunityId"));
+            var community = Communities.Find(store, manager.Str("CommunityId"));
             var session = Session(store, manager, date, false);
             var memberId = member?.Str("MemberId");
             var view = Players(store, manager, session);
@@ -256,7 +256,7 @@ namespace RenraRix.Server.Routes
             int max = manager.Int("MaxPlayers");
             var previous = Dates(manager).LastOrDefault(x => x < date);
             var next = Dates(manager).FirstOrDefault(x => x > date);
-            view["Id"] = ActivityData.Bare(manager.Str("CommunityId"));
+            view["Id"] = Communities.Bare(manager.Str("CommunityId"));
             view["Name"] = community?.Str("Name");
             view["Slug"] = community?.Str("Slug");
             view["CommunityCode"] = community?.Str("CommunityCode");
@@ -324,7 +324,7 @@ namespace RenraRix.Server.Routes
                 return null;
             }
             var date = SessionDate(manager, ActivityData.Date(input.Str("SelectedDateForApp")));
-            var member = ActivityData.MemberOf(store, input.Str("Username"), manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), manager.Str("CommunityId"));
             var session = Session(store, manager, date, false);
             var players = Players(store, manager, session);
             var groupPlay = SessionInput(store, manager, date, session, member);
@@ -436,7 +436,7 @@ namespace RenraRix.Server.Routes
             // The chat reads each player's state here (the app knows Active only; others are left out).
             view["AllPlayersWithState"] = new JsonArray(all.Where(id => ActivityData.Member(store, id) is JsonObject mb && Communities.IsActive(mb))
                 .Select(id => (JsonNode)new JsonObject { ["Id"] = id, ["Name"] = ActivityData.Name(store, id), ["State"] = "Active" }).ToArray());
-            Put("MembersWithProfilePic", store.Where("Members", mb => ActivityData.SameCommunity(mb.Str("CommunityId"), manager.Str("CommunityId"))).Select(mb => mb.Str("MemberId")), false);
+            Put("MembersWithProfilePic", store.Where("Members", mb => Communities.Same(mb.Str("CommunityId"), manager.Str("CommunityId"))).Select(mb => mb.Str("MemberId")), false);
             var pairs = new JsonArray();
             foreach (var pair in ActivityData.List(session, "Pairs"))
             {
@@ -506,7 +506,7 @@ namespace RenraRix.Server.Routes
             {
                 return new JsonObject { ["Errors"] = new JsonArray("This signup could not be found") };
             }
-            var member = ActivityData.MemberOf(store, input.Str("Username"), manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), manager.Str("CommunityId"));
             if (member == null)
             {
                 return new JsonObject { ["Errors"] = new JsonArray("You are not a member of this community") };
@@ -538,7 +538,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var member = ActivityData.Member(store, input.Str("MemberId")) ?? ActivityData.MemberOf(store, input.Str("Username"), input.Str("Id"));
+            var member = ActivityData.Member(store, input.Str("MemberId")) ?? Communities.MemberRecord(store, input.Str("Username"), input.Str("Id"));
             if (member == null)
             {
                 return new JsonObject { ["Result"] = null };
@@ -588,10 +588,10 @@ namespace RenraRix.Server.Routes
                 return new JsonObject { ["Status"] = "error", ["Error"] = "This signup could not be found" };
             }
             var partner = ActivityData.Member(store, input.Str("MemberId"))
-                ?? store.Where("Members", mb => ActivityData.SameCommunity(mb.Str("CommunityId"), manager.Str("CommunityId"))
+                ?? store.Where("Members", mb => Communities.Same(mb.Str("CommunityId"), manager.Str("CommunityId"))
                     && ((!string.IsNullOrEmpty(input.Str("MemberEmail")) && Store.Same(mb.Str("UserName"), input.Str("MemberEmail")))
                         || (string.IsNullOrEmpty(input.Str("MemberEmail")) && Store.Same(mb.Str("Name"), input.Str("MemberName"))))).FirstOrDefault();
-            if (partner == null || !ActivityData.SameCommunity(partner.Str("CommunityId"), manager.Str("CommunityId")))
+            if (partner == null || !Communities.Same(partner.Str("CommunityId"), manager.Str("CommunityId")))
             {
                 return new JsonObject { ["Status"] = "error", ["Error"] = "No member of this community matches the partner's details" };
             }
@@ -674,7 +674,7 @@ namespace RenraRix.Server.Routes
                 return "This session could not be found";
             }
             var (manager, date) = found.Value;
-            var actor = ActivityData.MemberOf(store, input.Str("Username"), manager.Str("CommunityId"));
+            var actor = Communities.MemberRecord(store, input.Str("Username"), manager.Str("CommunityId"));
             if (actor == null)
             {
                 return "You are not a member of this community";
@@ -698,7 +698,7 @@ namespace RenraRix.Server.Routes
             {
                 return "Signup for this session has closed";
             }
-            if (players.Any(id => !ActivityData.SameCommunity(ActivityData.Member(store, id)?.Str("CommunityId"), manager.Str("CommunityId"))))
+            if (players.Any(id => !Communities.Same(ActivityData.Member(store, id)?.Str("CommunityId"), manager.Str("CommunityId"))))
             {
                 return "Member not found";
             }
@@ -928,7 +928,7 @@ namespace RenraRix.Server.Routes
                 return "This session could not be found";
             }
             var (manager, date) = found.Value;
-            var member = ActivityData.MemberOf(store, userName, manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, userName, manager.Str("CommunityId"));
             var teams = (groupPlay["TeamDetails"] as JsonArray)?.OfType<JsonObject>().ToList() ?? new List<JsonObject>();
             if (member == null)
             {
@@ -1008,7 +1008,7 @@ namespace RenraRix.Server.Routes
             {
                 return new JsonObject { ["Result"] = "This signup cannot be paid offline" };
             }
-            var member = ActivityData.MemberOf(store, payGate.Str("Username"), manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, payGate.Str("Username"), manager.Str("CommunityId"));
             var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
             if (member == null || merchant == null)
             {
@@ -1033,7 +1033,7 @@ namespace RenraRix.Server.Routes
             var input = request.Input("JoinInput");
             var store = request.Store;
             var manager = Manager(store, input.Str("GroupPlayManagerId"));
-            var member = manager == null ? null : ActivityData.MemberOf(store, input.Str("UserName"), manager.Str("CommunityId"));
+            var member = manager == null ? null : Communities.MemberRecord(store, input.Str("UserName"), manager.Str("CommunityId"));
             if (manager == null || member == null)
             {
                 return new JsonObject { ["Result"] = manager == null ? "This course could not be found" : "You are not a member of this community" };
@@ -1072,7 +1072,7 @@ namespace RenraRix.Server.Routes
             var merchant = store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
             string refusal = manager == null ? "This signup could not be found"
                 : merchant == null ? "Merchant is not set"
-                : !IsOrganiser(manager, ActivityData.MemberOf(store, input.Str("CurrentUser"), manager.Str("CommunityId"))) && !Store.Same(merchant.Str("UserName"), input.Str("CurrentUser")) ? "Only the organiser can request payments"
+                : !IsOrganiser(manager, Communities.MemberRecord(store, input.Str("CurrentUser"), manager.Str("CommunityId"))) && !Store.Same(merchant.Str("UserName"), input.Str("CurrentUser")) ? "Only the organiser can request payments"
                 : input.Num("RequestAmount") <= 0 ? "Enter an amount" : null;
             if (refusal != null)
             {
@@ -1125,7 +1125,7 @@ namespace RenraRix.Server.Routes
             {
                 return new JsonObject { ["Result"] = "This session could not be found" };
             }
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), found.Value.manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("UserName"), found.Value.manager.Str("CommunityId"));
             if (member == null || string.IsNullOrWhiteSpace(input.Str("Body")))
             {
                 return new JsonObject { ["Result"] = member == null ? "You are not a member of this community" : "Write a message first" };
@@ -1148,7 +1148,7 @@ namespace RenraRix.Server.Routes
             {
                 return new JsonObject { ["Result"] = "This chat could not be found" };
             }
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), found.Value.manager.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("UserName"), found.Value.manager.Str("CommunityId"));
             if (member == null || string.IsNullOrWhiteSpace(input.Str("Body")))
             {
                 return new JsonObject { ["Result"] = member == null ? "You are not a member of this community" : "Write a message first" };
@@ -1186,7 +1186,7 @@ namespace RenraRix.Server.Routes
         /// </summary>
         static IEnumerable<JsonObject> Managers(Store store, string communityId, string gpType)
         {
-            return store.Where("GroupPlayManagers", m => ActivityData.SameCommunity(m.Str("CommunityId"), communityId) && !m.Bool("IsCancelled"))
+            return store.Where("GroupPlayManagers", m => Communities.Same(m.Str("CommunityId"), communityId) && !m.Bool("IsCancelled"))
                 .Where(m =>
                 {
                     var type = m.Str("GpType") ?? "Normal";
@@ -1363,7 +1363,7 @@ namespace RenraRix.Server.Routes
         static JsonArray MemberItems(Store store, string communityId)
         {
             var items = new JsonArray();
-            foreach (var member in store.Where("Members", mb => ActivityData.SameCommunity(mb.Str("CommunityId"), communityId)))
+            foreach (var member in store.Where("Members", mb => Communities.Same(mb.Str("CommunityId"), communityId)))
             {
                 items.Add(new JsonObject { ["Text"] = member.Str("Name"), ["Value"] = member.Str("MemberId"), ["Selected"] = false });
             }
@@ -1373,7 +1373,7 @@ namespace RenraRix.Server.Routes
         /// <summary>
         /// Miles from the user's location (Lat, Lng) to the activity's venue, when both are known.
         /// </summary>
-        static double? Distance(JsonObject manager, JsonObject location)
+        internal static double? Distance(JsonObject manager, JsonObject location)
         {
             var venue = manager["Venue"];
             if (venue?["Lat"] == null || location?["Lat"] == null || location["Lng"] == null)

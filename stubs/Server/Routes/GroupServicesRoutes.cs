@@ -43,7 +43,7 @@ namespace RenraRix.Server.Routes
             {
                 var memberIds = group.Strings("MemberIds").ToList();
                 var members = Communities.ActiveMembers(store, community.Str("Id")).OrderBy(m => m.Str("Name")).ToList();
-                var merchant = store.Where("Merchants", m => Store.Same(m.Str("UserName"), userName) && Communities.Same(m.Str("CommunityId"), community.Str("Id"))).FirstOrDefault();
+                var merchant = MerchantRoutes.CurrentMerchant(store, userName, community.Str("Id"));
                 view["GroupId"] = group.Str("GroupId");
                 view["GroupName"] = group.Str("GroupName");
                 view["GroupDescription"] = group.Str("GroupDescription");

@@ -35,13 +35,13 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("JustPlaySearchInputDetail");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("UserName"), input.Str("CommunityId"));
             if (member == null)
             {
                 return null;
             }
             var arrangements = new JsonArray();
-            foreach (var game in store.Where("JustPlayArrangements", g => ActivityData.SameCommunity(g.Str("CommunityId"), input.Str("CommunityId")))
+            foreach (var game in store.Where("JustPlayArrangements", g => Communities.Same(g.Str("CommunityId"), input.Str("CommunityId")))
                 .Where(g => (ActivityData.Date(g.Str("Date")) ?? DateTime.MaxValue) >= DateTime.Today)
                 .OrderBy(g => ActivityData.Date(g.Str("Date")) ?? DateTime.MaxValue))
             {
@@ -51,7 +51,7 @@ namespace RenraRix.Server.Routes
             {
                 ["MemberId"] = member.Str("MemberId"),
                 ["MemberName"] = member.Str("Name"),
-                ["QuickPlayString"] = ActivityData.Community(store, input.Str("CommunityId"))?.Str("QuickPlayString") ?? "Just play",
+                ["QuickPlayString"] = Communities.Find(store, input.Str("CommunityId"))?.Str("QuickPlayString") ?? "Just play",
                 ["Arrangements"] = arrangements,
                 ["AllArrangements"] = arrangements.DeepClone(),
                 ["Errors"] = new JsonArray()
@@ -66,17 +66,17 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("CreateJustPlayInput");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("UserName"), input.Str("CommunityId"));
             var view = new JsonObject { ["Errors"] = new JsonArray(), ["Groups"] = new JsonArray() };
             if (member == null)
             {
                 view["Errors"].AsArray().Add("You are not a member of this community");
                 return new JsonObject { ["CreateJustPlayView"] = view };
             }
-            var community = ActivityData.Community(store, input.Str("CommunityId"));
-            var everyone = store.Where("Members", m => ActivityData.SameCommunity(m.Str("CommunityId"), input.Str("CommunityId")) && !Store.Same(m.Str("MemberId"), member.Str("MemberId")));
+            var community = Communities.Find(store, input.Str("CommunityId"));
+            var everyone = store.Where("Members", m => Communities.Same(m.Str("CommunityId"), input.Str("CommunityId")) && !Store.Same(m.Str("MemberId"), member.Str("MemberId")));
             view["Groups"].AsArray().Add(Group("All members", everyone));
-            var saved = store.Where("JustPlayGroups", g => ActivityData.SameCommunity(g.Str("CommunityId"), input.Str("CommunityId")) && Store.Same(g.Str("OwnerId"), member.Str("MemberId"))).ToList();
+            var saved = store.Where("JustPlayGroups", g => Communities.Same(g.Str("CommunityId"), input.Str("CommunityId")) && Store.Same(g.Str("OwnerId"), member.Str("MemberId"))).ToList();
             foreach (var group in saved)
             {
                 view["Groups"].AsArray().Add(Group(group.Str("Name"), group.Strings("MemberIds").Select(id => ActivityData.Member(store, id)).Where(m => m != null)));
@@ -104,9 +104,9 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("JustPlayArrangementInputDetail");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), input.Str("RavenId"));
+            var member = Communities.MemberRecord(store, input.Str("UserName"), input.Str("RavenId"));
             DateTime.TryParseExact(input.Str("Date") ?? string.Empty, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date);
-            var invited = input.Strings("invited").Where(id => ActivityData.SameCommunity(ActivityData.Member(store, id)?.Str("CommunityId"), input.Str("RavenId"))).ToList();
+            var invited = input.Strings("invited").Where(id => Communities.Same(ActivityData.Member(store, id)?.Str("CommunityId"), input.Str("RavenId"))).ToList();
             string refusal = member == null ? "You are not a member of this community"
                 : date == default ? "Choose the date of the game"
                 : date < DateTime.Today ? "The game cannot be in the past"
@@ -147,15 +147,15 @@ namespace RenraRix.Server.Routes
             var input = request.Input("GetJustPlayInput");
             var store = request.Store;
             var game = store.Find("JustPlayArrangements", "JustPlayId", input.Str("JustPlayId"));
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), input.Str("CommunityId"));
-            if (game == null || member == null || !ActivityData.SameCommunity(game.Str("CommunityId"), member.Str("CommunityId")))
+            var member = Communities.MemberRecord(store, input.Str("UserName"), input.Str("CommunityId"));
+            if (game == null || member == null || !Communities.Same(game.Str("CommunityId"), member.Str("CommunityId")))
             {
                 return new JsonObject { ["Errors"] = new JsonArray(game == null ? "This game could not be found" : "You are not a member of this community") };
             }
-            var community = ActivityData.Community(store, game.Str("CommunityId"));
+            var community = Communities.Find(store, game.Str("CommunityId"));
             return new JsonObject
             {
-                ["Id"] = ActivityData.Bare(game.Str("CommunityId")),
+                ["Id"] = Communities.Bare(game.Str("CommunityId")),
                 ["Name"] = community?.Str("Name"),
                 ["MemberId"] = member.Str("MemberId"),
                 ["MemberName"] = member.Str("Name"),
@@ -184,7 +184,7 @@ namespace RenraRix.Server.Routes
             var input = request.Input("MemberInput");
             var store = request.Store;
             var game = store.Find("JustPlayArrangements", "JustPlayId", input.Str("JustPlayId"));
-            var member = ActivityData.MemberOf(store, input.Str("UserName"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("UserName"), input.Str("CommunityId"));
             var players = input.Strings("PlayerIds").ToList();
             string refusal = game == null ? "This game could not be found"
                 : member == null || !Store.Same(game.Str("ArrangerId"), member.Str("MemberId")) ? "Only the arranger can move players"
@@ -207,7 +207,7 @@ namespace RenraRix.Server.Routes
             var input = request.Input("JustPlayChatPostDetail");
             var store = request.Store;
             var game = store.Find("JustPlayArrangements", "JustPlayId", input.Str("JustPlayId"));
-            var member = game == null ? null : ActivityData.MemberOf(store, input.Str("UserName"), game.Str("CommunityId"));
+            var member = game == null ? null : Communities.MemberRecord(store, input.Str("UserName"), game.Str("CommunityId"));
             if (game == null || member == null || string.IsNullOrWhiteSpace(input.Str("Body")))
             {
                 return new JsonObject { ["Result"] = game == null ? "This game could not be found" : member == null ? "You are not a member of this community" : "Write a message first" };
@@ -222,7 +222,7 @@ namespace RenraRix.Server.Routes
             var store = request.Store;
             var game = store.Find("JustPlayArrangements", "JustPlayId", input.Str("JustPlayId"));
             var chat = game == null ? null : ActivityData.List(game, "Chats").OfType<JsonObject>().FirstOrDefault(c => Store.Same(c.Str("ChatId"), input.Str("ChatId")));
-            var member = game == null ? null : ActivityData.MemberOf(store, input.Str("UserName"), game.Str("CommunityId"));
+            var member = game == null ? null : Communities.MemberRecord(store, input.Str("UserName"), game.Str("CommunityId"));
             if (chat == null || member == null || string.IsNullOrWhiteSpace(input.Str("Body")))
             {
                 return new JsonObject { ["Result"] = chat == null ? "This chat could not be found" : member == null ? "You are not a member of this community" : "Write a message first" };

@@ -69,11 +69,6 @@ namespace RenraRix.Server.Routes
             return order;
         }
 
-        static bool IsFinished(JsonObject ladder)
-        {
-            return Date(ladder, "EndDate") < DateTime.Today;
-        }
-
         static JsonNode GetLadderList(RouteRequest request)
         {
             var body = request.Body;

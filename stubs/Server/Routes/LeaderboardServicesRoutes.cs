@@ -25,11 +25,6 @@ namespace RenraRix.Server.Routes
             routes.Post(area + "LeaderboardSave", LeaderboardSave);
         }
 
-        public static bool IsFinished(JsonObject board)
-        {
-            return Date(board, "EndDate") < DateTime.Today;
-        }
-
         static JsonNode GetLeaderboardList(RouteRequest request)
         {
             var input = request.Input("BaseCommunityInput");

@@ -22,7 +22,7 @@ namespace RenraRix.Server.Routes
             {
                 return Reply("GetLeaderboardsCategoryContainers", null);
             }
-            var boards = request.Store.Where("Leaderboards", b => SameId(b.Str("CommunityId"), input.Str("Id")) && !LeaderboardServicesRoutes.IsFinished(b));
+            var boards = request.Store.Where("Leaderboards", b => SameId(b.Str("CommunityId"), input.Str("Id")) && !IsFinished(b));
             return Reply("GetLeaderboardsCategoryContainers", new JsonObject
             {
                 ["LeaderboardListsV2"] = new JsonObject

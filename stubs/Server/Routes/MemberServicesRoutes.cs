@@ -268,7 +268,7 @@ namespace RenraRix.Server.Routes
             }
             var members = Search(Communities.ActiveMembers(store, community.Str("Id")), input);
             var page = Page(members, input, out var remaining);
-            var merchant = store.Where("Merchants", m => Store.Same(m.Str("UserName"), userName) && Communities.Same(m.Str("CommunityId"), community.Str("Id"))).FirstOrDefault();
+            var merchant = MerchantRoutes.CurrentMerchant(store, userName, community.Str("Id"));
             view["PagedMembers"] = Communities.Array(page.Select(m => ListItem(m, 0)));
             view["RemainingMemberCount"] = remaining;
             view["IsUserAdministrator"] = Communities.IsAdmin(community, userName);
@@ -303,7 +303,7 @@ namespace RenraRix.Server.Routes
             }
             var showPersonal = !community.Bool("HidePersonalDetails") || Communities.IsAdmin(community, userName) || Store.Same(member.Str("UserName"), userName);
             var team = store.Find("Groups", "GroupId", input.Str("TeamId"));
-            var merchant = store.Where("Merchants", m => Store.Same(m.Str("UserName"), member.Str("UserName")) && Communities.Same(m.Str("CommunityId"), community.Str("Id"))).FirstOrDefault();
+            var merchant = MerchantRoutes.CurrentMerchant(store, member.Str("UserName"), community.Str("Id"));
             var messaging = community["Settings"]?["EnablePrivateMessaging"];
             view["MemberId"] = member.Str("MemberId");
             view["Name"] = member.Str("Name");
@@ -338,7 +338,7 @@ namespace RenraRix.Server.Routes
             var view = new JsonObject { ["Errors"] = new JsonArray() };
             var community = Communities.Find(store, input.Str("RavenId"));
             var merchant = community == null ? null
-                : store.Where("Merchants", m => Store.Same(m.Str("UserName"), input.Str("Username")) && Communities.Same(m.Str("CommunityId"), community.Str("Id"))).FirstOrDefault();
+                : MerchantRoutes.CurrentMerchant(store, input.Str("Username"), community.Str("Id"));
             if (merchant == null)
             {
                 view["Errors"].AsArray().Add("You are not a merchant in this community");
@@ -348,7 +348,7 @@ namespace RenraRix.Server.Routes
             view["MerchantId"] = merchant.Str("MerchantId");
             view["IsMerchant"] = true;
             view["HasStripeDetails"] = !string.IsNullOrEmpty(merchant.Str("StripePublishableKey")) || !string.IsNullOrEmpty(merchant.Str("StripeAccountId"));
-            view["PagedMembers"] = Communities.Array(Page(members, input, out _).Select(m => ListItem(m, Balance(store, m.Str("MemberId"), merchant.Str("MerchantId")))));
+            view["PagedMembers"] = Communities.Array(Page(members, input, out _).Select(m => ListItem(m, ActivityData.Balance(store, m.Str("MemberId"), merchant.Str("MerchantId")))));
             return new JsonObject { ["Result"] = view };
         }
 
@@ -380,28 +380,6 @@ namespace RenraRix.Server.Routes
                 ["ProfilePhotoUrl"] = member.Str("ProfilePhotoUrl"),
                 ["BalanceAmount"] = balance
             };
-        }
-
-        /// <summary>
-        /// The member's paid credits with the merchant minus the charges; cancelled payments don't
-        /// count (as in the merchant routes).
-        /// </summary>
-        static double Balance(Store store, string memberId, string merchantId)
-        {
-            double balance = 0;
-            foreach (var log in store.Where("PaymentLogs", l => Store.Same(l.Str("MemberId"), memberId) && Store.Same(l.Str("MerchantId"), merchantId) && !l.Bool("IsCancelled")))
-            {
-                var type = log.Str("Type");
-                if ((type == "Pay" || type == "TopUp") && !log.Bool("IsOutstanding"))
-                {
-                    balance += log.Num("Amount");
-                }
-                else if (type == "Payment" || type == "ExternalPayment")
-                {
-                    balance -= log.Num("Amount");
-                }
-            }
-            return balance;
         }
 
         static JsonArray Merchants(Store store, JsonObject community)

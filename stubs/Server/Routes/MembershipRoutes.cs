@@ -79,9 +79,9 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var member = ActivityData.Member(store, input.Str("UserId")) ?? ActivityData.MemberOf(store, input.Str("Username"), input.Str("CommunityId"));
+            var member = ActivityData.Member(store, input.Str("UserId")) ?? Communities.MemberRecord(store, input.Str("Username"), input.Str("CommunityId"));
             var list = new JsonArray();
-            foreach (var product in store.Where("MembershipProducts", p => ActivityData.SameCommunity(p.Str("CommunityId"), input.Str("CommunityId")) && !p.Bool("IsDeleted")))
+            foreach (var product in store.Where("MembershipProducts", p => Communities.Same(p.Str("CommunityId"), input.Str("CommunityId")) && !p.Bool("IsDeleted")))
             {
                 var mine = member == null ? null : Latest(store, member.Str("MemberId"), product.Str("Id"));
                 var state = mine == null ? null : State(mine);
@@ -98,7 +98,7 @@ namespace RenraRix.Server.Routes
                     ["Cost"] = product.Num("Price"),
                     ["ImageUrl"] = product.Str("ImageUrl"),
                     ["Venue"] = product.Str("Venue"),
-                    ["NetworkCommunityId"] = ActivityData.Bare(product.Str("CommunityId")),
+                    ["NetworkCommunityId"] = Communities.Bare(product.Str("CommunityId")),
                     ["ActivityType"] = "Membership",
                     ["IsFavourite"] = false,
                     ["MembershipStatus"] = state == "Active" ? (ActivityData.Date(mine.Str("StartDate")) > DateTime.Now ? "ActivityPeriodNotStarted" : "Purchased") : state == "Expired" ? "Expired" : "NotPurchased",
@@ -129,10 +129,10 @@ namespace RenraRix.Server.Routes
             {
                 ["Id"] = product.Str("Id"),
                 ["CommunityId"] = product.Str("CommunityId"),
-                ["SubCommunityName"] = ActivityData.Community(store, product.Str("CommunityId"))?.Str("Name"),
+                ["SubCommunityName"] = Communities.Find(store, product.Str("CommunityId"))?.Str("Name"),
                 ["IsUserAdministrator"] = member != null && member.Bool("IsAdministrator"),
                 ["IsFavourite"] = false,
-                ["BookingUrl"] = "/membership/" + ActivityData.Bare(product.Str("CommunityId")) + "/" + product.Str("Id"),
+                ["BookingUrl"] = "/membership/" + Communities.Bare(product.Str("CommunityId")) + "/" + product.Str("Id"),
                 ["HasSpaces"] = product.Int("MaxSpaces") == 0 || active < product.Int("MaxSpaces"),
                 ["ActiveUserMembershipCount"] = active,
                 ["AwaitingApprovalUserMembershipCount"] = holders.Count(u => State(u) == "Pending"),
@@ -186,7 +186,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("membershipPayGateDetails");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("Username"), input.Str("Id") ?? input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("Id") ?? input.Str("CommunityId"));
             if (member == null)
             {
                 return new JsonObject { ["Result"] = "You are not a member of this community" };
@@ -214,7 +214,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("MembershipDeleteInput");
             var store = request.Store;
-            var member = ActivityData.MemberOf(store, input.Str("Username"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("CommunityId"));
             var mine = member == null ? null : Latest(store, member.Str("MemberId"), input.Str("ProductId"));
             if (mine == null || State(mine) != "Active")
             {
@@ -321,7 +321,7 @@ namespace RenraRix.Server.Routes
             var store = request.Store;
             var errors = new JsonArray();
             var reply = new JsonObject { ["Errors"] = errors };
-            var member = ActivityData.MemberOf(store, input.Str("Username"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("CommunityId"));
             var products = input.Strings("ProductList").Select(id => store.Find("MembershipProducts", "Id", id)).Where(p => p != null).ToList();
             if (member == null)
             {
@@ -347,7 +347,7 @@ namespace RenraRix.Server.Routes
             }
             double total = products.Sum(p => p.Num("Price"));
             var merchant = store.Find("Merchants", "MerchantId", products[0].Str("PaymentRecipientId"));
-            reply["Id"] = ActivityData.Bare(member.Str("CommunityId"));
+            reply["Id"] = Communities.Bare(member.Str("CommunityId"));
             reply["Username"] = member.Str("UserName");
             reply["MemberId"] = member.Str("MemberId");
             reply["productList"] = Products(store, products.Select(p => p.Str("Id")));
@@ -467,7 +467,7 @@ namespace RenraRix.Server.Routes
             foreach (var mine in chosen)
             {
                 var product = store.Find("MembershipProducts", "Id", mine.Str("MembershipProductId"));
-                if (admin == null || !admin.Bool("IsAdministrator") || product == null || !ActivityData.SameCommunity(admin.Str("CommunityId"), product.Str("CommunityId")))
+                if (admin == null || !admin.Bool("IsAdministrator") || product == null || !Communities.Same(admin.Str("CommunityId"), product.Str("CommunityId")))
                 {
                     return Failed("Only an administrator of this community can do this");
                 }

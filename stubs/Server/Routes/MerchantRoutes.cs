@@ -39,7 +39,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("GetTransactionForMemberInputModel");
             var view = new JsonObject { ["UserPaymentLogs"] = new JsonArray(), ["Errors"] = new JsonArray() };
-            var merchant = request.Store.Where("Merchants", m => Store.Same(m.Str("UserName"), input.Str("CurrentUser")) && SameCommunity(m.Str("CommunityId"), input.Str("CommunityId"))).FirstOrDefault();
+            var merchant = CurrentMerchant(request.Store, input.Str("CurrentUser"), input.Str("CommunityId"));
             var member = request.Store.Find("Members", "MemberId", input.Str("MemberId"));
             if (merchant == null)
             {
@@ -75,7 +75,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("GetTransactionForMerchantInputModel");
             var view = new JsonObject { ["Log"] = new JsonArray(), ["Errors"] = new JsonArray() };
-            var member = CurrentMember(request.Store, input.Str("CurrentUser"), input.Str("CommunityId"));
+            var member = Communities.MemberRecord(request.Store, input.Str("CurrentUser"), input.Str("CommunityId"));
             var merchant = request.Store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
             if (member == null)
             {
@@ -104,7 +104,7 @@ namespace RenraRix.Server.Routes
         static JsonNode GetMerchantsForMember(RouteRequest request)
         {
             var view = new JsonObject { ["MerchantwiseLogs"] = new JsonArray(), ["Errors"] = new JsonArray() };
-            var member = CurrentMember(request.Store, request.Value("username"), request.Value("communityId"));
+            var member = Communities.MemberRecord(request.Store, request.Value("username"), request.Value("communityId"));
             if (member == null)
             {
                 view["Errors"].AsArray().Add("You are not a member of this community");
@@ -137,7 +137,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("MakePaymentDetail");
             var details = input["PaymentDetails"];
-            var member = CurrentMember(request.Store, input.Str("CurrentUser"), input.Str("RavenId"));
+            var member = Communities.MemberRecord(request.Store, input.Str("CurrentUser"), input.Str("RavenId"));
             var merchant = request.Store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
             string result;
             if (member == null)
@@ -283,7 +283,7 @@ namespace RenraRix.Server.Routes
             var input = request.Input("PaymentTransactionInput");
             var userName = input.Str("UserName");
             var communityId = input.Str("CommunityId");
-            var member = CurrentMember(request.Store, userName, communityId);
+            var member = Communities.MemberRecord(request.Store, userName, communityId);
             var merchant = CurrentMerchant(request.Store, userName, communityId);
             if (member == null && merchant == null)
             {
@@ -293,7 +293,7 @@ namespace RenraRix.Server.Routes
             {
                 ["Permissions"] = member != null && merchant != null ? "Both" : merchant != null ? "MerchantOnly" : "UserOnly",
                 ["ThisMerchant"] = merchant == null ? null : MerchantView(merchant),
-                ["Merchants"] = new JsonArray(request.Store.Where("Merchants", m => SameCommunity(m.Str("CommunityId"), communityId) && !Store.Same(m.Str("UserName"), userName))
+                ["Merchants"] = new JsonArray(request.Store.Where("Merchants", m => Communities.Same(m.Str("CommunityId"), communityId) && !Store.Same(m.Str("UserName"), userName))
                     .Select(m => (JsonNode)MerchantView(m)).ToArray()),
                 ["NegativeBalancesAsMerchant"] = new JsonArray(),
                 ["PositiveBalancesAsMerchant"] = new JsonArray(),
@@ -372,7 +372,7 @@ namespace RenraRix.Server.Routes
             foreach (var id in memberIds)
             {
                 var member = store.Find("Members", "MemberId", id);
-                if (member == null || !SameCommunity(member.Str("CommunityId"), merchant.Str("CommunityId")))
+                if (member == null || !Communities.Same(member.Str("CommunityId"), merchant.Str("CommunityId")))
                 {
                     return "Member not found: " + id;
                 }
@@ -397,7 +397,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("PayAMerchantDetail");
             var details = input["PaymentDetails"];
-            var member = CurrentMember(request.Store, input.Str("CurrentUser"), input.Str("RavenId"));
+            var member = Communities.MemberRecord(request.Store, input.Str("CurrentUser"), input.Str("RavenId"));
             var merchant = member == null ? null : CurrentMerchant(request.Store, details.Str("MerchantUserId"), member.Str("CommunityId"));
             string result;
             if (member == null)
@@ -421,7 +421,7 @@ namespace RenraRix.Server.Routes
 
         internal static JsonObject CurrentMerchant(Store store, string userName, string communityId)
         {
-            return store.Where("Merchants", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
+            return store.Where("Merchants", m => Store.Same(m.Str("UserName"), userName) && Communities.Same(m.Str("CommunityId"), communityId)).FirstOrDefault();
         }
 
         static JsonObject MerchantView(JsonObject merchant)
@@ -456,21 +456,6 @@ namespace RenraRix.Server.Routes
                 ["Tag"] = charge ? "Charge" : type == "Pay" ? "Payment" : "Credit",
                 ["Going"] = going
             };
-        }
-
-        internal static JsonObject CurrentMember(Store store, string userName, string communityId)
-        {
-            return store.Where("Members", m => Store.Same(m.Str("UserName"), userName) && SameCommunity(m.Str("CommunityId"), communityId)).FirstOrDefault();
-        }
-
-        /// <summary>
-        /// The app sends community ids with or without their "CommunityDocuments/" prefix.
-        /// </summary>
-        internal static bool SameCommunity(string a, string b)
-        {
-            const string prefix = "communitydocuments/";
-            string Bare(string id) => id != null && id.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) ? id.Substring(prefix.Length) : id;
-            return Store.Same(Bare(a), Bare(b));
         }
 
         static List<JsonObject> Logs(Store store, string memberId, string merchantId)

@@ -34,7 +34,7 @@ namespace RenraRix.Server.Routes
             var communityId = input.Str("RavenId") ?? input.Str("Id");
             var view = new JsonObject { ["Merchants"] = new JsonArray(), ["Administrators"] = new JsonArray(), ["Errors"] = new JsonArray() };
             var admin = Administrator(request.Store, input.Str("Username"), communityId);
-            var merchants = request.Store.Where("Merchants", m => MerchantRoutes.SameCommunity(m.Str("CommunityId"), communityId)).ToList();
+            var merchants = request.Store.Where("Merchants", m => Communities.Same(m.Str("CommunityId"), communityId)).ToList();
             foreach (var merchant in merchants)
             {
                 view["Merchants"].AsArray().Add(new JsonObject
@@ -45,15 +45,15 @@ namespace RenraRix.Server.Routes
                     ["CurrentEmail"] = input.Str("Username"),
                     ["Name"] = merchant.Str("Name"),
                     ["IsAdministrator"] = Administrator(request.Store, merchant.Str("UserName"), communityId) != null,
-                    ["IsMember"] = MerchantRoutes.CurrentMember(request.Store, merchant.Str("UserName"), communityId) != null,
+                    ["IsMember"] = Communities.MemberRecord(request.Store, merchant.Str("UserName"), communityId) != null,
                     ["hasStripe"] = !string.IsNullOrEmpty(merchant.Str("StripeAccountId")),
                     ["State"] = "Primary"
                 });
             }
-            foreach (var other in request.Store.Where("CommunityAdministrators", a => MerchantRoutes.SameCommunity(a.Str("CommunityId"), communityId)
+            foreach (var other in request.Store.Where("CommunityAdministrators", a => Communities.Same(a.Str("CommunityId"), communityId)
                 && !merchants.Any(m => Store.Same(m.Str("UserName"), a.Str("UserName")))))
             {
-                var member = MerchantRoutes.CurrentMember(request.Store, other.Str("UserName"), communityId);
+                var member = Communities.MemberRecord(request.Store, other.Str("UserName"), communityId);
                 view["Administrators"].AsArray().Add(new JsonObject { ["Text"] = member?.Str("Name") ?? other.Str("UserName"), ["Value"] = other.Str("UserName") });
             }
             view["IsPrimaryContact"] = admin != null && admin.Bool("IsPrimaryContact");
@@ -83,7 +83,7 @@ namespace RenraRix.Server.Routes
             }
             else
             {
-                var community = request.Store.Where("Communities", c => MerchantRoutes.SameCommunity(c.Str("Id"), communityId)).FirstOrDefault();
+                var community = request.Store.Where("Communities", c => Communities.Same(c.Str("Id"), communityId)).FirstOrDefault();
                 request.Store.Insert("Merchants", new JsonObject
                 {
                     ["MerchantId"] = request.Store.NewId("merchants"),
@@ -108,7 +108,7 @@ namespace RenraRix.Server.Routes
             {
                 result = "Only an administrator can remove a merchant";
             }
-            else if (merchant == null || !MerchantRoutes.SameCommunity(merchant.Str("CommunityId"), communityId))
+            else if (merchant == null || !Communities.Same(merchant.Str("CommunityId"), communityId))
             {
                 result = "Merchant not found";
             }
@@ -154,7 +154,7 @@ namespace RenraRix.Server.Routes
         static JsonNode Record(Store store, JsonObject input, IEnumerable<string> memberIds, string type, double amount, string comment, string activityName, bool outstanding)
         {
             var merchant = store.Find("Merchants", "MerchantId", input.Str("MerchantId"));
-            if (merchant == null || !MerchantRoutes.SameCommunity(merchant.Str("CommunityId"), input.Str("RavenId")))
+            if (merchant == null || !Communities.Same(merchant.Str("CommunityId"), input.Str("RavenId")))
             {
                 return new JsonObject { ["Result"] = "Merchant not found" };
             }
@@ -166,7 +166,7 @@ namespace RenraRix.Server.Routes
             foreach (var id in memberIds)
             {
                 var member = store.Find("Members", "MemberId", id);
-                if (member == null || !MerchantRoutes.SameCommunity(member.Str("CommunityId"), merchant.Str("CommunityId")))
+                if (member == null || !Communities.Same(member.Str("CommunityId"), merchant.Str("CommunityId")))
                 {
                     return new JsonObject { ["Result"] = "Member not found: " + id };
                 }
@@ -181,7 +181,7 @@ namespace RenraRix.Server.Routes
 
         static JsonObject Administrator(Store store, string userName, string communityId)
         {
-            return store.Where("CommunityAdministrators", a => Store.Same(a.Str("UserName"), userName) && MerchantRoutes.SameCommunity(a.Str("CommunityId"), communityId)).FirstOrDefault();
+            return store.Where("CommunityAdministrators", a => Store.Same(a.Str("UserName"), userName) && Communities.Same(a.Str("CommunityId"), communityId)).FirstOrDefault();
         }
     }
 }

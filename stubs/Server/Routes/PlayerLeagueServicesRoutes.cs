@@ -36,11 +36,6 @@ namespace RenraRix.Server.Routes
             return FindId(store, "Leagues", "LeagueId", id);
         }
 
-        static bool IsFinished(JsonObject activity)
-        {
-            return Date(activity, "EndDate") < DateTime.Today;
-        }
-
         static JsonNode GetLeagueList(RouteRequest request)
         {
             var body = request.Body;

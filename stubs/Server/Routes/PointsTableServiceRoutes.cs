@@ -35,12 +35,11 @@ namespace RenraRix.Server.Routes
             }
             var tables = store.Where("PointsTables", t => SameId(t.Str("CommunityId"), body.Str("CommunityId"))).ToList();
             var favourites = store.Where("Favourites", f => Store.Same(f.Str("UserName"), body.Str("Username"))).Select(f => f.Str("ActivityId")).ToList();
-            bool Finished(JsonObject t) => Date(t, "EndDate") < DateTime.Today;
             JsonNode Option(JsonObject t) => new JsonObject { ["Text"] = t.Str("Name"), ["Value"] = t.Str("Id"), ["IsFavourite"] = favourites.Any(id => SameId(id, t.Str("Id"))) };
             return Reply("GetPointsTableList", new JsonObject
             {
-                ["PointTables"] = Array(tables.Where(t => !Finished(t)).Select(Option)),
-                ["FinishedPointTables"] = Array(tables.Where(Finished).Select(Option)),
+                ["PointTables"] = Array(tables.Where(t => !IsFinished(t)).Select(Option)),
+                ["FinishedPointTables"] = Array(tables.Where(IsFinished).Select(Option)),
                 ["TableResults"] = Array(tables.Select(t => (JsonNode)new JsonObject { ["Id"] = t.Str("Id"), ["Name"] = t.Str("Name"), ["IsFavourite"] = favourites.Any(id => SameId(id, t.Str("Id"))) })),
                 ["Errors"] = new JsonArray()
             });

@@ -37,7 +37,7 @@ namespace RenraRix.Server.Routes
                 return Result(refusal);
             }
             var member = input.Bool("SelfSignup") ? user
-                : store.Where("Members", m => ActivityData.SameCommunity(m.Str("CommunityId"), sheet.Str("CommunityId"))
+                : store.Where("Members", m => Communities.Same(m.Str("CommunityId"), sheet.Str("CommunityId"))
                     && (Store.Same(m.Str("Name"), input.Str("Member")) || Store.Same(m.Str("UserName"), input.Str("Member")) || Store.Same(m.Str("MemberId"), input.Str("Member")))).FirstOrDefault();
             if (member == null)
             {
@@ -157,7 +157,7 @@ namespace RenraRix.Server.Routes
             {
                 return (null, null, "This signup sheet could not be found");
             }
-            var user = ActivityData.MemberOf(store, input.Str("UserName"), sheet.Str("CommunityId"));
+            var user = Communities.MemberRecord(store, input.Str("UserName"), sheet.Str("CommunityId"));
             if (user == null)
             {
                 return (sheet, null, "You are not a member of this community");

@@ -107,6 +107,11 @@ namespace RenraRix.Server.Routes
             return string.IsNullOrEmpty(text) ? (DateTime?)null : DateTime.Parse(text, CultureInfo.InvariantCulture);
         }
 
+        public static bool IsFinished(JsonObject activity)
+        {
+            return Date(activity, "EndDate") < DateTime.Today;
+        }
+
         public static string Iso(DateTime date)
         {
             return date.ToString("s", CultureInfo.InvariantCulture);

@@ -324,7 +324,7 @@ namespace RenraRix.Server.Routes
                 return Result(null);
             }
             var view = new JsonObject { ["TeamId"] = input.Str("TeamId"), ["CommunityId"] = input.Str("CommunityId"), ["Flag"] = input.Str("Flag") };
-            var set = request.Store.Where("LinkedDataSets", s => SameCommunity(s.Str("CommunityId"), input.Str("CommunityId"))).FirstOrDefault();
+            var set = request.Store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), input.Str("CommunityId"))).FirstOrDefault();
             if (set != null)
             {
                 var linked = LinkedDataView(request.Store, set, input.Str("UserName"));
@@ -455,7 +455,7 @@ namespace RenraRix.Server.Routes
             var userName = user.Str("UserName");
             var config = request.Store.Find("AppConfigs", "AppName", appName);
             var memberOf = request.Store.Where("Members", m => Store.Same(m.Str("UserName"), userName)).Select(m => m.Str("CommunityId")).ToList();
-            var upgraded = request.Store.Where("Communities", c => c.Bool("HasUpgradedFeature") && memberOf.Any(id => SameCommunity(id, c.Str("Id"))))
+            var upgraded = request.Store.Where("Communities", c => c.Bool("HasUpgradedFeature") && memberOf.Any(id => Communities.Same(id, c.Str("Id"))))
                 .Select(c => (JsonNode)c.Str("Id")).ToArray();
             return new JsonObject
             {
@@ -502,7 +502,7 @@ namespace RenraRix.Server.Routes
         {
             return store.Find("LinkedDataSets", "LinkedDataId", input.Str("LinkedDataId"))
                 ?? store.Find("LinkedDataSets", "CommunityCode", input.Str("CommunityCode"))
-                ?? store.Where("LinkedDataSets", s => SameCommunity(s.Str("CommunityId"), input.Str("CommunityId") ?? Values(input).GetValueOrDefault("CommunityId"))).FirstOrDefault();
+                ?? store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), input.Str("CommunityId") ?? Values(input).GetValueOrDefault("CommunityId"))).FirstOrDefault();
         }
 
         /// <summary>
@@ -598,16 +598,6 @@ namespace RenraRix.Server.Routes
                 ["DeferPayment"] = deferPayment,
                 ["UserHasPaid"] = userHasPaid
             });
-        }
-
-        /// <summary>
-        /// The app sends community ids with or without their "CommunityDocuments/" prefix.
-        /// </summary>
-        internal static bool SameCommunity(string a, string b)
-        {
-            const string prefix = "communitydocuments/";
-            string Bare(string id) => id != null && id.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) ? id.Substring(prefix.Length) : id;
-            return Store.Same(Bare(a), Bare(b));
         }
     }
 }
