@@ -19,7 +19,7 @@ namespace RenraRix
     public class LeaderboardSingleRowResult : CustomContentPage
     {
         #region Properties
-        private ViewModels.PopupLayoutModel.LoadingView ProgressLoadingView;
+        private PopupLayoutModel.LoadingView ProgressLoadingView;
         private HeaderView MyHeader;
         private StackLayout MainView;
         private StackLayout AllPlayerDetailView;
@@ -61,7 +61,7 @@ namespace RenraRix
             IsTopExpandIcon = true;
             NavigationPage.SetHasNavigationBar(this, false);
 
-            ProgressLoadingView = new ViewModels.PopupLayoutModel.LoadingView("Loading");
+            ProgressLoadingView = new PopupLayoutModel.LoadingView("Loading");
             MyHeader = new HeaderView(MyHeaderType.AfterSelectCommunityWithBack, "");
             FooterView MyFooter = new FooterView();
 

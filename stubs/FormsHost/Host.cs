@@ -124,9 +124,9 @@ namespace RenraRix.FormsHost
         {
             var gate = new object();
             string printed = null;
-            void Print(bool always)
+            void Print(bool always, string screen = null)
             {
-                var screen = Screen;
+                screen = screen ?? Screen;
                 if (always || screen != printed)
                 {
                     printed = screen;
@@ -173,9 +173,9 @@ namespace RenraRix.FormsHost
                     }
                     try
                     {
-                        Do(line);
+                        var after = Do(line);
                         var before = printed;
-                        Print(false);
+                        Print(false, after);
                         if (printed == before)
                         {
                             standardOutput.WriteLine("(no change)");

@@ -22,8 +22,6 @@ namespace RenraRix.FormsHost
             this.echo = echo;
         }
 
-        public TextWriter Inner => inner;
-
         public override Encoding Encoding => inner.Encoding;
 
         public IReadOnlyList<string> Lines

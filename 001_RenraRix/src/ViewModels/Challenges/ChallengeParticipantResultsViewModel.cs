@@ -7,23 +7,11 @@ namespace RenraRix.ViewModels.Challenges
     /// One entrant who already has results, on the organiser's results tab. Results of activity
     /// tracker challenges come from the trackers, so those rows offer no entry.
     /// </summary>
-    public class ChallengeParticipantResultsViewModel
+    public class ChallengeParticipantResultsViewModel : ChallengeParticipantViewModel
     {
         public ChallengeParticipantResultsViewModel(string unitLabel, ChallengeParticipantModel participant, ChallengeType challengeType)
+            : base(unitLabel, participant, challengeType)
         {
-            UnitLabel = unitLabel;
-            ParticipantId = participant.ParticipantId;
-            AvatarUrl = string.IsNullOrWhiteSpace(participant.AvatarUrl) ? "person.png" : participant.AvatarUrl;
-            Username = participant.Username ?? string.Empty;
-            Score = participant.Score?.ToString();
-            ShowEnterResult = challengeType != ChallengeType.ActivityTracker;
         }
-
-        public string ParticipantId { get; }
-        public string AvatarUrl { get; }
-        public string Username { get; }
-        public string Score { get; }
-        public string UnitLabel { get; }
-        public bool ShowEnterResult { get; }
     }
 }

@@ -11,7 +11,6 @@ namespace Sharpnado.Presentation.Forms.CustomViews.Tabs
         public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create(nameof(FontFamily), typeof(string), typeof(UnderlinedTabItem), null);
 
         private readonly BoxView _underline;
-        private bool _isSelected;
 
         public UnderlinedTabItem()
         {
@@ -50,12 +49,8 @@ namespace Sharpnado.Presentation.Forms.CustomViews.Tabs
 
         internal bool IsSelected
         {
-            get => _isSelected;
-            set
-            {
-                _isSelected = value;
-                _underline.IsVisible = value;
-            }
+            get => _underline.IsVisible;
+            set => _underline.IsVisible = value;
         }
     }
 }
