@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
 using RenraRix.Helpers;
 using Xunit;
@@ -54,6 +56,27 @@ namespace RenraRix.Tests
             host.Do("tap Riverside Tennis Club");
             host.WaitFor("label: " + tile);
             host.Do("tap " + tile);
+        }
+
+        /// <summary>
+        /// The seed is unpaid: a test that needs a paid state sets it here, on the backend's store,
+        /// before the step that reads it. The user gets the upgraded features and free team score entry.
+        /// </summary>
+        internal static void Upgrade(Host host, string userName)
+        {
+            var user = host.Server.Store.Find("Users", "UserName", userName);
+            user["HasUpgradedFeature"] = true;
+            user["EnableFreeTeamScoreEntry"] = true;
+        }
+
+        /// <summary>
+        /// A community's subscription upgraded: the features named, or all of them when none is named.
+        /// </summary>
+        internal static void UpgradeCommunity(Host host, string communityId, params string[] features)
+        {
+            var subscription = host.Server.Store.Find("Communities", "Id", communityId)["Subscription"];
+            subscription["HasUpgradedFeature"] = features.Length == 0;
+            subscription["Upgraded"] = new JsonArray(features.Select(f => (JsonNode)f).ToArray());
         }
 
         /// <summary>
