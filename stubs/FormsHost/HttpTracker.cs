@@ -8,10 +8,10 @@ using System.Threading;
 namespace RenraRix.FormsHost
 {
     /// <summary>
-    /// The phone's network. It reaches this machine only: Stripe's API is sent to the backend's
-    /// Stripe stand-in, and a call to any other address is refused before it is sent. It also
-    /// counts the HTTP calls under way (from the HttpClient's diagnostic events), so the host knows
-    /// when the app still waits for the backend.
+    /// The phone's network. It reaches this machine only: Stripe's API and Google Places are sent
+    /// to the backend's stand-ins for them, and a call to any other address is refused before it
+    /// is sent. It also counts the HTTP calls under way (from the HttpClient's diagnostic events),
+    /// so the host knows when the app still waits for the backend.
     /// </summary>
     static class HttpTracker
     {
@@ -46,10 +46,11 @@ namespace RenraRix.FormsHost
             {
                 var request = e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) as HttpRequestMessage;
                 var uri = request?.RequestUri;
-                if (uri != null && uri.Host == "api.stripe.com")
+                if (uri != null && (uri.Host == "api.stripe.com" || uri.Host == "maps.googleapis.com"))
                 {
-                    // Stripe's API is answered by the backend's Stripe stand-in (declines cards).
-                    uri = request.RequestUri = new Uri(RenraRix.Common.ServiceHelper.ServerUrl + "stripe" + uri.PathAndQuery);
+                    // Stripe's API and Google Places are answered by the backend's stand-ins for them
+                    // (Stripe's declines cards; Places knows the seed's places).
+                    uri = request.RequestUri = new Uri(RenraRix.Common.ServiceHelper.ServerUrl + (uri.Host == "api.stripe.com" ? "stripe" : "googlemaps") + uri.PathAndQuery);
                 }
                 if (uri != null && !uri.IsLoopback)
                 {

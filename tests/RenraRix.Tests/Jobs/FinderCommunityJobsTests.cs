@@ -12,7 +12,7 @@ namespace RenraRix.Tests.Jobs
     {
         /// <summary>
         /// Facilities are searched around the device's position; the map shows them as pins, and a
-        /// smaller distance filter leaves none.
+        /// smaller distance filter leaves none, but a town picked in the places popup is nearer.
         /// </summary>
         [Fact]
         public void FindActivitiesNearMe_ListsMapsAndFiltersByDistance()
@@ -38,6 +38,15 @@ namespace RenraRix.Tests.Jobs
                 screen = host.Do("tap OK");
                 Assert.Contains("Found 0 Facilities", screen);
                 Assert.Contains("No results found", screen);
+
+                host.Do("back");
+                host.Do("type Enter your town or postcode = putney");
+                host.Do("type = putney");
+                host.WaitFor("item: Putney, London, UK");
+                host.Do("tap Putney, London, UK");
+                host.Do("tap Find Facilities");
+                screen = host.WaitFor("label: 0.4");
+                Assert.Contains("Found 1 Facilities", screen);
             }
         }
 
