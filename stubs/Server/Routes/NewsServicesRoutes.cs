@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.StaticFiles;
 
 namespace RenraRix.Server.Routes
@@ -43,15 +44,8 @@ namespace RenraRix.Server.Routes
             var attachments = new JsonArray();
             foreach (var file in request.Files)
             {
-                if (!new FileExtensionContentTypeProvider().TryGetContentType(file.FileName, out var contentType))
-                {
-                    contentType = "application/octet-stream";
-                }
-                using (var bytes = new MemoryStream())
-                {
-                    file.CopyTo(bytes);
-                    attachments.Add(new JsonObject { ["URL"] = "data:" + contentType + ";base64," + Convert.ToBase64String(bytes.ToArray()), ["ContentType"] = contentType });
-                }
+                var url = DataUrl(file, out var contentType);
+                attachments.Add(new JsonObject { ["URL"] = url, ["ContentType"] = contentType });
             }
             store.Insert("News", new JsonObject
             {
@@ -66,6 +60,22 @@ namespace RenraRix.Server.Routes
                 ["Comments"] = new JsonArray()
             });
             return new JsonObject { ["Result"] = true };
+        }
+
+        /// <summary>
+        /// An uploaded file as a data URL, its type taken from its name.
+        /// </summary>
+        internal static string DataUrl(IFormFile file, out string contentType)
+        {
+            if (!new FileExtensionContentTypeProvider().TryGetContentType(file.FileName, out contentType))
+            {
+                contentType = "application/octet-stream";
+            }
+            using (var bytes = new MemoryStream())
+            {
+                file.CopyTo(bytes);
+                return "data:" + contentType + ";base64," + Convert.ToBase64String(bytes.ToArray());
+            }
         }
 
         /// <summary>

@@ -40,14 +40,16 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Refuses an unknown user or a wrong password; otherwise remembers the device and answers
-        /// with what the app stores (name, photo, expiry, privacy consent, subscription).
+        /// Refuses an unknown user or a wrong password (a linked account also takes its holder's,
+        /// which the app keeps after a switch); otherwise remembers the device and answers with
+        /// what the app stores (name, photo, expiry, privacy consent, subscription).
         /// </summary>
         static JsonNode Login(RouteRequest request)
         {
             var input = request.Input("LoginData");
             var user = User(request.Store, input.Str("UserName"));
-            if (user == null || user.Str("Password") != input.Str("Password"))
+            var holder = User(request.Store, user?.Str("ParentUserName"));
+            if (user == null || (user.Str("Password") != input.Str("Password") && holder?.Str("Password") != input.Str("Password")))
             {
                 return Result(Errors("Username or password is incorrect"));
             }
@@ -103,7 +105,7 @@ namespace RenraRix.Server.Routes
                 ["County"] = input.Str("County"),
                 ["PostCode"] = input.Str("PostCode"),
                 ["MarketingOptin"] = input.Bool("MarketingOptin"),
-                ["EmailNotify"] = input.Bool("EventsNotifications"),
+                ["EmailNotify"] = input.Bool("EventsNotifications") || input["MessagesRead"].Bool("AppEmailNotifications"),
                 ["PrivacyOptin"] = input.Bool("PrivacyOptin"),
                 ["IsExpire"] = false,
                 ["HasUpgradedFeature"] = false,
@@ -187,7 +189,9 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Saves the profile form; an email address of another account is refused.
+        /// Saves the profile form (keys it leaves out stay; the birth date is kept as the profile
+        /// shows it, "dd MMM yyyy"; a photo sent with it is kept as a data URL); an email address
+        /// of another account is refused.
         /// </summary>
         static JsonNode EditUserProfile_V1(RouteRequest request)
         {
@@ -202,9 +206,17 @@ namespace RenraRix.Server.Routes
             {
                 return Result("This email address is already used by another account");
             }
-            foreach (var key in new[] { "Name", "EmailAddress", "PhoneNumber", "DateOfBirth", "Gender", "Country", "County", "PostCode", "Location" })
+            foreach (var key in new[] { "Name", "EmailAddress", "PhoneNumber", "DateOfBirth", "Gender", "Country", "County", "PostCode", "Location" }.Where(k => input[k] != null))
             {
                 user[key] = input.Str(key);
+            }
+            if (DateTime.TryParseExact(input.Str("DateOfBirth"), "yyyy-M-d", CultureInfo.InvariantCulture, DateTimeStyles.None, out var born))
+            {
+                user["DateOfBirth"] = born.ToString("dd MMM yyyy", CultureInfo.InvariantCulture);
+            }
+            foreach (var file in request.Files)
+            {
+                user["ProfilePhotoUrl"] = NewsServicesRoutes.DataUrl(file, out _);
             }
             user["MarketingOptin"] = input.Bool("MarketingOptin");
             user["EmailNotify"] = input.Bool("EmailNotify");

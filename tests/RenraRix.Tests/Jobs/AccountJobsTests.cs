@@ -80,11 +80,13 @@ namespace RenraRix.Tests.Jobs
             {
                 FillRegistration(host, "secret!");
                 host.WaitFor("button: Continue");
+                host.Do("tap uncheck_blank.png #2");
                 host.Do("tap Continue");
                 host.WaitFor("== FeedPostListPage");
                 var user = host.Server.Store.Find("Users", "UserName", "ann@example.com");
                 Assert.Equal("Ann Lee", user.Str("Name"));
                 Assert.True(user.Bool("PrivacyOptin"));
+                Assert.True(user.Bool("EmailNotify"));
                 Assert.Equal("ann@example.com", Settings.UserName);
             }
         }
@@ -160,6 +162,10 @@ namespace RenraRix.Tests.Jobs
             host.WaitFor("label: 07700 900001");
         }
 
+        /// <summary>
+        /// The location is picked from the places popup; the postcode, which the form does not
+        /// send, stays, and the birth date reads back as it was.
+        /// </summary>
         [Fact]
         public void MyDetails_ShowsTheProfileAndSavesAnEdit()
         {
@@ -168,9 +174,17 @@ namespace RenraRix.Tests.Jobs
                 OpenMyDetails(host);
                 host.Do("tap footer_setting_select.png");
                 host.Do("type Phone Number = 07700 900099");
+                host.Do("type Location* = brigh");
+                host.Do("type #3 = brigh");
+                host.WaitFor("item: Brighton, UK");
+                host.Do("tap Brighton, UK");
                 host.Do("tap Save");
-                host.WaitFor("label: 07700 900099");
-                Assert.Equal("07700 900099", host.Server.Store.Find("Users", "UserName", "alex@example.com").Str("PhoneNumber"));
+                var screen = host.WaitFor("label: 07700 900099");
+                Assert.Contains("label: 14 Mar 1990", screen);
+                Assert.Contains("label: United Kingdom,East Sussex,SW15 1AA", screen);
+                var user = host.Server.Store.Find("Users", "UserName", "alex@example.com");
+                Assert.Equal("07700 900099", user.Str("PhoneNumber"));
+                Assert.Equal("Brighton, UK", user.Str("Location"));
             }
         }
 
@@ -206,9 +220,14 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// The switch keeps the holder's password, with which the next start signs the family
+        /// member in.
+        /// </summary>
         [Fact]
         public void LinkedAccounts_SwitchToAFamilyMember()
         {
+            string kept;
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex Smith"))
             {
                 OpenMenu(host);
@@ -219,6 +238,11 @@ namespace RenraRix.Tests.Jobs
                 Assert.Equal("kit@example.com", Settings.UserName);
                 OpenMenu(host);
                 host.WaitFor("label: Kit Smith");
+                kept = Settings.Password;
+            }
+            using (var host = SignedIn("kit@example.com", kept, "Kit Smith"))
+            {
+                Assert.Contains(host.Server.Store.All("UserDevices"), d => d.Str("UserName") == "kit@example.com");
             }
         }
 
