@@ -155,6 +155,13 @@ namespace RenraRix.Server.Routes
                 promotion["ShouldBePromoted"] = member != null && !p.Strings("ClosedBy").Any(id => Store.Same(id, member.Str("MemberId")));
                 return (JsonNode)promotion;
             }));
+            // One sponsor fills the full tile; more share two half tiles.
+            var sponsors = store.Where("Sponsors", s => Communities.Same(s.Str("CommunityId"), community.Str("Id"))).ToList();
+            view["DisplaySponsor"] = new JsonObject
+            {
+                ["IsFullTileActive"] = sponsors.Count == 1,
+                ["Sponsors"] = Communities.Array(sponsors.Select(s => (JsonNode)new JsonObject { ["App"] = new JsonObject { ["Url"] = ApplicationServiceUrlServiceRoutes.OwnUrl(request, s.Str("ImageUrl")) }, ["Link"] = s.Str("Link") }))
+            };
             view["PinnedCommunities"] = Communities.Array(store.Where("Communities", c => Communities.Same(c.Str("NetworkId"), community.Str("Id")) && c.Bool("Pinned")).Select(PinnedItem));
             view["CommunityCategories"] = Communities.Array(store.Where("CommunityCategories", k => Communities.Same(k.Str("NetworkId"), community.Str("Id"))).Select(k => (JsonNode)new JsonObject
             {

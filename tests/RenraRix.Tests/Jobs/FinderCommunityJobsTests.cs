@@ -169,6 +169,8 @@ namespace RenraRix.Tests.Jobs
                 Assert.Contains("label: News", screen);
                 Assert.Contains("label: Rewards", screen);
                 Assert.Contains("label: Tournaments", screen);
+                Assert.Contains("/WebServices/Sponsors/putney-sports-shop.png", screen);
+                Assert.Contains("/WebServices/Sponsors/river-cafe.png", screen);
 
                 screen = host.Do("tap About");
                 Assert.Contains("label: Riverside Tennis Club plays on six floodlit courts by the river.", screen);
