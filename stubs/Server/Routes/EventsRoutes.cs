@@ -51,13 +51,22 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
+        /// The event of the id, given with or without its "events/" prefix (a booking-site link
+        /// holds the number alone).
+        /// </summary>
+        static JsonObject Event(Store store, string id)
+        {
+            return store.Find("Events", "Id", id) ?? store.Find("Events", "Id", "events/" + id);
+        }
+
+        /// <summary>
         /// An event with its venue (and the distance to it), organiser and competitions.
         /// </summary>
         static JsonNode GetEventDetail(RouteRequest request)
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var ev = store.Find("Events", "Id", input.Str("InnerId"));
+            var ev = Event(store, input.Str("InnerId"));
             if (ev == null)
             {
                 return null;
@@ -124,7 +133,7 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var ev = store.Find("Events", "Id", input.Str("InnerId"));
+            var ev = Event(store, input.Str("InnerId"));
             var member = ev == null ? null : Communities.MemberRecord(store, input.Str("Username"), ev.Str("CommunityId"));
             if (member == null)
             {

@@ -1175,9 +1175,13 @@ namespace RenraRix.Server.Routes
 
         #region Activities and sessions
 
+        /// <summary>
+        /// The activity of the id, given with or without its "groupplaymanagers/" prefix (a
+        /// booking-site link holds the number alone).
+        /// </summary>
         static JsonObject Manager(Store store, string id)
         {
-            return store.Find("GroupPlayManagers", "Id", id);
+            return store.Find("GroupPlayManagers", "Id", id) ?? store.Find("GroupPlayManagers", "Id", "groupplaymanagers/" + id);
         }
 
         /// <summary>

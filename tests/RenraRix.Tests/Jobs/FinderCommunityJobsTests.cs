@@ -99,6 +99,16 @@ namespace RenraRix.Tests.Jobs
                 Assert.Contains("== CommunityDetailPage", screen);
                 Assert.Contains("label: Riverside Tennis Club", screen);
                 Assert.Contains("label: Tournaments", screen);
+
+                // Links to a signup's date and to an event give their number without the collection.
+                host.Do("tap footer_setting.png");
+                host.Do("tap Booking history");
+                host.Do("follow https://synorex.example/riverside-tennis-club/1/groupplaymanager-display/1/" + AppHost.SeedDay(host, 2026, 12, 15, "yyyyMMdd"));
+                host.WaitFor("label: Tuesday club night");
+                host.Do("tap footer_setting.png");
+                host.Do("tap Booking history");
+                host.Do("follow https://synorex.example/riverside-tennis-club/1/event-display/1");
+                host.WaitFor("label: Mixed doubles cup");
             }
         }
 
