@@ -88,6 +88,16 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
+        /// Whether the community's subscription (its record's Subscription) is upgraded: as a whole, or
+        /// for the feature named.
+        /// </summary>
+        public static bool Upgraded(JsonObject community, string feature = null)
+        {
+            var subscription = community?["Subscription"];
+            return subscription.Bool("HasUpgradedFeature") || feature != null && subscription.Strings("Upgraded").Contains(feature);
+        }
+
+        /// <summary>
         /// The community's subscription for one feature: whether it is upgraded and which of its items
         /// are open without an upgrade.
         /// </summary>
@@ -96,7 +106,7 @@ namespace RenraRix.Server.Routes
             var subscription = community["Subscription"];
             return new JsonObject
             {
-                ["HasUpgradedFeature"] = subscription.Bool("HasUpgradedFeature") || subscription.Strings("Upgraded").Contains(feature),
+                ["HasUpgradedFeature"] = Upgraded(community, feature),
                 ["FreeInstanceIds"] = new JsonArray(subscription?["FreeInstanceIds"].Strings(feature).Select(i => (JsonNode)i).ToArray() ?? new JsonNode[0])
             };
         }

@@ -143,7 +143,7 @@ namespace RenraRix.Server.Routes
                     list["FreeInstanceIds"].AsArray().Add(Key(s.manager));
                 }
             }
-            list["HasUpgradedFeature"] = mine.Select(s => Communities.Find(store, s.manager.Str("CommunityId"))).Any(c => c != null && c.Bool("HasUpgradedFeature"));
+            list["HasUpgradedFeature"] = mine.Select(s => Communities.Find(store, s.manager.Str("CommunityId"))).Any(c => Communities.Upgraded(c));
             list["PageSize"] = ListPageSize;
             return list;
         }
@@ -184,7 +184,7 @@ namespace RenraRix.Server.Routes
                 ["SignupItems"] = items,
                 ["CategoryWiseCountList"] = new JsonArray(),
                 ["FreeInstanceIds"] = free,
-                ["HasUpgradedFeature"] = Communities.Find(store, communityId)?.Bool("HasUpgradedFeature") ?? false
+                ["HasUpgradedFeature"] = Communities.Upgraded(Communities.Find(store, communityId))
             };
         }
 

@@ -240,11 +240,11 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Whether the community has the upgraded feature set, as its record says.
+        /// Whether the community has the upgraded feature set, as its subscription says.
         /// </summary>
         public static bool HasUpgradedFeature(Store store, string communityId)
         {
-            return Community(store, communityId).Bool("HasUpgradedFeature");
+            return Communities.Upgraded(Community(store, communityId));
         }
 
         /// <summary>

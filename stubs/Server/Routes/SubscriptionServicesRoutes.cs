@@ -23,7 +23,7 @@ namespace RenraRix.Server.Routes
                 return new JsonObject { ["GetUserIAPSettings"] = null };
             }
             var memberOf = request.Store.Where("Members", m => Store.Same(m.Str("UserName"), user.Str("UserName"))).Select(m => m.Str("CommunityId")).ToList();
-            var premium = request.Store.Where("Communities", c => c.Bool("HasUpgradedFeature") && memberOf.Any(id => Communities.Same(id, c.Str("Id"))))
+            var premium = request.Store.Where("Communities", c => Communities.Upgraded(c) && memberOf.Any(id => Communities.Same(id, c.Str("Id"))))
                 .Select(c => (JsonNode)c.Str("Name")).ToArray();
             var subscribed = user.Bool("HasUpgradedFeature");
             return new JsonObject

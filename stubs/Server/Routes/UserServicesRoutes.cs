@@ -455,7 +455,7 @@ namespace RenraRix.Server.Routes
             var userName = user.Str("UserName");
             var config = request.Store.Find("AppConfigs", "AppName", appName);
             var memberOf = request.Store.Where("Members", m => Store.Same(m.Str("UserName"), userName)).Select(m => m.Str("CommunityId")).ToList();
-            var upgraded = request.Store.Where("Communities", c => c.Bool("HasUpgradedFeature") && memberOf.Any(id => Communities.Same(id, c.Str("Id"))))
+            var upgraded = request.Store.Where("Communities", c => Communities.Upgraded(c) && memberOf.Any(id => Communities.Same(id, c.Str("Id"))))
                 .Select(c => (JsonNode)c.Str("Id")).ToArray();
             return new JsonObject
             {
