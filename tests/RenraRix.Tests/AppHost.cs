@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
 using RenraRix.Helpers;
+using Xamarin.Forms;
 using Xunit;
 
 namespace RenraRix.Tests
@@ -60,7 +61,8 @@ namespace RenraRix.Tests
 
         /// <summary>
         /// The seed is unpaid: a test that needs a paid state sets it here, on the backend's store,
-        /// before the step that reads it. The user gets the upgraded features and free team score entry.
+        /// before the step that reads it. The user gets the upgraded features and free team score entry,
+        /// which the app reads when it signs in (SignInAgain).
         /// </summary>
         internal static void Upgrade(Host host, string userName)
         {
@@ -77,6 +79,35 @@ namespace RenraRix.Tests
             var subscription = host.Server.Store.Find("Communities", "Id", communityId)["Subscription"];
             subscription["HasUpgradedFeature"] = features.Length == 0;
             subscription["Upgraded"] = new JsonArray(features.Select(f => (JsonNode)f).ToArray());
+        }
+
+        /// <summary>
+        /// The app signs in again with its saved login, as on its next start, and so reads what was
+        /// set on the store since (the login result carries the user's and communities' subscriptions).
+        /// </summary>
+        internal static void SignInAgain(Host host)
+        {
+            Device.InvokeOnMainThreadAsync(() => Application.Current.MainPage = new NavigationPage(new BackgroundLogin())).Wait();
+            host.WaitFor("footer_setting.png");
+        }
+
+        /// <summary>
+        /// An administrator's credit to a member's balance with a merchant, as the Credit Payment job
+        /// records it (the seed holds no payment, so a test that pays from a balance sets one).
+        /// </summary>
+        internal static void Credit(Host host, string memberId, string merchantId, double amount)
+        {
+            var store = host.Server.Store;
+            store.Insert("PaymentLogs", new JsonObject
+            {
+                ["PaymentId"] = store.NewId("payments"),
+                ["MerchantId"] = merchantId,
+                ["MemberId"] = memberId,
+                ["PaymentDate"] = DateTime.Now.ToString("s", CultureInfo.InvariantCulture),
+                ["Type"] = "TopUp",
+                ["Amount"] = amount,
+                ["Description"] = "Credit"
+            });
         }
 
         /// <summary>

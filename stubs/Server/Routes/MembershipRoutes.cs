@@ -10,7 +10,7 @@ namespace RenraRix.Server.Routes
 {
     /// <summary>
     /// Membership products (MembershipProducts) and members' memberships of them
-    /// (UserMemberships: Active, Pending while awaiting approval, Cancelled, Rejected), with their
+    /// (UserMemberships: Active, Pending while awaiting approval, Incomplete while unpaid, Cancelled, Rejected), with their
     /// history (MembershipActionLogs). A membership lasts DurationMonths from its start; one that
     /// RequiresApproval starts Pending. Paid memberships need a card, which is declined here (no
     /// card service), so only free ones are granted by the pay-gates; the subscription page says

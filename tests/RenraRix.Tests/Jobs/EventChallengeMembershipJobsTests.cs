@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
 using RenraRix.Server;
 using Xunit;
@@ -61,6 +62,7 @@ namespace RenraRix.Tests
             {
                 host.Do("tap My Entries");
                 host.WaitFor("button: Unpaid");
+                AppHost.Credit(host, "members/1", "merchants/1", 20);
                 host.Do("tap Unpaid");
                 host.WaitFor("label: Mixed doubles cup entry fee");
                 host.Do("type Card Number = 4000000000000002");
@@ -215,8 +217,13 @@ namespace RenraRix.Tests
         [Fact]
         public void J54_CancelMyMembership_EndsAOneOffMembershipAtOnce()
         {
-            using (var host = OpenMembership("Adult annual membership"))
+            using (var host = OpenTile("Memberships"))
             {
+                host.Server.Store.Find("UserMemberships", "Id", "usermemberships/1")["Status"] = "Active";
+                host.Server.Store.Insert("MembershipActionLogs", new JsonObject { ["UserMembershipId"] = "usermemberships/1", ["MembershipActionType"] = "MembershipAcquired", ["LogDateTime"] = "2026-04-01T10:15:00", ["Amount"] = 60.0 });
+                host.WaitFor("label: Adult annual membership");
+                host.Do("tap Adult annual membership");
+                host.WaitFor("== MembershipDetailPage");
                 host.Do("tap Cancel");
                 host.WaitFor("label: It will terminate immediately.");
                 var screen = host.Do("tap Yes");

@@ -58,6 +58,7 @@ namespace RenraRix.Tests.Jobs
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
             {
+                AppHost.Credit(host, "members/1", "merchants/1", 20);
                 OpenPayments(host);
                 var screen = host.WaitFor("£14.00");
                 Assert.Contains("label: Sam Jones", screen);
@@ -90,7 +91,7 @@ namespace RenraRix.Tests.Jobs
                 host.WaitFor("alert: Your card was declined.");
                 host.Do("answer Close");
                 Assert.Contains("== MakePaymentPage", host.Screen);
-                Assert.Equal(2, host.Server.Store.All("PaymentLogs").Count);
+                Assert.Single(host.Server.Store.All("PaymentLogs"));
             }
         }
 
@@ -213,6 +214,8 @@ namespace RenraRix.Tests.Jobs
             }
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
             {
+                AppHost.Upgrade(host, "sam@example.com");
+                AppHost.SignInAgain(host);
                 OpenCommunity(host, "Riverside Tennis Club");
                 host.WaitFor("label: News");
                 host.Do("tap News");

@@ -162,8 +162,11 @@ namespace RenraRix.Tests
         [Fact]
         public void J33_ArrangeAGame_InvitesTheChosenMember()
         {
-            using (var host = OpenTile("Just play", Sam))
+            using (var host = SignedIn(Sam))
             {
+                AppHost.Upgrade(host, Sam);
+                AppHost.SignInAgain(host);
+                AppHost.OpenRiversideTile(host, "Just play");
                 host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
                 host.Do("tap Add new");
                 host.Do("tap Next");

@@ -95,8 +95,11 @@ namespace RenraRix.Tests
         [Fact]
         public void J38_EnterAResult_SavesTheScores()
         {
-            using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
+            using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
+                AppHost.Upgrade(host, "sam@example.com");
+                AppHost.SignInAgain(host);
+                AppHost.OpenRiversideTile(host, "Fixtures");
                 var kickOff = AppHost.SeedDay(host, 2030, 5, 18, "ddd o MMM") + " 2:00 PM";
                 host.WaitFor("label: " + kickOff);
                 host.Do("tap " + kickOff);
@@ -118,8 +121,11 @@ namespace RenraRix.Tests
         [Fact]
         public void J38_CricketResult_DuckworthLewisTargetNeedsTheSideBattingFirst()
         {
-            using (var host = OpenTile("Fixtures", "sam@example.com", "Sam!2024"))
+            using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
+                AppHost.Upgrade(host, "sam@example.com");
+                AppHost.SignInAgain(host);
+                AppHost.OpenRiversideTile(host, "Fixtures");
                 var start = AppHost.SeedDay(host, 2030, 7, 7, "ddd o MMM") + " 1:00 PM";
                 host.WaitFor("label: " + start);
                 host.Do("tap " + start);
@@ -162,8 +168,11 @@ namespace RenraRix.Tests
         [Fact]
         public void J40_Ladder_EnterAMatchThenDeleteIt()
         {
-            using (var host = OpenTile("Ladders", "sam@example.com", "Sam!2024"))
+            using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
+                AppHost.Upgrade(host, "sam@example.com");
+                AppHost.SignInAgain(host);
+                AppHost.OpenRiversideTile(host, "Ladders");
                 host.WaitFor("label: Singles Ladder");
                 host.Do("tap Singles Ladder");
                 host.WaitFor("label: Alex Smith");
