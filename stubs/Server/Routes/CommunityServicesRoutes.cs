@@ -534,6 +534,18 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
+        /// The activity's invitation link, in the form GetConfirmInvitationDetails resolves (the
+        /// booking portal's signup address ending in the invitation's code); an activity without an
+        /// invitation gets one.
+        /// </summary>
+        internal static string InvitationLink(Store store, string communityId, string activityId, string activityType)
+        {
+            var invitation = store.Where("Invitations", i => Store.Same(i.Str("ActivityId"), activityId)).FirstOrDefault()
+                ?? store.Insert("Invitations", new JsonObject { ["Code"] = Guid.NewGuid().ToString("N"), ["CommunityId"] = communityId, ["ActivityId"] = activityId, ["ActivityType"] = activityType });
+            return "https://activityportal.example/signup/" + invitation.Str("Code");
+        }
+
+        /// <summary>
         /// Active members whose name holds SearchTerm; with a GroupID of a known group, only that
         /// group's members.
         /// </summary>
@@ -610,7 +622,6 @@ namespace RenraRix.Server.Routes
             var id = community.Str("Id");
             var record = Communities.MemberRecord(store, userName, id);
             var member = record != null && Communities.IsActive(record) ? record : null;
-            var network = Communities.Find(store, community.Str("NetworkId"));
             var primary = store.Find("Members", "MemberId", community.Str("PrimaryContactId"));
             var subscription = community["Subscription"];
             var settings = community["Settings"]?.DeepClone().AsObject() ?? new JsonObject();
@@ -644,7 +655,7 @@ namespace RenraRix.Server.Routes
                 ["IsUserAdministrator"] = Communities.IsAdmin(community, userName),
                 ["IsUserFollower"] = Communities.IsFollower(store, userName, id),
                 ["IsFavouriteCommunity"] = store.Where("Favourites", f => Store.Same(f.Str("UserName"), userName) && Communities.Same(f.Str("ActivityId"), id)).Any(),
-                ["IsNetworkAdmin"] = Communities.IsAdmin(community.Bool("IsNetwork") ? community : network, userName),
+                ["IsNetworkAdmin"] = community.Bool("IsNetwork") && Communities.IsAdmin(community, userName),
                 ["Settings"] = settings,
                 ["Theme"] = new JsonObject
                 {

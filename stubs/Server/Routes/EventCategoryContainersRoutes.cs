@@ -7,7 +7,7 @@ namespace RenraRix.Server.Routes
 {
     /// <summary>
     /// Event containers (EventContainers) are the community's event categories, each opened in the
-    /// web finder; FavouriteMemberIds holds the members who marked one as a favourite.
+    /// web finder.
     /// </summary>
     public class EventCategoryContainersRoutes : IRoutes
     {
@@ -23,7 +23,6 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var memberId = input.Str("UserId") ?? Communities.MemberRecord(store, input.Str("Username"), input.Str("Id"))?.Str("MemberId");
             var containers = new JsonArray();
             foreach (var container in store.Where("EventContainers", c => Communities.Same(c.Str("CommunityId"), input.Str("Id"))).OrderBy(c => c.Str("StartDate"), StringComparer.Ordinal))
             {
@@ -32,7 +31,7 @@ namespace RenraRix.Server.Routes
                     ["ItemID"] = container.Str("ItemID"),
                     ["ItemName"] = container.Str("ItemName"),
                     ["EventDate"] = new JsonObject { ["StartDate"] = container.Str("StartDate") },
-                    ["FavouriteState"] = memberId != null && ActivityData.Contains(ActivityData.List(container, "FavouriteMemberIds"), memberId) ? "Favourite" : "NotFavourite"
+                    ["FavouriteState"] = SportData.IsFavourite(store, input.Str("Username"), container.Str("ItemID")) ? "Favourite" : "NotFavourite"
                 });
             }
             return containers;

@@ -33,7 +33,6 @@ namespace RenraRix.Server.Routes
         {
             var input = request.Input("BaseCommunityInput");
             var store = request.Store;
-            var member = Communities.MemberRecord(store, input.Str("Username"), input.Str("Id"));
             var events = new JsonArray();
             foreach (var ev in store.Where("Events", e => Communities.Same(e.Str("CommunityId"), input.Str("Id"))).OrderBy(e => e.Str("EventDate"), StringComparer.Ordinal))
             {
@@ -44,7 +43,7 @@ namespace RenraRix.Server.Routes
                     ["Name"] = ev.Str("Name"),
                     ["EventDate"] = ev.Str("EventDate"),
                     ["IsFinished"] = date != null && date.Value.Date < DateTime.Today,
-                    ["IsFavorite"] = member != null && ActivityData.Contains(ActivityData.List(ev, "FavouriteMemberIds"), member.Str("MemberId"))
+                    ["IsFavorite"] = SportData.IsFavourite(store, input.Str("Username"), ev.Str("Id"))
                 });
             }
             return events;
@@ -100,7 +99,7 @@ namespace RenraRix.Server.Routes
                     ["Description"] = description,
                     ["EventDate"] = ev.Str("EventDate"),
                     ["Image"] = ev.Str("ImageUrl") == null ? null : new JsonObject { ["Url"] = ev.Str("ImageUrl") },
-                    ["IsFavorite"] = member != null && ActivityData.Contains(ActivityData.List(ev, "FavouriteMemberIds"), member.Str("MemberId"))
+                    ["IsFavorite"] = SportData.IsFavourite(store, input.Str("Username"), ev.Str("Id"))
                 },
                 ["EventDate"] = date?.ToString("dddd, dd MMMM yyyy", CultureInfo.InvariantCulture),
                 ["DescriptionPlainText"] = description,

@@ -219,7 +219,7 @@ namespace RenraRix.Server.Routes
                 ["CommunityId"] = Communities.Bare(manager.Str("CommunityId")),
                 ["CommunityLogo"] = Communities.Find(store, manager.Str("CommunityId"))?.Str("Logo"),
                 ["ActivityType"] = manager.Str("ActivityType") ?? "GroupPlay",
-                ["IsFavourite"] = false
+                ["IsFavourite"] = SportData.IsFavourite(store, member?.Str("UserName") ?? location.Str("Username"), manager.Str("Id"))
             };
         }
 
@@ -273,6 +273,7 @@ namespace RenraRix.Server.Routes
             view["ActivityType"] = manager.Str("ActivityType") ?? "GroupPlay";
             view["StateSafe"] = manager.Bool("IsCancelled") ? "Cancelled" : "Active";
             view["Group"] = new JsonObject { ["Id"] = manager.Str("GroupId") };
+            view["JoinUpUrl"] = CommunityServicesRoutes.InvitationLink(store, manager.Str("CommunityId"), manager.Str("Id"), "GroupPlay");
             view["GPVenue"] = manager["Venue"]?.DeepClone();
             view["SelectedDate"] = ActivityData.Iso(date);
             view["SessionSelectedDate"] = ActivityData.Iso(date);

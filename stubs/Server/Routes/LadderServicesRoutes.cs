@@ -89,7 +89,8 @@ namespace RenraRix.Server.Routes
                     ["LadderRank"] = rank,
                     ["IAmParticipant"] = rank > 0 ? "true" : "false",
                     ["Participants"] = Strings(order.Select(p => MemberName(store, p))),
-                    ["LadderState"] = ladder.Str("State")
+                    ["LadderState"] = ladder.Str("State"),
+                    ["IsFavorite"] = IsFavourite(store, body.Str("Username"), ladder.Str("LadderId"))
                 };
             }
             return Reply("GetLadderList", new JsonObject
@@ -179,7 +180,7 @@ namespace RenraRix.Server.Routes
                 ["IsUserMember"] = member != null,
                 ["IsUserAdministrator"] = IsOrganiser(ladder, member),
                 ["CurrentUserCanEditMatch"] = IsOrganiser(ladder, member) || order.Any(p => SameId(p, memberId)),
-                ["IsFavourite"] = false,
+                ["IsFavourite"] = IsFavourite(store, input.Str("CurrentUser"), ladder.Str("LadderId")),
                 ["Settings"] = Settings(),
                 ["Errors"] = new JsonArray()
             };

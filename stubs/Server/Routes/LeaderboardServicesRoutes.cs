@@ -35,7 +35,7 @@ namespace RenraRix.Server.Routes
                 ["LeaderboardId"] = b.Str("LeaderboardId"),
                 ["Name"] = b.Str("Name"),
                 ["LeaderboardType"] = b.Str("LeaderboardType"),
-                ["IsFavourite"] = request.Store.Where("Favourites", f => Store.Same(f.Str("UserName"), input.Str("Username")) && SameId(f.Str("ActivityId"), b.Str("LeaderboardId"))).Any()
+                ["IsFavourite"] = IsFavourite(request.Store, input.Str("Username"), b.Str("LeaderboardId"))
             };
             return Reply("GetLeaderboardList", new JsonObject
             {
@@ -161,6 +161,7 @@ namespace RenraRix.Server.Routes
                 ["MembersCountForApp"] = rows.Select(r => r.Str("ParticipantId")).Distinct().Count(),
                 ["IsUserMember"] = member != null,
                 ["IsUserAdministrator"] = IsOrganiser(board, member),
+                ["IsFavourite"] = IsFavourite(store, input.Str("Username"), board.Str("LeaderboardId")),
                 ["DisableSaveLeaderboard"] = IsFinished(board),
                 ["Errors"] = new JsonArray()
             };

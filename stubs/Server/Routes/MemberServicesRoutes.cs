@@ -303,12 +303,13 @@ namespace RenraRix.Server.Routes
             }
             var showPersonal = !community.Bool("HidePersonalDetails") || Communities.IsAdmin(community, userName) || Store.Same(member.Str("UserName"), userName);
             var team = store.Find("Groups", "GroupId", input.Str("TeamId"));
-            var merchant = MerchantRoutes.CurrentMerchant(store, member.Str("UserName"), community.Str("Id"));
+            var merchant = MerchantRoutes.CurrentMerchant(store, userName, community.Str("Id"));
             var messaging = community["Settings"]?["EnablePrivateMessaging"];
             view["MemberId"] = member.Str("MemberId");
             view["Name"] = member.Str("Name");
             view["ProfilePhoto"] = member.Str("ProfilePhotoUrl") == null ? null : new JsonObject { ["Url"] = member.Str("ProfilePhotoUrl") };
             view["TeamName"] = team?.Str("GroupName");
+            view["IsMerchant"] = merchant != null;
             view["MerchantId"] = merchant?.Str("MerchantId");
             foreach (var link in new[] { "Facebook", "Twitter", "Instagram", "Linkedin", "Youtube", "Bio" })
             {

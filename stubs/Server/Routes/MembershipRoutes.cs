@@ -100,7 +100,7 @@ namespace RenraRix.Server.Routes
                     ["Venue"] = product.Str("Venue"),
                     ["NetworkCommunityId"] = Communities.Bare(product.Str("CommunityId")),
                     ["ActivityType"] = "Membership",
-                    ["IsFavourite"] = false,
+                    ["IsFavourite"] = SportData.IsFavourite(store, input.Str("Username") ?? member?.Str("UserName"), product.Str("Id")),
                     ["MembershipStatus"] = state == "Active" ? (ActivityData.Date(mine.Str("StartDate")) > DateTime.Now ? "ActivityPeriodNotStarted" : "Purchased") : state == "Expired" ? "Expired" : "NotPurchased",
                     ["CardItems"] = cardItems
                 });
@@ -131,7 +131,7 @@ namespace RenraRix.Server.Routes
                 ["CommunityId"] = product.Str("CommunityId"),
                 ["SubCommunityName"] = Communities.Find(store, product.Str("CommunityId"))?.Str("Name"),
                 ["IsUserAdministrator"] = member != null && member.Bool("IsAdministrator"),
-                ["IsFavourite"] = false,
+                ["IsFavourite"] = SportData.IsFavourite(store, member?.Str("UserName"), product.Str("Id")),
                 ["BookingUrl"] = "/membership/" + Communities.Bare(product.Str("CommunityId")) + "/" + product.Str("Id"),
                 ["HasSpaces"] = product.Int("MaxSpaces") == 0 || active < product.Int("MaxSpaces"),
                 ["ActiveUserMembershipCount"] = active,

@@ -44,7 +44,8 @@ namespace RenraRix.Server.Routes
             {
                 ["LeagueId"] = l.Str("LeagueId"),
                 ["Name"] = l.Str("Name"),
-                ["LeagueState"] = l.Str("State")
+                ["LeagueState"] = l.Str("State"),
+                ["IsFavourite"] = IsFavourite(request.Store, body.Str("Username"), l.Str("LeagueId"))
             };
             return Reply("GetLeagueList", new JsonObject
             {
@@ -177,7 +178,7 @@ namespace RenraRix.Server.Routes
                 ["IsUserMember"] = member != null,
                 ["IsUserAdministrator"] = IsOrganiser(league, member),
                 ["MemberId"] = member?.Str("MemberId"),
-                ["IsFavourite"] = false,
+                ["IsFavourite"] = IsFavourite(store, input.Str("Username"), league.Str("LeagueId")),
                 ["Settings"] = Settings(),
                 ["Errors"] = new JsonArray()
             };

@@ -34,6 +34,14 @@ namespace RenraRix.Server.Routes
                 : string.Equals(Tail(a), Tail(b), StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// Whether the user starred the activity (the favourites UserServices.ManuallyFavorite keeps).
+        /// </summary>
+        public static bool IsFavourite(Store store, string userName, string activityId)
+        {
+            return store.Where("Favourites", f => Store.Same(f.Str("UserName"), userName) && SameId(f.Str("ActivityId"), activityId)).Any();
+        }
+
         public static JsonObject FindId(Store store, string collection, string key, string id)
         {
             return store.All(collection).FirstOrDefault(r => SameId(r.Str(key), id));

@@ -52,7 +52,8 @@ namespace RenraRix.Server.Routes
                     ["TournamentState"] = t.Str("State"),
                     ["StartDate"] = t.Str("StartDate"),
                     ["ParticipantCount"] = Participants(store, t).Count(),
-                    ["CurrentMemberIsParticipant"] = Participants(store, t).Any(id => InTeam(Team(store, id), member?.Str("MemberId")))
+                    ["CurrentMemberIsParticipant"] = Participants(store, t).Any(id => InTeam(Team(store, id), member?.Str("MemberId"))),
+                    ["IsFavorite"] = IsFavourite(store, body.Str("Username"), t.Str("TournamentId"))
                 })),
                 ["HasUpgradedFeature"] = HasUpgradedFeature(store, body.Str("CommunityId")),
                 ["FreeInstanceIds"] = FreeInstanceIds(tournaments, "TournamentId")
@@ -132,7 +133,7 @@ namespace RenraRix.Server.Routes
                 },
                 ["IsUserMember"] = member != null,
                 ["IsUserAdministrator"] = IsOrganiser(tournament, member),
-                ["IsFavourite"] = false,
+                ["IsFavourite"] = IsFavourite(store, input.Str("CurrentUser"), tournament.Str("TournamentId")),
                 ["Settings"] = Settings(),
                 ["Errors"] = new JsonArray()
             };

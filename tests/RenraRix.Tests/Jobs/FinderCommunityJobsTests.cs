@@ -145,18 +145,20 @@ namespace RenraRix.Tests.Jobs
 
         /// <summary>
         /// The home of a community: its feature tiles, the about page, the quick links and a tile
-        /// that opens its feature.
+        /// that opens its feature. Sam administers its network, and sees the club as a club.
         /// </summary>
         [Fact]
         public void CommunityHome_ShowsTilesAboutLinksAndOpensAFeature()
         {
-            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            using (var host = AppHost.Start(SignedIn("sam@example.com", "Sam!2024", "Sam Jones"), "51.5,-0.12"))
             {
                 host.WaitFor("== FeedPostListPage");
                 host.Do("tap footer_setting.png");
                 host.Do("tap My communities");
                 host.Do("tap Riverside Tennis Club");
                 var screen = host.WaitFor("label: Tournaments");
+                Assert.Contains("label: Community | ", screen);
+                Assert.Contains("label: Members\n", screen);
                 Assert.Contains("label: News", screen);
                 Assert.Contains("label: Rewards", screen);
                 Assert.Contains("label: Tournaments", screen);

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
 using RenraRix.Server;
 using Xamarin.Forms;
@@ -62,9 +63,11 @@ namespace RenraRix.Tests.Jobs
                 host.WaitFor("== MemberListPage");
                 host.WaitFor("label: Sam Jones");
                 Assert.Contains("label: Jamie Smith", host.Screen);
+                host.Server.Store.Insert("Merchants", new JsonObject { ["MerchantId"] = "merchants/2", ["UserName"] = "alex@example.com", ["CommunityId"] = "CommunityDocuments/1" });
                 host.Do("tap Sam Jones");
                 var detail = host.WaitFor("label: sam@example.com");
                 Assert.Contains("label: Message Sam Jones", detail);
+                Assert.Contains("label: Request/Send Payment", detail);
                 host.Do("tap Message Sam Jones");
                 var refused = host.WaitFor("label: Upgrade required");
                 Assert.DoesNotContain("== MessageView", refused);
@@ -79,6 +82,9 @@ namespace RenraRix.Tests.Jobs
                 OpenSaturdaySession(host);
                 host.Do("tap Share");
                 host.WaitFor("== InviteGroupMembers");
+                host.Do("tap Share link");
+                var code = host.Server.Store.Find("Invitations", "ActivityId", "groupplaymanagers/7").Str("Code");
+                Assert.Contains(host.Output, l => l.StartsWith("[share] ") && l.EndsWith("sign up (https://activityportal.example/signup/" + code + ")"));
                 host.Do("tap Select participants from your existing members");
                 host.WaitFor("== GroupMembers");
                 host.Do("tap Community Members");
@@ -95,20 +101,19 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
-        public void FavouriteACommunity_StaysStarred()
+        public void FavouriteAnActivity_StaysStarred()
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
             {
-                OpenFromMenu(host, "My communities", "FenriVex Sports Network");
-                host.Do("tap FenriVex Sports Network");
-                host.WaitFor("image: star.png");
-                host.Do("tap star.png");
+                AppHost.OpenRiversideTile(host, "Signups");
+                host.WaitFor("label: Saturday social tennis");
+                host.Do("tap star.png #3");
                 host.WaitFor("image: starfill.png");
-                Assert.Contains(host.Server.Store.All("Favourites"), f => f.Str("UserName") == "alex@example.com" && f.Str("ActivityId").EndsWith("/3"));
+                Assert.Contains(host.Server.Store.All("Favourites"), f => f.Str("UserName") == "alex@example.com" && f.Str("ActivityId") == "groupplaymanagers/7");
                 host.Do("back");
-                host.WaitFor("== MyCommunitiesPage");
-                host.Do("tap FenriVex Sports Network");
-                host.WaitFor("image: starfill.png");
+                host.Do("tap Signups");
+                host.WaitFor("label: Saturday social tennis");
+                Assert.Contains("image: starfill.png", host.Screen);
             }
         }
 
