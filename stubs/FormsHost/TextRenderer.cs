@@ -24,6 +24,13 @@ namespace RenraRix.FormsHost
         /// </summary>
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
 
+        /// <summary>
+        /// The rows each ListView showed at the last rendering. A row newly shown gets the list's
+        /// ItemAppearing, as a phone raises it once it draws the row: once while it stays shown.
+        /// </summary>
+        static Dictionary<ListView, HashSet<object>> shownRows = new Dictionary<ListView, HashSet<object>>();
+
+        readonly Dictionary<ListView, HashSet<object>> rows = new Dictionary<ListView, HashSet<object>>();
         readonly List<ScreenLine> lines = new List<ScreenLine>();
         int depth;
         bool itemStart;
@@ -38,6 +45,7 @@ namespace RenraRix.FormsHost
             {
                 renderer.RenderPage(chain);
             }
+            shownRows = renderer.rows;
             renderer.lines.AddRange(dialogs.Lines());
             return renderer.lines;
         }
@@ -202,6 +210,7 @@ namespace RenraRix.FormsHost
                     {
                         int groupIndex = g, index = i;
                         var cell = group[i];
+                        Appear(list, cell);
                         RenderItem(cell, () => list.NotifyRowTapped(groupIndex, index, cell));
                     }
                 }
@@ -212,10 +221,28 @@ namespace RenraRix.FormsHost
                 {
                     int index = i;
                     var cell = templated[i];
+                    Appear(list, cell);
                     RenderItem(cell, () => list.NotifyRowTapped(index, cell));
                 }
             }
             RenderHeader(list.Footer);
+        }
+
+        /// <summary>
+        /// A row drawn: the list raises ItemAppearing for it after this rendering, unless the row was
+        /// already shown at the last one.
+        /// </summary>
+        void Appear(ListView list, Cell cell)
+        {
+            if (!rows.TryGetValue(list, out var shown))
+            {
+                rows[list] = shown = new HashSet<object>();
+            }
+            var item = cell.BindingContext;
+            if (item != null && shown.Add(item) && !(shownRows.TryGetValue(list, out var before) && before.Contains(item)))
+            {
+                Device.BeginInvokeOnMainThread(() => list.SendCellAppearing(cell));
+            }
         }
 
         void RenderItems(ItemsView items, Action enclosingTap)

@@ -125,6 +125,9 @@ namespace RenraRix.Tests.Jobs
                 var feed = host.WaitFor("label: Summer league fixtures are out");
                 Assert.Contains("label: Saturday social tennis", feed);
                 Assert.Contains("label: FenriVex app update", feed);
+                Assert.Contains("image: footer_home.png\nlabel: ", feed);
+                OpenFromMenu(host, "Home", "label: Summer league fixtures are out");
+                Assert.DoesNotContain("image: footer_home.png\nlabel: ", host.Screen);
             }
         }
 
