@@ -62,6 +62,7 @@ namespace RenraRix.Server
         static async Task Answer(HttpContext context, Store store, RouteHandler handler)
         {
             string text;
+            byte[] content = null;
             IFormCollection form = null;
             if (context.Request.HasFormContentType)
             {
@@ -72,8 +73,12 @@ namespace RenraRix.Server
             }
             else
             {
-                using (var reader = new StreamReader(context.Request.Body))
+                using (var bytes = new MemoryStream())
+                using (var reader = new StreamReader(bytes))
                 {
+                    await context.Request.Body.CopyToAsync(bytes);
+                    content = bytes.ToArray();
+                    bytes.Position = 0;
                     text = await reader.ReadToEndAsync();
                 }
             }
@@ -92,7 +97,7 @@ namespace RenraRix.Server
             {
                 lock (store)
                 {
-                    var request = new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Headers, context.Request.Scheme + "://" + context.Request.Host + "/", form?.Files);
+                    var request = new RouteRequest(body, context.Request.RouteValues, context.Request.Query, store, context.Request.Headers, context.Request.Scheme + "://" + context.Request.Host + "/", form?.Files, content);
                     var result = handler(request);
                     context.Response.StatusCode = request.StatusCode;
                     reply = result == null ? "null" : result.ToJsonString();

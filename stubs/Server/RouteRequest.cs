@@ -11,9 +11,10 @@ namespace RenraRix.Server
         readonly IQueryCollection query;
         readonly IHeaderDictionary headers;
 
-        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store, IHeaderDictionary headers = null, string baseUrl = null, IFormFileCollection files = null)
+        public RouteRequest(JsonNode body, RouteValueDictionary values, IQueryCollection query, Store store, IHeaderDictionary headers = null, string baseUrl = null, IFormFileCollection files = null, byte[] content = null)
         {
             Body = body;
+            Content = content;
             BaseUrl = baseUrl;
             Files = files;
             this.values = values;
@@ -28,6 +29,11 @@ namespace RenraRix.Server
         public JsonNode Body { get; }
 
         public Store Store { get; }
+
+        /// <summary>
+        /// The bytes of a body that is not a form (a file put at an upload address), or null.
+        /// </summary>
+        public byte[] Content { get; }
 
         /// <summary>
         /// The files of a form post (a photo upload), or null.

@@ -30,6 +30,9 @@ namespace RenraRix.Server.Routes
             routes.Map("PUT", Challenge + "/Attempt", UpdateAttempt);
             routes.Map("POST", Challenge + "/Attempt", CreateAttempt);
             routes.Map("POST", Challenge + "/DeleteEntry/{participantId}/{entryId}", DeleteEntry);
+            routes.Map("POST", Challenge + "/AttemptMedia", RequestAttemptMedia);
+            routes.Map("PUT", Challenge + "/AttemptMedia/{mediaId}", UploadAttemptMedia);
+            routes.Map("POST", RouteTable.ApiPath + "Community/{communityId}/StartVideoProcessing", StartVideoProcessing);
             routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/{position:int}/TeamTrackerGroup/{userId}", GetTeam);
             routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/ApproveReject/{teamTrackerGroupId}/{userId}/{applicantId}/{reject}", ApproveRejectApplicant);
             routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/Challenge/cancelapplication/{challengeId}/{**rest}", LeaveTeam);
@@ -168,7 +171,7 @@ namespace RenraRix.Server.Routes
                     ["ContainerId"] = t.Group.Str("ContainerId"),
                     ["Score"] = t.Score,
                     ["Count"] = t.Members.Count,
-                    ["ShowInfo"] = true
+                    ["ShowInfo"] = false
                 }).ToArray());
             }
             return new JsonArray(Ranked(request.Store, challenge).Where(p => Score(challenge, p) != null).Skip(offset).Take(pageSize).Select(p => (JsonNode)new JsonObject
@@ -206,7 +209,7 @@ namespace RenraRix.Server.Routes
             };
             return new JsonObject
             {
-                ["ParticipantList"] = new JsonArray(ranked.Select(Model).ToArray()),
+                ["ParticipantList"] = new JsonArray(ranked.Where(p => Score(challenge, p) == null).Select(Model).ToArray()),
                 ["ResultsEntered"] = new JsonArray(ranked.Where(p => Score(challenge, p) != null).Select(Model).ToArray()),
                 ["ChallengeType"] = challenge.Str("ChallengeType")
             };
@@ -318,6 +321,64 @@ namespace RenraRix.Server.Routes
                 ["ChallengeId"] = challenge.Str("Id"),
                 ["HasVideo"] = !string.IsNullOrEmpty(input.Str("VideoUrl"))
             };
+        }
+
+        /// <summary>
+        /// An address under this server for one photo or video of an attempt, with the signature
+        /// that lets the user's PUT store the file there.
+        /// </summary>
+        static JsonNode RequestAttemptMedia(RouteRequest request)
+        {
+            var challenge = Find(request);
+            if (challenge == null)
+            {
+                request.StatusCode = 404;
+                return null;
+            }
+            var id = request.Store.NewId("attemptmedia");
+            var media = new JsonObject
+            {
+                ["Id"] = id,
+                ["ChallengeId"] = challenge.Str("Id"),
+                ["UserName"] = ChallengeServicesRoutes.User(request.Header("X-User")),
+                ["Url"] = request.BaseUrl + RouteTable.ApiPath + "Community/" + Communities.StripCollection(challenge.Str("CommunityId")) + "/Challenge/" + Communities.StripCollection(challenge.Str("Id")) + "/AttemptMedia/" + id,
+                ["Signature"] = "?sig=" + Guid.NewGuid().ToString("N")
+            };
+            request.Store.Insert("AttemptMedia", media);
+            return new JsonObject { ["UploadUrl"] = media.Str("Url"), ["SharedAccessSignature"] = media.Str("Signature") };
+        }
+
+        /// <summary>
+        /// The file put at an address RequestAttemptMedia handed out, with its signature.
+        /// </summary>
+        static JsonNode UploadAttemptMedia(RouteRequest request)
+        {
+            var media = request.Store.Find("AttemptMedia", "Id", request.Value("mediaId"));
+            if (media == null || media.Str("Signature") != "?sig=" + request.Value("sig") || request.Content == null || request.Content.Length == 0)
+            {
+                request.StatusCode = 403;
+                return null;
+            }
+            media["Data"] = Convert.ToBase64String(request.Content);
+            return null;
+        }
+
+        /// <summary>
+        /// A created attempt's uploaded video is made its video attachment.
+        /// </summary>
+        static JsonNode StartVideoProcessing(RouteRequest request)
+        {
+            var input = request.Body;
+            var participant = request.Store.Find("ChallengeParticipants", "Id", input.Str("ParticipantId"));
+            var entry = participant == null ? null : ActivityData.List(participant, "ChallengeEntries").FirstOrDefault(e => Store.Same(e.Str("Id"), input.Str("EntryId")));
+            var video = entry == null ? null : request.Store.Find("AttemptMedia", "Url", entry.Str("VideoUrl"));
+            if (video?["Data"] == null)
+            {
+                request.StatusCode = 404;
+                return null;
+            }
+            entry["VideoAttachment"] = new JsonObject { ["Url"] = video.Str("Url") };
+            return null;
         }
 
         /// <summary>
@@ -576,7 +637,7 @@ namespace RenraRix.Server.Routes
                 view["BestTimeResult"] = best.ToString("c");
                 view["BestComputedResult"] = best.ToString(@"hh\:mm\:ss");
                 view["TotalTimeResult"] = sum.ToString("c");
-                view["TotalComputedResult"] = sum.ToString(@"hh\:mm\:ss");
+                view["TotalComputedResult"] = (total ? sum : best).ToString(@"hh\:mm\:ss");
                 view["OverallValue"] = (total ? sum : best).TotalSeconds;
             }
             else if (numbers.Count > 0)
@@ -585,7 +646,7 @@ namespace RenraRix.Server.Routes
                 view["BestNumberResult"] = best;
                 view["BestComputedResult"] = best.ToString(CultureInfo.InvariantCulture);
                 view["TotalNumberResult"] = numbers.Sum();
-                view["TotalComputedResult"] = numbers.Sum().ToString(CultureInfo.InvariantCulture);
+                view["TotalComputedResult"] = (total ? numbers.Sum() : best).ToString(CultureInfo.InvariantCulture);
                 view["OverallValue"] = total ? numbers.Sum() : best;
             }
             return view;

@@ -281,10 +281,7 @@ namespace RenraRix.Server.Routes
             {
                 return Failed("This membership is not active");
             }
-            // Only a recurring subscription can run to the end of its period; a one-off
-            // membership ends at once, as the app's cancel popup tells the member.
-            var product = store.Find("MembershipProducts", "Id", mine.Str("MembershipProductId"));
-            Cancel(store, mine, (request.Body?["CancelImmediately"]?.GetValue<bool>() ?? false) || !product.Bool("IsRecurring"));
+            Cancel(store, mine, request.Body?["CancelImmediately"]?.GetValue<bool>() ?? false);
             return new JsonObject { ["IsSuccess"] = true };
         }
 
@@ -534,8 +531,13 @@ namespace RenraRix.Server.Routes
             Log(store, mine, approval ? "MembershipAcquisitionApplied" : "MembershipAcquired", amount);
         }
 
+        /// <summary>
+        /// Only a recurring subscription can run to the end of its period; a one-off membership
+        /// ends at once, as the app's cancel popup tells the member or administrator.
+        /// </summary>
         static void Cancel(Store store, JsonObject membership, bool immediately)
         {
+            immediately = immediately || !store.Find("MembershipProducts", "Id", membership.Str("MembershipProductId")).Bool("IsRecurring");
             if (immediately)
             {
                 membership["Status"] = "Cancelled";

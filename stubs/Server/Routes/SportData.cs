@@ -179,9 +179,28 @@ namespace RenraRix.Server.Routes
             }
         }
 
+        /// <summary>
+        /// A team, or an event competition's team (CompetitionTeams) as one: its squad, captain and
+        /// applicants in its competition's community and category.
+        /// </summary>
         public static JsonObject Team(Store store, string teamId)
         {
-            return FindId(store, "Teams", "TeamId", teamId);
+            var team = FindId(store, "Teams", "TeamId", teamId);
+            var entry = team == null ? FindId(store, "CompetitionTeams", "Id", teamId) : null;
+            var competition = entry == null ? null : FindId(store, "Competitions", "Id", entry.Str("CompetitionId"));
+            return competition == null ? team : new JsonObject
+            {
+                ["TeamId"] = entry.Str("Id"),
+                ["CommunityId"] = competition.Str("CommunityId"),
+                ["TeamName"] = entry.Str("Name"),
+                ["CategoryId"] = entry.Str("CategoryId"),
+                ["CategoryName"] = competition["Categories"]?.AsArray().FirstOrDefault(c => SameId(c.Str("Id"), entry.Str("CategoryId")))?.Str("Name"),
+                ["TeamTypeId"] = entry.Str("TeamTypeId"),
+                ["Members"] = entry["SquadIds"]?.DeepClone(),
+                ["Captains"] = new JsonArray(entry.Str("CaptainId")),
+                ["Supporters"] = new JsonArray(),
+                ["Applied"] = entry["AppliedIds"]?.DeepClone()
+            };
         }
 
         public static string TeamName(Store store, string teamId)

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
 using RenraRix.Server;
 using Xunit;
@@ -37,6 +40,8 @@ namespace RenraRix.Tests
                 screen = host.WaitFor("label: Open 1");
                 Assert.Contains("button: Unpaid", screen);
                 Assert.DoesNotContain("label: Mixed doubles cup", screen);
+                host.Do("tap Open 1");
+                host.WaitFor("label: Welcome To Open 1 Team Hub");
             }
         }
 
@@ -121,36 +126,47 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J49_EnterAResult_IsSentForApproval()
+        public void J49_EnterAResultWithAVideo_IsSentForApproval()
         {
+            var media = Path.Combine(Path.GetTempPath(), "renrarix-tests", "media");
+            Directory.CreateDirectory(media);
+            File.WriteAllBytes(Path.Combine(media, "run.mp4"), new byte[] { 0, 1, 2, 255 });
+            Environment.SetEnvironmentVariable("RENRARIX_MEDIA_DIR", media);
             using (var host = OpenChallenge())
             {
                 host.Do("tap Enter result");
                 host.Do("type HH = 00");
                 host.Do("type MM = 24");
                 host.Do("type SS = 30");
+                host.Do("tap Add video");
                 host.Do("tap Submit");
                 host.WaitFor("alert: Your result has been sent for approval");
                 var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
                 Assert.Equal(3, entries.Count);
                 Assert.Equal("00:24:30", entries[2].Str("TimeResult"));
                 Assert.Equal("AwaitingApproval", entries[2].Str("ChallengeEntryState"));
+                var video = host.Server.Store.Find("AttemptMedia", "Url", entries[2].Str("VideoUrl"));
+                Assert.StartsWith(host.ServerUrl, video.Str("Url"));
+                Assert.Equal("AAEC/w==", video.Str("Data"));
+                Assert.Equal(video.Str("Url"), entries[2]["VideoAttachment"].Str("Url"));
             }
         }
 
         [Fact]
-        public void J50_ViewMyAttempts_AndDeleteOne()
+        public void J50_ViewMyAttempts_HeadedByTheBest_AndDeleteOne()
         {
             using (var host = OpenChallenge())
             {
-                host.Do("tap i #2");
-                host.WaitFor("label: 00:26:30 - pending approval");
-                host.Do("tap deleteAccount #2");
-                host.WaitFor("alert: Attempt deleted");
-                var screen = host.Do("answer OK");
-                Assert.DoesNotContain("00:26:30", screen);
                 var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
-                Assert.Single(entries);
+                entries.Add(new JsonObject { ["Id"] = "challengeentries/9", ["Date"] = "2024-04-20T09:00:00", ["TimeResult"] = "00:24:30", ["Result"] = "00:24:30", ["ChallengeEntryState"] = "EntryAccepted" });
+                host.Do("tap i #2");
+                var screen = host.WaitFor("label: 00:26:30 - pending approval");
+                Assert.Contains("label: Alex Smith\nlabel: 00:24:30\n", screen);
+                host.Do("tap deleteAccount #3");
+                host.WaitFor("alert: Attempt deleted");
+                screen = host.Do("answer OK");
+                Assert.DoesNotContain("00:26:30", screen);
+                Assert.Equal(2, entries.Count);
             }
         }
 
@@ -163,8 +179,11 @@ namespace RenraRix.Tests
                 host.Do("tap Club relay teams");
                 var screen = host.WaitFor("label: Riverside Rockets");
                 Assert.True(screen.IndexOf("label: Net Ninjas") < screen.IndexOf("label: Riverside Rockets"));
+                Assert.DoesNotContain("label: i\n", screen);
                 host.Do("tap Manage team");
                 host.WaitFor("label: Jamie Smith");
+                host.Do("tap Invite");
+                Assert.Contains("[share] Riverside Rockets " + host.ServerUrl + "challenge/4/team/1", host.Output);
                 screen = host.Do("tap Approve");
                 Assert.DoesNotContain("label: Applicants", screen);
                 Assert.Contains("label: Remove", screen);
@@ -183,6 +202,9 @@ namespace RenraRix.Tests
                 var entry = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"][1];
                 Assert.Equal("EntryAccepted", entry.Str("ChallengeEntryState"));
                 Assert.DoesNotContain("label: Awaiting approval", host.Screen);
+                var screen = host.Do("tap Results");
+                Assert.Contains("label: Participants with results", screen);
+                Assert.DoesNotContain("Participants without results", screen);
             }
         }
 
@@ -210,6 +232,17 @@ namespace RenraRix.Tests
                 var screen = host.Do("tap Manage Payments");
                 Assert.Contains("web: " + host.ServerUrl + "membership/subscription.html?id=usermemberships%2F3", screen);
             }
+            using (var host = SignedIn("alex@example.com", "Alex!2024"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.WaitFor("Harbour Tennis Club");
+                host.Do("tap Harbour Tennis Club");
+                host.WaitFor("button: Get membership");
+                host.Do("tap Get membership");
+                Assert.Contains("label: Price : Free", host.WaitFor("label: Summer membership"));
+            }
         }
 
         [Fact]
@@ -227,7 +260,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J55_AnAdminAcceptsAMembershipApplication()
+        public void J55_AnAdminAcceptsAMembershipApplication_AndCancelsIt()
         {
             using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
             {
@@ -237,6 +270,11 @@ namespace RenraRix.Tests
                 var screen = host.Do("tap Accept");
                 Assert.Contains("label: Active", screen);
                 Assert.Equal("Active", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/2").Str("Status"));
+                host.Do("tap radio_uncheck.png");
+                host.Do("tap Cancel Membership");
+                host.WaitFor("label: It will terminate immediately and they will not be automatically refunded.");
+                Assert.Contains("label: Cancelled", host.Do("tap Yes"));
+                Assert.Equal("Cancelled", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/2").Str("Status"));
             }
         }
 
