@@ -354,7 +354,7 @@ namespace RenraRix.Server.Routes
         static JsonNode UploadAttemptMedia(RouteRequest request)
         {
             var media = request.Store.Find("AttemptMedia", "Id", request.Value("mediaId"));
-            if (media == null || media.Str("Signature") != "?sig=" + request.Value("sig") || request.Content == null || request.Content.Length == 0)
+            if (media == null || media.Str("Signature") != "?sig=" + request.Value("sig") || request.Content == null)
             {
                 request.StatusCode = 403;
                 return null;
