@@ -97,7 +97,7 @@ namespace RenraRix.Server.Routes
                 .Select(s => (s.manager, date: s.date.Value))
                 .ToList();
             var order = input.Str("DisplayOrder");
-            next = order == "Name"
+            next = order == "A-Z"
                 ? next.OrderBy(s => s.manager.Str("Name"), StringComparer.OrdinalIgnoreCase).ToList()
                 : order == "Distance"
                     ? next.OrderBy(s => Distance(s.manager, input) ?? double.MaxValue).ToList()

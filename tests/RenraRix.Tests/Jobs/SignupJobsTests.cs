@@ -61,6 +61,10 @@ namespace RenraRix.Tests
                 Assert.Contains("label: Club sessions", screen);
                 Assert.Contains("label: Tuesday club night", screen);
                 Assert.Contains("label: 1 attending", screen);
+                host.Do("tap Sort");
+                host.Do("tap A-Z");
+                screen = host.Do("tap Sort");
+                Assert.True(screen.IndexOf("label: Saturday social tennis") < screen.IndexOf("label: Tuesday club night"));
             }
         }
 
