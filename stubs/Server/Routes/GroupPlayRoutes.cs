@@ -544,7 +544,7 @@ namespace RenraRix.Server.Routes
                 return new JsonObject { ["Result"] = null };
             }
             var manager = Manager(store, input.Str("InnerId"));
-            var missing = manager == null ? new List<JsonObject>() : MissingFields(manager, member);
+            var missing = manager == null ? new List<JsonObject>() : MissingFields(store, manager, member);
             var result = new JsonObject
             {
                 ["MemberId"] = member.Str("MemberId"),
@@ -566,9 +566,13 @@ namespace RenraRix.Server.Routes
             return new JsonObject { ["Result"] = result };
         }
 
-        static List<JsonObject> MissingFields(JsonObject manager, JsonObject member)
+        /// <summary>
+        /// The activity's required eligibility fields without a value among those the member's user
+        /// has given (a member without an account: those the administrator gave).
+        /// </summary>
+        static List<JsonObject> MissingFields(Store store, JsonObject manager, JsonObject member)
         {
-            var data = member["LinkedData"] as JsonObject;
+            var data = UserServicesRoutes.GivenValues(store, member.Str("UserName"), manager.Str("CommunityId")) ?? member["LinkedData"] as JsonObject;
             return ActivityData.List(manager, "EligibilityFields").OfType<JsonObject>()
                 .Where(f => f.Bool("IsRequired") && string.IsNullOrEmpty(data?.Str(f.Str("FieldName"))))
                 .ToList();
@@ -797,7 +801,7 @@ namespace RenraRix.Server.Routes
             {
                 return member.Str("Name") + " needs a membership to sign up for this session";
             }
-            if (MissingFields(manager, member).Count > 0)
+            if (MissingFields(store, manager, member).Count > 0)
             {
                 return member.Str("Name") + " has not yet given the details this signup asks for";
             }

@@ -529,8 +529,9 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Keeps the typed values of the set's fields for the user (a user name among the values
-        /// names the member an administrator fills in for).
+        /// Keeps the typed values of the fields the community asks for (its set's and its signups'
+        /// eligibility fields) for the user (a user name among the values names the member an
+        /// administrator fills in for).
         /// </summary>
         static void SaveValues(Store store, JsonObject set, JsonObject input)
         {
@@ -538,7 +539,8 @@ namespace RenraRix.Server.Routes
             var userName = values.GetValueOrDefault("UserName") ?? input.Str("Username");
             var saved = store.Where("UserLinkedData", d => Store.Same(d.Str("UserName"), userName) && Store.Same(d.Str("LinkedDataId"), set.Str("LinkedDataId"))).FirstOrDefault()
                 ?? store.Insert("UserLinkedData", new JsonObject { ["UserName"] = userName, ["LinkedDataId"] = set.Str("LinkedDataId"), ["Values"] = new JsonObject() });
-            foreach (var field in set["Fields"].AsArray())
+            var signups = store.Where("GroupPlayManagers", m => Communities.Same(m.Str("CommunityId"), set.Str("CommunityId")));
+            foreach (var field in set["Fields"].AsArray().Concat(signups.SelectMany(m => ActivityData.List(m, "EligibilityFields"))))
             {
                 var name = field.Str("FieldName");
                 if (values.TryGetValue(name, out var value))
@@ -546,6 +548,25 @@ namespace RenraRix.Server.Routes
                     saved["Values"][name] = value;
                 }
             }
+        }
+
+        /// <summary>
+        /// The values the user has given for the community (the one store its linked data and its
+        /// signups' eligibility read), or null.
+        /// </summary>
+        public static JsonObject GivenValues(Store store, string userName, string communityId)
+        {
+            var set = store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), communityId)).FirstOrDefault();
+            return store.Where("UserLinkedData", d => Store.Same(d.Str("UserName"), userName) && Store.Same(d.Str("LinkedDataId"), set?.Str("LinkedDataId"))).FirstOrDefault()?["Values"] as JsonObject;
+        }
+
+        /// <summary>
+        /// Whether the community's linked data has a required field the user has not given.
+        /// </summary>
+        public static bool MissingLinkedData(Store store, string communityId, string userName)
+        {
+            var set = store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), communityId)).FirstOrDefault();
+            return set != null && LinkedDataView(store, set, userName)["UserDataForMobile"].AsArray().Any(f => !ValueFits(f.Str("DataType"), f.Str("UsersValue"), f.Bool("IsRequired")));
         }
 
         static Dictionary<string, string> Values(JsonObject input)

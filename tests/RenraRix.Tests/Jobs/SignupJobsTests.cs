@@ -96,6 +96,7 @@ namespace RenraRix.Tests
         {
             using (var host = OpenSignup("Courses", "Beginners course"))
             {
+                host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3")["EnableOfflinePayments"] = true;
                 host.Do("tap Book");
                 var screen = host.WaitFor("label: Date of birth *");
                 Assert.Contains("button: Join (disabled)", screen);
@@ -109,6 +110,10 @@ namespace RenraRix.Tests
                 host.Do("tap Join");
                 host.WaitFor("label: Charge = £30");
                 Assert.Contains(host.Output, line => line.StartsWith("[toast] Now eligible!"));
+                host.Do("tap Pay offline");
+                host.Do("answer Pay offline");
+                host.WaitFor("Payment successful");
+                Assert.Contains("members/1", Session(host, "groupplaymanagers/3").Strings("AvailablePlayers"));
             }
         }
 
