@@ -303,7 +303,7 @@ namespace RenraRix.Server.Routes
             view["ChatPosts"] = ActivityData.List(session, "Chats").DeepClone();
             view["MembershipProductList"] = MembershipRoutes.Products(store, ActivityData.List(manager, "RequiredMembershipIds").Select(v => v.GetValue<string>()));
             view["MemberList"] = MemberItems(store, manager.Str("CommunityId"));
-            view["Settings"] = new JsonObject();
+            view["Settings"] = manager["Settings"]?.DeepClone() ?? new JsonObject();
             view["GroupPlayInput"] = SessionInput(store, manager, date, session, member);
             view["InstanceDetailsForApp"] = new JsonArray();
             view["TeamLinkedDataInputFields"] = manager["TeamFields"]?.DeepClone() ?? new JsonArray();
@@ -915,7 +915,8 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Signs up the teams of the form for the session; 0 when done, 1 when refused.
+        /// Signs up the teams of the form for the session, their entrant among its signed-up
+        /// players; 0 when done, 1 when refused.
         /// </summary>
         static JsonNode TeamSignup(RouteRequest request)
         {
@@ -969,6 +970,7 @@ namespace RenraRix.Server.Routes
                 record["SignedUpBy"] = member.Str("MemberId");
                 ActivityData.List(session, "Teams").Add(record);
             }
+            SetStatus(session, member.Str("MemberId"), "AvailablePlayers");
             return null;
         }
 

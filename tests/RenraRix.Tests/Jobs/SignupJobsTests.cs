@@ -127,30 +127,39 @@ namespace RenraRix.Tests
                 host.Do("tap Enter Team");
                 host.WaitFor("button: Create A New Team");
                 host.Do("tap Create A New Team");
+                Assert.Contains("alert: Warning: Please fill out the Name field", host.Do("tap Sign Up"));
+                host.Do("answer Cancel");
+                host.Do("type Team name = Riverside Aces");
                 host.Do("tap Sign Up");
                 host.WaitFor("label: Charge = £20");
                 host.Do("tap Pay offline");
                 host.Do("answer Pay offline");
                 host.WaitFor("Payment successful");
                 var team = Session(host, "groupplaymanagers/4")["Teams"].AsArray().Single();
-                Assert.Equal("Mixed Fours", team.Str("Name"));
+                Assert.Equal("Riverside Aces", team.Str("Name"));
                 Assert.Equal("members/2", team.Str("SignedUpBy"));
+                host.Do("answer Continue");
+                host.WaitFor("label: 1 Signed Up");
             }
         }
 
         [Fact]
         public void J31_OrganiserMarksAPlayerAttended()
         {
-            using (var host = OpenSignup("Courses", "Beginners course", Sam))
+            using (var host = OpenSignup("Signups", "Tuesday club night", Sam))
             {
                 host.Do("tap 1 attending");
-                host.WaitFor("label: Jamie Smith");
+                host.WaitFor("label: 1 Signed Up");
+                host.WaitFor("label: Alex Smith");
                 host.Do("tap radio_uncheck.png");
                 host.Do("tap Attended");
                 host.WaitFor("label: 1 Attended");
-                var session = Session(host, "groupplaymanagers/3");
-                Assert.Contains("members/3", session.Strings("AttendedPlayers"));
-                Assert.DoesNotContain("members/3", session.Strings("AvailablePlayers"));
+                var session = Session(host, "groupplaymanagers/1");
+                Assert.Contains("members/1", session.Strings("AttendedPlayers"));
+                Assert.DoesNotContain("members/1", session.Strings("AvailablePlayers"));
+                host.Do("tap Add new attendee");
+                host.Do("tap Select participants from your existing members");
+                Assert.Contains("label: Alex Smith", host.WaitFor("== GroupMembers"));
             }
         }
 
