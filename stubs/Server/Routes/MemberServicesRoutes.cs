@@ -200,7 +200,7 @@ namespace RenraRix.Server.Routes
 
         /// <summary>
         /// The user asks to join: a community that approves requests records a request, others a
-        /// member at once.
+        /// member at once; a community whose linked data the user has not given asks for it first.
         /// </summary>
         static JsonNode RequestMembership(RouteRequest request)
         {
@@ -227,6 +227,10 @@ namespace RenraRix.Server.Routes
             {
                 reply["Message"] = "Success";
                 reply["IsRequester"] = true;
+            }
+            else if (UserServicesRoutes.MissingLinkedData(store, community.Str("Id"), userName))
+            {
+                reply["Message"] = "LinkedDataPopup";
             }
             else
             {

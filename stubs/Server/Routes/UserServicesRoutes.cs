@@ -219,14 +219,14 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// The fields the community of the code asks for; a community without linked data asks
-        /// for none.
+        /// The fields the community of the code (else of the id) asks for, while the user has not
+        /// given a required one; a community without linked data asks for none.
         /// </summary>
         static JsonNode GetLinkedDatabyCommunityCode(RouteRequest request)
         {
             var input = request.Input("LinkedDataPartialView");
-            var set = request.Store.Find("LinkedDataSets", "CommunityCode", input.Str("CommunityCode"));
-            if (set == null)
+            var set = LinkedDataSet(request.Store, input);
+            if (set == null || !MissingLinkedData(request.Store, set.Str("CommunityId"), input.Str("Username")))
             {
                 return Result(new JsonObject { ["Username"] = input.Str("Username"), ["CommunityCode"] = input.Str("CommunityCode"), ["UserDataForMobile"] = new JsonArray() });
             }
@@ -498,15 +498,20 @@ namespace RenraRix.Server.Routes
             });
         }
 
+        /// <summary>
+        /// The set of the input's id, code or community, else the set whose fields its values name.
+        /// </summary>
         static JsonObject LinkedDataSet(Store store, JsonObject input)
         {
             return store.Find("LinkedDataSets", "LinkedDataId", input.Str("LinkedDataId"))
                 ?? store.Find("LinkedDataSets", "CommunityCode", input.Str("CommunityCode"))
-                ?? store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), input.Str("CommunityId") ?? Values(input).GetValueOrDefault("CommunityId"))).FirstOrDefault();
+                ?? store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), input.Str("CommunityId") ?? Values(input).GetValueOrDefault("CommunityId"))).FirstOrDefault()
+                ?? store.Where("LinkedDataSets", s => s["Fields"].AsArray().Any(f => Values(input).ContainsKey(f.Str("FieldName")))).FirstOrDefault();
         }
 
         /// <summary>
-        /// The set's fields with the user's values, its choice lists and links.
+        /// The set's fields with the user's values (and their validation texts), its choice lists
+        /// and links.
         /// </summary>
         static JsonObject LinkedDataView(Store store, JsonObject set, string userName)
         {
@@ -515,6 +520,7 @@ namespace RenraRix.Server.Routes
             foreach (var field in fields)
             {
                 field["UsersValue"] = saved?["Values"].Str(field.Str("FieldName"));
+                field["Validation"] ??= new JsonArray();
             }
             return new JsonObject
             {
