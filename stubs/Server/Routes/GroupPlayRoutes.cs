@@ -97,7 +97,7 @@ namespace RenraRix.Server.Routes
                 .Select(s => (s.manager, date: s.date.Value))
                 .ToList();
             var order = input.Str("DisplayOrder");
-            next = order == "Name"
+            next = order == "A-Z"
                 ? next.OrderBy(s => s.manager.Str("Name"), StringComparer.OrdinalIgnoreCase).ToList()
                 : order == "Distance"
                     ? next.OrderBy(s => Distance(s.manager, input) ?? double.MaxValue).ToList()
@@ -304,7 +304,7 @@ namespace RenraRix.Server.Routes
             view["ChatPosts"] = ActivityData.List(session, "Chats").DeepClone();
             view["MembershipProductList"] = MembershipRoutes.Products(store, ActivityData.List(manager, "RequiredMembershipIds").Select(v => v.GetValue<string>()));
             view["MemberList"] = MemberItems(store, manager.Str("CommunityId"));
-            view["Settings"] = new JsonObject();
+            view["Settings"] = manager["Settings"]?.DeepClone() ?? new JsonObject();
             view["GroupPlayInput"] = SessionInput(store, manager, date, session, member);
             view["InstanceDetailsForApp"] = new JsonArray();
             view["TeamLinkedDataInputFields"] = manager["TeamFields"]?.DeepClone() ?? new JsonArray();
@@ -545,7 +545,7 @@ namespace RenraRix.Server.Routes
                 return new JsonObject { ["Result"] = null };
             }
             var manager = Manager(store, input.Str("InnerId"));
-            var missing = manager == null ? new List<JsonObject>() : MissingFields(manager, member);
+            var missing = manager == null ? new List<JsonObject>() : MissingFields(store, manager, member);
             var result = new JsonObject
             {
                 ["MemberId"] = member.Str("MemberId"),
@@ -567,9 +567,13 @@ namespace RenraRix.Server.Routes
             return new JsonObject { ["Result"] = result };
         }
 
-        static List<JsonObject> MissingFields(JsonObject manager, JsonObject member)
+        /// <summary>
+        /// The activity's required eligibility fields without a value among those the member's user
+        /// has given (a member without an account: those the administrator gave).
+        /// </summary>
+        static List<JsonObject> MissingFields(Store store, JsonObject manager, JsonObject member)
         {
-            var data = member["LinkedData"] as JsonObject;
+            var data = UserServicesRoutes.GivenValues(store, member.Str("UserName"), manager.Str("CommunityId")) ?? member["LinkedData"] as JsonObject;
             return ActivityData.List(manager, "EligibilityFields").OfType<JsonObject>()
                 .Where(f => f.Bool("IsRequired") && string.IsNullOrEmpty(data?.Str(f.Str("FieldName"))))
                 .ToList();
@@ -798,7 +802,7 @@ namespace RenraRix.Server.Routes
             {
                 return member.Str("Name") + " needs a membership to sign up for this session";
             }
-            if (MissingFields(manager, member).Count > 0)
+            if (MissingFields(store, manager, member).Count > 0)
             {
                 return member.Str("Name") + " has not yet given the details this signup asks for";
             }
@@ -912,7 +916,8 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Signs up the teams of the form for the session; 0 when done, 1 when refused.
+        /// Signs up the teams of the form for the session, their entrant among its signed-up
+        /// players; 0 when done, 1 when refused.
         /// </summary>
         static JsonNode TeamSignup(RouteRequest request)
         {
@@ -966,6 +971,7 @@ namespace RenraRix.Server.Routes
                 record["SignedUpBy"] = member.Str("MemberId");
                 ActivityData.List(session, "Teams").Add(record);
             }
+            SetStatus(session, member.Str("MemberId"), "AvailablePlayers");
             return null;
         }
 

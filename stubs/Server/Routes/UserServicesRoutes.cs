@@ -231,14 +231,14 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// The fields the community of the code asks for; a community without linked data asks
-        /// for none.
+        /// The fields the community of the code (else of the id) asks for, while the user has not
+        /// given a required one; a community without linked data asks for none.
         /// </summary>
         static JsonNode GetLinkedDatabyCommunityCode(RouteRequest request)
         {
             var input = request.Input("LinkedDataPartialView");
-            var set = request.Store.Find("LinkedDataSets", "CommunityCode", input.Str("CommunityCode"));
-            if (set == null)
+            var set = LinkedDataSet(request.Store, input);
+            if (set == null || !MissingLinkedData(request.Store, set.Str("CommunityId"), input.Str("Username")))
             {
                 return Result(new JsonObject { ["Username"] = input.Str("Username"), ["CommunityCode"] = input.Str("CommunityCode"), ["UserDataForMobile"] = new JsonArray() });
             }
@@ -510,15 +510,20 @@ namespace RenraRix.Server.Routes
             });
         }
 
+        /// <summary>
+        /// The set of the input's id, code or community, else the set whose fields its values name.
+        /// </summary>
         static JsonObject LinkedDataSet(Store store, JsonObject input)
         {
             return store.Find("LinkedDataSets", "LinkedDataId", input.Str("LinkedDataId"))
                 ?? store.Find("LinkedDataSets", "CommunityCode", input.Str("CommunityCode"))
-                ?? store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), input.Str("CommunityId") ?? Values(input).GetValueOrDefault("CommunityId"))).FirstOrDefault();
+                ?? store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), input.Str("CommunityId") ?? Values(input).GetValueOrDefault("CommunityId"))).FirstOrDefault()
+                ?? store.Where("LinkedDataSets", s => s["Fields"].AsArray().Any(f => Values(input).ContainsKey(f.Str("FieldName")))).FirstOrDefault();
         }
 
         /// <summary>
-        /// The set's fields with the user's values, its choice lists and links.
+        /// The set's fields with the user's values (and their validation texts), its choice lists
+        /// and links.
         /// </summary>
         static JsonObject LinkedDataView(Store store, JsonObject set, string userName)
         {
@@ -527,6 +532,7 @@ namespace RenraRix.Server.Routes
             foreach (var field in fields)
             {
                 field["UsersValue"] = saved?["Values"].Str(field.Str("FieldName"));
+                field["Validation"] ??= new JsonArray();
             }
             return new JsonObject
             {
@@ -541,8 +547,9 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Keeps the typed values of the set's fields for the user (a user name among the values
-        /// names the member an administrator fills in for).
+        /// Keeps the typed values of the fields the community asks for (its set's and its signups'
+        /// eligibility fields) for the user (a user name among the values names the member an
+        /// administrator fills in for).
         /// </summary>
         static void SaveValues(Store store, JsonObject set, JsonObject input)
         {
@@ -550,7 +557,8 @@ namespace RenraRix.Server.Routes
             var userName = values.GetValueOrDefault("UserName") ?? input.Str("Username");
             var saved = store.Where("UserLinkedData", d => Store.Same(d.Str("UserName"), userName) && Store.Same(d.Str("LinkedDataId"), set.Str("LinkedDataId"))).FirstOrDefault()
                 ?? store.Insert("UserLinkedData", new JsonObject { ["UserName"] = userName, ["LinkedDataId"] = set.Str("LinkedDataId"), ["Values"] = new JsonObject() });
-            foreach (var field in set["Fields"].AsArray())
+            var signups = store.Where("GroupPlayManagers", m => Communities.Same(m.Str("CommunityId"), set.Str("CommunityId")));
+            foreach (var field in set["Fields"].AsArray().Concat(signups.SelectMany(m => ActivityData.List(m, "EligibilityFields"))))
             {
                 var name = field.Str("FieldName");
                 if (values.TryGetValue(name, out var value))
@@ -558,6 +566,25 @@ namespace RenraRix.Server.Routes
                     saved["Values"][name] = value;
                 }
             }
+        }
+
+        /// <summary>
+        /// The values the user has given for the community (the one store its linked data and its
+        /// signups' eligibility read), or null.
+        /// </summary>
+        public static JsonObject GivenValues(Store store, string userName, string communityId)
+        {
+            var set = store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), communityId)).FirstOrDefault();
+            return store.Where("UserLinkedData", d => Store.Same(d.Str("UserName"), userName) && Store.Same(d.Str("LinkedDataId"), set?.Str("LinkedDataId"))).FirstOrDefault()?["Values"] as JsonObject;
+        }
+
+        /// <summary>
+        /// Whether the community's linked data has a required field the user has not given.
+        /// </summary>
+        public static bool MissingLinkedData(Store store, string communityId, string userName)
+        {
+            var set = store.Where("LinkedDataSets", s => Communities.Same(s.Str("CommunityId"), communityId)).FirstOrDefault();
+            return set != null && LinkedDataView(store, set, userName)["UserDataForMobile"].AsArray().Any(f => !ValueFits(f.Str("DataType"), f.Str("UsersValue"), f.Bool("IsRequired")));
         }
 
         static Dictionary<string, string> Values(JsonObject input)
