@@ -81,20 +81,24 @@ namespace RenraRix.Server.Routes
 
         /// <summary>
         /// Adds ("AddMember"), removes ("RemoveMember") or turns down ("rejectmember") members of a
-        /// team.
+        /// group, or of a team's squad when the id is a team's (the team hub sends its team's id).
         /// </summary>
         static JsonNode EditGroupMember(RouteRequest request)
         {
             var input = request.Body?["EditGroupMemberDetail"];
             var group = request.Store.Find("Groups", "GroupId", input.Str("GroupId"));
-            return new JsonObject { ["Result"] = Change(request.Store, group, input.Str("CurrentUser"), input.Str("Flag"), input.Strings("Members").ToList()) };
+            var team = group == null ? SportData.Team(request.Store, input.Str("GroupId")) : null;
+            return new JsonObject { ["Result"] = team != null
+                ? Change(request.Store, team, input.Str("CurrentUser"), input.Str("Flag"), input.Strings("Members").ToList(), "Members", "Applied", "Captains")
+                : Change(request.Store, group, input.Str("CurrentUser"), input.Str("Flag"), input.Strings("Members").ToList()) };
         }
 
         /// <summary>
         /// Applies a change to the group for a community administrator or one of its captains:
-        /// "Success" or why not.
+        /// "Success" or why not. A team keeps its members, applicants and captains under other keys.
         /// </summary>
-        static string Change(Store store, JsonObject group, string userName, string flag, List<string> memberIds)
+        static string Change(Store store, JsonObject group, string userName, string flag, List<string> memberIds,
+            string membersKey = "MemberIds", string requestedKey = "RequestedIds", string captainsKey = "CaptainIds")
         {
             if (group == null)
             {
@@ -102,7 +106,7 @@ namespace RenraRix.Server.Routes
             }
             var community = Communities.Find(store, group.Str("CommunityId"));
             var user = Communities.Member(store, userName, group.Str("CommunityId"));
-            if (user == null || !(Communities.IsAdmin(community, userName) || group.Strings("CaptainIds").Contains(user.Str("MemberId"))))
+            if (user == null || !(Communities.IsAdmin(community, userName) || group.Strings(captainsKey).Contains(user.Str("MemberId"))))
             {
                 return "Only an administrator or a captain can change this group";
             }
@@ -110,8 +114,8 @@ namespace RenraRix.Server.Routes
             {
                 return "Please select the members";
             }
-            var members = group.Strings("MemberIds").ToList();
-            var requested = group.Strings("RequestedIds").ToList();
+            var members = group.Strings(membersKey).ToList();
+            var requested = group.Strings(requestedKey).ToList();
             switch ((flag ?? "").ToLowerInvariant())
             {
                 case "addmember":
@@ -130,8 +134,8 @@ namespace RenraRix.Server.Routes
                 default:
                     return "Unknown change: " + flag;
             }
-            group["MemberIds"] = Communities.Array(members.Select(id => (JsonNode)id));
-            group["RequestedIds"] = Communities.Array(requested.Select(id => (JsonNode)id));
+            group[membersKey] = Communities.Array(members.Select(id => (JsonNode)id));
+            group[requestedKey] = Communities.Array(requested.Select(id => (JsonNode)id));
             return "Success";
         }
 

@@ -229,6 +229,7 @@ namespace RenraRix.Server.Routes
                 ["ShowKit"] = true,
                 ["ShowVerifyTeamButton"] = captain && !team.Bool("IsTeamVerified"),
                 ["ShowJoin"] = member != null && !InTeam(team, member.Str("MemberId")),
+                ["BookingUrl"] = request.BaseUrl + community?.Str("Slug") + "/" + Tail(team.Str("CommunityId")) + "/team-join?teamId=" + Tail(team.Str("TeamId")),
                 ["Team"] = TeamItem(store, team, member),
                 ["TeamFixturesDates"] = Array(dates.Select(d => (JsonNode)new JsonObject { ["Key"] = d, ["Value"] = d })),
                 ["TeamCaptainSingleString"] = "Captain",

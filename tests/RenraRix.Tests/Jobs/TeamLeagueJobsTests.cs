@@ -40,19 +40,28 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J35_MyTeams_OpensTheTeamHubWithItsSquad()
+        public void J35_Teams_JoinAnotherTeamAndAddToMySquad()
         {
-            using (var host = SignedIn("alex@example.com", "Alex!2024"))
+            using (var host = OpenTile("Teams"))
             {
-                host.Do("tap footer_setting.png");
-                host.Do("tap My teams");
-                host.WaitFor("label: Riverside Reds");
+                host.WaitFor("label: Riverside Blues");
+                host.Do("tap Riverside Blues");
+                host.WaitFor("button: Join team");
+                var screen = host.Do("tap Join team");
+                Assert.Contains("web: " + host.ServerUrl + "riverside-tennis-club/1/team-join?teamId=2", screen);
+                host.Do("back");
+                host.Do("back");
                 host.Do("tap Riverside Reds");
-                var screen = host.WaitFor("label: Welcome To Riverside Reds Team Hub");
-                Assert.Contains("label: Captain", screen);
+                host.WaitFor("label: Welcome To Riverside Reds Team Hub");
                 screen = host.Do("tap Squad");
                 Assert.Contains("label: Sam Jones", screen);
                 Assert.Contains("label: Alex Smith", screen);
+                host.Do("tap Not in the team");
+                host.WaitFor("label: Chris Taylor");
+                host.Do("tap radio_uncheck.png");
+                host.Do("tap Add to squad");
+                Assert.Contains("[toast] Success", host.Output);
+                Assert.Contains("members/5", Record(host, "Teams", "TeamId", "teams/1").Strings("Members"));
             }
         }
 
