@@ -370,7 +370,7 @@ namespace RenraRix.Server.Routes
             });
         }
 
-        static JsonArray Venues(Store store, string communityId, string selectedId)
+        public static JsonArray Venues(Store store, string communityId, string selectedId)
         {
             return Array(store.Where("Venues", v => SameId(v.Str("CommunityId"), communityId))
                 .Select(v => (JsonNode)new JsonObject { ["Text"] = v.Str("Name"), ["Value"] = v.Str("VenueId"), ["Selected"] = SameId(v.Str("VenueId"), selectedId) }));

@@ -269,6 +269,9 @@ namespace RenraRix.Server.Routes
             var venue = FindId(store, "Venues", "VenueId", fixture.Str("VenueId"));
             var community = Community(store, fixture.Str("CommunityId"));
             var request = fixture["ChangeRequest"] as JsonObject;
+            // The other side's captain answers an open request: the fixture page offers Accept and
+            // Decline for state "Accepted" with CanRespond.
+            var canRespond = request != null && fixture.Str("FixtureState") == "Pending" && myTeam != null && IsCaptain(myTeam, memberId) && !SameId(request["RequestedByTeam"].Str("Id"), myTeam.Str("TeamId"));
             var item = new JsonObject
             {
                 ["MatchId"] = fixture.Str("MatchId"),
@@ -293,6 +296,8 @@ namespace RenraRix.Server.Routes
                 ["Venue"] = fixture.Str("VenueId"),
                 ["VenueName"] = venue?.Str("Name"),
                 ["VenueAddress"] = venue?.Str("Address"),
+                ["Venues"] = PlayerLeagueServicesRoutes.Venues(store, fixture.Str("CommunityId"), fixture.Str("VenueId") ?? home?.Str("VenueId")),
+                ["VenueNotes"] = venue?.Str("Notes"),
                 ["CommunityId"] = fixture.Str("CommunityId"),
                 ["CommunityName"] = community?.Str("Name"),
                 ["CommunitySlug"] = community?.Str("Slug"),
@@ -305,9 +310,9 @@ namespace RenraRix.Server.Routes
                 ["CanEditVenue"] = canManage,
                 ["CanUseChangeRequest"] = canManage,
                 ["CanSelectTeamSheet"] = myTeam != null && IsCaptain(myTeam, memberId),
-                ["FixtureState"] = fixture.Str("FixtureState") ?? "None",
+                ["FixtureState"] = canRespond ? "Accepted" : fixture.Str("FixtureState") ?? "None",
                 ["ChangeRequest"] = request?.DeepClone(),
-                ["CanRespond"] = request != null && myTeam != null && IsCaptain(myTeam, memberId) && !SameId(request["RequestedByTeam"].Str("Id"), myTeam.Str("TeamId")),
+                ["CanRespond"] = canRespond,
                 ["MyTeam"] = myTeam == null ? null : new JsonObject { ["Id"] = myTeam.Str("TeamId"), ["Name"] = myTeam.Str("TeamName") },
                 ["MatchResult"] = fixture["Result"]?.DeepClone() ?? "None",
                 ["ShowScores"] = IsPlayed(fixture),

@@ -79,25 +79,42 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J37_Fixture_CaptainSendsAChangeRequest()
+        public void J37_Fixture_CaptainMovesTheVenueAndTheOtherCaptainAcceptsAChangeRequest()
         {
             using (var host = OpenTile("Fixtures"))
             {
-                var kickOff = AppHost.SeedDay(host, 2030, 5, 18, "ddd o MMM") + " 2:00 PM";
+                var kickOff = AppHost.SeedDay(host, 2030, 6, 1, "ddd o MMM") + " 10:00 AM";
+                host.WaitFor("label: " + kickOff);
+                host.Do("tap " + kickOff);
+                host.WaitFor("label: Changing rooms open an hour before kick-off");
+                host.Do("tap edit_button.png #3");
+                host.Do("tap Harbour Ground");
+                Assert.Contains("[toast] Fixture saved", host.Output);
+                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/4");
+                Assert.Equal("venues/2", fixture.Str("VenueId"));
+                host.Do("tap Fixture change request");
+                host.WaitFor("label: " + AppHost.SeedDay(host, 2030, 6, 1, "dd/MM/yyyy"));
+                host.Do("tap " + AppHost.SeedDay(host, 2030, 6, 1, "dd/MM/yyyy"));
+                host.Do("pick date = " + AppHost.SeedDay(host, 2030, 6, 15, "yyyy-MM-dd"));
+                host.Do("tap Done");
+                host.Do("type Add message = Pitch is booked");
+                Assert.Contains("Your change request was submitted", host.Do("tap Send Fixture Change Request"));
+                host.Do("answer OK");
+                host.Do("tap footer_setting.png");
+                host.Do("tap Logout");
+                host.Do("type EMAIL ADDRESS = sam@example.com");
+                host.Do("type PASSWORD = Sam!2024");
+                host.Do("tap Login");
+                host.WaitFor("== FeedPostListPage");
+                AppHost.OpenRiversideTile(host, "Fixtures");
                 host.WaitFor("label: " + kickOff);
                 host.Do("tap " + kickOff);
                 host.WaitFor("== FixtureInfoPage");
                 host.Do("tap Fixture change request");
-                host.WaitFor("label: " + AppHost.SeedDay(host, 2030, 5, 18, "dd/MM/yyyy"));
-                host.Do("tap " + AppHost.SeedDay(host, 2030, 5, 18, "dd/MM/yyyy"));
-                host.Do("pick date = " + AppHost.SeedDay(host, 2030, 5, 25, "yyyy-MM-dd"));
-                host.Do("tap Done");
-                host.Do("type Add message = Pitch is booked");
-                var screen = host.Do("tap Send Fixture Change Request");
-                Assert.Contains("Your change request was submitted", screen);
-                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/3");
-                Assert.Equal("Pending", fixture.Str("FixtureState"));
-                Assert.Equal(AppHost.SeedDay(host, 2030, 5, 25, "dd/MM/yyyy"), fixture["ChangeRequest"].Str("ProposedDateForMobile"));
+                host.Do("type Notes = Fine by us");
+                Assert.Contains("the fixture date/time was changed", host.Do("tap Accept"));
+                Assert.Equal("ChangeRequestAccepted", fixture.Str("FixtureState"));
+                Assert.StartsWith(AppHost.SeedDay(host, 2030, 6, 15, "yyyy-MM-dd"), fixture.Str("PlayedOn"));
             }
         }
 
