@@ -36,9 +36,7 @@ namespace RenraRix.Server.Routes
             {
                 return Result(refusal);
             }
-            var member = input.Bool("SelfSignup") ? user
-                : store.Where("Members", m => Communities.Same(m.Str("CommunityId"), sheet.Str("CommunityId"))
-                    && (Store.Same(m.Str("Name"), input.Str("Member")) || Store.Same(m.Str("UserName"), input.Str("Member")) || Store.Same(m.Str("MemberId"), input.Str("Member")))).FirstOrDefault();
+            var member = input.Bool("SelfSignup") ? user : Find(store, sheet, input.Str("Member"));
             if (member == null)
             {
                 return Result("Member not found");
@@ -129,9 +127,10 @@ namespace RenraRix.Server.Routes
             {
                 return Result(refusal);
             }
-            var players = input.Strings("PlayersToMove").ToList();
+            // The app sends the ticked members' names; an id is taken too.
+            var players = input.Strings("PlayersToMove").Select(p => Find(request.Store, sheet, p)?.Str("MemberId")).ToList();
             int max = sheet.Int("MaxParticipants");
-            if (players.Count == 0 || players.Any(id => !Has(sheet, from, id)))
+            if (players.Count == 0 || players.Any(id => id == null || !Has(sheet, from, id)))
             {
                 return Result("Select players from the list");
             }
@@ -167,6 +166,15 @@ namespace RenraRix.Server.Routes
                 return (sheet, user, "Only the organiser can do this");
             }
             return (sheet, user, null);
+        }
+
+        /// <summary>
+        /// The member of the sheet's community named by name, email or id.
+        /// </summary>
+        static JsonObject Find(Store store, JsonObject sheet, string member)
+        {
+            return store.Where("Members", m => Communities.Same(m.Str("CommunityId"), sheet.Str("CommunityId"))
+                && (Store.Same(m.Str("Name"), member) || Store.Same(m.Str("UserName"), member) || Store.Same(m.Str("MemberId"), member))).FirstOrDefault();
         }
 
         static bool Has(JsonObject sheet, string list, string memberId)

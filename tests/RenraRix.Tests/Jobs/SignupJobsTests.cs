@@ -253,6 +253,9 @@ namespace RenraRix.Tests
                 Assert.Contains("label: Sam Jones", screen);
                 var sheet = host.Server.Store.Find("SignupSheets", "Id", "signupsheets/1");
                 Assert.Contains(sheet["SignedUp"].AsArray(), p => p.Str("Id") == "members/2");
+                host.Do("tap uncheck_blank.png #2");
+                host.Do("tap Move to Overflow");
+                Assert.Contains(sheet["Overflow"].AsArray(), p => p.Str("Id") == "members/2");
             }
         }
     }
