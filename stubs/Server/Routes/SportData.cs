@@ -34,9 +34,13 @@ namespace RenraRix.Server.Routes
                 : string.Equals(Tail(a), Tail(b), StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// A record of the collection by its id's last part, whatever collection name the id
+        /// carries (a link gives "PointsTableDocuments/1" for "pointstables/1").
+        /// </summary>
         public static JsonObject FindId(Store store, string collection, string key, string id)
         {
-            return store.All(collection).FirstOrDefault(r => SameId(r.Str(key), id));
+            return string.IsNullOrEmpty(id) ? null : store.All(collection).FirstOrDefault(r => Store.Same(Tail(r.Str(key)), Tail(id)));
         }
 
         public static JsonObject Community(Store store, string id)

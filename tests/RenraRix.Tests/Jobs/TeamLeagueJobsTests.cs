@@ -256,6 +256,9 @@ namespace RenraRix.Tests
                 host.WaitFor("label: Inter-club Points");
                 var screen = host.Do("tap Inter-club Points");
                 Assert.Contains("web: " + host.ServerUrl + "riverside-tennis-club/1/report-displaypointtable?innerId=pointstables/1", screen);
+                host.Do("follow https://synorex.example/riverside-tennis-club/1/report-displayinstitutiontable/1/Inter-club%20Points");
+                screen = host.WaitFor("label: Harbour");
+                Assert.Matches("label: 1\n  label: Riverside\n  label: 20", screen);
             }
         }
 
