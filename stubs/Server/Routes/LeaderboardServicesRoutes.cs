@@ -227,11 +227,14 @@ namespace RenraRix.Server.Routes
                 {
                     return Reply("LeaderboardSave", "Row not found");
                 }
-                if (!organiser && !SameId(row.Str("ParticipantId"), member?.Str("MemberId")))
-                {
-                    return Reply("LeaderboardSave", "You can only enter your own results");
-                }
             }
+            // A member's save carries every row of the board: their own are kept, the others stay as they are.
+            var mine = sent.Where(update => organiser || SameId(rows.OfType<JsonObject>().First(r => Store.Same(r.Str("Id"), update.Str("Id"))).Str("ParticipantId"), member?.Str("MemberId"))).ToList();
+            if (sent.Count > 0 && mine.Count == 0)
+            {
+                return Reply("LeaderboardSave", "You can only enter your own results");
+            }
+            sent = mine;
             foreach (var update in sent)
             {
                 var row = rows.OfType<JsonObject>().First(r => Store.Same(r.Str("Id"), update.Str("Id")));

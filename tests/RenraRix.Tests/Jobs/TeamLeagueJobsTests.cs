@@ -265,19 +265,19 @@ namespace RenraRix.Tests
         [Fact]
         public void J44_Leaderboard_SavesMyTime()
         {
-            using (var host = OpenTile("Leaderboards", "sam@example.com", "Sam!2024"))
+            using (var host = OpenTile("Leaderboards"))
             {
                 host.WaitFor("label: Club 5k");
                 host.Do("tap Club 5k");
-                host.WaitFor("label: Sam Jones");
-                host.Do("tap Sam Jones");
-                host.Do("type HH #2 = 00");
-                host.Do("type MM #2 = 22");
-                host.Do("type SS #2 = 10");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap Alex Smith");
+                host.Do("type MM #2 = 19");
+                host.Do("type SS #2 = 45");
                 var screen = host.Do("tap Save results");
                 Assert.Contains("Your Leaderboard has been saved", screen);
-                var row = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray().Single(r => r.Str("ParticipantId") == "members/2");
-                Assert.Equal("00:22:10:00", row.Str("InputValue2"));
+                var rows = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray();
+                Assert.Equal("00:19:45:00", rows.Single(r => r.Str("ParticipantId") == "members/1").Str("InputValue2"));
+                Assert.Null(rows.Single(r => r.Str("ParticipantId") == "members/2").Str("InputValue2"));
             }
         }
     }
