@@ -42,9 +42,13 @@ namespace RenraRix.Server.Routes
             return store.Where("Favourites", f => Store.Same(f.Str("UserName"), userName) && SameId(f.Str("ActivityId"), activityId)).Any();
         }
 
+        /// <summary>
+        /// A record of the collection by its id's last part, whatever collection name the id
+        /// carries (a link gives "PointsTableDocuments/1" for "pointstables/1").
+        /// </summary>
         public static JsonObject FindId(Store store, string collection, string key, string id)
         {
-            return store.All(collection).FirstOrDefault(r => SameId(r.Str(key), id));
+            return string.IsNullOrEmpty(id) ? null : store.All(collection).FirstOrDefault(r => Store.Same(Tail(r.Str(key)), Tail(id)));
         }
 
         public static JsonObject Community(Store store, string id)
@@ -296,6 +300,9 @@ namespace RenraRix.Server.Routes
             var venue = FindId(store, "Venues", "VenueId", fixture.Str("VenueId"));
             var community = Community(store, fixture.Str("CommunityId"));
             var request = fixture["ChangeRequest"] as JsonObject;
+            // The other side's captain answers an open request: the fixture page offers Accept and
+            // Decline for state "Accepted" with CanRespond.
+            var canRespond = request != null && fixture.Str("FixtureState") == "Pending" && myTeam != null && IsCaptain(myTeam, memberId) && !SameId(request["RequestedByTeam"].Str("Id"), myTeam.Str("TeamId"));
             var item = new JsonObject
             {
                 ["MatchId"] = fixture.Str("MatchId"),
@@ -320,6 +327,8 @@ namespace RenraRix.Server.Routes
                 ["Venue"] = fixture.Str("VenueId"),
                 ["VenueName"] = venue?.Str("Name"),
                 ["VenueAddress"] = venue?.Str("Address"),
+                ["Venues"] = PlayerLeagueServicesRoutes.Venues(store, fixture.Str("CommunityId"), fixture.Str("VenueId") ?? home?.Str("VenueId")),
+                ["VenueNotes"] = venue?.Str("Notes"),
                 ["CommunityId"] = fixture.Str("CommunityId"),
                 ["CommunityName"] = community?.Str("Name"),
                 ["CommunitySlug"] = community?.Str("Slug"),
@@ -332,9 +341,9 @@ namespace RenraRix.Server.Routes
                 ["CanEditVenue"] = canManage,
                 ["CanUseChangeRequest"] = canManage,
                 ["CanSelectTeamSheet"] = myTeam != null && IsCaptain(myTeam, memberId),
-                ["FixtureState"] = fixture.Str("FixtureState") ?? "None",
+                ["FixtureState"] = canRespond ? "Accepted" : fixture.Str("FixtureState") ?? "None",
                 ["ChangeRequest"] = request?.DeepClone(),
-                ["CanRespond"] = request != null && myTeam != null && IsCaptain(myTeam, memberId) && !SameId(request["RequestedByTeam"].Str("Id"), myTeam.Str("TeamId")),
+                ["CanRespond"] = canRespond,
                 ["MyTeam"] = myTeam == null ? null : new JsonObject { ["Id"] = myTeam.Str("TeamId"), ["Name"] = myTeam.Str("TeamName") },
                 ["MatchResult"] = fixture["Result"]?.DeepClone() ?? "None",
                 ["ShowScores"] = IsPlayed(fixture),

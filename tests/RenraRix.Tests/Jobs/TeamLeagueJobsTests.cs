@@ -40,19 +40,28 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J35_MyTeams_OpensTheTeamHubWithItsSquad()
+        public void J35_Teams_JoinAnotherTeamAndAddToMySquad()
         {
-            using (var host = SignedIn("alex@example.com", "Alex!2024"))
+            using (var host = OpenTile("Teams"))
             {
-                host.Do("tap footer_setting.png");
-                host.Do("tap My teams");
-                host.WaitFor("label: Riverside Reds");
+                host.WaitFor("label: Riverside Blues");
+                host.Do("tap Riverside Blues");
+                host.WaitFor("button: Join team");
+                var screen = host.Do("tap Join team");
+                Assert.Contains("web: " + host.ServerUrl + "riverside-tennis-club/1/team-join?teamId=2", screen);
+                host.Do("back");
+                host.Do("back");
                 host.Do("tap Riverside Reds");
-                var screen = host.WaitFor("label: Welcome To Riverside Reds Team Hub");
-                Assert.Contains("label: Captain", screen);
+                host.WaitFor("label: Welcome To Riverside Reds Team Hub");
                 screen = host.Do("tap Squad");
                 Assert.Contains("label: Sam Jones", screen);
                 Assert.Contains("label: Alex Smith", screen);
+                host.Do("tap Not in the team");
+                host.WaitFor("label: Chris Taylor");
+                host.Do("tap radio_uncheck.png");
+                host.Do("tap Add to squad");
+                Assert.Contains("[toast] Success", host.Output);
+                Assert.Contains("members/5", Record(host, "Teams", "TeamId", "teams/1").Strings("Members"));
             }
         }
 
@@ -70,25 +79,42 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J37_Fixture_CaptainSendsAChangeRequest()
+        public void J37_Fixture_CaptainMovesTheVenueAndTheOtherCaptainAcceptsAChangeRequest()
         {
             using (var host = OpenTile("Fixtures"))
             {
-                var kickOff = AppHost.SeedDay(host, 2030, 5, 18, "ddd o MMM") + " 2:00 PM";
+                var kickOff = AppHost.SeedDay(host, 2030, 6, 1, "ddd o MMM") + " 10:00 AM";
+                host.WaitFor("label: " + kickOff);
+                host.Do("tap " + kickOff);
+                host.WaitFor("label: Changing rooms open an hour before kick-off");
+                host.Do("tap edit_button.png #3");
+                host.Do("tap Harbour Ground");
+                Assert.Contains("[toast] Fixture saved", host.Output);
+                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/4");
+                Assert.Equal("venues/2", fixture.Str("VenueId"));
+                host.Do("tap Fixture change request");
+                host.WaitFor("label: " + AppHost.SeedDay(host, 2030, 6, 1, "dd/MM/yyyy"));
+                host.Do("tap " + AppHost.SeedDay(host, 2030, 6, 1, "dd/MM/yyyy"));
+                host.Do("pick date = " + AppHost.SeedDay(host, 2030, 6, 15, "yyyy-MM-dd"));
+                host.Do("tap Done");
+                host.Do("type Add message = Pitch is booked");
+                Assert.Contains("Your change request was submitted", host.Do("tap Send Fixture Change Request"));
+                host.Do("answer OK");
+                host.Do("tap footer_setting.png");
+                host.Do("tap Logout");
+                host.Do("type EMAIL ADDRESS = sam@example.com");
+                host.Do("type PASSWORD = Sam!2024");
+                host.Do("tap Login");
+                host.WaitFor("== FeedPostListPage");
+                AppHost.OpenRiversideTile(host, "Fixtures");
                 host.WaitFor("label: " + kickOff);
                 host.Do("tap " + kickOff);
                 host.WaitFor("== FixtureInfoPage");
                 host.Do("tap Fixture change request");
-                host.WaitFor("label: " + AppHost.SeedDay(host, 2030, 5, 18, "dd/MM/yyyy"));
-                host.Do("tap " + AppHost.SeedDay(host, 2030, 5, 18, "dd/MM/yyyy"));
-                host.Do("pick date = " + AppHost.SeedDay(host, 2030, 5, 25, "yyyy-MM-dd"));
-                host.Do("tap Done");
-                host.Do("type Add message = Pitch is booked");
-                var screen = host.Do("tap Send Fixture Change Request");
-                Assert.Contains("Your change request was submitted", screen);
-                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/3");
-                Assert.Equal("Pending", fixture.Str("FixtureState"));
-                Assert.Equal(AppHost.SeedDay(host, 2030, 5, 25, "dd/MM/yyyy"), fixture["ChangeRequest"].Str("ProposedDateForMobile"));
+                host.Do("type Notes = Fine by us");
+                Assert.Contains("the fixture date/time was changed", host.Do("tap Accept"));
+                Assert.Equal("ChangeRequestAccepted", fixture.Str("FixtureState"));
+                Assert.StartsWith(AppHost.SeedDay(host, 2030, 6, 15, "yyyy-MM-dd"), fixture.Str("PlayedOn"));
             }
         }
 
@@ -239,25 +265,28 @@ namespace RenraRix.Tests
                 host.WaitFor("label: Inter-club Points");
                 var screen = host.Do("tap Inter-club Points");
                 Assert.Contains("web: " + host.ServerUrl + "riverside-tennis-club/1/report-displaypointtable?innerId=pointstables/1", screen);
+                host.Do("follow https://synorex.example/riverside-tennis-club/1/report-displayinstitutiontable/1/Inter-club%20Points");
+                screen = host.WaitFor("label: Harbour");
+                Assert.Matches("label: 1\n  label: Riverside\n  label: 20", screen);
             }
         }
 
         [Fact]
         public void J44_Leaderboard_SavesMyTime()
         {
-            using (var host = OpenTile("Leaderboards", "sam@example.com", "Sam!2024"))
+            using (var host = OpenTile("Leaderboards"))
             {
                 host.WaitFor("label: Club 5k");
                 host.Do("tap Club 5k");
-                host.WaitFor("label: Sam Jones");
-                host.Do("tap Sam Jones");
-                host.Do("type HH #2 = 00");
-                host.Do("type MM #2 = 22");
-                host.Do("type SS #2 = 10");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap Alex Smith");
+                host.Do("type MM #2 = 19");
+                host.Do("type SS #2 = 45");
                 var screen = host.Do("tap Save results");
                 Assert.Contains("Your Leaderboard has been saved", screen);
-                var row = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray().Single(r => r.Str("ParticipantId") == "members/2");
-                Assert.Equal("00:22:10:00", row.Str("InputValue2"));
+                var rows = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray();
+                Assert.Equal("00:19:45:00", rows.Single(r => r.Str("ParticipantId") == "members/1").Str("InputValue2"));
+                Assert.Null(rows.Single(r => r.Str("ParticipantId") == "members/2").Str("InputValue2"));
             }
         }
     }
