@@ -40,10 +40,10 @@ namespace RenraRix
                         {
                             pinnedCommunityBGColor = Color.FromHex(data.CommunityBannerBackGroundColor);
                         }
-                        // The ClassId packs Id, Name, Slug and CommunityCode joined by '|'; both
-                        // tap handlers split it back by position, so a '|' inside any of these
-                        // values shifts the fields and the rebuilt community carries wrong data.
-                        StackLayout stkData = new StackLayout() { Padding = new Thickness(0), Spacing = 0, ClassId = $"{data.Id}|{data.Name}|{data.Slug}|{data.CommunityCode}" };
+                        // The ClassId packs Id, Name, Slug, CommunityCode and EnableFollow joined by
+                        // '|'; both tap handlers split it back by position, so a '|' inside any of
+                        // these values shifts the fields and the rebuilt community carries wrong data.
+                        StackLayout stkData = new StackLayout() { Padding = new Thickness(0), Spacing = 0, ClassId = $"{data.Id}|{data.Name}|{data.Slug}|{data.CommunityCode}|{data.EnableFollow}" };
                         MyLabel lblTitle = new MyLabel { Style = CustomStyles.AppNavMyLabelStyle, HorizontalTextAlignment = TextAlignment.Center, VerticalOptions = LayoutOptions.CenterAndExpand, VerticalTextAlignment = TextAlignment.Center , TextColor =Color.Black };
                         lblTitle.Text = data.Name;
                         lblTitle.FontSize = CustomFonts.H4;
@@ -104,14 +104,15 @@ namespace RenraRix
                 MyPinnedCommunityDetailForApp community;
                 try
                 {
-                    // A ClassId with fewer than four fields makes the indexing throw, and the tap
+                    // A ClassId with fewer than five fields makes the indexing throw, and the tap
                     // is then ignored without a message.
                     community = new MyPinnedCommunityDetailForApp()
                     {
                         Id = arrValue[0],
                         Name = arrValue[1],
                         Slug = arrValue[2],
-                        CommunityCode = arrValue[3]
+                        CommunityCode = arrValue[3],
+                        EnableFollow = bool.Parse(arrValue[4])
                     };
                 }
                 catch (Exception ex)
@@ -136,10 +137,9 @@ namespace RenraRix
                     community.IsFollowerForAppOnly = !memberOrFollower.IsMember && memberOrFollower.IsFollower;
                 }
 
-                // Members and followers skip the action popup and go straight to the community;
-                // the popup is shown only when neither flag is true, including when the lookup
-                // returned null.
-                if ((community.IsMemberForAppOnly.HasValue && community.IsMemberForAppOnly.Value) || (community.IsFollowerForAppOnly.HasValue && community.IsFollowerForAppOnly.Value))
+                // Members skip the action popup and go straight to the community; followers and
+                // everyone else, including when the lookup returned null, get the popup.
+                if (community.IsMemberForAppOnly.HasValue && community.IsMemberForAppOnly.Value)
                 {
                     ViewModels.Community.CommunityDetailPageViewModel.GoToLinkedDataSetPage(null, community);
                     return;
@@ -190,9 +190,7 @@ namespace RenraRix
                     {
                         datalist.Add(new UtilityPopupViewModel { ItemTitle = "Join", ItemIcon = CustomImages.JoinImageSource });
                     }
-                    // Follow and Unfollow appear only when the community enables following;
-                    // EnableFollow is not part of the packed ClassId, so a community rebuilt from
-                    // it keeps the default value.
+                    // Follow and Unfollow appear only when the community enables following.
                     if (community.EnableFollow)
                     {
                         if (_IsFollower)
@@ -231,7 +229,8 @@ namespace RenraRix
                         Id = arrValue[0],
                         Name = arrValue[1],
                         Slug = arrValue[2],
-                        CommunityCode = arrValue[3]
+                        CommunityCode = arrValue[3],
+                        EnableFollow = bool.Parse(arrValue[4])
                     };
                 }
                 catch (Exception ex)

@@ -194,10 +194,11 @@ namespace RenraRix.Tests.Jobs
 
         /// <summary>
         /// Leaving a community from its about page, after confirming, ends the membership and goes
-        /// back to the home feed.
+        /// back to the home feed; its card on the network's home then offers Follow, and once
+        /// followed, Unfollow.
         /// </summary>
         [Fact]
-        public void LeaveACommunity_AfterConfirming()
+        public void LeaveACommunity_AfterConfirmingThenFollowIt()
         {
             using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
             {
@@ -215,6 +216,19 @@ namespace RenraRix.Tests.Jobs
                 host.Do("answer OK");
                 host.WaitFor("== FeedPostListPage");
                 Assert.DoesNotContain(host.Server.Store.All("Members"), m => m.Str("UserName") == "alex@example.com" && m.Str("CommunityId") == "CommunityDocuments/1");
+
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap FenriVex Sports Network");
+                host.WaitFor("label: Riverside Tennis Club");
+                screen = host.Do("tap Riverside Tennis Club");
+                Assert.Contains("label: Follow", screen);
+                host.Do("tap Follow");
+                host.WaitFor("alert: Information: You are now following Riverside Tennis Club");
+                host.Do("answer OK");
+                Assert.Contains(host.Server.Store.All("CommunityFollowers"), f => f.Str("UserName") == "alex@example.com" && f.Str("CommunityId") == "CommunityDocuments/1");
+                screen = host.Do("tap Riverside Tennis Club");
+                Assert.Contains("label: Unfollow", screen);
             }
         }
 
