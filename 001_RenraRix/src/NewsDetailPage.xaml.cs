@@ -240,7 +240,7 @@ namespace RenraRix
             {
                 Content = new StackLayout()
                 {
-                    Children = { this.headerview,innerGrid,ViewNameDateBottomView,NewsHtmlBody,NewsBodyField,NewsImageView,ShowCommentView,ChildCommentList },
+                    Children = { this.headerview,innerGrid,ViewNameDateBottomView,NewsHtmlBody,NewsBodyField,NewsImageView,viewCommentLine,ShowCommentView,ChildCommentList },
                     BackgroundColor = Color.White,
                     Spacing = 0,
                 }

@@ -573,7 +573,13 @@ namespace RenraRix
             {
                 {
                     ((NewsList)((NavigationPage)Application.Current.MainPage).Navigation.NavigationStack[((NavigationPage)Application.Current.MainPage).Navigation.NavigationStack.Count - 1]).reloadList = false;
-                    Application.Current.MainPage.Navigation.PushAsync(new NewsDetailPage(NewsDetails, isAdmin, CurrentLoggedMemeberId));
+                    var newsDetailPage = new NewsDetailPage(NewsDetails, isAdmin, CurrentLoggedMemeberId);
+                    newsDetailPage.IsUpdated += async (s, updated) =>
+                    {
+                        await Application.Current.MainPage.Navigation.PopAsync();
+                        IsUpdated?.Invoke(this, true);
+                    };
+                    Application.Current.MainPage.Navigation.PushAsync(newsDetailPage);
                 }
             }
             catch (Exception)

@@ -124,24 +124,31 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
-        public void News_ReadPlayVideoAndDelete()
+        public void News_ReadPlayVideoCommentAndDelete()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
             {
                 OpenRiversideNews(host);
-                host.Do("tap All six courts have new surfaces and are open again.");
-                host.WaitFor("== NewsDetailPage");
-                Assert.Contains("label: Courts resurfaced", host.Screen);
-                host.Do("back");
-                host.WaitFor("== NewsList");
                 host.Do("tap Play Video");
                 host.WaitFor("== VideoDisplayPage");
                 host.Do("tap playicon.png");
                 host.WaitFor("image: pauseicon.png");
                 host.Do("back");
                 host.WaitFor("label: Courts resurfaced");
-                host.Do("tap Delete #3");
-                Assert.DoesNotContain("Courts resurfaced", host.WaitFor("label: Club night moves to Tuesday"));
+                host.Do("tap All six courts have new surfaces and are open again.");
+                host.WaitFor("== NewsDetailPage");
+                Assert.Contains("label: Courts resurfaced", host.Screen);
+                host.Do("tap Post");
+                host.WaitFor("alert: Warning!!: Please enter comment.");
+                host.Do("answer Cancel");
+                host.Do("type Post a new comment = Lovely courts");
+                host.Do("tap Post");
+                host.WaitFor("button: Show 2 Comments");
+                Assert.Contains(host.Server.Store.Find("News", "Id", "news/1")["Comments"].AsArray(), c => c.Str("Body") == "Lovely courts");
+                host.Do("tap Delete");
+                var list = host.WaitFor("label: Club night moves to Tuesday");
+                Assert.Contains("== NewsList", list);
+                Assert.DoesNotContain("Courts resurfaced", list);
                 Assert.Null(host.Server.Store.Find("News", "Id", "news/1"));
             }
         }
