@@ -208,24 +208,30 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// A team's squad is messaged from its hub with "Select All" ticked: the members are the
+        /// recipients, not the "Select All" row.
+        /// </summary>
         [Fact]
-        public void MessageAMember_SendsThemAThread()
+        public void MessageTheSquad_SelectAllSendsToItsMembers()
         {
-            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
             {
-                OpenRiversideNews(host);
-                host.Do("tap Show 1 Comments");
-                host.WaitFor("label: Great news!");
-                host.Do("tap Alex Smith");
-                host.WaitFor("label: Message Alex Smith");
-                host.Do("tap Message Alex Smith");
-                host.WaitFor("== MessageView");
-                host.Do("type Subject = Balls");
-                host.Do("type Message = Please bring the new balls.");
+                OpenFromMenu(host, "My teams", "Riverside Reds");
+                host.Do("tap Riverside Reds");
+                host.WaitFor("label: Welcome To Riverside Reds Team Hub");
+                host.Do("tap Squad");
+                host.Do("tap Message squad");
+                host.WaitFor("== TeamMessageView");
+                host.Do("tap Select Members");
+                host.Do("tap Select All");
+                Assert.Contains("label: Alex Smith, Sam Jones", host.Do("tap Done"));
+                host.Do("type Subject = Match day");
+                host.Do("type Message = Bring your whites.");
                 host.Do("tap Send");
-                host.WaitFor("== NewsList");
-                Assert.Contains("[toast] Your message was sent", host.Output);
-                Assert.Contains(host.Server.Store.All("MessageThreads"), t => t.Str("Subject") == "Balls" && t.Strings("Participants").Contains("alex@example.com"));
+                host.WaitFor("== TeamHubPage");
+                Assert.Contains("[toast] Your message has been sent to 2 recipients", host.Output);
+                Assert.Contains(host.Server.Store.All("MessageThreads"), t => t.Str("Subject") == "Match day" && t.Strings("Participants").Contains("sam@example.com"));
             }
         }
 

@@ -9,7 +9,7 @@ namespace RenraRix.ViewModels.Pickers
 {
     /// <summary>
     /// Popup list with check marks for CustomMultiItemListPicker. Tapping a row toggles it; the
-    /// "Select All" row toggles every row. Done publishes the checked items through
+    /// "Select All" row toggles every row. Done publishes the checked items but "Select All" through
     /// MultiSelectListUpdated, the close image raises PopupClosed, a tap outside the list raises
     /// ClosePopupTapped and the search box raises ItemSearched.
     /// </summary>
@@ -78,7 +78,7 @@ namespace RenraRix.ViewModels.Pickers
             doneButton.Clicked += (sender, e) =>
             {
                 ClosePagePopup();
-                MultiSelectListUpdated?.Invoke(this, items.Where(x => x.IsSelected).ToList());
+                MultiSelectListUpdated?.Invoke(this, items.Where(x => x.IsSelected && x.Value != SelectAllValue).ToList());
             };
 
             var outside = new BoxView { Color = Color.Transparent };
