@@ -525,6 +525,7 @@ namespace RenraRix
                 AddNewButton = new MyButton { Style = CustomStyles.SaveButtonStyle, Text = "New" };
                 MemberNameEntry = new MyEntry { Placeholder = "Name" };
                 MemberEmailEntry = new MyEntry { Placeholder = "Email", Keyboard = Keyboard.Email };
+                MemberEmailEntry.Behaviors.Add(EmailBehav);
                 SignupPartnerCheckedGrid = new Grid
                 {
                     ColumnSpacing = 5,
@@ -746,9 +747,6 @@ namespace RenraRix
         public async void CheckIsPartnerSignup()
         {
             var props = new CheckIsMemberSignedUpInput();
-            // The email rule is attached here so EmailBehav.IsValid reflects the entered email
-            // when BtnBook_Clicked checks it; each call adds the behavior again.
-            MemberEmailEntry.Behaviors.Add(EmailBehav);
             if (!string.IsNullOrEmpty(MemberNameEntry.Text))
             {
                 props.MemberName = MemberNameEntry.Text;

@@ -575,8 +575,8 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// A would-be partner (by id, else by email or name) and whether they are signed up or
-        /// already in a pair for the next session.
+        /// A would-be partner (by id, else by email or name; a new one by name and email) and
+        /// whether they are signed up or already in a pair for the next session.
         /// </summary>
         static JsonNode CheckIsPartnerSignedup(RouteRequest request)
         {
@@ -591,6 +591,18 @@ namespace RenraRix.Server.Routes
                 ?? store.Where("Members", mb => Communities.Same(mb.Str("CommunityId"), manager.Str("CommunityId"))
                     && ((!string.IsNullOrEmpty(input.Str("MemberEmail")) && Store.Same(mb.Str("UserName"), input.Str("MemberEmail")))
                         || (string.IsNullOrEmpty(input.Str("MemberEmail")) && Store.Same(mb.Str("Name"), input.Str("MemberName"))))).FirstOrDefault();
+            if (partner == null && !string.IsNullOrEmpty(input.Str("MemberEmail")) && !string.IsNullOrWhiteSpace(input.Str("MemberName")))
+            {
+                // A new partner, given by name and email, joins the community as a member.
+                partner = store.Insert("Members", new JsonObject
+                {
+                    ["MemberId"] = Communities.NewId(store, "members"),
+                    ["UserName"] = input.Str("MemberEmail"),
+                    ["Name"] = input.Str("MemberName").Trim(),
+                    ["EmailAddress"] = input.Str("MemberEmail"),
+                    ["CommunityId"] = manager.Str("CommunityId")
+                });
+            }
             if (partner == null || !Communities.Same(partner.Str("CommunityId"), manager.Str("CommunityId")))
             {
                 return new JsonObject { ["Status"] = "error", ["Error"] = "No member of this community matches the partner's details" };

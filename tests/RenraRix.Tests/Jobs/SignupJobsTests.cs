@@ -76,14 +76,26 @@ namespace RenraRix.Tests
             }
         }
 
+        /// <summary>
+        /// A place is booked with a new partner, given by name and a good email address (a bad one
+        /// is refused).
+        /// </summary>
         [Fact]
-        public void J29_SignUpForASession_BooksAPlace()
+        public void J29_SignUpForASession_BooksAPlaceWithANewPartner()
         {
             using (var host = OpenSignup("Signups", "Thursday doubles"))
             {
+                host.Do("tap Sign up with partner");
+                host.Do("tap New");
+                host.Do("type Name = Robin Hill");
+                host.Do("type Email = robin@example");
+                Assert.Contains("alert: Failed: Please insert correct email", host.Do("tap Book"));
+                host.Do("answer Cancel");
+                host.Do("type Email = robin@example.com");
                 host.Do("tap Book");
                 host.WaitFor("label: You have Signed Up");
-                Assert.Contains("members/1", Session(host, "groupplaymanagers/2").Strings("AvailablePlayers"));
+                var partner = host.Server.Store.Find("Members", "Name", "Robin Hill");
+                Assert.Equal(new[] { "members/1", partner.Str("MemberId") }, Session(host, "groupplaymanagers/2").Strings("AvailablePlayers"));
             }
         }
 
