@@ -297,6 +297,9 @@ namespace RenraRix
                         // after the join tile and separator, and before the features.
                         stkFeature.Children.Add(AdTileGrid);
 
+                        // "Arrange A Match" on league and ladder pages is offered in a community
+                        // with the just-play feature.
+                        Settings.IsVisibleQP = responce.FeatureList.IsNotNull() && responce.FeatureList.Any(x => x.Activitytype == ActivityType.JustPlay);
                         if (responce.FeatureList.IsNotNull())
                         {
                             LoadFeatures(responce.FeatureList);

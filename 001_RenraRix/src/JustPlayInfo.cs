@@ -101,7 +101,7 @@ namespace RenraRix
                 }
 
                 var arrangement = model.Arrangement ?? new JustPlayArrangement();
-                lblTitle.Text = "Arranged by " + model.MemberName;
+                lblTitle.Text = "Arranged by " + arrangement.Arranger?.Name;
                 lblWhen.Text = "When: " + (arrangement.Date.HasValue ? arrangement.Date.Value.ToString("dd MMM yyyy") : "") + " " + arrangement.Time;
                 lblWhere.Text = "Where: " + (arrangement.Location.IsNotNullOrEmpty() ? arrangement.Location : arrangement.LocationNonMap);
                 lblNotes.Text = arrangement.Notes;

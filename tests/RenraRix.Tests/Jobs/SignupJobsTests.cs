@@ -203,15 +203,28 @@ namespace RenraRix.Tests
             }
         }
 
+        /// <summary>
+        /// A member sees who arranged a game; arranging one needs a subscription; a league of this
+        /// just-play community offers Arrange A Match.
+        /// </summary>
         [Fact]
         public void J33_ArrangingAGameWithoutASubscription_ShowsTheUpgrade()
         {
             using (var host = OpenTile("Just play"))
             {
                 host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
+                host.Do("tap Sam Jones");
+                Assert.Contains("label: Arranged by Sam Jones", host.WaitFor("== JustPlayInfo"));
+                host.Do("back");
                 var screen = host.Do("tap Add new");
                 Assert.Contains("label: Upgrade required", screen);
                 Assert.DoesNotContain("== ManageJustPlay", screen);
+                host.Do("back");
+                host.Do("tap Leagues");
+                host.Do("tap Summer League");
+                host.Do("tap graydots.png");
+                host.Do("tap Arrange A Match");
+                host.WaitFor("== ArrangeGameView");
             }
         }
 
