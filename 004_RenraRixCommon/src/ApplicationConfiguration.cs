@@ -40,6 +40,7 @@ namespace RenraRix.Common
         public string ErrorMessageOKText { get; set; }
         public string ErrorMessageSupportText { get; set; }
         public string ZendeskSupportUrl { get; set; }
+        public string HelpUrl { get; set; }
         public string StripeApiKey { get; set; }
         public string PayOfflineMessage { get; set; }
         public string AwaitingApprovalMessage { get; set; }

@@ -55,6 +55,7 @@ namespace RenraRix.Common
             ServiceHelper.ErrorMessageOKText = config.ErrorMessageOKText ?? ServiceHelper.ErrorMessageOKText;
             ServiceHelper.ErrorMessageSupportText = config.ErrorMessageSupportText ?? ServiceHelper.ErrorMessageSupportText;
             ServiceHelper.ZendeskSupportUrl = config.ZendeskSupportUrl ?? ServiceHelper.ZendeskSupportUrl;
+            ServiceHelper.HelpUrl = config.HelpUrl ?? ServiceHelper.HelpUrl;
             ServiceHelper.StripeApiKey = config.StripeApiKey;
 
             ServiceHelper.StravaKey = config.StravaKey ?? string.Empty;

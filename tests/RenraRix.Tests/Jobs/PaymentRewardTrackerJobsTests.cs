@@ -181,9 +181,19 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// The menu's Help row opens the help page that the app configuration names; while the
+        /// backend is down for maintenance, the maintenance page's status link opens in the browser.
+        /// </summary>
         [Fact]
-        public void Maintenance_StatusLinkOpensInTheBrowser()
+        public void HelpRowAndMaintenanceStatusLink_OpenTheirPages()
         {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                host.Do("tap footer_setting.png");
+                host.Do("tap Help & support");
+                host.WaitFor("web: https://fenrivex.example/help");
+            }
             using (var server = BackendServer.Start(0))
             {
                 server.Store.Find("AppConfigs", "AppName", "fenrivex")["InMaintenance"] = true;
