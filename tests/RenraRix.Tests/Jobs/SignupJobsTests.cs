@@ -80,14 +80,26 @@ namespace RenraRix.Tests
             }
         }
 
+        /// <summary>
+        /// A place is booked with a new partner, given by name and a good email address (a bad one
+        /// is refused).
+        /// </summary>
         [Fact]
-        public void J29_SignUpForASession_BooksAPlace()
+        public void J29_SignUpForASession_BooksAPlaceWithANewPartner()
         {
             using (var host = OpenSignup("Signups", "Thursday doubles"))
             {
+                host.Do("tap Sign up with partner");
+                host.Do("tap New");
+                host.Do("type Name = Robin Hill");
+                host.Do("type Email = robin@example");
+                Assert.Contains("alert: Failed: Please insert correct email", host.Do("tap Book"));
+                host.Do("answer Cancel");
+                host.Do("type Email = robin@example.com");
                 host.Do("tap Book");
                 host.WaitFor("label: You have Signed Up");
-                Assert.Contains("members/1", Session(host, "groupplaymanagers/2").Strings("AvailablePlayers"));
+                var partner = host.Server.Store.Find("Members", "Name", "Robin Hill");
+                Assert.Equal(new[] { "members/1", partner.Str("MemberId") }, Session(host, "groupplaymanagers/2").Strings("AvailablePlayers"));
             }
         }
 
@@ -212,15 +224,28 @@ namespace RenraRix.Tests
             }
         }
 
+        /// <summary>
+        /// A member sees who arranged a game; arranging one needs a subscription; a league of this
+        /// just-play community offers Arrange A Match.
+        /// </summary>
         [Fact]
         public void J33_ArrangingAGameWithoutASubscription_ShowsTheUpgrade()
         {
             using (var host = OpenTile("Just play"))
             {
                 host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
+                host.Do("tap Sam Jones");
+                Assert.Contains("label: Arranged by Sam Jones", host.WaitFor("== JustPlayInfo"));
+                host.Do("back");
                 var screen = host.Do("tap Add new");
                 Assert.Contains("label: Upgrade required", screen);
                 Assert.DoesNotContain("== ManageJustPlay", screen);
+                host.Do("back");
+                host.Do("tap Leagues");
+                host.Do("tap Summer League");
+                host.Do("tap graydots.png");
+                host.Do("tap Arrange A Match");
+                host.WaitFor("== ArrangeGameView");
             }
         }
 
