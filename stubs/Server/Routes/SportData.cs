@@ -192,13 +192,14 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// A team, or an event competition's team (CompetitionTeams) as one: its squad, captain and
-        /// applicants in its competition's community and category.
+        /// A team, or an event competition's team (CompetitionTeams, by its whole id, as FindId would
+        /// take "competitionteams/1" for "teams/1") as one: its squad, captain and applicants in its
+        /// competition's community and category.
         /// </summary>
         public static JsonObject Team(Store store, string teamId)
         {
-            var team = FindId(store, "Teams", "TeamId", teamId);
-            var entry = team == null ? FindId(store, "CompetitionTeams", "Id", teamId) : null;
+            var entry = store.Find("CompetitionTeams", "Id", teamId);
+            var team = entry == null ? FindId(store, "Teams", "TeamId", teamId) : null;
             var competition = entry == null ? null : FindId(store, "Competitions", "Id", entry.Str("CompetitionId"));
             return competition == null ? team : new JsonObject
             {
