@@ -146,8 +146,19 @@ namespace RenraRix.Tests
         [Fact]
         public void J31_OrganiserMarksAPlayerAttended()
         {
-            using (var host = OpenSignup("Signups", "Tuesday club night", Sam))
+            using (var host = OpenSignup("Signups", "Club open evening", Sam))
             {
+                host.Do("tap 0 attending");
+                host.Do("tap 1 Interested");
+                host.WaitFor("label: Jamie Smith");
+                host.Do("tap Notify interested participants");
+                host.WaitFor("alert: Information: 1 member(s) notified");
+                Assert.Contains(host.Server.Store.All("Notifications"), n => n.Str("MemberId") == "members/3" && n.Str("ActivityId") == "groupplaymanagers/8");
+                host.Do("answer Ok");
+                host.Do("back");
+                host.Do("back");
+                host.Do("tap Tuesday club night");
+                host.WaitFor("label: About");
                 host.Do("tap 1 attending");
                 host.WaitFor("label: 1 Signed Up");
                 host.WaitFor("label: Alex Smith");

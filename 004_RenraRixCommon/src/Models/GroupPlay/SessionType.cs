@@ -26,6 +26,13 @@ namespace RenraRix.Common.Models.GroupPlay
         RecurringMultipleSignup,
         RecurringVolunteering,
         Team,
-        Venue
+        Venue,
+        physicalevents,
+        onlineevents,
+        ondemands,
+        ActivityBlocks,
+        physicaleventseries,
+        onlineeventseries,
+        ActivityBlockSeries
     }
 }
