@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text.Json.Nodes;
 using RenraRix.FormsHost;
 using RenraRix.Helpers;
@@ -62,33 +61,15 @@ namespace RenraRix.Tests
         }
 
         /// <summary>
-        /// The seed is unpaid: a test that needs a paid state sets it here, on the backend's store,
-        /// before the step that reads it. The user gets the upgraded features and free team score entry,
-        /// which the app reads when it signs in (SignInAgain).
+        /// The seed is unpaid: a test that needs a paid state sets it here, on the backend's store.
+        /// The user gets the upgraded features and free team score entry, and the app signs in again
+        /// with its saved login, as on its next start, since it reads them from the login result.
         /// </summary>
         internal static void Upgrade(Host host, string userName)
         {
             var user = host.Server.Store.Find("Users", "UserName", userName);
             user["HasUpgradedFeature"] = true;
             user["EnableFreeTeamScoreEntry"] = true;
-        }
-
-        /// <summary>
-        /// A community's subscription upgraded: the features named, or all of them when none is named.
-        /// </summary>
-        internal static void UpgradeCommunity(Host host, string communityId, params string[] features)
-        {
-            var subscription = host.Server.Store.Find("Communities", "Id", communityId)["Subscription"];
-            subscription["HasUpgradedFeature"] = features.Length == 0;
-            subscription["Upgraded"] = new JsonArray(features.Select(f => (JsonNode)f).ToArray());
-        }
-
-        /// <summary>
-        /// The app signs in again with its saved login, as on its next start, and so reads what was
-        /// set on the store since (the login result carries the user's and communities' subscriptions).
-        /// </summary>
-        internal static void SignInAgain(Host host)
-        {
             Device.InvokeOnMainThreadAsync(() => Application.Current.MainPage = new NavigationPage(new BackgroundLogin())).Wait();
             host.WaitFor("footer_setting.png");
         }

@@ -178,7 +178,6 @@ namespace RenraRix.Tests.Jobs
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
             {
                 AppHost.Upgrade(host, "sam@example.com");
-                AppHost.SignInAgain(host);
                 OpenRiversideNews(host);
                 host.Do("tap Add Post");
                 host.WaitFor("== ManageNews");
@@ -251,7 +250,6 @@ namespace RenraRix.Tests.Jobs
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
             {
                 AppHost.Upgrade(host, "sam@example.com");
-                AppHost.SignInAgain(host);
                 OpenSaturdaySession(host);
                 host.Do("type Write Here = Courts 1 and 2 today");
                 host.Do("tap Post");

@@ -225,7 +225,6 @@ namespace RenraRix.Tests.Jobs
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
             {
                 AppHost.Upgrade(host, "sam@example.com");
-                AppHost.SignInAgain(host);
                 OpenCommunity(host, "Riverside Tennis Club");
                 host.WaitFor("label: News");
                 host.Do("tap News");

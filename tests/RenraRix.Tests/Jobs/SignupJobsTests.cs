@@ -206,7 +206,6 @@ namespace RenraRix.Tests
             using (var host = SignedIn(Sam))
             {
                 AppHost.Upgrade(host, Sam);
-                AppHost.SignInAgain(host);
                 AppHost.OpenRiversideTile(host, "Just play");
                 host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
                 host.Do("tap Add new");

@@ -124,7 +124,6 @@ namespace RenraRix.Tests
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
                 AppHost.Upgrade(host, "sam@example.com");
-                AppHost.SignInAgain(host);
                 AppHost.OpenRiversideTile(host, "Fixtures");
                 var kickOff = AppHost.SeedDay(host, 2030, 5, 18, "ddd o MMM") + " 2:00 PM";
                 host.WaitFor("label: " + kickOff);
@@ -150,7 +149,6 @@ namespace RenraRix.Tests
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
                 AppHost.Upgrade(host, "sam@example.com");
-                AppHost.SignInAgain(host);
                 AppHost.OpenRiversideTile(host, "Fixtures");
                 var start = AppHost.SeedDay(host, 2030, 7, 7, "ddd o MMM") + " 1:00 PM";
                 host.WaitFor("label: " + start);
@@ -197,7 +195,6 @@ namespace RenraRix.Tests
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
                 AppHost.Upgrade(host, "sam@example.com");
-                AppHost.SignInAgain(host);
                 AppHost.OpenRiversideTile(host, "Ladders");
                 host.WaitFor("label: Singles Ladder");
                 host.Do("tap Singles Ladder");
