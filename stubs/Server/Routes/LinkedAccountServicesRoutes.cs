@@ -1,5 +1,6 @@
 // Backend stand-in: the routes of 004's LinkedAccountServices (family accounts).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -25,10 +26,8 @@ namespace RenraRix.Server.Routes
             {
                 return new JsonObject { ["Result"] = null };
             }
-            var holder = user.Str("ParentUserName") ?? user.Str("UserName");
-            var family = request.Store.Where("Users", u => (Store.Same(u.Str("UserName"), holder) || Store.Same(u.Str("ParentUserName"), holder)) && u != user);
             var accounts = new JsonArray();
-            foreach (var account in family)
+            foreach (var account in Family(request.Store, user))
             {
                 var url = account.Str("ProfilePhotoUrl");
                 accounts.Add(new JsonObject
@@ -49,6 +48,15 @@ namespace RenraRix.Server.Routes
                     ["AwaitingApprovalMessage"] = request.Store.All("AppConfigs").FirstOrDefault()?.Str("AwaitingApprovalMessage")
                 }
             };
+        }
+
+        /// <summary>
+        /// The user's family: the account holder and the holder's linked accounts, but the user.
+        /// </summary>
+        internal static IEnumerable<JsonObject> Family(Store store, JsonObject user)
+        {
+            var holder = user.Str("ParentUserName") ?? user.Str("UserName");
+            return store.Where("Users", u => (Store.Same(u.Str("UserName"), holder) || Store.Same(u.Str("ParentUserName"), holder)) && u != user);
         }
 
         /// <summary>

@@ -322,7 +322,7 @@ namespace RenraRix.Server.Routes
             view["EnablePrivateMessaging"] = (messaging == null || community["Settings"].Bool("EnablePrivateMessaging")) && member.Str("UserName") != null && !Store.Same(member.Str("UserName"), userName);
             view["BasicInfoTitle"] = "Basic Info";
             view["BasicFields"] = Fields(showPersonal
-                ? new[] { ("Name", member.Str("Name")), ("Email", member.Str("EmailAddress") ?? member.Str("UserName")), ("Date of birth", member.Str("DateOfBirth")) }
+                ? new[] { ("Name", member.Str("Name")), ("Email", member.Str("EmailAddress") ?? member.Str("UserName")), ("Date of birth", member.Str("DateOfBirth") ?? UserServicesRoutes.User(store, member.Str("UserName"))?.Str("DateOfBirth")) }
                 : new[] { ("Name", member.Str("Name")) });
             view["LicenseCardTitle"] = "Licence Cards";
             view["LicenseCardFields"] = new JsonArray();

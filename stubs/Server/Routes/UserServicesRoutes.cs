@@ -76,7 +76,7 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Creates the account (a photo sent beside it is not kept) and signs it in.
+        /// Creates the account (a photo sent beside it is kept as a data URL) and signs it in.
         /// </summary>
         static JsonNode Registration(RouteRequest request)
         {
@@ -111,6 +111,10 @@ namespace RenraRix.Server.Routes
                 ["HasUpgradedFeature"] = false,
                 ["EnableFreeTeamScoreEntry"] = false
             });
+            foreach (var file in request.Files)
+            {
+                user["ProfilePhotoUrl"] = NewsServicesRoutes.DataUrl(file, out _);
+            }
             RememberDevice(request.Store, userName, input);
             return Result(LoginView(request, user, input.Str("ApplicationID")));
         }
@@ -476,7 +480,7 @@ namespace RenraRix.Server.Routes
                 ["EmailAddress"] = user.Str("EmailAddress"),
                 ["ProfilePhoto"] = Photo(request, user),
                 ["IsExpire"] = user.Bool("IsExpire"),
-                ["HasLinkedAccounts"] = request.Store.Where("Users", u => Store.Same(u.Str("ParentUserName"), userName)).Any(),
+                ["HasLinkedAccounts"] = LinkedAccountServicesRoutes.Family(request.Store, user).Any(),
                 ["IsChildAccount"] = !string.IsNullOrEmpty(user.Str("ParentUserName")),
                 ["PrivacyOptin"] = user.Bool("PrivacyOptin"),
                 ["PrivacyPolicyUrl"] = config?.Str("PrivacyPolicyUrl"),

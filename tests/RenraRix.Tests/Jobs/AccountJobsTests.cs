@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using RenraRix.Helpers;
 using RenraRix.Server;
@@ -58,11 +59,17 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
-        static void FillRegistration(FormsHost.Host host, string password)
+        static void FillRegistration(FormsHost.Host host, string password, bool photo = false)
         {
             host.WaitFor("label: Login/Register");
             host.Do("tap Login/Register");
             host.Do("tap Register");
+            if (photo)
+            {
+                host.Do("tap Tap to upload profile photo");
+                host.Do("answer From Gallery");
+                host.WaitFor("image: StreamImageSource");
+            }
             host.WaitFor("label: I agree to the privacy policy");
             host.Do("type Email* = ann@example.com");
             host.Do("type Password* = " + password);
@@ -73,12 +80,19 @@ namespace RenraRix.Tests.Jobs
             host.Do("tap Save");
         }
 
+        /// <summary>
+        /// The photo picked from the gallery (the media folder's first) is kept with the account.
+        /// </summary>
         [Fact]
         public void Register_ANewAccount_SignsItInToTheFeed()
         {
+            var media = Path.Combine(Path.GetTempPath(), "renrarix-tests", "media");
+            Directory.CreateDirectory(media);
+            File.WriteAllBytes(Path.Combine(media, "me.png"), new byte[] { 137, 80, 78, 71 });
+            Environment.SetEnvironmentVariable("RENRARIX_MEDIA_DIR", media);
             using (var host = AppHost.Start())
             {
-                FillRegistration(host, "secret!");
+                FillRegistration(host, "secret!", true);
                 host.WaitFor("button: Continue");
                 host.Do("tap uncheck_blank.png #2");
                 host.Do("tap Continue");
@@ -87,6 +101,7 @@ namespace RenraRix.Tests.Jobs
                 Assert.Equal("Ann Lee", user.Str("Name"));
                 Assert.True(user.Bool("PrivacyOptin"));
                 Assert.True(user.Bool("EmailNotify"));
+                Assert.Equal("data:image/png;base64,iVBORw==", user.Str("ProfilePhotoUrl"));
                 Assert.Equal("ann@example.com", Settings.UserName);
             }
         }
@@ -222,7 +237,7 @@ namespace RenraRix.Tests.Jobs
 
         /// <summary>
         /// The switch keeps the holder's password, with which the next start signs the family
-        /// member in.
+        /// member in; from there the family member switches back to the holder.
         /// </summary>
         [Fact]
         public void LinkedAccounts_SwitchToAFamilyMember()
@@ -243,6 +258,12 @@ namespace RenraRix.Tests.Jobs
             using (var host = SignedIn("kit@example.com", kept, "Kit Smith"))
             {
                 Assert.Contains(host.Server.Store.All("UserDevices"), d => d.Str("UserName") == "kit@example.com");
+                OpenMenu(host);
+                host.Do("tap change_user.png");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap Alex Smith");
+                host.WaitFor("== FeedPostListPage");
+                Assert.Equal("alex@example.com", Settings.UserName);
             }
         }
 

@@ -66,6 +66,7 @@ namespace RenraRix.Tests.Jobs
                 host.Server.Store.Insert("Merchants", new JsonObject { ["MerchantId"] = "merchants/2", ["UserName"] = "alex@example.com", ["CommunityId"] = "CommunityDocuments/1" });
                 host.Do("tap Sam Jones");
                 var detail = host.WaitFor("label: sam@example.com");
+                Assert.Contains("label: 02 Jul 1985", detail);
                 Assert.Contains("label: Message Sam Jones", detail);
                 Assert.Contains("label: Request/Send Payment", detail);
                 host.Do("tap Message Sam Jones");
