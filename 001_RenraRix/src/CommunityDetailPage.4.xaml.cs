@@ -298,8 +298,9 @@ namespace RenraRix
                         stkFeature.Children.Add(AdTileGrid);
 
                         // "Arrange A Match" on league and ladder pages is offered in a community
-                        // with the just-play feature.
-                        Settings.IsVisibleQP = responce.FeatureList.IsNotNull() && responce.FeatureList.Any(x => x.Activitytype == ActivityType.JustPlay);
+                        // with the just-play feature, under the subscription check of Just play's
+                        // "Add new".
+                        Settings.IsVisibleQP = responce.FeatureList.IsNotNull() && responce.FeatureList.Any(x => x.Activitytype == ActivityType.JustPlay) && SubscriptionHelper.IsUserOrCommunitySubscriptionEnabled;
                         if (responce.FeatureList.IsNotNull())
                         {
                             LoadFeatures(responce.FeatureList);

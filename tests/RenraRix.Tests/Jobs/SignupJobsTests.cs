@@ -231,12 +231,36 @@ namespace RenraRix.Tests
                 var game = host.Server.Store.All("JustPlayArrangements").Single(g => g.Str("LocationNonMap") == "Court 2");
                 Assert.Equal(new[] { "members/1" }, game.Strings("Invited"));
                 Assert.Equal("members/2", game.Str("ArrangerId"));
+                host.Do("back");
+                host.Do("tap Ladders");
+                host.Do("tap Singles Ladder");
+                host.Do("tap graydots.png");
+                host.Do("tap Arrange A Match");
+                host.WaitFor("== ArrangeGameView");
+                host.Do("tap Date");
+                host.Do("tap Done");
+                host.Do("tap Time");
+                for (int i = 0; i < 6; i++)
+                {
+                    host.Do("tap uparrow.png");
+                }
+                host.Do("tap Done");
+                host.Do("type Location (e.g. court number) = Court 4");
+                host.Do("tap Next");
+                host.Do("type Number of people = 2");
+                host.Do("tap Next");
+                host.Do("tap Alex Smith");
+                host.Do("tap down_greenarrow.png");
+                host.Do("tap Send");
+                host.WaitFor("== PlayerLadderDisplay");
+                var match = host.Server.Store.All("JustPlayArrangements").Single(g => g.Str("LocationNonMap") == "Court 4");
+                Assert.Equal(new[] { "members/1" }, match.Strings("Invited"));
             }
         }
 
         /// <summary>
-        /// A member sees who arranged a game; arranging one needs a subscription; a league of this
-        /// just-play community offers Arrange A Match.
+        /// A member sees who arranged a game; arranging one needs a subscription, so the league and
+        /// ladder pages of this just-play community offer no Arrange A Match.
         /// </summary>
         [Fact]
         public void J33_ArrangingAGameWithoutASubscription_ShowsTheUpgrade()
@@ -253,9 +277,16 @@ namespace RenraRix.Tests
                 host.Do("back");
                 host.Do("tap Leagues");
                 host.Do("tap Summer League");
-                host.Do("tap graydots.png");
-                host.Do("tap Arrange A Match");
-                host.WaitFor("== ArrangeGameView");
+                host.WaitFor("label: Division 1");
+                screen = host.Do("tap graydots.png");
+                Assert.Contains("label: Follow", screen);
+                Assert.DoesNotContain("Arrange A Match", screen);
+                host.Do("back");
+                host.Do("back");
+                host.Do("tap Ladders");
+                host.Do("tap Singles Ladder");
+                screen = host.WaitFor("label: Add result");
+                Assert.DoesNotContain("graydots.png", screen);
             }
         }
 
