@@ -822,6 +822,39 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
+        /// The organiser's "Add new" attendees of a session (Flag "AddMember"), each charged their
+        /// price when PayFromBalance, or those taken off it ("RemoveMember"): the answer, null when
+        /// GroupPlayId names no session.
+        /// </summary>
+        internal static string ChangeAttendees(Store store, JsonObject input)
+        {
+            var found = SessionOf(store, input.Str("GroupPlayId"), input.Str("ActivityId"), null);
+            if (found == null)
+            {
+                return null;
+            }
+            var (manager, date) = found.Value;
+            var session = Session(store, manager, date, false);
+            bool adding = input.Str("Flag") == "AddMember";
+            var charged = input.Strings("MembersId").Where(id => adding && input.Bool("PayFromBalance") && StatusOf(session, id) != "AvailablePlayers").ToList();
+            var move = new JsonObject
+            {
+                ["GroupPlayId"] = session.Str("Id"),
+                ["GroupPlayManagerId"] = manager.Str("Id"),
+                ["Username"] = input.Str("Username"),
+                ["ActionType"] = adding ? "MakeAvailable" : input.Str("Flag"),
+                ["AvailablePlayers"] = ActivityData.Array(input.Strings("MembersId"))
+            };
+            var result = Move(store, move, false);
+            var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
+            foreach (var id in charged.Where(id => result == "Success" && manager.Bool("EnablePayGate") && merchant != null && Price(store, manager, id) > 0))
+            {
+                ActivityData.AddPayment(store, id, merchant, "Payment", Price(store, manager, id), "Added by the organiser", manager.Str("Name"));
+            }
+            return result;
+        }
+
+        /// <summary>
         /// Charges the members' prices to their balance with the payment recipient: null when done or
         /// when the session is free, else the reason.
         /// </summary>
@@ -850,10 +883,16 @@ namespace RenraRix.Server.Routes
             return null;
         }
 
+        /// <summary>
+        /// Gives back a member's place: what they were charged for the activity (its charges carry
+        /// its name) and not yet refunded, up to one place's price.
+        /// </summary>
         static void Refund(Store store, JsonObject manager, string memberId)
         {
             var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
-            double price = Price(store, manager, memberId);
+            double Sum(string type) => store.Where("PaymentLogs", l => l.Str("Type") == type && !l.Bool("IsCancelled") && Store.Same(l.Str("MemberId"), memberId)
+                && Store.Same(l.Str("MerchantId"), merchant?.Str("MerchantId")) && l.Str("ActivityName") == manager.Str("Name")).Sum(l => l.Num("Amount"));
+            double price = Math.Min(Price(store, manager, memberId), Sum("Payment") - Sum("TopUp"));
             if (manager.Bool("EnablePayGate") && merchant != null && price > 0)
             {
                 ActivityData.AddPayment(store, memberId, merchant, "TopUp", price, "Refund", manager.Str("Name"));

@@ -60,11 +60,17 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Adds (Flag "AddMember") or removes ("RemoveMember") the members of an activity's group.
+        /// Adds (Flag "AddMember") or removes ("RemoveMember") the members of an activity's group,
+        /// or of its session when GroupPlayId names one (the organiser's "Add new" attendees).
         /// </summary>
         static JsonNode AddMembersInGroup(RouteRequest request)
         {
             var input = request.Input("AddMembersInGroupInput");
+            var attendees = GroupPlayRoutes.ChangeAttendees(request.Store, input);
+            if (attendees != null)
+            {
+                return new JsonObject { ["Result"] = attendees };
+            }
             var group = request.Store.Find("Groups", "GroupId", input.Str("GroupId") ?? input.Str("ActivityId"));
             return new JsonObject { ["Result"] = Change(request.Store, group, input.Str("Username"), input.Str("Flag"), input.Strings("MembersId").ToList()) };
         }

@@ -75,7 +75,7 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
-        public void InviteExistingMembers_AddsThemToTheSessionGroup()
+        public void InviteExistingMembers_SignsThemUpForTheSession()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
             {
@@ -95,8 +95,8 @@ namespace RenraRix.Tests.Jobs
                 host.Do("tap Jamie Smith");
                 host.Do("tap Add");
                 host.WaitFor("== InviteGroupMembers");
-                var group = host.Server.Store.Find("Groups", "GroupId", "groups/3");
-                Assert.Contains("members/3", group.Strings("MemberIds"));
+                var session = host.Server.Store.Find("GroupPlays", "Id", "groupplays/7-" + AppHost.SeedDay(host, 2027, 1, 16, "yyyyMMdd") + "1000");
+                Assert.Contains("members/3", session.Strings("AvailablePlayers"));
             }
         }
 

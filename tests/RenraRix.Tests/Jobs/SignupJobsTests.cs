@@ -183,6 +183,21 @@ namespace RenraRix.Tests
                 host.Do("tap Add new attendee");
                 host.Do("tap Select participants from your existing members");
                 Assert.Contains("label: Alex Smith", host.WaitFor("== GroupMembers"));
+                host.Do("tap Community Members");
+                host.Do("tap Jamie Smith");
+                host.Do("tap Add");
+                host.WaitFor("== InviteGroupMembers");
+                host.Do("back");
+                host.WaitFor("label: Jamie Smith");
+                Assert.Contains("members/3", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
+                // Jamie's place was never charged: removing it with a refund gives nothing back.
+                host.Do("tap 1 Signed Up");
+                host.Do("tap radio_uncheck.png");
+                host.Do("tap Remove");
+                host.Do("answer Yes");
+                host.WaitFor("label: 0 Signed Up");
+                Assert.DoesNotContain("members/3", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
+                Assert.DoesNotContain(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/3");
             }
         }
 
