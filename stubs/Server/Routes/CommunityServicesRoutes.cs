@@ -621,8 +621,8 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// The fields of BaseCommunityView: the community, its settings and theme, and the user's
-        /// roles in it.
+        /// The fields of BaseCommunityView: the community, its settings (with the naming strings of
+        /// SportData.Settings it has none of its own for) and theme, and the user's roles in it.
         /// </summary>
         static JsonObject CommunityView(Store store, JsonObject community, string userName)
         {
@@ -632,6 +632,10 @@ namespace RenraRix.Server.Routes
             var primary = store.Find("Members", "MemberId", community.Str("PrimaryContactId"));
             var subscription = community["Subscription"];
             var settings = community["Settings"]?.DeepClone().AsObject() ?? new JsonObject();
+            foreach (var naming in SportData.Settings().Where(s => s.Key.EndsWith("String") && settings[s.Key] == null).ToList())
+            {
+                settings[naming.Key] = naming.Value.DeepClone();
+            }
             return new JsonObject
             {
                 ["Id"] = Communities.Bare(id),

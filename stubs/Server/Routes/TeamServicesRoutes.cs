@@ -185,7 +185,7 @@ namespace RenraRix.Server.Routes
                 ["MemberCount"] = team.Strings("Members").Count(),
                 ["Captains"] = MemberItems(store, team.Strings("Captains")),
                 ["TeamSupporters"] = MemberItems(store, team.Strings("Supporters")),
-                ["TeamAdmins"] = MemberItems(store, team.Strings("Captains")),
+                ["TeamAdmins"] = MemberItems(store, team.Strings("Admins")),
                 ["IsCaptain"] = IsCaptain(team, memberId),
                 ["UserCanEdit"] = IsCaptain(team, memberId),
                 ["HomeUniform"] = team["HomeUniform"]?.DeepClone(),

@@ -42,6 +42,8 @@ namespace RenraRix.Tests
                 Assert.DoesNotContain("label: Mixed doubles cup", screen);
                 host.Do("tap Open 1");
                 host.WaitFor("label: Welcome To Open 1 Team Hub");
+                screen = host.WaitFor("label: Alex Smith\nlabel: Captain");
+                Assert.Single(screen.Split('\n'), l => l == "label: Alex Smith");
             }
         }
 

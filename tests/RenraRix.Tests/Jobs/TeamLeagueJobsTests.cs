@@ -53,6 +53,9 @@ namespace RenraRix.Tests
                 host.Do("back");
                 host.Do("tap Riverside Reds");
                 host.WaitFor("label: Welcome To Riverside Reds Team Hub");
+                screen = host.WaitFor("label: Alex Smith\nlabel: Captain");
+                Assert.Contains("label: Edit Captain or", screen);
+                Assert.Single(screen.Split('\n'), l => l == "label: Alex Smith");
                 screen = host.Do("tap Squad");
                 Assert.Contains("label: Sam Jones", screen);
                 Assert.Contains("label: Alex Smith", screen);
