@@ -72,11 +72,11 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// A person's display name: their member record's name, else the user name.
+        /// A person's display name: their member record's name, else their account's, else the user name.
         /// </summary>
         public static string NameOf(Store store, string userName)
         {
-            return store.Where("Members", m => Store.Same(m.Str("UserName"), userName)).Select(m => m.Str("Name")).FirstOrDefault() ?? userName;
+            return store.Where("Members", m => Store.Same(m.Str("UserName"), userName)).Select(m => m.Str("Name")).FirstOrDefault() ?? store.Find("Users", "UserName", userName)?.Str("Name") ?? userName;
         }
 
         /// <summary>

@@ -255,9 +255,7 @@ namespace RenraRix.Server.Routes
             var formValid = true;
             foreach (var field in fields)
             {
-                var valid = ValueFits(field.Str("DataType"), field.Str("UsersValue"), field.Bool("IsRequired"));
-                field["Isvalid"] = valid;
-                formValid &= valid;
+                formValid &= Validate(field);
             }
             // The shown fields take the values the form sends in ListOfFieldsValue.
             var shown = (input?["UserDataToDisplayForMobile"] as JsonArray)?.DeepClone().AsArray() ?? new JsonArray();
@@ -269,9 +267,7 @@ namespace RenraRix.Server.Routes
                 {
                     field["UsersValue"] = sent.Str("Value");
                 }
-                var valid = ValueFits(field.Str("DataType"), field.Str("UsersValue"), field.Bool("IsRequired"));
-                field["Isvalid"] = valid;
-                formValid &= valid;
+                formValid &= Validate(field);
             }
             var result = input.DeepClone().AsObject();
             result["UserDataForMobile"] = fields;
@@ -602,21 +598,40 @@ namespace RenraRix.Server.Routes
 
         static bool ValueFits(string dataType, string value, bool required)
         {
+            return Problem(dataType, value, required) == null;
+        }
+
+        /// <summary>
+        /// What is wrong with the value for a field of the type, or null when it fits.
+        /// </summary>
+        static string Problem(string dataType, string value, bool required)
+        {
             if (string.IsNullOrWhiteSpace(value))
             {
-                return !required;
+                return required ? "This field is required" : null;
             }
             switch ((dataType ?? string.Empty).ToLowerInvariant())
             {
                 case "integer":
-                    return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out _);
+                    return int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) ? null : "Please enter a whole number";
                 case "decimal":
-                    return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+                    return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? null : "Please enter a number";
                 case "date":
-                    return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) && date.Year > 1;
+                    return DateTime.TryParseExact(value, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) && date.Year > 1 ? null : "Please enter a date as dd/mm/yyyy";
                 default:
-                    return true;
+                    return null;
             }
+        }
+
+        /// <summary>
+        /// Marks the field valid or not, with a validation text to show naming what is wrong.
+        /// </summary>
+        static bool Validate(JsonNode field)
+        {
+            var problem = Problem(field.Str("DataType"), field.Str("UsersValue"), field.Bool("IsRequired"));
+            field["Isvalid"] = problem == null;
+            field["Validation"] = problem == null ? new JsonArray() : new JsonArray(new JsonObject { ["ValidationText"] = problem, ["DisplayValidationText"] = true });
+            return problem == null;
         }
 
         static JsonObject Team(Store store, string teamId)

@@ -197,28 +197,36 @@ namespace RenraRix.Tests.Jobs
         }
 
         /// <summary>
-        /// Joining an open community from the search asks first for the personal data it wants,
-        /// then makes the user a member and opens it.
+        /// Joining an open community from the search asks first for the personal data it wants
+        /// (a wrong entry is shown what is wrong), then makes the user a member, listed by the
+        /// account's name, and opens it.
         /// </summary>
         [Fact]
         public void JoinACommunity_MakesAMemberAndOpensIt()
         {
-            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            using (var host = AppHost.Start(SignedIn("kit@example.com", "Kit!2024", "Kit Smith"), "51.5,-0.12"))
             {
                 host.Server.Store.Insert("LinkedDataSets", (System.Text.Json.Nodes.JsonObject)System.Text.Json.Nodes.JsonNode.Parse(
-                    "{\"LinkedDataId\": \"linkeddata/2\", \"CommunityId\": \"CommunityDocuments/4\", \"Fields\": [{\"FieldName\": \"Position\", \"Label\": \"Playing position\", \"DataType\": \"string\", \"IsRequired\": true, \"CanEdit\": true}]}"));
+                    "{\"LinkedDataId\": \"linkeddata/2\", \"CommunityId\": \"CommunityDocuments/4\", \"Fields\": [{\"FieldName\": \"Position\", \"Label\": \"Playing position\", \"DataType\": \"string\", \"IsRequired\": true, \"CanEdit\": true}, {\"FieldName\": \"Shirt\", \"Label\": \"Shirt number\", \"DataType\": \"integer\", \"CanEdit\": true}]}"));
                 host.WaitFor("== FeedPostListPage");
                 host.Do("tap searchFooter.png");
                 host.Do("type Search for a new community = putney");
                 host.Do("tap searchFooter.png #1");
                 host.Do("tap Join");
                 host.WaitFor("== LinkedDataViewPage");
-                host.Do("type Playing position = Goalkeeper");
+                host.Do("type Shirt number = abc");
                 host.Do("tap Continue");
-                var screen = host.WaitFor("label: Community | 1 Members");
+                var screen = host.WaitFor("label: Please enter a whole number");
+                Assert.Contains("label: This field is required", screen);
+                host.Do("type Playing position = Goalkeeper");
+                host.Do("type Shirt number = 7");
+                host.Do("tap Continue");
+                screen = host.WaitFor("label: Community | 1 Members");
                 Assert.Contains("label: Putney Park Football", screen);
                 Assert.Equal("Goalkeeper", host.Server.Store.Find("UserLinkedData", "LinkedDataId", "linkeddata/2")["Values"].Str("Position"));
-                Assert.Contains(host.Server.Store.All("Members"), m => m.Str("UserName") == "alex@example.com" && m.Str("CommunityId") == "CommunityDocuments/4" && m.Str("State") == null);
+                Assert.Contains(host.Server.Store.All("Members"), m => m.Str("UserName") == "kit@example.com" && m.Str("CommunityId") == "CommunityDocuments/4" && m.Str("State") == null);
+                host.Do("tap Members");
+                host.WaitFor("label: Kit Smith");
             }
         }
 
