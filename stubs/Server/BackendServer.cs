@@ -92,6 +92,7 @@ namespace RenraRix.Server
                 // Some calls post plain text; their input travels in the path.
             }
             string reply;
+            byte[] file = null;
             string contentType = "application/json";
             try
             {
@@ -107,6 +108,12 @@ namespace RenraRix.Server
                         reply = page.GetValue<string>();
                         contentType = "text/html";
                     }
+                    // A stored file (an attempt's photo or video) answers its bytes.
+                    if (request.ContentType != null && result is JsonValue data)
+                    {
+                        file = Convert.FromBase64String(data.GetValue<string>());
+                        contentType = request.ContentType;
+                    }
                 }
             }
             catch (Exception ex)
@@ -116,6 +123,11 @@ namespace RenraRix.Server
                 return;
             }
             context.Response.ContentType = contentType;
+            if (file != null)
+            {
+                await context.Response.Body.WriteAsync(file);
+                return;
+            }
             await context.Response.WriteAsync(reply);
         }
 

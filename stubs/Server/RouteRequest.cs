@@ -46,6 +46,11 @@ namespace RenraRix.Server
         public int StatusCode { get; set; } = 200;
 
         /// <summary>
+        /// The content type of a stored file the handler answers (its bytes in base64); null for JSON.
+        /// </summary>
+        public string ContentType { get; set; }
+
+        /// <summary>
         /// This server's address as the client reached it, with a trailing slash, e.g.
         /// "http://127.0.0.1:5080/" (for replies that hand the client its service addresses).
         /// </summary>

@@ -32,6 +32,7 @@ namespace RenraRix.Server.Routes
             routes.Map("POST", Challenge + "/DeleteEntry/{participantId}/{entryId}", DeleteEntry);
             routes.Map("POST", Challenge + "/AttemptMedia", RequestAttemptMedia);
             routes.Map("PUT", Challenge + "/AttemptMedia/{mediaId}", UploadAttemptMedia);
+            routes.Map("GET", Challenge + "/AttemptMedia/{mediaId}", GetAttemptMedia);
             routes.Map("POST", RouteTable.ApiPath + "Community/{communityId}/StartVideoProcessing", StartVideoProcessing);
             routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/{position:int}/TeamTrackerGroup/{userId}", GetTeam);
             routes.Map("GET", RouteTable.ApiPath + "Community/{communityId}/ApproveReject/{teamTrackerGroupId}/{userId}/{applicantId}/{reject}", ApproveRejectApplicant);
@@ -361,6 +362,25 @@ namespace RenraRix.Server.Routes
             }
             media["Data"] = Convert.ToBase64String(request.Content);
             return null;
+        }
+
+        /// <summary>
+        /// The file put at an attempt's media address, with the content type its first bytes tell
+        /// (a JPEG or PNG photo, an MP4 video, else plain bytes).
+        /// </summary>
+        static JsonNode GetAttemptMedia(RouteRequest request)
+        {
+            var challenge = Find(request);
+            var media = request.Store.Find("AttemptMedia", "Id", request.Value("mediaId"));
+            if (challenge == null || media?["Data"] == null || !Store.Same(media.Str("ChallengeId"), challenge.Str("Id")))
+            {
+                request.StatusCode = 404;
+                return null;
+            }
+            var data = Convert.FromBase64String(media.Str("Data"));
+            bool Starts(int at, params byte[] bytes) => data.Length >= at + bytes.Length && data.Skip(at).Take(bytes.Length).SequenceEqual(bytes);
+            request.ContentType = Starts(0, 0xFF, 0xD8, 0xFF) ? "image/jpeg" : Starts(0, 0x89, 0x50, 0x4E, 0x47) ? "image/png" : Starts(4, 0x66, 0x74, 0x79, 0x70) ? "video/mp4" : "application/octet-stream";
+            return media.Str("Data");
         }
 
         /// <summary>

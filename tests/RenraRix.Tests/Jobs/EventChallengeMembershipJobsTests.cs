@@ -159,9 +159,14 @@ namespace RenraRix.Tests
             using (var host = OpenChallenge())
             {
                 var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
-                entries.Add(new JsonObject { ["Id"] = "challengeentries/9", ["Date"] = "2024-04-20T09:00:00", ["TimeResult"] = "00:24:30", ["Result"] = "00:24:30", ["ChallengeEntryState"] = "EntryAccepted" });
+                // The new attempt has a photo, stored at its upload address (a JPEG's first bytes).
+                var url = host.ServerUrl + "api/Community/1/Challenge/1/AttemptMedia/attemptmedia-1";
+                host.Server.Store.Insert("AttemptMedia", new JsonObject { ["Id"] = "attemptmedia-1", ["ChallengeId"] = "challenges/1", ["Url"] = url, ["Data"] = "/9j/4AAQ" });
+                entries.Add(new JsonObject { ["Id"] = "challengeentries/9", ["Date"] = "2024-04-20T09:00:00", ["TimeResult"] = "00:24:30", ["Result"] = "00:24:30", ["ChallengeEntryState"] = "EntryAccepted", ["PhotoAttachment"] = new JsonObject { ["Url"] = url } });
                 host.Do("tap i #2");
                 var screen = host.WaitFor("label: 00:26:30 - pending approval");
+                // The list loads the photo from that address: the backend reports no missing route or error.
+                Assert.DoesNotContain(host.Output, l => l.StartsWith("[server]"));
                 Assert.Contains("label: Alex Smith\nlabel: 00:24:30\n", screen);
                 host.Do("tap deleteAccount #3");
                 host.WaitFor("alert: Attempt deleted");
