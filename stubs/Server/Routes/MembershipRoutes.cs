@@ -105,6 +105,24 @@ namespace RenraRix.Server.Routes
                     ["CardItems"] = cardItems
                 });
             }
+            // A membership signup opens the signup, whose booking sells its products.
+            foreach (var signup in store.Where("GroupPlayManagers", m => Communities.Same(m.Str("CommunityId"), input.Str("CommunityId")) && m.Str("GpType") == "Membership" && !m.Bool("IsCancelled")))
+            {
+                var products = Products(store, ActivityData.List(signup, "RequiredMembershipIds").Select(v => v.GetValue<string>()));
+                list.Add(new JsonObject
+                {
+                    ["Id"] = signup.Str("Id"),
+                    ["Title"] = signup.Str("Name"),
+                    ["Cost"] = products.Sum(p => p.Num("Price")),
+                    ["Venue"] = signup["Venue"].Str("Location"),
+                    ["GroupPlayManagerId"] = signup.Str("Id"),
+                    ["NetworkCommunityId"] = Communities.Bare(signup.Str("CommunityId")),
+                    ["ActivityType"] = signup.Str("ActivityType"),
+                    ["IsFavourite"] = SportData.IsFavourite(store, input.Str("Username") ?? member?.Str("UserName"), signup.Str("Id")),
+                    ["MembershipStatus"] = "NotPurchased",
+                    ["CardItems"] = new JsonArray(products.Select(p => (JsonNode)$"<b>{p.Str("Name")}:</b> £{ActivityData.Money(p.Num("Price"))}").ToArray())
+                });
+            }
             return list;
         }
 

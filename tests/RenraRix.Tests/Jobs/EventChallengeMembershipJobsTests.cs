@@ -238,6 +238,22 @@ namespace RenraRix.Tests
                 var screen = host.Do("tap Manage Payments");
                 Assert.Contains("web: " + host.ServerUrl + "membership/subscription.html?id=usermemberships%2F3", screen);
             }
+            using (var host = OpenTile("Memberships"))
+            {
+                host.WaitFor("label: Adult membership signup");
+                host.Do("tap Adult membership signup");
+                host.WaitFor("button: Sign up");
+                host.Do("tap Sign up");
+                Assert.Contains("== MembershipListPage", host.WaitFor("label: Stripe Payment"));
+                host.Do("type Card Number = 4000000000000002");
+                host.Do("type MM = 12");
+                host.Do("type YY = 30");
+                host.Do("type CVC = 123");
+                host.Do("tap PAY NOW");
+                host.WaitFor("alert: Your card was declined.");
+                Assert.Equal("Incomplete", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/1").Str("Status"));
+                Assert.Equal(3, host.Server.Store.All("UserMemberships").Count);
+            }
             using (var host = SignedIn("alex@example.com", "Alex!2024"))
             {
                 host.WaitFor("== FeedPostListPage");
