@@ -73,7 +73,8 @@ namespace RenraRix.Server.Routes
         #region Member
 
         /// <summary>
-        /// The community's products with the member's state for each and its requirements.
+        /// The community's products with the member's state for each and its requirements, then its
+        /// membership signups.
         /// </summary>
         static JsonNode MembershipList(RouteRequest request)
         {
