@@ -46,6 +46,25 @@ namespace RenraRix.Tests
             return host;
         }
 
+        /// <summary>
+        /// Fills an arrangement's time, place and size, six steps past the default time.
+        /// </summary>
+        static void ArrangeAt(Host host, string location, int people)
+        {
+            host.Do("tap Date");
+            host.Do("tap Done");
+            host.Do("tap Time");
+            for (int i = 0; i < 6; i++)
+            {
+                host.Do("tap uparrow.png");
+            }
+            host.Do("tap Done");
+            host.Do("type Location (e.g. court number) = " + location);
+            host.Do("tap Next");
+            host.Do("type Number of people = " + people);
+            host.Do("tap Next");
+        }
+
         static JsonObject Session(Host host, string managerId)
         {
             return host.Server.Store.Where("GroupPlays", s => s.Str("GroupPlayManagerId") == managerId).First();
@@ -225,18 +244,7 @@ namespace RenraRix.Tests
                 host.WaitFor("label: " + AppHost.SeedDay(host, 2027, 1, 9, "dd MMM"));
                 host.Do("tap Add new");
                 host.Do("tap Next");
-                host.Do("tap Date");
-                host.Do("tap Done");
-                host.Do("tap Time");
-                for (int i = 0; i < 6; i++)
-                {
-                    host.Do("tap uparrow.png");
-                }
-                host.Do("tap Done");
-                host.Do("type Location (e.g. court number) = Court 2");
-                host.Do("tap Next");
-                host.Do("type Number of people = 4");
-                host.Do("tap Next");
+                ArrangeAt(host, "Court 2", 4);
                 host.Do("tap Select Groups");
                 host.Do("tap Saturday regulars");
                 host.Do("tap Alex Smith");
@@ -252,18 +260,7 @@ namespace RenraRix.Tests
                 host.Do("tap graydots.png");
                 host.Do("tap Arrange A Match");
                 host.WaitFor("== ArrangeGameView");
-                host.Do("tap Date");
-                host.Do("tap Done");
-                host.Do("tap Time");
-                for (int i = 0; i < 6; i++)
-                {
-                    host.Do("tap uparrow.png");
-                }
-                host.Do("tap Done");
-                host.Do("type Location (e.g. court number) = Court 4");
-                host.Do("tap Next");
-                host.Do("type Number of people = 2");
-                host.Do("tap Next");
+                ArrangeAt(host, "Court 4", 2);
                 host.Do("tap Alex Smith");
                 host.Do("tap down_greenarrow.png");
                 host.Do("tap Send");
