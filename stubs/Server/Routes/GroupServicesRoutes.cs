@@ -61,13 +61,14 @@ namespace RenraRix.Server.Routes
 
         /// <summary>
         /// Adds (Flag "AddMember") or removes ("RemoveMember") the members of an activity's group,
-        /// or of its session when GroupPlayId names one (the organiser's "Add new" attendees).
+        /// and of its session first when GroupPlayId names one (the organiser's "Add new" attendees):
+        /// the session's refusal, else the group's answer.
         /// </summary>
         static JsonNode AddMembersInGroup(RouteRequest request)
         {
             var input = request.Input("AddMembersInGroupInput");
             var attendees = GroupPlayRoutes.ChangeAttendees(request.Store, input);
-            if (attendees != null)
+            if (attendees != null && attendees != "Success")
             {
                 return new JsonObject { ["Result"] = attendees };
             }

@@ -98,6 +98,8 @@ namespace RenraRix.Tests.Jobs
                 host.WaitFor("== InviteGroupMembers");
                 var session = host.Server.Store.Find("GroupPlays", "Id", "groupplays/7-" + AppHost.SeedDay(host, 2027, 1, 16, "yyyyMMdd") + "1000");
                 Assert.Contains("members/3", session.Strings("AvailablePlayers"));
+                host.Do("tap Select participants from your existing members");
+                Assert.Contains("label: Jamie Smith", host.WaitFor("== GroupMembers"));
             }
         }
 
