@@ -481,6 +481,7 @@ namespace RenraRix.Server.Routes
                 ["AutoAvailable"] = manager.Bool("AutoAvailable"),
                 ["MaxPlayers"] = manager.Int("MaxPlayers"),
                 ["EnablePayGate"] = manager.Bool("EnablePayGate") && price > 0,
+                ["IsShowAddChargeButton"] = manager.Bool("EnablePayGate") && price > 0 && merchant != null,
                 ["Amount"] = manager.Num("Amount"),
                 ["LowestEligiblePrice"] = tiers.Count > 0 ? price : null,
                 ["TieredPricingList"] = tiers,
@@ -822,9 +823,9 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// The organiser's "Add new" attendees of a session (Flag "AddMember"), each charged their
-        /// price when PayFromBalance, or those taken off it ("RemoveMember"): the answer, null when
-        /// GroupPlayId names no session.
+        /// The organiser's "Add new" attendees of a session (Flag "AddMember"), each the move puts on
+        /// its player list (not in reserve) charged their price when PayFromBalance, or those taken
+        /// off it ("RemoveMember"): the answer, null when GroupPlayId names no session.
         /// </summary>
         internal static string ChangeAttendees(Store store, JsonObject input)
         {
@@ -846,6 +847,7 @@ namespace RenraRix.Server.Routes
                 ["AvailablePlayers"] = ActivityData.Array(input.Strings("MembersId"))
             };
             var result = Move(store, move, false);
+            charged = charged.Where(id => StatusOf(Session(store, manager, date, false), id) == "AvailablePlayers").ToList();
             var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
             foreach (var id in charged.Where(id => result == "Success" && manager.Bool("EnablePayGate") && merchant != null && Price(store, manager, id) > 0))
             {

@@ -205,18 +205,20 @@ namespace RenraRix.Tests
                 host.Do("tap Community Members");
                 host.Do("tap Jamie Smith");
                 host.Do("tap Add");
+                host.Do("tap With Charge");
                 host.WaitFor("== InviteGroupMembers");
                 host.Do("back");
                 host.WaitFor("label: Jamie Smith");
                 Assert.Contains("members/3", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
-                // Jamie's place was never charged: removing it with a refund gives nothing back.
+                Assert.Single(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/3" && p.Str("Type") == "Payment" && p.Num("Amount") == 6);
+                // Removing Jamie's charged place with a refund gives the charge back.
                 host.Do("tap 1 Signed Up");
                 host.Do("tap radio_uncheck.png");
                 host.Do("tap Remove");
                 host.Do("answer Yes");
                 host.WaitFor("label: 0 Signed Up");
                 Assert.DoesNotContain("members/3", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
-                Assert.DoesNotContain(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/3");
+                Assert.Single(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/3" && p.Str("Type") == "TopUp" && p.Num("Amount") == 6);
             }
         }
 
