@@ -61,9 +61,10 @@ namespace RenraRix.Server.Routes
         }
 
         /// <summary>
-        /// Records a charge ("Payment") or a refund ("TopUp") between a member and a merchant.
+        /// Records a charge ("Payment") or a refund ("TopUp") between a member and a merchant, naming
+        /// the session whose place it is for when given.
         /// </summary>
-        public static JsonObject AddPayment(Store store, string memberId, JsonObject merchant, string type, double amount, string description, string activityName)
+        public static JsonObject AddPayment(Store store, string memberId, JsonObject merchant, string type, double amount, string description, string activityName, string groupPlayId = null)
         {
             return store.Insert("PaymentLogs", new JsonObject
             {
@@ -76,6 +77,7 @@ namespace RenraRix.Server.Routes
                 ["Amount"] = amount,
                 ["Description"] = description,
                 ["ActivityName"] = activityName,
+                ["GroupPlayId"] = groupPlayId,
                 ["IsOutstanding"] = false,
                 ["IsCancelled"] = false
             });

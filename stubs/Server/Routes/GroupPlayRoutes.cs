@@ -733,7 +733,7 @@ namespace RenraRix.Server.Routes
                 }
                 if (!paid)
                 {
-                    var refusal = PayFromBalance(store, manager, players.Where(id => StatusOf(session, id) != "AvailablePlayers").ToList(), input["PaymentDetails"] as JsonObject);
+                    var refusal = PayFromBalance(store, manager, players.Where(id => StatusOf(session, id) != "AvailablePlayers").ToList(), input["PaymentDetails"] as JsonObject, session.Str("Id"));
                     if (refusal != null)
                     {
                         return refusal;
@@ -775,7 +775,7 @@ namespace RenraRix.Server.Routes
                         RemoveFromPairs(session, id);
                         if (wasSignedUp && input.Bool("MakeRefundOnRemove"))
                         {
-                            Refund(store, manager, id);
+                            Refund(store, manager, session, id);
                         }
                         PromoteReserve(session, max);
                         break;
@@ -849,16 +849,16 @@ namespace RenraRix.Server.Routes
             var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
             foreach (var id in charged.Where(id => result == "Success" && manager.Bool("EnablePayGate") && merchant != null && Price(store, manager, id) > 0))
             {
-                ActivityData.AddPayment(store, id, merchant, "Payment", Price(store, manager, id), "Added by the organiser", manager.Str("Name"));
+                ActivityData.AddPayment(store, id, merchant, "Payment", Price(store, manager, id), "Added by the organiser", manager.Str("Name"), session.Str("Id"));
             }
             return result;
         }
 
         /// <summary>
-        /// Charges the members' prices to their balance with the payment recipient: null when done or
-        /// when the session is free, else the reason.
+        /// Charges the members' prices to their balance with the payment recipient, for the session
+        /// named (none for a course): null when done or when the session is free, else the reason.
         /// </summary>
-        static string PayFromBalance(Store store, JsonObject manager, List<string> memberIds, JsonObject payment)
+        static string PayFromBalance(Store store, JsonObject manager, List<string> memberIds, JsonObject payment, string sessionId)
         {
             var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
             double total = memberIds.Sum(id => Price(store, manager, id));
@@ -879,23 +879,23 @@ namespace RenraRix.Server.Routes
             {
                 return "Your balance does not cover this session; please pay first";
             }
-            ActivityData.AddPayment(store, payer, merchant, "Payment", total, payment.Str("Comments"), manager.Str("Name"));
+            ActivityData.AddPayment(store, payer, merchant, "Payment", total, payment.Str("Comments"), manager.Str("Name"), sessionId);
             return null;
         }
 
         /// <summary>
-        /// Gives back a member's place: what they were charged for the activity (its charges carry
-        /// its name) and not yet refunded, up to one place's price.
+        /// Gives back a member's place: what they were charged for the session (its charges name it)
+        /// and not yet refunded, up to one place's price.
         /// </summary>
-        static void Refund(Store store, JsonObject manager, string memberId)
+        static void Refund(Store store, JsonObject manager, JsonObject session, string memberId)
         {
             var merchant = store.Find("Merchants", "MerchantId", manager.Str("PaymentRecipientId"));
             double Sum(string type) => store.Where("PaymentLogs", l => l.Str("Type") == type && !l.Bool("IsCancelled") && Store.Same(l.Str("MemberId"), memberId)
-                && Store.Same(l.Str("MerchantId"), merchant?.Str("MerchantId")) && l.Str("ActivityName") == manager.Str("Name")).Sum(l => l.Num("Amount"));
+                && Store.Same(l.Str("MerchantId"), merchant?.Str("MerchantId")) && Store.Same(l.Str("GroupPlayId"), session.Str("Id"))).Sum(l => l.Num("Amount"));
             double price = Math.Min(Price(store, manager, memberId), Sum("Payment") - Sum("TopUp"));
             if (manager.Bool("EnablePayGate") && merchant != null && price > 0)
             {
-                ActivityData.AddPayment(store, memberId, merchant, "TopUp", price, "Refund", manager.Str("Name"));
+                ActivityData.AddPayment(store, memberId, merchant, "TopUp", price, "Refund", manager.Str("Name"), session.Str("Id"));
             }
         }
 
@@ -1007,7 +1007,7 @@ namespace RenraRix.Server.Routes
             if (!paid && !IsOrganiser(manager, member))
             {
                 var ids = Enumerable.Repeat(member.Str("MemberId"), teams.Count).ToList();
-                var refusal = PayFromBalance(store, manager, ids, new JsonObject());
+                var refusal = PayFromBalance(store, manager, ids, new JsonObject(), SessionId(manager, date));
                 if (refusal != null)
                 {
                     return refusal;
@@ -1077,7 +1077,10 @@ namespace RenraRix.Server.Routes
                 : Move(store, input["MovePlayersInput"] as JsonObject, true);
             if (result == "Success")
             {
-                var log = ActivityData.AddPayment(store, member.Str("MemberId"), merchant, "Payment", payGate.Num("Amount"), payGate.Str("Comments"), manager.Str("Name"));
+                var moved = input["MovePlayersInput"] as JsonObject;
+                var place = payGate.Str("NextMethod") == "TeamSignUp" ? SessionOf(store, input["GroupPlayInput"].Str("Id"), input["GroupPlayInput"].Str("GroupPlayManagerId"), null)
+                    : SessionOf(store, moved.Str("GroupPlayId"), moved.Str("GroupPlayManagerId"), moved.Str("GroupPlayDateTime"));
+                var log = ActivityData.AddPayment(store, member.Str("MemberId"), merchant, "Payment", payGate.Num("Amount"), payGate.Str("Comments"), manager.Str("Name"), SessionId(manager, place.Value.date));
                 log["IsOutstanding"] = true;
             }
             return new JsonObject { ["Result"] = result };
@@ -1106,7 +1109,7 @@ namespace RenraRix.Server.Routes
             {
                 return new JsonObject { ["Result"] = ActivityData.CardDeclined };
             }
-            var refusal = Eligible(store, manager, member) ?? PayFromBalance(store, manager, new List<string> { member.Str("MemberId") }, payment);
+            var refusal = Eligible(store, manager, member) ?? PayFromBalance(store, manager, new List<string> { member.Str("MemberId") }, payment, null);
             if (refusal != null)
             {
                 return new JsonObject { ["Result"] = refusal };
@@ -1162,7 +1165,7 @@ namespace RenraRix.Server.Routes
             }
             foreach (var id in input.Strings("TeamMembers"))
             {
-                ActivityData.AddPayment(store, id, merchant, "TopUp", input.Num("RefundAmount"), input.Str("RefundComment"), input.Str("GroupPlayManagerName"));
+                ActivityData.AddPayment(store, id, merchant, "TopUp", input.Num("RefundAmount"), input.Str("RefundComment"), input.Str("GroupPlayManagerName"), input.Str("FixtureId"));
             }
             return new JsonObject { ["Result"] = "Success" };
         }

@@ -209,14 +209,17 @@ namespace RenraRix.Tests
                 host.Do("back");
                 host.WaitFor("label: Jamie Smith");
                 Assert.Contains("members/3", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
-                // Jamie's place was never charged: removing it with a refund gives nothing back.
+                // Jamie's place was never charged: removing it with a refund gives nothing back, not
+                // even from a charge for next week's session.
+                var nextWeek = "groupplays/1-" + AppHost.SeedDay(host, 2026, 12, 22, "yyyyMMdd") + "1900";
+                host.Server.Store.Insert("PaymentLogs", new JsonObject { ["MemberId"] = "members/3", ["MerchantId"] = "merchants/1", ["Type"] = "Payment", ["Amount"] = 6.0, ["ActivityName"] = "Tuesday club night", ["GroupPlayId"] = nextWeek });
                 host.Do("tap 1 Signed Up");
                 host.Do("tap radio_uncheck.png");
                 host.Do("tap Remove");
                 host.Do("answer Yes");
                 host.WaitFor("label: 0 Signed Up");
                 Assert.DoesNotContain("members/3", Session(host, "groupplaymanagers/1").Strings("AvailablePlayers"));
-                Assert.DoesNotContain(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/3");
+                Assert.DoesNotContain(host.Server.Store.All("PaymentLogs"), p => p.Str("MemberId") == "members/3" && p.Str("Type") == "TopUp");
             }
         }
 
