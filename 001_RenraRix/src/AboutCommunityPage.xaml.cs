@@ -30,6 +30,7 @@ namespace RenraRix
         {
             this.IsFromCommunityList = IsFromCommunityList;
             this.communityId = _communityId;
+            this.SharedItem = _sharedItem;
             MyFooterView.IsVisible = displayFooter;
 
             tgrReadMore.Tapped += TgrReadMore_Tapped;
@@ -111,7 +112,8 @@ namespace RenraRix
             {
                 // NetworkId comes from the last loaded details. Before the first load, CGPM is a
                 // new empty instance, so the tap handler has an object to read from.
-                await MethodExtensions.OpenCommunityDetailPage(CGPM.NetworkId); 
+                if (CGPM != null)
+                    await MethodExtensions.OpenCommunityDetailPage(CGPM.NetworkId); 
             };
             LinkedToOrganizationView.GestureRecognizers.Add(orgTapGestureRecognizer);
 
@@ -248,9 +250,14 @@ namespace RenraRix
                 // The loading popup covers only the network request. It is closed before the
                 // result is checked, so the error dialog below is not hidden behind it.
                 ShowPopup(ProgressLoadingView);
-                CGPM = await CS.GetNewCommunityAboutDetails(input);
-
-                ClosePopup();
+                try
+                {
+                    CGPM = await CS.GetNewCommunityAboutDetails(input);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
                 // A null result means the request gave nothing usable. The views keep whatever
                 // they last showed and a generic error is displayed.
                 if (CGPM != null)
@@ -259,6 +266,7 @@ namespace RenraRix
                     // Column definitions are rebuilt on every load because the membership state,
                     // and with it the layout, can change between appearances.
                     CommunityActionButtonGridView.ColumnDefinitions.Clear();
+                    CommunityActionButtonGridView.Children.Clear();
                     if(CGPM.IsUserMember)
                     {
                         CommunityActionButtonGridView.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
@@ -504,8 +512,8 @@ namespace RenraRix
 
         private async void JoinCommunityButton_Clicked(object sender, EventArgs e)
         {
-            // Joining also uses the Settings community id rather than communityId.
-            await CommunityDetailPageViewModel.JoinCommunity(Settings.CurrentCommunityIdWithoutCollection);
+            // Joining uses the displayed community's id, falling back to the Settings community id.
+            await CommunityDetailPageViewModel.JoinCommunity(communityId.IsNotNullOrEmpty() ? communityId : Settings.CurrentCommunityIdWithoutCollection);
         }
         void BtnAwaitingResponse_Clicked(object sender, EventArgs e)
         {
@@ -526,7 +534,7 @@ namespace RenraRix
                 // The dialogs and popup are shown on the page currently on top of the navigation
                 // stack. That requires MainPage to be a NavigationPage whose current page is a
                 // CustomContentPage. Any exception here, including one from these casts, ends in
-                // the empty catch with no message.
+                // the catch with a generic error message.
                 if (await ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).DisplayAlert("Alert", "Are you sure you want to leave this community?", "YES", "NO"))
                 {
                     string successStr = "";
@@ -534,8 +542,14 @@ namespace RenraRix
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView);
                     // Leaving uses the ids in Settings, not the communityId field resolved in
                     // getDetails.
-                    successStr = await _communityService.LeaveCommunity(Settings.CurrentCommunityIdWithoutCollection, Settings.CurrentCommunitySlug, Settings.UserName);
-                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    try
+                    {
+                        successStr = await _communityService.LeaveCommunity(Settings.CurrentCommunityIdWithoutCollection, Settings.CurrentCommunitySlug, Settings.UserName);
+                    }
+                    finally
+                    {
+                        ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    }
 
                     // The service's reply is compared to "success" without regard to case. Any
                     // other reply is shown to the user as the message itself.
@@ -555,6 +569,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
 

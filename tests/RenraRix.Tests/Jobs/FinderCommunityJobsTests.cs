@@ -231,6 +231,30 @@ namespace RenraRix.Tests.Jobs
         }
 
         /// <summary>
+        /// The about page, shown again after the membership changed, offers only the button of the
+        /// new state.
+        /// </summary>
+        [Fact]
+        public void AboutACommunity_ShownAgain_OffersOnlyTheCurrentMembershipButton()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap Riverside Tennis Club");
+                host.WaitFor("label: Community | 3 Members");
+                host.Do("tap About");
+                host.WaitFor("button: Leave community");
+                host.Server.Store.Where("Members", m => m.Str("UserName") == "alex@example.com" && m.Str("CommunityId") == "CommunityDocuments/1").First()["State"] = "Requested";
+                host.Do("tap Part of the FenriVex Sports Network.");
+                host.Do("back");
+                var screen = host.WaitFor("button: Awaiting Approval");
+                Assert.DoesNotContain("button: Leave community", screen);
+            }
+        }
+
+        /// <summary>
         /// Leaving a community from its about page, after confirming, ends the membership and goes
         /// back to the home feed; its card on the network's home then offers Follow, and once
         /// followed, Unfollow.
