@@ -166,6 +166,17 @@ namespace RenraRix
         {
             DateofbirthValidation();
         }
+
+        private static int AgeInYears(DateTime? birthDate)
+        {
+            if (birthDate == null)
+                return DateTime.Now.Year;
+            var today = DateTime.Today;
+            int age = today.Year - birthDate.Value.Year;
+            if (birthDate.Value.Date > today.AddYears(-age))
+                age--;
+            return age;
+        }
         /// <summary>
         /// Validates the picker's date and, when valid, saves it as "dd/MM/yyyy" in the participant
         /// list and on SelectedParticipant.
@@ -177,11 +188,10 @@ namespace RenraRix
             var currentmonth = datepicker.NullableDate?.ToString("MMM");
             var currentdate = DateTime.Now.Month.ToString();
 
-            // Age is the difference between calendar years only. Someone whose birth year is 13
-            // years before the current year passes even before their birthday. With no date
-            // picked, Convert.ToInt32(null) gives 0, so the difference is the current year and the
-            // check passes.
-            int utilityvalue = Convert.ToInt32(DateTime.Now.Year.ToString()) - Convert.ToInt32(currentyear);
+            // Age is counted in whole years, so a birthday not yet reached this year is not
+            // counted. With no date picked, the age is taken as the current year and the check
+            // passes.
+            int utilityvalue = AgeInYears(datepicker.NullableDate);
             // The 13-or-over rule applies only to athletes registering themselves. Athletes added
             // by a parent or guardian, and all other roles, are always accepted.
             if (App.OnBoardingDetails.UserRole == OnBoardingUserRole.Athlete && !App.OnBoardingDetails.IsAddedByParentOrGuardian)
@@ -303,8 +313,7 @@ namespace RenraRix
                     var currentmonth = datepicker.NullableDate?.ToString("MMM");
                     var currentdate = DateTime.Now.Month.ToString();
 
-                    // Same year-only age rule as DateofbirthValidation, but here it uses
-                    // datepicker, not nullableDatePicker.
+                    // Year-only age rule, applied here to datepicker, not nullableDatePicker.
                     int utilityvalue = Convert.ToInt32(DateTime.Now.Year.ToString()) - Convert.ToInt32(currentyear);
                     if (App.OnBoardingDetails.UserRole == OnBoardingUserRole.Athlete  && !App.OnBoardingDetails.IsAddedByParentOrGuardian)
                     {
@@ -471,7 +480,7 @@ namespace RenraRix
             var currentdate = DateTime.Now.Month.ToString();
 
 
-            int utilityvalue = Convert.ToInt32(DateTime.Now.Year.ToString()) - Convert.ToInt32(currentyear);
+            int utilityvalue = AgeInYears(nullableDatePicker.NullableDate);
 
             if (App.OnBoardingDetails.UserRole == OnBoardingUserRole.Athlete && !App.OnBoardingDetails.IsAddedByParentOrGuardian)
             {
