@@ -52,6 +52,7 @@ namespace RenraRix
         /// back to the server.
         /// </summary>
         private string SelectedClassId = "CreateNewMember", selectedMemberEmailAddress;
+        private int selectedMemberIndex;
         private string activityId, categoryId, groupPlayManagerId = string.Empty,
             groupPlayId, groupPlayDate;
         /// <summary>
@@ -286,7 +287,11 @@ namespace RenraRix
                     // stkCommanforChild is one shared view. Adding it here moves the child fields
                     // into the parent-linked panel, and the standalone option moves it back into
                     // its own panel.
-                    stkCommanWithEmail.Children.Add(stkCommanforChild);
+                    if (stkCommanforChild.Parent != stkCommanWithEmail)
+                    {
+                        (stkCommanforChild.Parent as StackLayout)?.Children.Remove(stkCommanforChild);
+                        stkCommanWithEmail.Children.Add(stkCommanforChild);
+                    }
                 };
                 stkNewChildWithEmail.GestureRecognizers.Add(tgrNewChildWithEmail);
 
@@ -299,7 +304,11 @@ namespace RenraRix
                     rdNewChild.Source = "radio_empty.png";
                     rdNewChildWithEmail.Source = "radio_empty.png";
                     rdNewChildWithoutEmail.Source = CustomImages.RadioCheckImageSource;
-                    stkNewChildWithoutEmailDetail.Children.Add(stkCommanforChild);
+                    if (stkCommanforChild.Parent != stkNewChildWithoutEmailDetail)
+                    {
+                        (stkCommanforChild.Parent as StackLayout)?.Children.Remove(stkCommanforChild);
+                        stkNewChildWithoutEmailDetail.Children.Add(stkCommanforChild);
+                    }
                 };
                 stkNewChildWithoutEmail.GestureRecognizers.Add(tgrNewChildWithoutEmail);
                 #endregion
@@ -556,14 +565,15 @@ namespace RenraRix
                 if (image.ClassId != rdCreateNewChild.ClassId)
                     rdCreateNewChild.Source = "radio_empty.png";
 
-                // Steps by 3 on the assumption that each entry takes three children of stkLstRow:
-                // its header row and two community labels. With any other count of community
-                // labels, the cast on the next line lands on a label instead of a header row.
-                for (int i = 0; i < stkLstRow.Children.Count; i += 3)
+                // Visits every child of stkLstRow and skips the community labels, so only the
+                // header row of each entry is read.
+                for (int i = 0; i < stkLstRow.Children.Count; i++)
                 {
+                    if (!(stkLstRow.Children[i] is StackLayout row))
+                        continue;
                     // Child 1 of a header row is the radio image; child 0 is its description
                     // label.
-                    var img = (Image)((StackLayout)stkLstRow.Children[i]).Children[1];
+                    var img = (Image)row.Children[1];
                     if (image.ClassId != img.ClassId)
                         img.Source = "radio_empty.png";
                     else
@@ -573,12 +583,13 @@ namespace RenraRix
                         // For example, "2" selects the third account and records its email for the
                         // follow-up request.
                         selectedMemberEmailAddress = lstMembersCommunities[int.Parse(SelectedClassId)].EmailAddress;
+                        selectedMemberIndex = int.Parse(SelectedClassId);
                     }
                 }
 
                 // Runs after the loop and overwrites SelectedClassId. Any existing-account tap
-                // ends as "ExistingUserSelected"; the index itself only survives through
-                // selectedMemberEmailAddress.
+                // ends as "ExistingUserSelected"; the index itself survives through
+                // selectedMemberIndex and selectedMemberEmailAddress.
                 if (image.ClassId == "CreateNewMember")
                 {
                     rdCreateNewChild.Source = CustomImages.RadioCheckImageSource;
@@ -775,6 +786,9 @@ namespace RenraRix
                             // The indexes kept in ClassId would point to the wrong accounts if old
                             // entries remained.
                             lstMembersCommunities.Clear();
+                            SelectedClassId = "CreateNewMember";
+                            selectedMemberEmailAddress = null;
+                            rdCreateNewChild.Source = CustomImages.RadioCheckImageSource;
                             if (res.ExistingChildMembersCommunities.IsNotNullAndEmpty())
                             {
                                 // All is used here only to visit every element and tag it as a
@@ -1015,7 +1029,7 @@ namespace RenraRix
                             break;
                         case "ExistingUserSelected":
                             res.IsExistingUserSelected = true;
-                            objRes.MemberManage = MemberManage.Child;
+                            objRes.MemberManage = lstMembersCommunities[selectedMemberIndex].AccountType;
                             break;
                         // Reached only when SelectedClassId holds a list index. The account type
                         // (child or parent) assigned in NextButton_Clicked is passed on.
