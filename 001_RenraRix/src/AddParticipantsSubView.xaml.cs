@@ -120,7 +120,8 @@ namespace RenraRix
             {
                 Padding = 0,
                 Spacing = 0,
-                HeightRequest = MinimumHeightRequest = HeightRequest = CustomStyles.ThinSaveButtonHeight + AddMemberPageStyles.CommonHorizontalPaddingAndMargin,
+                HeightRequest = CustomStyles.ThinSaveButtonHeight + AddMemberPageStyles.CommonHorizontalPaddingAndMargin,
+                MinimumHeightRequest = CustomStyles.ThinSaveButtonHeight + AddMemberPageStyles.CommonHorizontalPaddingAndMargin,
                 Children = { headerText }
             };
 
@@ -271,9 +272,15 @@ namespace RenraRix
                     // payment page is shown.
                     _ = Application.Current.MainPage.Navigation.PushAsync(new MakePayment(data, null, input));
                 }
+                else
+                {
+                    await ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).DisplayAlert("Failed", "Online payment is not enabled for this activity.", "Cancel");
+                }
             }
             catch (Exception)
             {
+                ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ClosePopup();
+                await ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).DisplayAlert("Error", "Could not add participants. Please try again.", "Cancel");
             }
         }
 
@@ -304,8 +311,8 @@ namespace RenraRix
         }
 
         /// <summary>
-        /// A new choice clears the eligibility flag before the check runs. The Add button is never
-        /// disabled again, so an earlier enabled state remains.
+        /// A new choice clears the eligibility flag and disables the Add button before the check
+        /// runs.
         /// </summary>
         private void ParticipantOnePicker_ItemSelected(object sender, ListData e)
         {
@@ -314,6 +321,8 @@ namespace RenraRix
                 ParticipantOneId = e.Value;
                
                 ParticipantOneEligible = false;
+                AddButton.IsEnabled = false;
+                AddButton.Style = CustomStyles.CancelButtonStyle;
                 // Fire-and-forget: this is async void, and the popup below is reopened before the
                 // check completes.
                 CheckIsPartnerSignup(e.Value);
@@ -329,6 +338,8 @@ namespace RenraRix
             {
                 ParticipantTwoId = e.Value;
                 ParticipantTwoEligible = false;
+                AddButton.IsEnabled = false;
+                AddButton.Style = CustomStyles.CancelButtonStyle;
                 CheckIsPartnerSignup(e.Value);
                
                 ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ShowPopup(this, 0, 0, true);
@@ -439,6 +450,11 @@ namespace RenraRix
                             await Application.Current.MainPage.Navigation.PushAsync(linkedDataTeamEligibiltyPage);
 
                         }
+                        else
+                        {
+                            UpdateAddButton(CurrentMemberId);
+                            ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ShowPopup(this, 0, 0, true);
+                        }
                     }
                     else
                     {
@@ -456,6 +472,8 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ClosePopup();
+                await ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).DisplayAlert("Failed", "Could not check this participant. Please try again.", "Cancel");
             }
 
             }
