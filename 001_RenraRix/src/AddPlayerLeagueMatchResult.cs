@@ -1310,6 +1310,14 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                try
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
+                catch (Exception)
+                {
+                }
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
 
@@ -1343,6 +1351,7 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
             }
         }
 
@@ -1728,6 +1737,14 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                try
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
+                catch (Exception)
+                {
+                }
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
         /// <summary>
@@ -1830,11 +1847,11 @@ namespace RenraRix
                         // remaining sets.
                         if (!this.IsHomeAwayValueChange)
                         {
-                            this.IsHomeAwayValueChange = Model.Match.Home.Scores[i] == null && Set1.Text != null || (Model.Match.Away.Scores[i] == null && Set2.Text != null);
-                            if (Model.Match.Home.Scores[i] != null || Model.Match.Away.Scores[i] != null)
-                            {
-                                this.IsHomeAwayValueChange = Model.Match.Home.Scores[i].Value != Convert.ToDecimal(Set1.Text) || Model.Match.Away.Scores[i].Value != Convert.ToDecimal(Set2.Text);
-                            }
+                            decimal? storedHome = Model.Match.Home.Scores != null && i < Model.Match.Home.Scores.Count ? Model.Match.Home.Scores[i] : null;
+                            decimal? storedAway = Model.Match.Away.Scores != null && i < Model.Match.Away.Scores.Count ? Model.Match.Away.Scores[i] : null;
+                            decimal? enteredHome = string.IsNullOrEmpty(Set1.Text) ? (decimal?)null : Convert.ToDecimal(Set1.Text);
+                            decimal? enteredAway = string.IsNullOrEmpty(Set2.Text) ? (decimal?)null : Convert.ToDecimal(Set2.Text);
+                            this.IsHomeAwayValueChange = storedHome != enteredHome || storedAway != enteredAway;
                         }
                     }
 
@@ -2310,7 +2327,7 @@ namespace RenraRix
                 string PlayedOn = "";
                 // This skips formatting when the picker still holds the unset default date, which
                 // leaves PlayedOn empty.
-                if (DatePicker.SelectedDate.ToString() != "1/1/0001 12:00:00 AM")
+                if (DatePicker.SelectedDate != DateTime.MinValue)
                 {
                     try
                     {
@@ -2506,6 +2523,8 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
 
