@@ -335,8 +335,8 @@ namespace RenraRix
             }
         }
         /// <summary>
-        /// Only the entry's emptiness is checked. The event carries selectedSchoolname, which is
-        /// set only by picking from the list, never by typing. The alert is not awaited.
+        /// Only the entry's emptiness is checked. The event carries the entry text, whether typed
+        /// or picked from the list. The alert is not awaited.
         /// </summary>
         private void DoneTGR_Tapped(object sender, EventArgs e)
         {
@@ -351,7 +351,7 @@ namespace RenraRix
 
                 // With no subscriber, Invoke on the null event throws. The catch swallows it and
                 // the page stays open.
-                SelectedSchoolNameEvent.Invoke(this, selectedSchoolname);
+                SelectedSchoolNameEvent.Invoke(this, SchoolEntry.Text);
                 App.Current.MainPage.Navigation.PopAsync();
             }
             catch (Exception)
