@@ -77,10 +77,16 @@ namespace RenraRix
                 CustomContentPage customMasterDetailPage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
                 customMasterDetailPage.ShowPopup(ProgressLoadingView, true);
 
-                var result = await ViewModel.SaveHomeParticipantAndReloadResult(Model, drpSelectHomeTeam.SelectedItem.Value);
-
-                CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
-                customMasterDetailPage2.ClosePopup();
+                Common.MatchResultView result;
+                try
+                {
+                    result = await ViewModel.SaveHomeParticipantAndReloadResult(Model, drpSelectHomeTeam.SelectedItem.Value);
+                }
+                finally
+                {
+                    CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                    customMasterDetailPage2.ClosePopup();
+                }
 
                 if (result == null)
                 {
@@ -123,10 +129,15 @@ namespace RenraRix
                 CustomContentPage customMasterDetailPage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
                 customMasterDetailPage.ShowPopup(ProgressLoadingView, true);
 
-                VenueList = await leagueservice.GetVenueList(model);
-
-                CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
-                customMasterDetailPage2.ClosePopup();
+                try
+                {
+                    VenueList = await leagueservice.GetVenueList(model);
+                }
+                finally
+                {
+                    CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                    customMasterDetailPage2.ClosePopup();
+                }
 
                 var lists = new List<ListData>();
                 ListData selectedItem = new ListData();
@@ -147,7 +158,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                ExceptionHelper.CommanException(ex);
             }
         }
 
@@ -179,16 +190,23 @@ namespace RenraRix
                 CustomContentPage customMasterDetailPage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
                 customMasterDetailPage.ShowPopup(ProgressLoadingView, true);
 
-                response = await leagueservice.GetVenueNote(model);
-
-                CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
-                customMasterDetailPage2.ClosePopup();
+                try
+                {
+                    response = await leagueservice.GetVenueNote(model);
+                }
+                finally
+                {
+                    CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                    customMasterDetailPage2.ClosePopup();
+                }
 
                 VenueNotes.Text = response;
 
             }
             catch (Exception ex)
             {
+                VenueNotes.Text = "";
+                ExceptionHelper.CommanException(ex);
             }
         }
 
@@ -213,6 +231,9 @@ namespace RenraRix
                     this.Match1Entry.Text = null;
                     this.Match2Entry.Text = null;
 
+                    this.ManualScore1Entry.Text = null;
+                    this.ManualScore2Entry.Text = null;
+
                     this.Participant1Entry.IsEnabled = false;
                     this.Participant2Entry.IsEnabled = false;
 
@@ -221,6 +242,9 @@ namespace RenraRix
 
                     this.Match1Entry.IsEnabled = false;
                     this.Match2Entry.IsEnabled = false;
+
+                    this.ManualScore1Entry.IsEnabled = false;
+                    this.ManualScore2Entry.IsEnabled = false;
 
                     if (ScoreComponentsGridLayout.Children.Count > 0)
                     {
@@ -499,11 +523,9 @@ namespace RenraRix
 
                     string PlayDate = "";
 
-                    // A DateTime.MinValue rendered as this exact string is treated as "no date
-                    // chosen", which leaves PlayDate empty. The comparison depends on the current
-                    // culture's date format, so under another culture an unset date is not
-                    // detected.
-                    if (DatePicker.SelectedDate.ToString() != "1/1/0001 12:00:00 AM")
+                    // A DateTime.MinValue is treated as "no date chosen", which leaves PlayDate
+                    // empty.
+                    if (DatePicker.SelectedDate != DateTime.MinValue)
                     {
                         try
                         {
@@ -639,10 +661,15 @@ namespace RenraRix
                         CustomContentPage customMasterDetailPage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
                         customMasterDetailPage.ShowPopup(ProgressLoadingView, true);
 
-                        response = await tournamentservice.SaveMatchWithMatchCard(newMatchResultView, SelectedMediaFile, Model.ActivityType);
-
-                        CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
-                        customMasterDetailPage2.ClosePopup();
+                        try
+                        {
+                            response = await tournamentservice.SaveMatchWithMatchCard(newMatchResultView, SelectedMediaFile, Model.ActivityType);
+                        }
+                        finally
+                        {
+                            CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                            customMasterDetailPage2.ClosePopup();
+                        }
 
                         // The two services report success with different strings. Tournament
                         // returns "success" and ladder returns "match saved", and both are
@@ -683,10 +710,15 @@ namespace RenraRix
                         CustomContentPage customMasterDetailPage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
                         customMasterDetailPage.ShowPopup(ProgressLoadingView, true);
 
-                        response = await gradeleagueServices.SaveMatchWithMatchCard(newMatchResultView, SelectedMediaFile);
-
-                        CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
-                        customMasterDetailPage2.ClosePopup();
+                        try
+                        {
+                            response = await gradeleagueServices.SaveMatchWithMatchCard(newMatchResultView, SelectedMediaFile);
+                        }
+                        finally
+                        {
+                            CustomContentPage customMasterDetailPage2 = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                            customMasterDetailPage2.ClosePopup();
+                        }
                         if (response.ToLower() == "match saved")
                         {
                             MethodExtensions.RefreshFixtureList = true;
