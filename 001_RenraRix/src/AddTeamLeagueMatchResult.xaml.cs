@@ -44,7 +44,7 @@ namespace RenraRix
         MyEditor NotesEditor = new MyEditor
         {
             Style = CustomStyles.MySmallEditorStyle,
-            Text = "Notes",
+            Text = "",
             Placeholder = "Notes",
             BgColor = Color.White
         };
@@ -1147,7 +1147,7 @@ namespace RenraRix
                 // A stored VenueId overrides the Selected flag from the list above.
                 // SingleOrDefault throws if two venues share the id, and that exception ends up in
                 // the outer catch.
-                if (!string.IsNullOrEmpty(Model.Match.VenueId))
+                if (!string.IsNullOrEmpty(Model.Match.VenueId) && Model.VenueList != null)
                 {
                     var venueSelected = new SelectListItem();
                     var venueSelectedItemValues = new ListData();
