@@ -94,7 +94,13 @@ namespace RenraRix
             Grid.SetColumnSpan(seperatorLine, 2);
             registerButton.Clicked += async (sender, e) =>
             {
-                await item.GroupPlayId.OpenGroupPlayDetailPage();
+                try
+                {
+                    await item.GroupPlayId.OpenGroupPlayDetailPage();
+                }
+                catch (Exception)
+                {
+                }
             };
 
             //Handle Tap on cell
