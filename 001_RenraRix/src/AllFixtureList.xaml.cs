@@ -7,6 +7,7 @@ using RenraRix.ViewModels.Pickers;
 using RenraRix.ViewModels.PopupLayoutModel;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -719,6 +720,14 @@ namespace RenraRix
                                 fixtureSubView.IsUpdated += async (object sender, bool e) =>
                                 {
                                     DependencyService.Get<IToastNotification>().ShowMessage("Fixture saved", false);
+                                    if (this.CurrentActiveTab == "0")
+                                    {
+                                        this.fixturePageNo = 1;
+                                    }
+                                    else
+                                    {
+                                        this.resultPageNo = 1;
+                                    }
                                     await LoadFixtures("", MatchStatus.All, false, false, false);
                                 };
                                 if (forCalendar)
@@ -826,15 +835,15 @@ namespace RenraRix
                 {
                     // Both ends picked give a range string such as "01/03/2024 - 31/03/2024", and
                     // LoadFixtures sends it unchanged as Date.
-                    filterCalendarDateList = $"{pickerFromDate.SelectedDate.ToString("dd/MM/yyyy")} - {pickerToDate.SelectedDate.ToString("dd/MM/yyyy")}";
+                    filterCalendarDateList = $"{pickerFromDate.SelectedDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)} - {pickerToDate.SelectedDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}";
                 }
                 else if (pickerFromDate.SelectedDate != default)
                 {
-                    filterCalendarDateList = pickerFromDate.SelectedDate.ToString("dd/MM/yyyy");
+                    filterCalendarDateList = pickerFromDate.SelectedDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 else if (pickerToDate.SelectedDate != default)
                 {
-                    filterCalendarDateList = pickerToDate.SelectedDate.ToString("dd/MM/yyyy");
+                    filterCalendarDateList = pickerToDate.SelectedDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 this.filterDate = filterCalendarDateList;
                 this.fixturePageNo = 1;
@@ -911,7 +920,7 @@ namespace RenraRix
                         {
                             // forCalendar is true, so results go to the calendar's list under the
                             // date grid, not to the tab's main list.
-                            await LoadFixtures(DateTime.Now.ToString("dd/MM/yyyy"), this.filterMatchStatus, false, true, false);
+                            await LoadFixtures(DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), this.filterMatchStatus, false, true, false);
                         }
                         else
                         {
@@ -940,7 +949,14 @@ namespace RenraRix
                         }; ShowPopup(progressLoadingView);
                         var dateList = await TeamServices.GetTeamFixturesDate(teamFixturesDateInput);
                         this.ClosePopup();
-                        this.slFixtureTabCalendarFixturesList.Children.Clear();
+                        if (this.CurrentActiveTab == "0")
+                        {
+                            this.slFixtureTabCalendarFixturesList.Children.Clear();
+                        }
+                        else
+                        {
+                            this.slResultTabCalendarFixturesList.Children.Clear();
+                        }
                         if (dateList.IsNotNullAndEmpty())
                         {
                             this.fixtureCalendarView.myDateList = dateList.Select(x => x.Value.Replace('/', '-')).ToList();
@@ -965,8 +981,10 @@ namespace RenraRix
                     this.resultsCalendarScrollView.IsVisible = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHelper.CommanException(ex);
+                ClosePopup();
             }
         }
 
@@ -1526,14 +1544,6 @@ namespace RenraRix
                 {
                     this.FixtureTypeName = null;
                 }
-                if (this.CurrentActiveTab == "0")
-                {
-                    this.fixtureTabTeam = e;
-                }
-                else
-                {
-                    this.resultTabTeam = e;
-                }
             }
             catch (Exception)
             {
@@ -1560,9 +1570,9 @@ namespace RenraRix
                 }
                 // The day is kept in filterDate so calendar load-more buttons page within the same
                 // day.
-                this.filterDate = e.Value.ToString("dd/MM/yyyy");
+                this.filterDate = e.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 this.fixtureCalendarView.UpdateCalendar(e.Value);
-                await LoadFixtures(e.Value.ToString("dd/MM/yyyy"), this.filterMatchStatus, false, true, false);
+                await LoadFixtures(e.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), this.filterMatchStatus, false, true, false);
             }
             catch (Exception)
             {
@@ -1634,11 +1644,11 @@ namespace RenraRix
                 // loaded as "05/03/2024".
                 if (this.fixtureCalendarView.myDateList.Any(x => x == e.ToString("dd-MM-yyyy")))
                 {
-                    await LoadFixtures(e.ToString("dd/MM/yyyy"), this.filterMatchStatus, false, true, false);
+                    await LoadFixtures(e.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), this.filterMatchStatus, false, true, false);
                     // filterDate is set only after a date with fixtures has loaded. Load-more
                     // buttons then page within that day, and a month with no match on this date
                     // leaves filterDate empty.
-                    this.filterDate = e.ToString("dd/MM/yyyy");
+                    this.filterDate = e.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -1654,11 +1664,13 @@ namespace RenraRix
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHelper.CommanException(ex);
             }
             finally
             {
+                ClosePopup();
                 // TabChange disables the tab strip before it calls this handler in calendar mode.
                 // Re-enabling it here in finally keeps tabs usable even if the date lookup throws.
                 this.tabView.IsEnabled = true;

@@ -82,6 +82,24 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J36_Fixtures_FixtureTypeFilterSurvivesATabSwitch()
+        {
+            using (var host = OpenTile("Fixtures"))
+            {
+                var kickOff = "label: " + AppHost.SeedDay(host, 2030, 6, 1, "ddd o MMM") + " 10:00 AM";
+                host.WaitFor(kickOff);
+                host.Do("tap Filter");
+                host.Do("tap All Fixtures");
+                host.Do("tap Competition Fixtures");
+                host.Do("tap SEE FIXTURES");
+                host.Do("tap Results");
+                host.Do("tap Upcoming fixtures");
+                host.Do("tap Filter");
+                Assert.Contains(kickOff, host.Do("tap SEE FIXTURES"));
+            }
+        }
+
+        [Fact]
         public void J37_Fixture_CaptainMovesTheVenueAndTheOtherCaptainAcceptsAChangeRequest()
         {
             using (var host = OpenTile("Fixtures"))
