@@ -880,7 +880,7 @@ namespace RenraRix
                 Location = locationmap,
                 HasPerferenceLists = Invite_Members_In_Order_CheckBox.Checked,
                 LocationNonMap = Location_Non_Map_Entry.Text,
-                Notes = Notes_Entry.Text,
+                Notes = Notes_Entry.Text != Notes_Entry.Placeholder ? Notes_Entry.Text : null,
                 NumberOfPeople = GuestCount,
                 Time = time,
                 invited = SelectedInvityMember,
