@@ -149,7 +149,7 @@ namespace RenraRix
 
         /// <summary>
         /// async void: each keystroke starts its own request, and responses can finish out of
-        /// order, so a slower earlier request can overwrite the list for later text.
+        /// order, so a response is ignored when the text has changed since it was requested.
         /// </summary>
         public async void SearchBar_TxtChanged(object sender, TextChangedEventArgs e)
         {
@@ -171,11 +171,18 @@ namespace RenraRix
                     Indicator.IsVisible = false;
                 }
 
-                // GetPlaces returns null on any failure; the following Count call then throws, the
-                // catch swallows it, and the spinner keeps running.
-                List<RenraRix.Common.Prediction> filteredDataList = await GetPlaces(srcData.Text);
-                // With zero predictions the list stays hidden and the spinner keeps running.
-                if (filteredDataList.Count > 0)
+                // GetPlaces returns null on any failure; the spinner is then stopped.
+                string requestedText = srcData.Text;
+                List<RenraRix.Common.Prediction> filteredDataList = await GetPlaces(requestedText);
+                if (srcData.Text != requestedText)
+                    return;
+                // With zero predictions the list stays hidden and the spinner is stopped.
+                if (filteredDataList == null || filteredDataList.Count == 0)
+                {
+                    Indicator.IsRunning = false;
+                    Indicator.IsVisible = false;
+                }
+                else
                 {
                     SearchList.ItemsSource = filteredDataList;
                     Indicator.IsRunning = false;

@@ -50,6 +50,17 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        [Fact]
+        public void FindActivities_LocationWithNoMatchStopsTheSpinner()
+        {
+            using (var host = AppHost.Start(location: "51.5,-0.12"))
+            {
+                host.WaitFor("button: Find Clubs");
+                host.Do("type Enter your town or postcode = putney");
+                Assert.DoesNotContain("busy", host.Do("type = zzzz"));
+            }
+        }
+
         /// <summary>
         /// A facility's session booked through the activity portal: signed out, the app asks for a
         /// login first, then opens the session's signup page.
