@@ -88,6 +88,7 @@ namespace RenraRix
                     // searchFound again.
                     txtEntry.TextChanged -= txtEntry_TextChanged;
                     txtEntry.Text = string.Empty;
+                    Text = string.Empty;
                     txtEntry.TextChanged += txtEntry_TextChanged;
                     if (FocusChangedWithListData != null)
                     {
@@ -98,8 +99,7 @@ namespace RenraRix
 
                 if (FocusChanged != null)
                 {
-                    // Text was read before any clearing, so listeners get what was typed, not the
-                    // cleared value.
+                    // Text follows any clearing, so listeners get the value left in the field.
                     FocusChanged.Invoke(sender, Text);
 
                 }
