@@ -2728,6 +2728,9 @@ namespace RenraRix
 
             catch (Exception)
             {
+                bookSessionsSL.Children.Remove(activityIndicator);
+                activityIndicator.IsRunning = false;
+                MethodExtensions.ErrorMessage(null, null);
             }
 
         }
