@@ -679,7 +679,10 @@ namespace RenraRix {
                     ApplyTheme();
                 }
             }
-            catch (Exception) { }
+            catch (Exception) {
+                ApplyTheme();
+                await DisplayAlert("Error", "Something went wrong", "Cancel");
+            }
             finally { ClosePopup(); }
         }
 
@@ -776,9 +779,9 @@ namespace RenraRix {
                         // Saturday. On a Wednesday this is back 3 days, forward 7, minus 1 second,
                         // which gives the coming Saturday.
                         datePicker.SetItemValue(new ListData() {
-                            Title = string.Format("{0}-{1}", DateTime.Now.ToString("dd/MM/yyyy"), DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")),
+                            Title = string.Format("{0}-{1}", DateTime.Now.ToString("dd/MM/yyyy"), DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")),
                             Type = CommonType.ThisWeek,
-                            Value = string.Format("{0}-{1}", DateTime.Now.ToString("dd/MM/yyyy"), DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy"))
+                            Value = string.Format("{0}-{1}", DateTime.Now.ToString("dd/MM/yyyy"), DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy"))
                         });
                         break;
                     case CommonType.ThisMonth:
