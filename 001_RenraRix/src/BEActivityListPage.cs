@@ -570,7 +570,7 @@ namespace RenraRix
 			Grid.SetColumnSpan(datePickerOuterSL, 2);
 			gridDatePicker.SetBinding(Grid.IsVisibleProperty, nameof(ViewModel.IsDateFieldVisible), BindingMode.OneWay);
 
-            // These handlers are subscribed to static events and are never removed. Each page
+            // This handler is subscribed to a static event and is never removed. Each page
             // instance that is created keeps reacting to later selections.
             AutoCompleteLocationPopup.SelectAddressEvent += async (sender, selectedAddress) =>
             {
@@ -593,30 +593,6 @@ namespace RenraRix
                 {
                 }
             };
-
-			AutoCompleteActivityFinderPopup.SelectActivityEvent += async (sender, autocompleteText) =>
-			{
-				try
-				{
-					if (autocompleteText != null)
-					{
-						autoCompleteEditor.Text = autocompleteText;
-                        AutoCompleteEditor_TextChanged(null, null);
-					}
-				}
-				catch (Exception)
-				{
-				}
-
-				try
-				{
-					await GetActivities(null, 1);
-				}
-				catch (Exception)
-				{
-					
-				}
-			};
 
 			if (FinderSettings.TypeConfigs.IsNotNullAndEmpty())
             {
@@ -732,6 +708,29 @@ namespace RenraRix
 			}
 		}
 
+		async void AutoCompleteActivityFinderPopup_SelectActivityEvent(object sender, string autocompleteText)
+		{
+			try
+			{
+				if (autocompleteText != null)
+				{
+					autoCompleteEditor.Text = autocompleteText;
+					AutoCompleteEditor_TextChanged(null, null);
+				}
+			}
+			catch (Exception)
+			{
+			}
+
+			try
+			{
+				await GetActivities(null, 1);
+			}
+			catch (Exception)
+			{
+			}
+		}
+
 		/// <summary>
 		/// This constructor sets only the stored values. It builds no UI, sets no view model and
 		/// subscribes to no events.
@@ -759,12 +758,14 @@ namespace RenraRix
         {
             base.OnAppearing();
             filterSubView.FilterApplied += FilterSubView_FilterApplied;
+            AutoCompleteActivityFinderPopup.SelectActivityEvent += AutoCompleteActivityFinderPopup_SelectActivityEvent;
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
             filterSubView.FilterApplied -= FilterSubView_FilterApplied;
+            AutoCompleteActivityFinderPopup.SelectActivityEvent -= AutoCompleteActivityFinderPopup_SelectActivityEvent;
 
             try
             {
@@ -1413,9 +1414,9 @@ namespace RenraRix
                             // gives the 10th to Saturday the 13th.
                             datePicker.SetItemValue(new ListData
                             {
-                                Title = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")}",
+                                Title = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")}",
                                 Type = CommonType.ThisWeek,
-                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")}"
+                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")}"
                             });
                         }
                         
