@@ -417,7 +417,7 @@ namespace RenraRix
                 {
                     CheckURL(resultItem.PictureUrl, BannerImage, FinderTypeConfig, FinderSettings, resultItem);
                 }
-                else if (FinderTypeConfig.DefaultImageUrl.IsNotNullOrEmpty())
+                else if (FinderTypeConfig.IsNotNull() && FinderTypeConfig.DefaultImageUrl.IsNotNullOrEmpty())
                 {
                     BannerImage.Source = ImageSource.FromUri(new Uri(FinderTypeConfig.DefaultImageUrl));
                     resultItem.DisplayPictureUrlForAPP = FinderTypeConfig.DefaultImageUrl;
@@ -600,10 +600,9 @@ namespace RenraRix
                         {
                             foreach (var childSession in session.Children)
                             {
-                                // This path reads childSession.TimeDetails without a null check,
-                                // unlike the parent path below. A null here throws outside the
-                                // inner try and is caught by the constructor's outer catch.
-                                if (childSession.TimeDetails.StartDate.IsNotNullOrEmpty())
+                                // This path checks childSession.TimeDetails for null, like the
+                                // parent path below.
+                                if (childSession.TimeDetails.IsNotNull() && childSession.TimeDetails.StartDate.IsNotNullOrEmpty())
                                 {
                                     string formate = "dd/MM/yyyy";
                                     var dateTime = childSession.TimeDetails.StartDate;
@@ -1031,7 +1030,8 @@ namespace RenraRix
                     mainGrid.Children.Add(bannerLayout, 0, 0);
                     mainGrid.Children.Add(sl, 1, 0);
                     // The arrow was already added to detailGrid at column 2 above. Here it is
-                    // placed in mainGrid as well.
+                    // moved to mainGrid.
+                    detailGrid.Children.Remove(arrowImg);
                     mainGrid.Children.Add(arrowImg, 2, 0);
                 }
                 else
@@ -1188,7 +1188,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-                if (FinderTypeConfig.DefaultImageUrl.IsNotNullOrEmpty())
+                if (FinderTypeConfig.IsNotNull() && FinderTypeConfig.DefaultImageUrl.IsNotNullOrEmpty())
                 {
                     BannerImage.Source = ImageSource.FromUri(new Uri(FinderTypeConfig.DefaultImageUrl));
                     resultItem.DisplayPictureUrlForAPP = FinderTypeConfig.DefaultImageUrl;
