@@ -215,8 +215,14 @@ namespace RenraRix
                     UserServices service = new UserServices();
                     string result = "";
                     ShowPopup(ProgressLoadingView, true);
-                    result = await service.ChangePassword(inputModel);
-                    ClosePopup();
+                    try
+                    {
+                        result = await service.ChangePassword(inputModel);
+                    }
+                    finally
+                    {
+                        ClosePopup();
+                    }
 
                     if (result == "Success")
                     {
