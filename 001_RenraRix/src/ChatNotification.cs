@@ -299,12 +299,11 @@ namespace RenraRix
         {
             // Today's date is used unless CurrentSelectedDate parses as "dd/MM/yyyy".
             var valueThatWeNeed = DateTime.Now.ToString("dd-MM-yyyy");
+            // The admin flag is stored whether or not the date parses.
+            Helpers.Settings.IsAdministrator = Convert.ToBoolean(IsAdmin.ToString());
             try
             {
                 valueThatWeNeed = DateTime.ParseExact(CurrentSelectedDate, "dd/MM/yyyy", CultureInfo.InvariantCulture).ToString("dd-MM-yyyy");
-                // This sits after the parse in the same try, so the admin flag is stored only when
-                // the date parses.
-                Helpers.Settings.IsAdministrator = Convert.ToBoolean(IsAdmin.ToString());
             }
             catch (Exception)
             {
@@ -326,6 +325,7 @@ namespace RenraRix
             }
             else if (NotificationType == "TeamPlay_Chat")
             {
+                var loaderShown = false;
                 try
                 {
                     // The team play community id is stored with its collection name added, unlike
@@ -344,8 +344,10 @@ namespace RenraRix
                     };
                     TeamServices FixtureListServices = new TeamServices();
                     ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView);
+                    loaderShown = true;
                     var modelList = await FixtureListServices.GetAllFixtures(FixtureBodyInput);
                     ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).ClosePopup();
+                    loaderShown = false;
                     // Only the first fixture returned is used. Its community values overwrite
                     // those set just above.
                     if (modelList.IsNotNull() && modelList.Matches.IsNotNullAndEmpty())
@@ -372,6 +374,8 @@ namespace RenraRix
                 }
                 catch (Exception)
                 {
+                    if (loaderShown)
+                        ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).ClosePopup();
                     MethodExtensions.ErrorMessage(null, null);
                 }
             }
