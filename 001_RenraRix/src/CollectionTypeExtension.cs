@@ -26,7 +26,16 @@ namespace RenraRix
             var typetoShow = Collection == CollectionTypes.GenericList ? typeof(List<>) : typeof(ObservableCollection<>);
             // Type.GetType needs a resolvable type name. An unresolved name returns null, and
             // MakeGenericType then throws. The result is a Type, not an instance.
-            var type = typetoShow.MakeGenericType(new Type[] { Type.GetType(this.InstanceType) });
+            var type = typetoShow.MakeGenericType(new Type[] { ResolveType(this.InstanceType, serviceProvider) });
+            return type;
+        }
+
+        private static Type ResolveType(string name, System.IServiceProvider serviceProvider)
+        {
+            var type = Type.GetType(name) ?? Type.GetType("System." + name, false, true);
+            var resolver = serviceProvider?.GetService(typeof(IXamlTypeResolver)) as IXamlTypeResolver;
+            if (type == null && resolver != null)
+                resolver.TryResolve(name, out type);
             return type;
         }
     }
