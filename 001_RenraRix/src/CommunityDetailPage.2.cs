@@ -509,8 +509,8 @@ namespace RenraRix
                                     AppName = ServiceHelper.AppName,
                                     NetworkCode = selectedItems[1]
                                 };
-                                // The popup is closed straight after the await and not in a
-                                // finally block. If the call throws, ClosePopup is skipped here.
+                                // The popup is closed straight after the await. If the call
+                                // throws, the catch below closes it.
                                 ShowPopup(progressLoadingView);
                                 var responce = await cs.GetCommunitiesByCategory(info);
                                 ClosePopup();
@@ -532,6 +532,7 @@ namespace RenraRix
                     }
                     catch (Exception ex)
                     {
+                        ClosePopup();
                         ex.CommanException();
                     }
 
