@@ -297,7 +297,7 @@ namespace RenraRix
                             (responce.ChallengeSubscriptionValues.HasUpgradedEvidenceBased || 
                              responce.ChallengeSubscriptionValues.FreeInstanceIdsEvidenceBased.Contains(courseData.Id.StripCollectionName()))
                     ||
-                       courseData.ChallengeType == ChallengeType.ActivityTracker &&
+                       courseData.ChallengeType == ChallengeType.ActivityTracker && responce.ChallengeSubscriptionValues.IsNotNull() &&
                             (responce.ChallengeSubscriptionValues.HasUpgradedActivityTracker ||
                              responce.ChallengeSubscriptionValues.FreeInstanceIdsActivityTracker.Contains(courseData.Id.StripCollectionName())))
                     {
