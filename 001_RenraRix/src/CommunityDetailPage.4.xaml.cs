@@ -261,8 +261,8 @@ namespace RenraRix
                             communityFavoriteSubView.IsVisible = true;
                             ManuallyFavoriteInput item = new ManuallyFavoriteInput()
                             {
-                                CommunityId = communityId.StripCollectionName(),
-                                ActivityId = communityId,
+                                CommunityId = communityIdInput.Id.StripCollectionName(),
+                                ActivityId = communityIdInput.Id,
                                 UserName = Settings.UserName,
                                 ActivityType = ActivityType.Community,
                                 IsFav = responce.IsFavouriteCommunity,
@@ -280,7 +280,7 @@ namespace RenraRix
                             };
                             // The join handler receives id, slug and code in ClassId, separated by
                             // "|", with the name in StyleId. For example "c/12|club|AB1".
-                            JoinCommunityButton.ClassId = $"{communityId}|{responce.Slug}|{responce.CommunityCode}";
+                            JoinCommunityButton.ClassId = $"{communityIdInput.Id}|{responce.Slug}|{responce.CommunityCode}";
                             JoinCommunityButton.StyleId = responce.Name;
                             stkFeature.Children.Add(stkTile);
                         }
