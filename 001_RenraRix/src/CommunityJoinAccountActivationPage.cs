@@ -443,7 +443,7 @@ namespace RenraRix
                 input.CommunityId = community.Id.StripCollectionName();
                 // Trims the query and writes it back to the entry. Doing so fires TextChanged,
                 // which turns a cross icon set just above back into the search glass.
-                entMemberSearch.Text = input.Name = entMemberSearch.Text.Trim();
+                entMemberSearch.Text = input.Name = (entMemberSearch.Text ?? string.Empty).Trim();
                 ShowPopup(ProgressLoadingView, true);
                 var result = await MemberServices.UserActivationMemberSearch(input);
                 ClosePopup();
@@ -451,8 +451,14 @@ namespace RenraRix
                 if (result.IsNotNull())
                 {
                     // Search results replace the whole model, so LoadData rebuilds the member list
-                    // from the new InActive lists.
+                    // from the new InActive lists. The page-added fields are carried over to the
+                    // same leading positions.
+                    var staticFields = model.UserDataForApp.Where(x => x.FieldName == ChildDOBFieldName || x.FieldName == StandardMemberEmailAddressFieldName).ToList();
                     model = result;
+                    for (int i = 0; i < staticFields.Count; i++)
+                    {
+                        model.UserDataForApp.Insert(i, staticFields[i]);
+                    }
                     LoadData();
                     return;
                 }
@@ -488,12 +494,14 @@ namespace RenraRix
                 else
                 {
                     // Finds the previously selected subview by ClassId. If a search reloaded the
-                    // list and that member is gone, sl is null and the exception goes to the
-                    // catch, leaving currentMember unchanged.
-                    var sl = (InActiveMemberSubView)slExistingMembers.Children.FirstOrDefault(x => x.ClassId == currentMember);
-                    sl.rrbMember.Checked = false;
-                    sl.frmMainLayout.BackgroundColor = sl.slMain.BackgroundColor = CustomColors.IXVODEXLightSkinColorV3;
-                    sl.UserOtherDetails.IsEnabled = false;
+                    // list and that member is gone, sl is null and there is nothing to clear.
+                    var sl = slExistingMembers.Children.FirstOrDefault(x => x.ClassId == currentMember) as InActiveMemberSubView;
+                    if (sl != null)
+                    {
+                        sl.rrbMember.Checked = false;
+                        sl.frmMainLayout.BackgroundColor = sl.slMain.BackgroundColor = CustomColors.IXVODEXLightSkinColorV3;
+                        sl.UserOtherDetails.IsEnabled = false;
+                    }
                     currentMember = e;
                 }
 
@@ -508,13 +516,19 @@ namespace RenraRix
         {
             try
             {
+                if (!e)
+                {
+                    return;
+                }
                 // Clears whichever inactive member was selected. When currentMember is still the
-                // user's own name no subview matches, sl is null, and the catch shows an error
-                // instead of switching.
-                var sl = (InActiveMemberSubView)slExistingMembers.Children.FirstOrDefault(x => x.ClassId == currentMember);
-                sl.rrbMember.Checked = false;
-                sl.frmMainLayout.BackgroundColor = sl.slMain.BackgroundColor = CustomColors.IXVODEXLightSkinColorV3;
-                sl.UserOtherDetails.IsEnabled = false;
+                // user's own name no subview matches and there is nothing to clear.
+                var sl = slExistingMembers.Children.FirstOrDefault(x => x.ClassId == currentMember) as InActiveMemberSubView;
+                if (sl != null)
+                {
+                    sl.rrbMember.Checked = false;
+                    sl.frmMainLayout.BackgroundColor = sl.slMain.BackgroundColor = CustomColors.IXVODEXLightSkinColorV3;
+                    sl.UserOtherDetails.IsEnabled = false;
+                }
                 currentMember = Settings.UserName;
             }
             catch (Exception ex)
@@ -686,7 +700,9 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                _ = ex;
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null);
             }
         }
 
