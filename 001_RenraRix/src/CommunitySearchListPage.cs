@@ -503,16 +503,16 @@ namespace RenraRix
         {
             try
             {
-                // The page number is raised before the request, so pageNo matches the page being
-                // fetched and compared with TotalPages.
-                pageNo++;
+                // The next page number is stored in pageNo only once its results arrive, so pageNo
+                // matches the page shown and compared with TotalPages.
+                int nextPage = pageNo + 1;
                 if (communitySearchEntry.Text.Length < 3)
                 {
                     await DisplayAlert("Warning", "Please enter at least 3 characters", "OK");
                     return;
                 }
                 BaseCommunityInput baseCommunityInput = new BaseCommunityInput();
-                baseCommunityInput.PageNumber = pageNo;
+                baseCommunityInput.PageNumber = nextPage;
                 baseCommunityInput.NameFilter = communitySearchEntry.Text;
                 baseCommunityInput.Username = Settings.UserName;
                 ShowPopup(ProgressLoadingView);
@@ -520,6 +520,7 @@ namespace RenraRix
                 ClosePopup();
                 if (result.IsNotNull() && result.Message.IsNullOrEmpty())
                 {
+                    pageNo = nextPage;
                     this.SearchResultView = result;
                     this.LoadData();
                 }
