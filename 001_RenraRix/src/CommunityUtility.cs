@@ -661,6 +661,24 @@ namespace RenraRix
                         Settings.MerchantBackGroundColor = null;
                         Settings.PaymentTextColor = null;
                         Settings.PaymentBackGroundColor = null;
+                        Settings.VolenteerTextColor = null;
+                        Settings.VolenteerBackGroundColor = null;
+                        Settings.EventsTextColor = null;
+                        Settings.EventsBackGroundColor = null;
+                        Settings.RewardsTextColor = null;
+                        Settings.RewardsBackGroundColor = null;
+                        Settings.MembershipTextColor = null;
+                        Settings.MembershipBackGroundColor = null;
+                        Settings.CourseTextColor = null;
+                        Settings.CourseBackGroundColor = null;
+                        Settings.ArrivalRegisterTextColor = null;
+                        Settings.ArrivalRegisterBackGroundColor = null;
+                        Settings.PointsTableTextColor = null;
+                        Settings.PointsTableBackGroundColor = null;
+                        Settings.LeaderboardTextColor = null;
+                        Settings.LeaderboardBackGroundColor = null;
+                        Settings.OpenActiveDetailButtonTextColor = null;
+                        Settings.OpenActiveDetailButtonBackGroundColor = null;
 
                         // Images are cleared too, so no avatar or banner URL from an earlier theme
                         // remains stored.
