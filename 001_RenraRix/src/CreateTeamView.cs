@@ -76,8 +76,14 @@ namespace RenraRix
                     string successMsgFromApiCall = "";
 
                     (((NavigationPage)App.Current.MainPage).CurrentPage as CustomContentPage).ShowPopup(ProgressLoadingView);
-                    successMsgFromApiCall = await teamServi.CreateTeam(createTeamObj);
-                    (((NavigationPage)App.Current.MainPage).CurrentPage as CustomContentPage).ClosePopup();
+                    try
+                    {
+                        successMsgFromApiCall = await teamServi.CreateTeam(createTeamObj);
+                    }
+                    finally
+                    {
+                        (((NavigationPage)App.Current.MainPage).CurrentPage as CustomContentPage).ClosePopup();
+                    }
 
                     // Only the exact text "Success" counts as success. Any other reply is shown to
                     // the user as an error message.
@@ -95,9 +101,9 @@ namespace RenraRix
                 else
                     await (((NavigationPage)App.Current.MainPage).CurrentPage as CustomContentPage).DisplayAlert("Warning!", msg, "Cancel");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                ;
+                await MethodExtensions.ErrorMessage(null, ex.Message);
             }
         }
 
@@ -117,7 +123,7 @@ namespace RenraRix
 
                         // The match is case-insensitive. If several categories are called
                         // "general", the last one wins.
-                        if (add.Name.ToLower() == "general")
+                        if (add.Name?.ToLower() == "general")
                         {
                             SetClub.Title = add.Name;
                             SetClub.Value = add.Name;
@@ -618,8 +624,8 @@ namespace RenraRix
             }
             if (chkInviteCaptain.Checked)
             {
-                // Only empty strings are rejected here; a null entry text passes this check.
-                if ((txtCaptainName.Text == "" || txtCaptainEamil.Text == ""))
+                // Both empty strings and a null entry text are rejected here.
+                if ((String.IsNullOrEmpty(txtCaptainName.Text) || String.IsNullOrEmpty(txtCaptainEamil.Text)))
                 {
                     msg = "Please, Enter " + MethodExtensions.TeamCaptainSingleString + " Details.";
                     return Choice;
