@@ -181,11 +181,17 @@ namespace RenraRix
 
                 RenraRix.Common.CreditPaymentModelForMobile obj = new CreditPaymentModelForMobile();
                 obj.CreditPaymentDetail = objCreditPaymentInputModel;
-                // The loading popup must be closed on every path. If the service call throws,
-                // ClosePopup is skipped and the loader stays up.
+                // The loading popup must be closed on every path, including when the service call throws.
                 ShowPopup(ProgressLoadingView, true);
-                string messageResponse = await _createMerchant.CreditPayment(obj);
-                ClosePopup();
+                string messageResponse;
+                try
+                {
+                    messageResponse = await _createMerchant.CreditPayment(obj);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
                 if (messageResponse == "Success")
                 {
                     await DisplayAlert("Information", "Payment credited successfully", "OK");
@@ -200,7 +206,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Information", ex.Message, "OK");
             }
         }
 
