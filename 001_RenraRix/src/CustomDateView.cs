@@ -120,7 +120,7 @@ namespace RenraRix
             {
                 // DateTime.MinValue (default(DateTime)) means no date, so the title is shown
                 // instead.
-                if (data.ToString("dd/MM/yyyy").Equals("01/01/0001"))
+                if (data.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Equals("01/01/0001"))
                 {
                     PickerLabel.Text = Title;
                 }
