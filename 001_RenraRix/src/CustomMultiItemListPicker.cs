@@ -66,10 +66,9 @@ namespace RenraRix
 				{
 					try
 					{
-						// The first cast throws if MainPage is not a NavigationPage, and the inner
-						// catch swallows that, so the fallback branches below only run for a
-						// current page that isn't ICustomContentPage.
-						var temp = ((NavigationPage)Application.Current.MainPage).CurrentPage as ICustomContentPage;
+						// temp is null if MainPage is not a NavigationPage or its current page
+						// isn't ICustomContentPage; the fallback branches below handle those cases.
+						var temp = (Application.Current.MainPage as NavigationPage)?.CurrentPage as ICustomContentPage;
 
 						if (temp != null)
 						{
