@@ -503,8 +503,8 @@ namespace RenraRix
                 if (!string.IsNullOrEmpty(hourString) && !string.IsNullOrEmpty(minuteString) && !string.IsNullOrEmpty(secondString) && !string.IsNullOrEmpty(miliSecondString))
                 {
                     // The last TimeSpan argument is milliseconds, so the two-digit hundredths
-                    // value is used as milliseconds: "30" gives 30 ms, not 300.
-                    timeSpan = new TimeSpan(0, Convert.ToInt32(hourString), Convert.ToInt32(minuteString), Convert.ToInt32(secondString), Convert.ToInt32(miliSecondString));//milliSeconds only adds milliseconds
+                    // value is scaled by ten: "30" gives 300 ms.
+                    timeSpan = new TimeSpan(0, Convert.ToInt32(hourString), Convert.ToInt32(minuteString), Convert.ToInt32(secondString), Convert.ToInt32(miliSecondString) * 10);//milliSeconds only adds milliseconds
                     return timeSpan;
                 }
 

@@ -156,6 +156,23 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J49_EnterAResultWithHundredths_StoresThemAsTenthsOfASecond()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Do("tap Enter result");
+                host.Do("type HH = 00");
+                host.Do("type MM = 24");
+                host.Do("type SS = 30");
+                host.Do("type MS = 30");
+                host.Do("tap Submit");
+                host.WaitFor("alert: Your result has been sent for approval");
+                var entries = host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1")["ChallengeEntries"].AsArray();
+                Assert.Equal("00:24:30.3000000", entries[2].Str("TimeResult"));
+            }
+        }
+
+        [Fact]
         public void J50_ViewMyAttempts_HeadedByTheBest_AndDeleteOne()
         {
             using (var host = OpenChallenge())
