@@ -217,8 +217,8 @@ namespace RenraRix
                 // The loading popup covers the request and is closed before the result is handled,
                 // so the error message or reload is not hidden behind it.
                 ShowPopup(ProgressLoadingView, true);
-                result = await service.MoveToSignedUp(input);
-                ClosePopup();
+                try { result = await service.MoveToSignedUp(input); }
+                finally { ClosePopup(); }
 
                 // The service reports success with the exact string "Success"; any other text is
                 // shown to the user as the error message.
@@ -258,8 +258,8 @@ namespace RenraRix
                 string result = "";
 
                 ShowPopup(ProgressLoadingView, true);
-                result = await service.MoveToOverFlow(input);
-                ClosePopup();
+                try { result = await service.MoveToOverFlow(input); }
+                finally { ClosePopup(); }
 
                 if (result == "Success")
                 {
@@ -291,8 +291,8 @@ namespace RenraRix
                 string result = "";
 
                 ShowPopup(ProgressLoadingView, true);
-                result = await service.AddPlayerSignup(input);
-                ClosePopup();
+                try { result = await service.AddPlayerSignup(input); }
+                finally { ClosePopup(); }
 
                 if (result == "Success")
                 {
@@ -402,8 +402,8 @@ namespace RenraRix
                 string result = "";
 
                 ShowPopup(ProgressLoadingView, true);
-                result = await service.ChangeState(input);
-                ClosePopup();
+                try { result = await service.ChangeState(input); }
+                finally { ClosePopup(); }
 
                 if (result == "Success")
                 {
