@@ -107,7 +107,7 @@ namespace RenraRix {
 					}
 					UpdateDivisionView();
 					// PageChanged carries the newly selected division number, not the page number.
-					PageChanged(previmage, SelectedDivisionNo);
+					PageChanged?.Invoke(previmage, SelectedDivisionNo);
 				}
 			};
 
@@ -123,7 +123,7 @@ namespace RenraRix {
 						SelectedDivisionNo = DivisionCount;
 					}
 					UpdateDivisionView();
-					PageChanged(nextimage, SelectedDivisionNo);
+					PageChanged?.Invoke(nextimage, SelectedDivisionNo);
 				}
 			};
 
@@ -137,7 +137,7 @@ namespace RenraRix {
 					UpdateDivisionView();
 					// DivisionChanged is raised after the view is redrawn, so listeners see the
 					// new highlight already in place.
-					DivisionChanged(FirstLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(FirstLabel, SelectedDivisionNo);
 				}
 			};
 			var secondlabelTapGesture = new TapGestureRecognizer();
@@ -145,7 +145,7 @@ namespace RenraRix {
 				if (!string.IsNullOrEmpty(SecondLabel.Text)) {
 					SelectedDivisionNo = Convert.ToInt32(SecondLabel.Text);
 					UpdateDivisionView();
-					DivisionChanged(SecondLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(SecondLabel, SelectedDivisionNo);
 				}
 			};
 			var thirdlabelTapGesture = new TapGestureRecognizer();
@@ -153,7 +153,7 @@ namespace RenraRix {
 				if (!string.IsNullOrEmpty(ThirdLabel.Text)) {
 					SelectedDivisionNo = Convert.ToInt32(ThirdLabel.Text);
 					UpdateDivisionView();
-					DivisionChanged(ThirdLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(ThirdLabel, SelectedDivisionNo);
 				}
 			};
 			var forthlabelTapGesture = new TapGestureRecognizer();
@@ -161,7 +161,7 @@ namespace RenraRix {
 				if (!string.IsNullOrEmpty(ForthLabel.Text)) {
 					SelectedDivisionNo = Convert.ToInt32(ForthLabel.Text);
 					UpdateDivisionView();
-					DivisionChanged(ForthLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(ForthLabel, SelectedDivisionNo);
 				}
 			};
 			var fithlabelTapGesture = new TapGestureRecognizer();
@@ -169,7 +169,7 @@ namespace RenraRix {
 				if (!string.IsNullOrEmpty(FifthLabel.Text)) {
 					SelectedDivisionNo = Convert.ToInt32(FifthLabel.Text);
 					UpdateDivisionView();
-					DivisionChanged(FifthLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(FifthLabel, SelectedDivisionNo);
 				}
 			};
 			var sixthlabelTapGesture = new TapGestureRecognizer();
@@ -177,7 +177,7 @@ namespace RenraRix {
 				if (!string.IsNullOrEmpty(SixthLabel.Text)) {
 					SelectedDivisionNo = Convert.ToInt32(SixthLabel.Text);
 					UpdateDivisionView();
-					DivisionChanged(SixthLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(SixthLabel, SelectedDivisionNo);
 				}
 			};
 			var seventhlabelTapGesture = new TapGestureRecognizer();
@@ -185,7 +185,7 @@ namespace RenraRix {
 				if (!string.IsNullOrEmpty(SeventhLabel.Text)) {
 					SelectedDivisionNo = Convert.ToInt32(SeventhLabel.Text);
 					UpdateDivisionView();
-					DivisionChanged(SeventhLabel, SelectedDivisionNo);
+					DivisionChanged?.Invoke(SeventhLabel, SelectedDivisionNo);
 				}
 			};
 
@@ -285,7 +285,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					FirstLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						FirstLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 
@@ -302,7 +304,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					SecondLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						SecondLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 
@@ -319,7 +323,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					ThirdLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						ThirdLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 
@@ -336,7 +342,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					ForthLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						ForthLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 
@@ -353,7 +361,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					FifthLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						FifthLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 
@@ -370,7 +380,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					SixthLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						SixthLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 
@@ -387,7 +399,9 @@ namespace RenraRix {
 					}
 				}
 				else {
-					SeventhLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					if (UnselectedTextColor.IsNotNullOrEmpty()) {
+						SeventhLabel.TextColor = Color.FromHex(UnselectedTextColor);
+					}
 				}
 			}
 		}
