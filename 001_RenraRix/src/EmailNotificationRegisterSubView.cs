@@ -374,6 +374,8 @@ namespace RenraRix
                 catch (Exception ex)
                 {
                     ExceptionHelper.CommanException(ex);
+                    ClosePopup();
+                    MethodExtensions.ErrorMessage();
                 }
             }
             catch (Exception ex)
