@@ -345,6 +345,7 @@ namespace RenraRix
             }
             catch(Exception ex)
             {
+                ClosePopup();
                 ExceptionHelper.CommanException(ex);
             }
         }
