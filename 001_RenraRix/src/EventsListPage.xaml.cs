@@ -106,8 +106,8 @@ namespace RenraRix
             headerSL.Children.Add(eventsHeaderLabeliOS);
             headerSL.Children.Add(eventsHeaderDesLabel);
 
-            SearchView.Children.Add(eventSearchEntry, 1, 0);
-            SearchView.Children.Add(SearchButton, 0, 0);
+            SearchView.Children.Add(eventSearchEntry, 0, 0);
+            SearchView.Children.Add(SearchButton, 1, 0);
 
             lsttabbinding.Clear();
             // Order sets tab order; the names double as the keys checked in
@@ -371,8 +371,10 @@ namespace RenraRix
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHelper.CommanException(ex);
+                await MethodExtensions.ErrorMessage(null);
             }
             finally
             {
