@@ -335,6 +335,7 @@ namespace RenraRix
                 // Cleared after every load so OnAppearing does not refresh again for the same
                 // request.
                 MethodExtensions.RefreshFeedList = false;
+                NewFeedAdded = true;
             }
             try
             {
