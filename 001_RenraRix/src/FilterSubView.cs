@@ -155,9 +155,9 @@ namespace RenraRix
             string filterString = string.Empty;
             try
             {
-                FinderTypeConfig FinderTypeConfig = FinderSettings.TypeConfigs.Single(x => x.DisplayName == finderTypestitle);
+                FinderTypeConfig FinderTypeConfig = FinderSettings.TypeConfigs.FirstOrDefault(x => x.DisplayName == finderTypestitle);
 
-                if (FinderTypeConfig.FilterGroups.IsNotNullAndEmpty())
+                if (FinderTypeConfig.IsNotNull() && FinderTypeConfig.FilterGroups.IsNotNullAndEmpty())
                 {
                     foreach (var filterGroup in FinderTypeConfig.FilterGroups)
                     {
@@ -223,14 +223,18 @@ namespace RenraRix
                         }
 
 
+                        string distanceText;
+                        double distanceValue;
+                        DistanceKeyValue.TryGetValue(DistanceKey, out distanceText);
                         switch (FinderSettings.LocationConfig.DistanceMeasure)
                         {
                             case DistanceMeasurement.Kilometres:
-                                queryPath = queryPath + "&" + "radius=" + DistanceKeyValue[DistanceKey].ToString();
+                                queryPath = queryPath + "&" + "radius=" + distanceText;
                                 break;
 
                             case DistanceMeasurement.Miles:
-                                queryPath = queryPath + "&" + "radius=" + (Math.Round(Convert.ToDouble(DistanceKeyValue[DistanceKey]) * 1.60934)).ToString();
+                                if (double.TryParse(distanceText, out distanceValue))
+                                    queryPath = queryPath + "&" + "radius=" + (Math.Round(distanceValue * 1.60934)).ToString();
                                 break;
                         }
 
@@ -247,7 +251,7 @@ namespace RenraRix
                     string[] filterType = item.Key.Split('|');
                     if (!item.Value.IsNullOrEmpty() && filterType[0].Equals(finderTypes.ToString()))
                     {
-                        queryPath = queryPath + "&" + filterType[1] + "=" + item.Value;
+                        queryPath = queryPath + "&" + filterType[1] + "=" + Uri.EscapeDataString(item.Value);
                     }
                 }
 
@@ -266,7 +270,8 @@ namespace RenraRix
 
                 if (param.IsNotNullAndEmpty())
                 {
-                    queryPath = queryPath + "&" + queryParam + "=" + string.Join("+", param);
+                    foreach (var group in CheckboxFilterKeyValue.Where(x => x.Value && x.Key.Split('|')[0].Equals(finderTypes.ToString())).GroupBy(x => x.Key.Split('|')[1]))
+                        queryPath = queryPath + "&" + group.Key + "=" + string.Join("+", group.Select(x => x.Key.Split('|')[2]));
                 }
 
                 foreach (var item in RadioButtonFilterKeyValue)
@@ -419,7 +424,7 @@ namespace RenraRix
             try
             {
                 if (DistanceKeyValue[DistanceKey].IsNotNullOrEmpty())
-                    distance = Math.Round(Convert.ToDouble(DistanceKeyValue[DistanceKey]) * 1.60934);
+                    distance = FinderSettings.LocationConfig.DistanceMeasure == DistanceMeasurement.Miles ? Math.Round(Convert.ToDouble(DistanceKeyValue[DistanceKey]) * 1.60934) : Convert.ToDouble(DistanceKeyValue[DistanceKey]);
 
                 val = val * distance;
             }
@@ -759,7 +764,7 @@ namespace RenraRix
                 foreach (StackLayout finderTabView in filtersSL.Children)
                 {
 
-                    finderTabView.IsVisible = finderTabView.ClassId.IsNullOrEmpty() || finderTabView.ClassId == finderDisplayName.ToString();
+                    finderTabView.IsVisible = finderTabView.ClassId.IsNullOrEmpty() || FinderSettings.TypeConfigs.Any(x => x.Type == finderTypes && x.DisplayName == finderTabView.ClassId);
                     distanceMainSL.IsVisible = !(finderTypes == FinderType.Sportsdates || finderTypes == FinderType.Clubs );
 
                 }
@@ -1220,7 +1225,7 @@ namespace RenraRix
 
                     RadioButtonFilterKeyValue.Add(checkbox.ClassId, false);
 
-                    if ((!isAuto && item.Selected) || (PrevalueSelected.IsNotNullOrEmpty() && PrevalueSelected.ToLower().Contains(item.Text.ToLower())))
+                    if ((!isAuto && item.Selected) || (PrevalueSelected.IsNotNullOrEmpty() && PrevalueSelected.ToLower() == item.Text.ToLower()))
                     {
                         checkbox.Checked = true;
                         RadioButtonFilterKeyValue[checkbox.ClassId] = true;
