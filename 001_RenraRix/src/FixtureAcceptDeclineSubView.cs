@@ -71,7 +71,7 @@ namespace RenraRix
         CustomFrameBorder frmFixtureTime = new CustomFrameBorder { HorizontalOptions = LayoutOptions.FillAndExpand, Padding = 5, VerticalOptions = LayoutOptions.CenterAndExpand, BorderWidth = 1, Radius = 12, BorderColor = CustomColors.IXVODEXLightGrayV3, BackgroundColor = CustomColors.IXVODEXLightGrayV3, Margin = 0, IsClippedToBounds = true };
         CustomFrameBorder frmFixtureLocation = new CustomFrameBorder { HorizontalOptions = LayoutOptions.FillAndExpand, Padding = 5, VerticalOptions = LayoutOptions.CenterAndExpand, BorderWidth = 1, Radius = 12, BorderColor = CustomColors.IXVODEXLightGrayV3, BackgroundColor = CustomColors.IXVODEXLightGrayV3, Margin = 0, IsClippedToBounds = true };
         // Message for Team
-        MyEditor Message_Entry = new MyEditor { Style = CustomStyles.MyEditorStyle, Placeholder = CustomStrings.ManageFixtureMessage_Notes_Label, Text = CustomStrings.ManageFixtureMessage_Notes_Label };
+        MyEditor Message_Entry = new MyEditor { Style = CustomStyles.MyEditorStyle, Placeholder = CustomStrings.ManageFixtureMessage_Notes_Label };
 
 
         // Event Handler
@@ -79,7 +79,7 @@ namespace RenraRix
         public FixtureAcceptDeclineSubView(FixtureListItem item)
         {
             // Any failure while building the view closes the popup instead of showing a half-built
-            // form. The close goes through MainPage cast as a CustomContentPage.
+            // form. The close goes through the same path as the close button.
             try
             {
                 // Kept so that the accept and decline handlers can copy the match, team and change
@@ -287,7 +287,7 @@ namespace RenraRix
             }
             catch (Exception e)
             {
-                ((CustomContentPage)Xamarin.Forms.Application.Current.MainPage).ClosePopup();
+                CloseTGR_Tapped(this, EventArgs.Empty);
             }
         }
 

@@ -140,6 +140,25 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J37_AcceptingAChangeRequestWithoutANote_SendsNoNote()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024"))
+            {
+                var fixture = Record(host, "Fixtures", "MatchId", "fixtures/4");
+                fixture["FixtureState"] = "Pending";
+                fixture["ChangeRequest"] = new JsonObject { ["Id"] = "changerequests/1", ["RequestedByTeam"] = new JsonObject { ["Id"] = "teams/1" }, ["ProposedDateForMobile"] = AppHost.SeedDay(host, 2030, 6, 15, "dd/MM/yyyy"), ["ProposedTime"] = "10:00" };
+                AppHost.OpenRiversideTile(host, "Fixtures");
+                var kickOff = AppHost.SeedDay(host, 2030, 6, 1, "ddd o MMM") + " 10:00 AM";
+                host.WaitFor("label: " + kickOff);
+                host.Do("tap " + kickOff);
+                host.WaitFor("== FixtureInfoPage");
+                host.Do("tap Fixture change request");
+                Assert.Contains("the fixture date/time was changed", host.Do("tap Accept"));
+                Assert.True(string.IsNullOrEmpty(fixture["ChangeRequest"].Str("Message")));
+            }
+        }
+
+        [Fact]
         public void J38_EnterAResult_SavesTheScores()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
