@@ -441,7 +441,7 @@ namespace RenraRix
                 UserSelectedDate = new DateTime(Todaydate.Year, Todaydate.Month, int.Parse(sentBtn.Date.Text));
 
                 //Unselect old selected cell
-                if (SelectedObj.Style == CustomStyles.MyLabelMonthlyCalendarSelectedDateStyle)
+                if (SelectedObj != null)
                 {
                     // The old cell is restyled after UserSelectedDate has changed, so
                     // updateViewDesign no longer finds it equal to the selection and gives it the
