@@ -49,10 +49,7 @@ namespace RenraRix
             catch (Exception ex)
             {
                 // If the view cannot be built, the popup is closed rather than left half drawn.
-                // This cast assumes MainPage is itself a CustomContentPage, unlike the handlers
-                // further down, which go through a NavigationPage.
-                var topPage = (CustomContentPage)Application.Current.MainPage;
-                topPage.ClosePopup();
+                CloseTGR_Tapped(this, EventArgs.Empty);
             }
 
         }
@@ -251,9 +248,9 @@ namespace RenraRix
                 {
                     messageTextAwayTeamLabel.Text = item.ParticipantTwo;
                     messageTextHomeTeamLabel.Text = item.ParticipantOne;
-                    // With the sides swapped, item.HomeTeamImage goes to the control named
-                    // AwayTeamImage. That control sits in the column holding ParticipantTwo, which
-                    // is the home side here.
+                    // With the sides swapped, item.HomeTeamImage, the badge of participant one
+                    // (HomeTeamID), goes to the control named AwayTeamImage. That control sits in
+                    // the right column, beside ParticipantOne's name.
                     if (item.HomeTeamImage.IsNotNull() && item.HomeTeamImage.Url.IsNotNullOrEmpty())
                         AwayTeamImage.Source = ImageSource.FromUri(new Uri(item.HomeTeamImage.Url));
 
@@ -384,8 +381,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-                var topPage = (CustomContentPage)Application.Current.MainPage;
-                topPage.ClosePopup();
+                CloseTGR_Tapped(this, EventArgs.Empty);
             }
         }
 
@@ -420,6 +416,7 @@ namespace RenraRix
 
         private async void BtnSend_Clicked(object sender, EventArgs e)
         {
+            bool loadingShown = false;
             try
             {
                 // An untouched date picker holds DateTime's default, 01-01-0001, which is taken as
@@ -515,8 +512,10 @@ namespace RenraRix
                 {
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                    loadingShown = true;
                     var result = await service.RaiseNewRequest(obj);
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    loadingShown = false;
                     // Only a reply equal to "success", ignoring case, counts as accepted. Any
                     // other text is shown to the user as the error message.
                     if (result.ToLower().Equals("success"))
@@ -536,8 +535,10 @@ namespace RenraRix
                 {
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                    loadingShown = true;
                     var result = await service.SaveChangeRequest(obj);
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    loadingShown = false;
                     if (result.ToLower().Equals("success"))
                     {
                         MethodExtensions.RefreshFixtureList = true;
@@ -552,7 +553,13 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                try
+                {
+                    if (loadingShown)
+                        ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    await Application.Current.MainPage.DisplayAlert(null, "Your change request could not be sent.", ServiceHelper.ErrorMessageOKText);
+                }
+                catch { }
             }
         }
 
