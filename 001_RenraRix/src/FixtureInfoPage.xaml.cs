@@ -885,7 +885,11 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                ExceptionHelper.CommanException(ex);
+                slTeamSheets.Children.Remove(aiMemberList);
+                this.aiMemberList.IsRunning = this.aiMemberList.IsVisible = false;
+                this.isTeamsheetAlreadyLoaded = false;
+                await MethodExtensions.ErrorMessage();
             }
             finally
             {
@@ -982,6 +986,7 @@ namespace RenraRix
             catch (Exception ex)
             {
                 ExceptionHelper.CommanException(ex);
+                ClosePopup();
             }
         }
 
@@ -1024,6 +1029,7 @@ namespace RenraRix
             catch (Exception ex)
             {
                 ExceptionHelper.CommanException(ex);
+                ClosePopup();
             }
         }
 
@@ -1077,7 +1083,8 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                ExceptionHelper.CommanException(ex);
+                ClosePopup();
             }
         }
 
@@ -1313,7 +1320,9 @@ namespace RenraRix
                 {
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(approvingTeamSheetWarningView, 0, 0, true);
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).PopupIsActive = true;
+                    approvingTeamSheetWarningView.OkClick -= approvingTeamSheetWarningView_OkAction;
                     approvingTeamSheetWarningView.OkClick += approvingTeamSheetWarningView_OkAction;
+                    approvingTeamSheetWarningView.CheckBoxClick -= approvingTeamSheetWarningView_CheckBoxAction;
                     approvingTeamSheetWarningView.CheckBoxClick += approvingTeamSheetWarningView_CheckBoxAction;
                 }
             }
@@ -1664,7 +1673,12 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                ExceptionHelper.CommanException(ex);
+                ClosePopup();
+                slScorecard.Children.Remove(aiMemberList);
+                this.aiMemberList.IsVisible = this.aiMemberList.IsRunning = false;
+                this.isScorecardLoaded = false;
+                await MethodExtensions.ErrorMessage();
             }
         }
 
