@@ -768,7 +768,7 @@ namespace RenraRix
             }
             catch (Exception)
             {
-                ((CustomContentPage)(Application.Current.MainPage)).ClosePopup();
+                CloseTGR_Tapped(this, EventArgs.Empty);
             }
         }
 
