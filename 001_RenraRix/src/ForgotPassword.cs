@@ -236,6 +236,7 @@ namespace RenraRix
                 }
                 catch (Exception)
                 {
+                    ClosePopup();
                     DisplayAlert("Forgot Password", "Sorry!! server is busy.", "Cancel");
                 }
             }
