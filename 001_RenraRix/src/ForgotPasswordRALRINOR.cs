@@ -232,6 +232,7 @@ namespace RenraRix
 
                     // Any exception from the reset call lands here, possibly while the loading
                     // popup is still showing.
+                    ClosePopup();
                     DisplayAlert("Forgot Password", "Sorry!! server is busy.", "Cancel");
                 }
             }
