@@ -67,10 +67,11 @@ namespace RenraRix
         {
             try
             {
-                // Clearing both containers and resetting the index lets SetupControl be called
+                // Clearing the containers and resetting the index lets SetupControl be called
                 // again after Bindings changes without stacking old tabs.
                 peakLayout.Children.Clear();
                 boxstack.Children.Clear();
+                MainContentGrid.Children.Clear();
                 SelectedIndex = 0;
                 // One recognizer is shared by every step stack, so the handler identifies the step
                 // from the sender's ClassId.
@@ -194,10 +195,10 @@ namespace RenraRix
                             AbsoluteLayout.SetLayoutFlags(stack, AbsoluteLayoutFlags.PositionProportional);
                             AbsoluteLayout.SetLayoutBounds(stack, new Rectangle(boundsvalue,1, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
                         }
-                        // The same grid instance is re-added on every pass, so the absolute
-                        // layout's child list holds it once per binding; the tap and tab-change
-                        // loops below walk each of those entries.
-                        peakLayout.Children.Add(MainContentGrid);
+                        // The shared grid is added on the first pass only, so the absolute
+                        // layout's child list holds it once.
+                        if (i == 0)
+                            peakLayout.Children.Add(MainContentGrid);
                     }
                 }
             }
