@@ -383,7 +383,7 @@ namespace RenraRix
                 {
                     //Check whether the group payment is required, if the group payment not required , we don't need to show the popup.
                     //pass the value as false for "PayFormBalance".
-                    if (model.GroupPlayInput.IsShowAddChargeButton == true)
+                    if (model?.GroupPlayInput?.IsShowAddChargeButton == true)
                     {
                         ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).ShowPopup(groupMemberAddView, 0, 0, true);
                         ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).PopupIsActive = true;
@@ -465,8 +465,8 @@ namespace RenraRix
                         Members = SelectedMember,
                         GroupId = GroupDetails.GroupId,
                         IsCaptain = isAuthorise,
-                        ActivityType = addMembersInGroupInput.ActivityType,
-                        ActivityId = addMembersInGroupInput.ActivityId,
+                        ActivityType = addMembersInGroupInput != null ? addMembersInGroupInput.ActivityType : default,
+                        ActivityId = addMembersInGroupInput != null ? addMembersInGroupInput.ActivityId : default,
                         PayFromBalance = e,
                     };
                     ((CustomContentPage)((NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage).ClosePopup();
@@ -502,7 +502,9 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                ClosePopup();
+                ExceptionHelper.CommanException(ex);
+                await MethodExtensions.ErrorMessage();
             }
         }
         #endregion
@@ -627,6 +629,13 @@ namespace RenraRix
                     isSearch = false;
                     BindList();
                 }
+            }
+            var markedIds = isCommunityMemberView ? SelectedMemberForAdd : SelectedMemberForRemove;
+            foreach (var markedItem in ExtendedData.Where(x => markedIds.Contains(x.Value)))
+            {
+                markedItem.Selected = true;
+                markedItem.SelectedImageTintColor = CustomColors.GetColorFromString(Helpers.Settings.AppThemeColor1, CustomColors.CustomBlueHex);
+                markedItem.SelectedImageName = CustomImages.InactiveWizardImageSource;
             }
             // Items are sorted by name and grouped under the upper-cased first letter, and names
             // that are null or empty fall under "?". For example "bob", "Anna" and "ben" give the

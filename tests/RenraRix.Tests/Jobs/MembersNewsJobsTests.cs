@@ -104,6 +104,28 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
+        public void InviteExistingMembers_AMarkKeptAcrossTabsIsUnmarkedByASecondTap()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenSaturdaySession(host);
+                host.Do("tap Share");
+                host.WaitFor("== InviteGroupMembers");
+                host.Do("tap Select participants from your existing members");
+                host.WaitFor("== GroupMembers");
+                host.Do("tap Community Members");
+                host.WaitFor("label: Jamie Smith");
+                host.Do("tap Jamie Smith");
+                host.Do("tap Current Members");
+                host.Do("tap Community Members");
+                host.WaitFor("label: Jamie Smith");
+                host.Do("tap Jamie Smith");
+                host.Do("tap Add");
+                host.WaitFor("Please select the members");
+            }
+        }
+
+        [Fact]
         public void FavouriteAnActivity_StaysStarred()
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
