@@ -230,9 +230,8 @@ namespace RenraRix
                     apiInputModel.RequestPaymentDetail = inputObject;
                     string apiReturnResult = "";
 
-                    // The loading popup is closed only after the awaited call returns normally; if
-                    // the service throws, the empty catch below swallows it and the popup stays
-                    // open.
+                    // The loading popup is closed after the awaited call returns; if the service
+                    // throws, the catch below closes it and tells the user.
                     ShowPopup(ProgressLoadingView, true);
                     apiReturnResult = await groupPlayServices.GroupPlayManagerRequestPayment(apiInputModel);
                     ClosePopup();
@@ -255,6 +254,8 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ClosePopup();
+                await DisplayAlert("Error", "Unable to send the payment request. Please try again.", "OK");
             }
         }
 
@@ -315,6 +316,8 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ClosePopup();
+                await DisplayAlert("Error", "Unable to make the refund. Please try again.", "OK");
             }
         }
 
@@ -330,8 +333,8 @@ namespace RenraRix
         }
 
         /// <summary>
-        /// async void: callers cannot await it, and an exception from the service or the casts
-        /// below is not caught here.
+        /// async void: callers cannot await it, and an exception from the casts below is not
+        /// caught here.
         /// </summary>
         public async void LoadMerchants()
         {
@@ -345,13 +348,20 @@ namespace RenraRix
             // "42"; with no "/" IndexOf returns -1 and the whole id is used.
             inputObject.Id = Settings.CurrentCommunityId.Substring(Settings.CurrentCommunityId.IndexOf("/") + 1);
             (((RenraRix.ViewModels.CustomContentPage)((Xamarin.Forms.NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage)).ShowPopup(ProgressLoadingView, true);
-            apiResult = await merchantServices.GetCommuinityMerchants(inputObject);
+            try
+            {
+                apiResult = await merchantServices.GetCommuinityMerchants(inputObject);
+            }
+            catch (Exception)
+            {
+                apiResult = null;
+            }
             (((RenraRix.ViewModels.CustomContentPage)((Xamarin.Forms.NavigationPage)Xamarin.Forms.Application.Current.MainPage).CurrentPage)).ClosePopup();
 
             List<ListData> Merchants = new List<ListData>();
-            // When the service returns a null list the picker is left untouched, keeping any items
-            // from an earlier load.
-            if (apiResult.Merchants != null)
+            // When the service fails or returns a null list the picker is left untouched, keeping
+            // any items from an earlier load.
+            if (apiResult != null && apiResult.Merchants != null)
             {
                 if (apiResult.Merchants.Count > 0)
                 {
