@@ -309,11 +309,16 @@ namespace RenraRix
                     requestpaymentmodel.RequestPaymentDetail = requestmodel;
                     string resp = "";
                     // The loading popup is closed before any alert so the alert is not hidden
-                    // behind it. If the service call throws, ClosePopup is skipped and the popup
-                    // stays up, since the catch below does nothing.
+                    // behind it, including when the service call throws.
                     ShowPopup(ProgressLoadingView, true);
-                    resp = await pserv.RequestPayment(requestpaymentmodel);
-                    ClosePopup();
+                    try
+                    {
+                        resp = await pserv.RequestPayment(requestpaymentmodel);
+                    }
+                    finally
+                    {
+                        ClosePopup();
+                    }
                     if (resp == "Success")
                     {
                         await DisplayAlert("Information", "Payment successfully requested", "OK");
@@ -332,6 +337,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", "Payment request failed: " + ex.Message, "OK");
             }
         }
 
@@ -376,8 +382,14 @@ namespace RenraRix
                     refundpaymentmodel.RefundPaymentDetail = refundmodel;
                     string resp = "";
                     ShowPopup(ProgressLoadingView, true);
-                    resp = await pserv.RefundPayment(refundpaymentmodel);
-                    ClosePopup();
+                    try
+                    {
+                        resp = await pserv.RefundPayment(refundpaymentmodel);
+                    }
+                    finally
+                    {
+                        ClosePopup();
+                    }
                     if (resp == "Success")
                     {
                         await DisplayAlert("Information", "Payment successfully refunded", "OK");
@@ -394,6 +406,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", "Refund failed: " + ex.Message, "OK");
             }
         }
 
