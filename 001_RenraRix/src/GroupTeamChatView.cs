@@ -251,9 +251,9 @@ namespace RenraRix
             // so that the toast after a post counts only the list chosen this time.
             ActiveMembers.Clear();
             var selectedMembers = new List<string>();
-            // Any exception in here, such as a null player list or an unmatched member, is
+            // Any exception in here, such as a null player list, is
             // swallowed. The method then returns whatever names it had gathered, so the caller may
-            // receive an empty or partial list instead of an exception.
+            // receive an empty list instead of an exception.
             try
             {
                 if (Action == "GP")
@@ -264,10 +264,9 @@ namespace RenraRix
                         {
                             selectedMembers.Add(item.Name);
                             // FirstOrDefault returns null when a player's Id has no match in
-                            // AllCommunityMember, and reading State then throws. The empty catch
-                            // at the end of this method stops the loop at that point. Names added
-                            // before the failure stay in both lists, and the rest are left out.
-                            if(AllCommunityMember.FirstOrDefault(x=>x.Id == item.Id).State == MemberState.Active)
+                            // AllCommunityMember. That player is still a recipient but is not
+                            // counted as active.
+                            if(AllCommunityMember.FirstOrDefault(x=>x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -278,7 +277,7 @@ namespace RenraRix
                         foreach (var item in GPPendingPlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -289,7 +288,7 @@ namespace RenraRix
                         foreach (var item in GPAttendingPlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -300,7 +299,7 @@ namespace RenraRix
                         foreach (var item in GPReservePlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -311,7 +310,7 @@ namespace RenraRix
                         foreach (var item in GPUnavailablePlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -322,7 +321,7 @@ namespace RenraRix
                         foreach (var item in GPAttendedPlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -333,7 +332,7 @@ namespace RenraRix
                         foreach (var item in GPPassedPlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -347,7 +346,7 @@ namespace RenraRix
                         foreach (var item in TPTeamPlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -358,7 +357,7 @@ namespace RenraRix
                         foreach (var item in TPAvailablePlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -369,7 +368,7 @@ namespace RenraRix
                         foreach (var item in TPUnavailblePlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -380,7 +379,7 @@ namespace RenraRix
                         foreach (var item in TPSelectedPlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
@@ -391,7 +390,7 @@ namespace RenraRix
                         foreach (var item in TPReservePlayers)
                         {
                             selectedMembers.Add(item.Name);
-                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id).State == MemberState.Active)
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
                             {
                                 ActiveMembers.Add(item.Name);
                             }
