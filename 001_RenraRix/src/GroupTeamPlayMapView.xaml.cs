@@ -220,9 +220,9 @@ namespace RenraRix
 
                     }
 
-                    // Content is replaced by the bare map, so the "no map" message and the padded
-                    // white container no longer appear after this point.
-                    Content = Map_View;
+                    // The map container is shown and the "no map" message hidden.
+                    msg.IsVisible = false;
+                    Map_ViewSL.IsVisible = true;
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
 
 
