@@ -334,10 +334,11 @@ namespace RenraRix
         {
             List<LeaderboardRow> newLeaderboardData = new List<LeaderboardRow>();
             int i = 0;
+            var seenParticipants = new HashSet<object>();
 
             foreach (var leaderboardItem in model.LeaderboardRowsForDisplay)
             {
-                if (leaderboardItem.RowState == LeaderboardRowStateEnum.Played || leaderboardItem.RowState == LeaderboardRowStateEnum.Played_Winner || leaderboardItem.RowState == LeaderboardRowStateEnum.Next)
+                if (seenParticipants.Add(leaderboardItem.ParticipantId) && (leaderboardItem.RowState == LeaderboardRowStateEnum.Played || leaderboardItem.RowState == LeaderboardRowStateEnum.Played_Winner || leaderboardItem.RowState == LeaderboardRowStateEnum.Next))
                 {
                     var scoreArray = new string[6];
                     // This always fills six slots to match InputValue1..6, whatever NumInputs is.
@@ -1000,7 +1001,7 @@ namespace RenraRix
                                 }
                                 else if (e.Value.ToLower().Equals("pass") || e.Value.ToLower().Equals("cancel"))
                                 {
-                                    for (int curentpicker = currentClassId; curentpicker < 5; curentpicker++)
+                                    for (int curentpicker = currentClassId; curentpicker <= currentClassId; curentpicker++)
                                     {
                                         for (int curentcol = curentPickerRow + 1; curentcol < model.NumInputs; curentcol++)
                                         {
@@ -1245,9 +1246,9 @@ namespace RenraRix
             }
             else if (e.Value.ToLower().Equals("pass") || e.Value.ToLower().Equals("cancel"))
             {
-                // The outer loop starts at the selected picker row and runs while it is below 5.
+                // The outer loop visits only the selected picker row.
                 // Every row it visits must exist in Picker for the NumInputs columns being reset.
-                for (int curentpicker = currentClassId; curentpicker < 5; curentpicker++)
+                for (int curentpicker = currentClassId; curentpicker <= currentClassId; curentpicker++)
                 {
                     for (int curentcol = curentPickerRow + 1; curentcol < model.NumInputs; curentcol++)
                     {

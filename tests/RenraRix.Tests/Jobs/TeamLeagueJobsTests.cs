@@ -326,5 +326,28 @@ namespace RenraRix.Tests
                 Assert.Null(rows.Single(r => r.Str("ParticipantId") == "members/2").Str("InputValue2"));
             }
         }
+
+        [Fact]
+        public void J44_MultiTargetLeaderboard_SavesAPassToItsParticipant()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024"))
+            {
+                var board = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/2");
+                board["IsFreeInstance"] = true;
+                var rows = board["Rows"].AsArray();
+                rows[0]["RowState"] = "Played";
+                rows.Insert(1, new JsonObject { ["Id"] = "rows-3b", ["ParticipantId"] = "members/1", ["TargetValueForRow"] = "1.60", ["RowState"] = "Next" });
+                rows[2]["RowState"] = "Next";
+                AppHost.OpenRiversideTile(host, "Leaderboards");
+                host.WaitFor("label: High Jump");
+                host.Do("tap High Jump");
+                host.WaitFor("label: Sam Jones");
+                host.Do("tap Sam Jones");
+                host.Do("tap drpBlueArrow.png");
+                host.Do("tap greencheck");
+                host.Do("tap Save results");
+                Assert.Equal("Y", rows.Single(r => r.Str("Id") == "rows-4").Str("InputValue1"));
+            }
+        }
     }
 }
