@@ -253,6 +253,7 @@ namespace RenraRix
                             MainView.Children.Remove(NoteLabelCell);
                             AllPlayerDetailView.IsVisible = true;
                             AllPlayerDetailView.Children.Clear();
+                            lstResultGrid?.Clear();
                             if (model.ParallelHeatLeaderboards !=null && model.ParallelHeatLeaderboards.Count > 0)
                             {
                                 // For example, 2 toppers, 1 loser and heats A and B give "Note :

@@ -328,6 +328,25 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J44_Leaderboard_SavesMyTimeAfterAReload()
+        {
+            using (var host = OpenTile("Leaderboards"))
+            {
+                host.WaitFor("label: Club 5k");
+                host.Do("tap Club 5k");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap uparrow.png");
+                host.WaitFor("image: downarrow.png");
+                host.Do("type MM #2 = 19");
+                host.Do("type SS #2 = 45");
+                var screen = host.Do("tap Save results");
+                Assert.Contains("Your Leaderboard has been saved", screen);
+                var rows = Record(host, "Leaderboards", "LeaderboardId", "leaderboards/1")["Rows"].AsArray();
+                Assert.Equal("00:19:45:00", rows.Single(r => r.Str("ParticipantId") == "members/1").Str("InputValue2"));
+            }
+        }
+
+        [Fact]
         public void J44_MultiTargetLeaderboard_SavesAPassToItsParticipant()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
