@@ -464,10 +464,9 @@ namespace RenraRix
                             {
                                 // Time values are read from the control at save time, not from the
                                 // dictionary. The dictionary only lists which time fields exist.
-                                // SingleOrDefault throws if another child shares this ClassId, for
-                                // example a validation label shown for the same field. The catch
-                                // below then drops the remaining time values without a message.
-                                var control = ((StackLayout)UserOtherDetails).Children.SingleOrDefault(x => x.ClassId.IsNotNullOrEmpty() && x.ClassId.Equals(item.Key));
+                                // Only the time entry with this ClassId is taken, so a validation
+                                // label shown for the same field is skipped.
+                                var control = ((StackLayout)UserOtherDetails).Children.FirstOrDefault(x => x is CustomTimeEntry && x.ClassId.IsNotNullOrEmpty() && x.ClassId.Equals(item.Key));
                                 if (control.IsNotNull())
                                 {
                                     CustomTimeEntry ctrl = (CustomTimeEntry)control;
@@ -801,14 +800,13 @@ namespace RenraRix
                         foreach (var DataField in UserDetailLinkedData.UserDataForMobile)
                         {
                             // This is rebuilt for every field from all dependent field names
-                            // recorded so far. It is non-null only on a reload after a failed
-                            // validation, because OnAppearing clears IsFirstTime before it calls
-                            // LoadData. UserCurrentSelectedFieldValue is cleared before that
+                            // recorded so far, both on the first load and on a reload after a
+                            // failed validation. UserCurrentSelectedFieldValue is cleared before that
                             // reload and refilled as each picker restores its value (see the call
                             // to UserDataFieldsDependenciesVisibility). So a dependent field is
                             // shown only if its controlling picker comes earlier in
                             // UserDataForMobile.
-                            List<string> DependencyValues = (IsFirstTime | IsFromContinue) ? UserCurrentSelectedFieldValue?.SelectMany(x => x.Value).ToList() : null;
+                            List<string> DependencyValues = UserCurrentSelectedFieldValue?.SelectMany(x => x.Value).ToList();
                             if (!DataField.CanEdit)
                             {
                                 unEditableFieldCount++;
@@ -1187,7 +1185,7 @@ namespace RenraRix
                                     {
                                         try
                                         {
-                                            LocationEditor SelectedLocation = (LocationEditor)UserOtherDetails.Children.Single(a => a.ClassId.IsNotNullOrEmpty() && a.ClassId.Equals(CurrentLocationField));
+                                            LocationEditor SelectedLocation = (LocationEditor)UserOtherDetails.Children.Single(a => a is LocationEditor && a.ClassId.IsNotNullOrEmpty() && a.ClassId.Equals(CurrentLocationField));
                                             if (selectedAddress.IsNotNull())
                                             {
                                                 SelectedLocation.Text = selectedAddress.Address;
@@ -1293,6 +1291,10 @@ namespace RenraRix
                                     List<ListData> Items_Day = new List<ListData>();
                                     Items_Day.Clear();
                                     Picker_Day.SetItemValue(null);
+                                    if (UserDetailDateFieldValue.ContainsKey(Picker_Day.ClassId))
+                                    {
+                                        UserDetailDateFieldValue[Picker_Day.ClassId] = "01";
+                                    }
                                     for (int day = 1; day <= count; day++)
                                     {
                                         Items_Day.Add(new ListData { Title = Convert.ToString(day), Value = Convert.ToString(day) });
