@@ -256,6 +256,7 @@ namespace RenraRix
             }
             catch (Exception e)
             {
+                ClosePopup();
             }
             mainGrid.IsVisible = true;
         }
@@ -347,6 +348,7 @@ namespace RenraRix
                     }
                     catch (Exception e)
                     {
+                        ClosePopup();
                         await DisplayAlert("Login", "Sorry!! server is busy.", "Cancel");
                     }
                 }
