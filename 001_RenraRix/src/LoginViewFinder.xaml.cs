@@ -385,6 +385,7 @@ namespace RenraRix
 					}
 					catch (Exception ex)
 					{
+						ClosePopup();
 						await DisplayAlert("Login", "Sorry!! server is busy.", "Cancel");
 					}
 				}
