@@ -306,6 +306,7 @@ namespace RenraRix
                     }
                     catch (Exception)
                     {
+                        ClosePopup();
                         await DisplayAlert("Login", "Sorry!! server is busy.", "Cancel");
                     }
                 }
