@@ -856,10 +856,14 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-                // Every failure in this handler, including network and navigation errors, is
-                // reported as an invalid amount. A loading popup open at that moment is not closed
-                // here.
-                await DisplayAlert("Warning", "Please enter valid amount", "OK");
+                // Number format failures are reported as an invalid amount; other failures,
+                // including network and navigation errors, get a general error. A loading popup
+                // open at that moment is closed first.
+                ClosePopup();
+                if (ex is FormatException || ex is OverflowException)
+                    await DisplayAlert("Warning", "Please enter valid amount", "OK");
+                else
+                    await DisplayAlert("Error!!", "The payment could not be confirmed. Please check your balance before trying again.\n" + ex.Message, "OK");
             }
         }
     }
