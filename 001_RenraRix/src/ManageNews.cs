@@ -414,8 +414,8 @@ namespace RenraRix
 
                                 if (result != null)
                                 {
-                                    SelectedMediaList.Add(result);
-                                    AddImage(result, type);
+                                    if (AddImage(result, type))
+                                        SelectedMediaList.Add(result);
                                 }
                             });
                         }
@@ -445,10 +445,9 @@ namespace RenraRix
                                              CompressionQuality = 50,
                                              DesiredLength = new TimeSpan(0, 0, 0, 30, 0)
                                          });
-                                         if (result != null)
+                                         if (result != null && AddImage(result, type))
                                          {
                                              SelectedMediaList.Add(result);
-                                             AddImage(result, type);
                                              // VideoCount is raised only after a video has
                                              // actually been added, so cancelling the recorder
                                              // leaves the limit untouched.
@@ -491,10 +490,9 @@ namespace RenraRix
                                          return;
                                      }
                                      result = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions() { SaveMetaData = false, RotateImage = false });
-                                     if (result != null)
+                                     if (result != null && AddImage(result, type))
                                      {
                                          SelectedMediaList.Add(result);
-                                         AddImage(result, type);
                                      }
                                  });
                         }
@@ -508,10 +506,9 @@ namespace RenraRix
                                          return;
                                      }
                                      result = await CrossMedia.Current.PickVideoAsync();
-                                     if (result != null)
+                                     if (result != null && AddImage(result, type))
                                      {
                                          SelectedMediaList.Add(result);
-                                         AddImage(result, type);
                                          // The same video count applies to gallery picks as to
                                          // recordings.
                                          VideoCount++;
@@ -844,11 +841,17 @@ namespace RenraRix
                 details.Slug = Settings.CurrentCommunitySlug;
 
                 EditNewsView res = new EditNewsView();
-                // The loading popup is closed only after a successful fetch. An exception skips
-                // straight to the error message.
+                // The loading popup is closed once the fetch ends, whether or not it succeeded.
+                // An exception then goes on to the error message.
                 ShowPopup(ProgressLoadingView, true);
-                res = await pps.GetEditNewsOtherDetails(details);
-                ClosePopup();
+                try
+                {
+                    res = await pps.GetEditNewsOtherDetails(details);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
                 // A response with no groups leaves the group grid as it was built.
                 if (res.CommunityGroups.Count > 0)
                 {
