@@ -223,10 +223,9 @@ namespace RenraRix
                 activityLogo.Source = Xamarin.Forms.ImageSource.FromUri(new Uri(item.PictureUrl));
             }
             descriptionLabel.Text = item.Description;
-            // Each call with a description adds descriptionLabel to the row again. Because a view
-            // can belong to only one parent, repeated calls on the same card re-add that single
-            // label.
-            if (descriptionLabel.Text.IsNotNullOrEmpty()) { acticityDesSL.Children.Add(descriptionLabel); }
+            // A call with a description adds descriptionLabel to the row only when it is not
+            // already there, so repeated calls on the same card keep a single label.
+            if (descriptionLabel.Text.IsNotNullOrEmpty() && !acticityDesSL.Children.Contains(descriptionLabel)) { acticityDesSL.Children.Add(descriptionLabel); }
         }
 
         private void ActivityDetailTGR_Tapped(object sender, EventArgs e)
