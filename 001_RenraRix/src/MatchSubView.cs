@@ -289,9 +289,17 @@ namespace RenraRix
                     // the delete is sent.
                     LadderServices _Services = new LadderServices();
                     ((RenraRix.ViewModels.CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
-                    // If DeleteMatch throws, ClosePopup on the next line is skipped and the
-                    // loading popup stays open.
-                    string strdata = await _Services.DeleteMatch(d);
+                    // If DeleteMatch throws, the reply is treated as null and the loading popup
+                    // is still closed on the next line.
+                    string strdata;
+                    try
+                    {
+                        strdata = await _Services.DeleteMatch(d);
+                    }
+                    catch (Exception)
+                    {
+                        strdata = null;
+                    }
                     ((RenraRix.ViewModels.CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
                     // Only the exact string "Success" counts as deleted. Any other reply,
                     // including null, raises no event and shows the user nothing.
