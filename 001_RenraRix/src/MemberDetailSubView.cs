@@ -803,7 +803,13 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                try
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
+                catch
+                {
+                }
             }
         }
 
@@ -941,6 +947,7 @@ namespace RenraRix
                 // With no data, the method returns without navigating.
                 if (merchantPaymentTransaction.IsNull())
                 {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
                     return;
                 }
 
@@ -964,7 +971,13 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                try
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
+                catch
+                {
+                }
             }
         }
 
