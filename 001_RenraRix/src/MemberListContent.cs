@@ -208,7 +208,9 @@ namespace RenraRix
         {
             // Duplicates are detected by Value, not by reference, so a fresh wrapper for an
             // already-invited member is rejected. SelectedData starts as an empty item, so tapping
-            // before any row is chosen goes through this check with that item.
+            // before any row is chosen does nothing.
+            if (string.IsNullOrEmpty(SelectedData.Value))
+                return;
             if(!InvitedMemberList.Any(x=>x.Value==SelectedData.Value))
             {
                 // Remove on a member that is not in MemberList (such as one picked from the
