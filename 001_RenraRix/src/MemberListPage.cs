@@ -403,6 +403,16 @@ namespace RenraRix
             }
             catch (Exception e)
             {
+                if (pageNo > 1)
+                {
+                    PageNo = pageNo - 1;
+                    if (!memberListSL.Children.Contains(loadMoreButton))
+                    {
+                        memberListSL.Children.Add(loadMoreButton);
+                    }
+                }
+                ClosePopup();
+                await Application.Current.MainPage.DisplayAlert("Information", "Unable to load members. Please try again.", "OK");
             }
             finally
             {
@@ -457,7 +467,7 @@ namespace RenraRix
         }
         /// <summary>
         /// The page counter advances before the request, so page 2 is the first page asked for
-        /// here. The counter is not rolled back if the request fails.
+        /// here. LoadData rolls the counter back if the request fails.
         /// </summary>
         void LoadMoreButton_Clicked(object sender, EventArgs e)
         {
