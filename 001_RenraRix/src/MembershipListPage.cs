@@ -348,13 +348,17 @@ namespace RenraRix
                 // empty result shows the "not found" message.
                 if (allSignups != null)
                 {
-                    // The two lists are cleared only when there are results, so a non-empty reload
-                    // replaces the old rows rather than appending to them.
+                    // The two lists and any earlier message cell are cleared on every non-null
+                    // result, so a reload replaces the old rows rather than appending to them.
                     membershipsDetialSL.Children.Clear();
+                    listMyMemberships.Clear();
+                    listSignups.Clear();
+                    foreach (var messageCell in membershipSignupsStackLayout.Children.OfType<MessageInnerCell>().ToList())
+                    {
+                        membershipSignupsStackLayout.Children.Remove(messageCell);
+                    }
                     if (allSignups.IsNotNullAndEmpty())
                     {
-                        listMyMemberships.Clear();
-                        listSignups.Clear();
                         foreach (var signup in allSignups)
                         {
                             // Get Requirements
@@ -440,9 +444,8 @@ namespace RenraRix
                     else
                     {
 
-                        // This branch adds a new message cell each time it runs, and nothing here
-                        // removes earlier ones. Only membershipsDetialSL is cleared above, and it
-                        // is not part of the visible tree.
+                        // This branch adds a message cell each time it runs. Any earlier one is
+                        // removed above before this point.
                         membershipSignupHeaderLabel.IsVisible = false;
                         membershipSignupsStackLayout.Children.Add(new MessageInnerCell("No Membership Signup found", CustomColors.CustomLabelColor, Color.Transparent));
                     }
@@ -892,6 +895,7 @@ namespace RenraRix
                     }
                     catch (Exception ex)
                     {
+                        ClosePopup();
                         MethodExtensions.AppMembershipLog($"Paid membership payment process is fail.", ex);
                         await MethodExtensions.ErrorMessage();
                     }
@@ -964,6 +968,7 @@ namespace RenraRix
                     // GetMembershipView. Any non-empty reply is shown to the user as a message and
                     // then the lists are reloaded.
                     var result = await modelAccess.MembershipDelete(deleteButton.ClassId, Settings.CurrentCommunityIdWithoutCollection, Settings.UserName);
+                    ClosePopup();
 
                     if (result.IsNotNullOrEmpty())
                     {
@@ -978,6 +983,7 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ClosePopup();
                 await MethodExtensions.ErrorMessage();
             }
         }
