@@ -452,8 +452,14 @@ PageContent = new StackLayout
                                     // active, OnBackButtonPressed swallows the hardware back
                                     // button.
                                     ShowPopup(ProgressLoadingView);
-                                    result = await CHLIObejct.SendMessage(Messagingobj);
-                                    ClosePopup();
+                                    try
+                                    {
+                                        result = await CHLIObejct.SendMessage(Messagingobj);
+                                    }
+                                    finally
+                                    {
+                                        ClosePopup();
+                                    }
                                     if (result == "Success")
                                     {
                                         var Message = "";
@@ -486,6 +492,7 @@ PageContent = new StackLayout
             }
             catch (Exception ex)
             {
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
         /// <summary>
