@@ -327,6 +327,7 @@ namespace RenraRix
             // failed leave shows each post once.
             AllChatView.Children.Clear();
 
+            if (res?.MessagePosts != null)
             foreach (var chat in res.MessagePosts)
             {
                 // Only body, date, poster name and poster id are copied into the view item.
@@ -384,9 +385,12 @@ namespace RenraRix
 
             // The entry is cleared on every load, so a successful post leaves it empty.
             CommentEntry.Text = string.Empty;
-            WriteCommentGrid.Children.Add(CommentEntry, 0, 0);
-            WriteCommentGrid.Children.Add(PostMessageButton, 1, 0);
-            PostCommentView.Children.Add(WriteCommentGrid);
+            if (PostCommentView.Children.Count == 0)
+            {
+                WriteCommentGrid.Children.Add(CommentEntry, 0, 0);
+                WriteCommentGrid.Children.Add(PostMessageButton, 1, 0);
+                PostCommentView.Children.Add(WriteCommentGrid);
+            }
 
             AllChatView.IsVisible = true;
             // After the list becomes visible, the view scrolls so the newest post at the bottom is
@@ -435,6 +439,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                PostMessageButton.IsEnabled = true;
                 ExceptionHelper.CommanException(ex);
             }
         }
