@@ -280,7 +280,7 @@ namespace RenraRix
             if (MethodExtensions.RefreshMyCommunities)
             {
                 MethodExtensions.RefreshMyCommunities = false;
-                LoadData(PageNo, isFromLoaddata: true);
+                LoadData(1, isFromLoaddata: true);
             }
             MethodExtensions.ResetRefreshData();
         }
@@ -371,6 +371,7 @@ namespace RenraRix
                     // A full reload clears the list and resets PageNo so that a later "load more"
                     // asks for page 2.
                     this.communityListSL.Children.Clear();
+                    this.MyCommunities.Clear();
                     this.PageNo = 1;
                     var param1 = new BaseCommunityInput()
                     {
@@ -652,13 +653,10 @@ namespace RenraRix
                 // shown.
                 if (isFromLoaddata)
                 {
-                    if (this.networkCommunityListSL.Children.Count == 0)
-                    {
-                        this.stknetworkCommunityListScrollView.IsVisible = this.coloredSeparatorView.IsVisible = false;
-                    }
+                    this.stknetworkCommunityListScrollView.IsVisible = this.coloredSeparatorView.IsVisible = this.networkCommunityListSL.Children.Count != 0;
+                    this.searchSL.IsVisible = this.communityListSL.Children.Count != 0;
                     if (this.communityListSL.Children.Count == 0)
                     {
-                        this.searchSL.IsVisible = false;
                         this.communityListSL.Children.Add(new MessageInnerCell("No community found"));
                     }
                 }

@@ -151,6 +151,31 @@ namespace RenraRix.Tests.Jobs
         }
 
         /// <summary>
+        /// Back on My communities after joining one, the reloaded list still opens a community.
+        /// </summary>
+        [Fact]
+        public void MyCommunities_AfterJoiningOne_StillOpensACommunity()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap Find a new community");
+                host.WaitFor("== CommunitySearchListPage");
+                host.Do("type Search for a new community = putney");
+                host.Do("tap searchFooter.png #1");
+                host.Do("tap Join");
+                host.WaitFor("label: Community | 1 Members");
+                host.Do("back");
+                host.Do("back");
+                host.WaitFor("label: Putney Park Football");
+                host.Do("tap Riverside Tennis Club");
+                Assert.Contains("== CommunityDetailPage", host.WaitFor("label: Community | 3 Members"));
+            }
+        }
+
+        /// <summary>
         /// The community search wants at least three characters, then lists the matches; one not
         /// yet joined offers Join.
         /// </summary>
