@@ -220,11 +220,16 @@ namespace RenraRix
                 lblBalanceWithinUser.Text = pound + "0";
                 ((CustomContentPage)(((NavigationPage)Xamarin.Forms.Application.Current.MainPage)).CurrentPage)
                         .ShowPopup(ProgressLoadingView,true);
-                // The loading popup is closed only after a successful await; if the call throws,
-                // the catch below skips ClosePopup.
-                transactionResult = await cs.GetTransactionForMember(_input);
-                ((CustomContentPage)(((NavigationPage)Xamarin.Forms.Application.Current.MainPage)).CurrentPage)
-                        .ClosePopup();
+                // The loading popup is closed once the call ends, whether it succeeds or throws.
+                try
+                {
+                    transactionResult = await cs.GetTransactionForMember(_input);
+                }
+                finally
+                {
+                    ((CustomContentPage)(((NavigationPage)Xamarin.Forms.Application.Current.MainPage)).CurrentPage)
+                            .ClosePopup();
+                }
                 if (transactionResult.Errors.Count <= 0)
                 {
                     _MerchantId = transactionResult.MerchantId;
@@ -238,8 +243,8 @@ namespace RenraRix
                     {
                         userPayList.AddRange(logs.PaymentLogs);
                         // Rows restart at 0 on every load, so new cells are added on top of
-                        // earlier ones at the same grid positions; the older cells are never
-                        // removed.
+                        // earlier ones at the same grid positions; only a refresh from the
+                        // details popup removes the older cells.
                         int rowCount = 0;
                         foreach (var data in userPayList)
                         {
@@ -321,13 +326,15 @@ namespace RenraRix
                                 PaymentDetailsPopup detailsPopup = new PaymentDetailsPopup(data, true);
                                 ((CustomContentPage)(((NavigationPage)
                                         Xamarin.Forms.Application.Current.MainPage)).CurrentPage).ShowPopup(detailsPopup, 0, 0, true);
-                                // When the popup reports a change, the list is cleared and the
-                                // current _PageNo reloaded; earlier pages are not fetched again.
+                                // When the popup reports a change, the list and grid are cleared
+                                // and loading restarts from page 1.
                                 detailsPopup.trigger_Refresh += (s, ex) =>
                                 {
                                     if (ex == true)
                                     {
                                         userPayList.Clear();
+                                        grddData.Children.Clear();
+                                        _PageNo = 1;
                                         LoadData();
                                     }
                                 };
