@@ -249,6 +249,7 @@ namespace RenraRix
         /// </summary>
         private async void LoadData(bool showLoadingView = false)
         {
+            bool popupShown = false;
             try
             {
                 TransactionMerchantService _service = new TransactionMerchantService();
@@ -275,6 +276,7 @@ namespace RenraRix
                 if (showLoadingView)
                 {
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                    popupShown = true;
                 }
                 else
                 {
@@ -286,6 +288,7 @@ namespace RenraRix
                 if (showLoadingView)
                 {
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    popupShown = false;
                 }
                 else
                 {
@@ -450,6 +453,7 @@ namespace RenraRix
                                 // appended after the entries already held.
                                 _PageNo = 1;
                                 userPayList.Clear();
+                                grddData.Children.Clear();
                                 LoadData(true);
                             };
                             ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(p1, 0, 0, true);
@@ -485,6 +489,10 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                if (popupShown)
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
                 // Any failure, including a page that is not a CustomContentPage inside a
                 // NavigationPage, ends here and shows the no-record message in place of the data.
                 lblNoRecordmsg.IsVisible = true;
