@@ -50,6 +50,7 @@ namespace RenraRix
         private TapGestureRecognizer searchTGR;
         private int PageNo;
         private bool IsMyTeam;
+        private int LoadVersion;
 
         #endregion
 
@@ -152,6 +153,7 @@ namespace RenraRix
 
                 // Page 1 resets the counter and empties the list, so a new search or a favourites
                 // refresh starts over. Any other page appends to the rows already shown.
+                int version = pageNo == 1 ? ++LoadVersion : LoadVersion;
                 if (pageNo == 1)
                 {
                     PageNo = 1;
@@ -170,6 +172,11 @@ namespace RenraRix
                 else
                 {
                     Model = await TeamServices.GetTeamListwithShortDetail( new TeamListWithShortDetailsInput { CommunityId = Settings.CurrentCommunityIdWithoutCollection, PageNo = pageNo, SearchKeyword = teamSearchEntry.Text, UserName = Settings.UserName });
+                }
+
+                if (version != LoadVersion)
+                {
+                    return;
                 }
 
                 if (MethodExtensions.IsNotNull(Model) && MethodExtensions.IsNotNullAndEmpty(Model.Teams))
