@@ -447,7 +447,6 @@ namespace RenraRix
                 CancelButton.Clicked += CancelButton_Clicked;
                 stkSave.Children.Add(SaveButton);
                 stkSave.Children.Add(CancelButton);
-                stkSave.Children.Add(SaveButton);
                 MyButton DeleteAccountButton = new MyButton
                 {
                     Style = CustomStyles.DeleteAccountButtonStyle,
@@ -597,8 +596,14 @@ namespace RenraRix
                 ShowPopup(ProgressLoadingView);
                 // The whole profile is replaced by each call. A null result shows the generic
                 // error and leaves the page as it was.
-                res = await us.GetUserProfileDetail_V1(Settings.UserName);
-                ClosePopup();
+                try
+                {
+                    res = await us.GetUserProfileDetail_V1(Settings.UserName);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
                 if (res.IsNotNull())
                 {
                     stkIdCards.Children.Clear();
@@ -657,7 +662,7 @@ namespace RenraRix
                             // The card's holder name is inserted as the first field on every load.
                             // LoadData replaces res with a fresh server copy, so the insert runs
                             // on a new list each time.
-                            item.Fields.Insert(0, pair);
+                            item.Fields?.Insert(0, pair);
                             if (item.Fields != null && item.Fields.Count > 0)
                             {
                                 foreach (var itemSubName in item.Fields)
@@ -868,9 +873,9 @@ namespace RenraRix
                         cbEmailOptInView.IsVisible = cbMarketingOptInView.IsVisible = true;
                         gridOptInView.IsVisible = true;
 
-                        // This reads GenderChoices.Count without a null check, so a profile sent
-                        // without a choices list ends the load in the catch below.
-                        if (res.UserDetails.GenderChoices.Count > 0)
+                        // A profile sent without a choices list skips this block and keeps the
+                        // earlier choices.
+                        if (res.UserDetails.GenderChoices != null && res.UserDetails.GenderChoices.Count > 0)
                         {
                             GenderChoiceList = res.UserDetails.GenderChoices;
                             // The gender selection is cleared before the choices are replaced. The
@@ -1219,8 +1224,14 @@ namespace RenraRix
                 ShowPopup(ProgressLoadingView);
                 // Failures are logged and the previous UserDetail is kept, so the tab may show the
                 // last data set's values.
-                UserDetail = await us.GetLinkedDatabyCommunityType(i);
-                ClosePopup();
+                try
+                {
+                    UserDetail = await us.GetLinkedDatabyCommunityType(i);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
             }
             catch (Exception ex)
             {
