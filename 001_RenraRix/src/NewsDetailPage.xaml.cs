@@ -360,8 +360,15 @@ namespace RenraRix
                 deleteNews.UserName = Settings.UserName;
                 var obj = new NewsServices();
                 ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView);
-                var result = await obj.DeleteNewsItem(deleteNews);
-                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                string result;
+                try
+                {
+                    result = await obj.DeleteNewsItem(deleteNews);
+                }
+                finally
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
                 if (result == "Success")
                 {
                     IsUpdated?.Invoke(this, true);
@@ -405,8 +412,15 @@ namespace RenraRix
 
                     var obj = new NewsServices();
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView);
-                    var result = await obj.SaveCommentNews(CommentInput);
-                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    bool result;
+                    try
+                    {
+                        result = await obj.SaveCommentNews(CommentInput);
+                    }
+                    finally
+                    {
+                        ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    }
                     if (result)
                     {
                         PostCommentEntry.Text = "";
