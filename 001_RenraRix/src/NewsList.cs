@@ -93,8 +93,9 @@ namespace RenraRix
                     // Fires once the scroll offset reaches the bottom of the content and the
                     // server reported items left; pageNumber is advanced before the request, so
                     // page 1 of 30 items is followed by a request for page 2.
-                    if ((s.ContentSize.Height - s.Height <= e.ScrollY) && remainingCount > 0)
+                    if ((s.ContentSize.Height - s.Height <= e.ScrollY) && remainingCount > 0 && !isLoadingPage)
                     {
+                        isLoadingPage = true;
                         pageNumber = pageNumber + 1;
                         getNews(true);
                     }
@@ -249,7 +250,18 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                if (isPaging)
+                {
+                    pageNumber = pageNumber - 1;
+                }
                 DisplayAlert("Error!!", "Sorry!! server is busy.", "Cancel");
+            }
+            finally
+            {
+                if (isPaging)
+                {
+                    isLoadingPage = false;
+                }
             }
         }
         public async Task<DisplayNewsView> loadData()
@@ -263,14 +275,20 @@ namespace RenraRix
             getPagedNewsInput.PageSize = 30;
             NewsServices newsServices = new NewsServices();
             DisplayNewsView displayNewsView1 = new DisplayNewsView();
-            // The loading popup covers the request; if GetPagedNews throws, ClosePopup is skipped
-            // because there is no finally.
+            // The loading popup covers the request and is closed even if GetPagedNews throws.
             ShowPopup(ProgressLoadingView, true);
-            DisplayNewsView displayNewsView = await newsServices.GetPagedNews(getPagedNewsInput);
-            ClosePopup();
-            return displayNewsView;
+            try
+            {
+                DisplayNewsView displayNewsView = await newsServices.GetPagedNews(getPagedNewsInput);
+                return displayNewsView;
+            }
+            finally
+            {
+                ClosePopup();
+            }
         }
         int remainingCount = 0;
+        bool isLoadingPage = false;
 
         /// <summary>
         /// Same bottom-of-scroll paging rule as the lambda attached in the constructor.
@@ -279,8 +297,9 @@ namespace RenraRix
         {
             if (sender is ScrollView s)
             {
-                if ((s.ContentSize.Height - s.Height <= e.ScrollY) && remainingCount > 0)
+                if ((s.ContentSize.Height - s.Height <= e.ScrollY) && remainingCount > 0 && !isLoadingPage)
                 {
+                    isLoadingPage = true;
                     pageNumber = pageNumber + 1;
                     getNews(true);
                 }
