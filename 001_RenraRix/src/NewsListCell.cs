@@ -475,8 +475,15 @@ namespace RenraRix
                 NewsServices newsService = new NewsServices();
 
                 ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
-                string result = await newsService.DeleteNewsItem(delete);
-                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                string result;
+                try
+                {
+                    result = await newsService.DeleteNewsItem(delete);
+                }
+                finally
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
 
                 if (result == "Success")
                 {
@@ -526,8 +533,15 @@ namespace RenraRix
                     NewsServices newsService = new NewsServices();
 
                     ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
-                    bool retValue = await newsService.SaveCommentNews(CommentInput);
-                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    bool retValue;
+                    try
+                    {
+                        retValue = await newsService.SaveCommentNews(CommentInput);
+                    }
+                    finally
+                    {
+                        ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    }
 
                     if (retValue)
                     {
