@@ -259,6 +259,7 @@ namespace RenraRix
 
         private async void TgrMemberTeamDetail_Tapped(object sender, EventArgs e)
         {
+            bool popupShown = false;
             try
             {
                 // ClassId carries the member id set on each name label; the "--" placeholder has
@@ -277,10 +278,12 @@ namespace RenraRix
                     input.Username = Settings.UserName;
 
                     (((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage)).ShowPopup(ProgressLoadingView, true);
+                    popupShown = true;
                     // The loading popup stays open while this runs; if the call throws, the catch
-                    // below runs without closing it.
+                    // below closes it.
                     var result = await Common.TeamServices.GetTeamDetailWithFixtureDates(input);
                     (((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage)).ClosePopup();
+                    popupShown = false;
 
                     // A missing result or one with an empty Id is dropped silently and no page
                     // opens.
@@ -302,6 +305,10 @@ namespace RenraRix
                 }
             }catch(Exception ex)
             {
+                if (popupShown)
+                {
+                    (((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage)).ClosePopup();
+                }
                 ExceptionHelper.CommanException(ex);
             }
         }
