@@ -335,9 +335,15 @@ namespace RenraRix
 
 
 
-            var merchantAccounts = await transactionMerchantService.GetTransactionForMember(getmemberinput);
-            this.ClosePopup();
-            return merchantAccounts;
+            try
+            {
+                var merchantAccounts = await transactionMerchantService.GetTransactionForMember(getmemberinput);
+                return merchantAccounts;
+            }
+            finally
+            {
+                this.ClosePopup();
+            }
         }
 
         /// <summary>
@@ -404,9 +410,15 @@ namespace RenraRix
                 MerchantServices merchantServices = new MerchantServices();
                 var mpage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
                 mpage.ShowPopup(ProgressLoadingView);
-                var result = await merchantServices.AddMerchant(objpaymentDetails);
-                mpage.ClosePopup();
-                return result;
+                try
+                {
+                    var result = await merchantServices.AddMerchant(objpaymentDetails);
+                    return result;
+                }
+                finally
+                {
+                    mpage.ClosePopup();
+                }
             }
             catch (Exception)
             {
@@ -666,8 +678,14 @@ namespace RenraRix
                 obj_searchmember.Username = Settings.UserName;
                 this.ShowPopup(ProgressLoadingView);
 
-                myMerchantMemberView = await memberServices.MembersForMerchant(obj_searchmember);
-                this.ClosePopup();
+                try
+                {
+                    myMerchantMemberView = await memberServices.MembersForMerchant(obj_searchmember);
+                }
+                finally
+                {
+                    this.ClosePopup();
+                }
                 // Errors.Count is read before the null check, so a null response throws here and
                 // is swallowed by the catch below.
                 if (myMerchantMemberView.Errors.Count < 1 && myMerchantMemberView != null)
@@ -734,6 +752,7 @@ namespace RenraRix
                 string UserName = Settings.UserName;
                 string communityId = Settings.CurrentCommunityId.ToLower().Replace("communitydocuments/", "");
                 grdMerchantList.IsVisible = true;
+                SearchPayment.IsVisible = true;
                 MyPaymentsListView.IsVisible = false;
                 MyPaymentsListView.Children.Clear();
                 MyPaymentsLogListViewForMobile myPaymentView = new MyPaymentsLogListViewForMobile();
@@ -741,9 +760,14 @@ namespace RenraRix
                 TransactionMerchantService transactionMerchantService = new TransactionMerchantService();
                 MerchantwisePaymentLogForMobile merchantdata = new MerchantwisePaymentLogForMobile();
                 ShowPopup(ProgressLoadingView);
-                myPaymentView = await transactionMerchantService.GetMerchantsForMember(UserName, communityId);
-
-                ClosePopup();
+                try
+                {
+                    myPaymentView = await transactionMerchantService.GetMerchantsForMember(UserName, communityId);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
                 if (myPaymentView.Errors.Count < 1)
                 {
                     if (myPaymentView.MerchantwiseLogs.Count > 0)
