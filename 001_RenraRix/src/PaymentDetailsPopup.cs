@@ -374,7 +374,17 @@ namespace RenraRix
             }
             catch (Exception)
             {
-                ;
+                btnCancelPayment.IsEnabled = true;
+                try
+                {
+                    ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                    await ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).DisplayAlert("Information",
+                        "The payment could not be cancelled. Please try again.", "OK");
+                }
+                catch (Exception)
+                {
+                    ;
+                }
             }
         }
 
