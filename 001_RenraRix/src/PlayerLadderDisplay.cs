@@ -1181,7 +1181,7 @@ namespace RenraRix
                 LadderMenuBoxView.BackgroundColor = Color.White;
 		        MatchesMenuBoxView.BackgroundColor = CustomColors.CustomBlueHex;
 		        DetailsMenuBoxView.BackgroundColor = CustomColors.CustomBlueHex;
-		        MainContentStackLayout.Children.Add(LadderView);
+		        if (!MainContentStackLayout.Children.Contains(LadderView)) MainContentStackLayout.Children.Add(LadderView);
 		        LadderView.IsVisible = true;
 		        MatchView.IsVisible = false;
 		        DetailsView.IsVisible = false;
@@ -1192,7 +1192,7 @@ namespace RenraRix
 		        LadderMenuBoxView.BackgroundColor = CustomColors.CustomBlueHex;
 		        MatchesMenuBoxView.BackgroundColor = Color.White;
 		        DetailsMenuBoxView.BackgroundColor = CustomColors.CustomBlueHex;
-		        MainContentStackLayout.Children.Add(MatchView);
+		        if (!MainContentStackLayout.Children.Contains(MatchView)) MainContentStackLayout.Children.Add(MatchView);
 		        MatchView.IsVisible = true;
 		        LadderView.IsVisible = false;
 		        DetailsView.IsVisible = false;
@@ -1202,7 +1202,7 @@ namespace RenraRix
 		        LadderMenuBoxView.BackgroundColor = CustomColors.CustomBlueHex;
 		        MatchesMenuBoxView.BackgroundColor = CustomColors.CustomBlueHex;
 		        DetailsMenuBoxView.BackgroundColor = Color.White;
-		        MainContentStackLayout.Children.Add(DetailsView);
+		        if (!MainContentStackLayout.Children.Contains(DetailsView)) MainContentStackLayout.Children.Add(DetailsView);
 		        DetailsView.IsVisible = true;
 		        LadderView.IsVisible = false;
 		        MatchView.IsVisible = false;
@@ -1215,6 +1215,7 @@ namespace RenraRix
 		  MatchesTable.Children.Clear();
 		  SortedData.Clear();
 		  CurrentIndex=0;
+		  PageNumber = 1;
             MemberId = id.Equals("-- No filter --") ? null : id;
             bindMatchs();
 	    }
