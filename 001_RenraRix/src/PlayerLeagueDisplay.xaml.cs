@@ -168,6 +168,8 @@ namespace RenraRix
         private TapGestureRecognizer tgrComment;
         private FavoriteSubView favoriteSubView;
         private DisplayLeagueView data;
+        private IList<CommunityGroup> inviteGroups;
+        private string inviteUrl;
 
         private bool isFilterApplied { get; set; }
         private bool IsPromotion { get; set; }
@@ -492,6 +494,7 @@ namespace RenraRix
                 catch (Exception ex)
                 {
                     ExceptionHelper.CommanException(ex);
+                    ClosePopup();
                 }
             }
         }
@@ -665,6 +668,7 @@ namespace RenraRix
                                     MethodExtensions.FixtureTitleModifyString = res.Settings.FixtureTitleString;
                                 }
                             }
+                            TabNames.Fixtures = MethodExtensions.FixtureTitleModifyString.ToUpper();
                             if (res.TeamType != TeamType.players)
                             {
                                 pickerTeam.SetTitle(string.Format("{0}s", PlayerText));
@@ -722,10 +726,10 @@ namespace RenraRix
                                 {
                                     Headerview.UtilityImageStack.IsVisible = true;
                                 }
-                                Headerview.InviteButtonClicked += (object sender, bool e) =>
-                                {
-                                    InviteUser(res.CommunityGroups, res.AddParticipantUrl);
-                                };
+                                inviteGroups = res.CommunityGroups;
+                                inviteUrl = res.AddParticipantUrl;
+                                Headerview.InviteButtonClicked -= Headerview_InviteButtonClicked;
+                                Headerview.InviteButtonClicked += Headerview_InviteButtonClicked;
                             }
                             UpdateDetailsView(res);
                             UpdateDivisions(res);
@@ -738,7 +742,7 @@ namespace RenraRix
                             MainContentStackLayout.IsVisible = false;
                             NoContentStackLayout.IsVisible = true;
                             ContentScrollView.Content = NoContentStackLayout;
-                            await MethodExtensions.ErrorMessage(null, res.Errors[0]);
+                            await MethodExtensions.ErrorMessage(null, Model.Errors[0]);
                         }
                     }
                     catch (Exception ex)
@@ -777,6 +781,11 @@ namespace RenraRix
             {
                 ClosePopup();
             }
+        }
+
+        private void Headerview_InviteButtonClicked(object sender, bool e)
+        {
+            InviteUser(inviteGroups, inviteUrl);
         }
 
         private void InviteUser(IList<CommunityGroup> GroupList, string JoinupUrl)
@@ -822,6 +831,7 @@ namespace RenraRix
                 leagueCurrentIndex = 0;
                 LeagueGridData.Children.Clear();
                 LeagueGridName.Children.Clear();
+                ActiveMembers?.Clear();
                 DisplayLeagueResultData detail = new DisplayLeagueResultData();
                 DisplayLeagueInput input = new DisplayLeagueInput();
                 input.SeasonId = SeasonPicker.SelectedItem?.Value;
@@ -896,7 +906,10 @@ namespace RenraRix
                     }
                     if (TournamentList.Any())
                     {
-                        ScrollElementSL.Children.Add(KnockoutAndPlayOffsSL);
+                        if (!ScrollElementSL.Children.Contains(KnockoutAndPlayOffsSL))
+                        {
+                            ScrollElementSL.Children.Add(KnockoutAndPlayOffsSL);
+                        }
                         KnockoutAndPlayOffsSL.WidthRequest = Content.Width;
                         KnockoutAndPlayOffsSL.MinimumWidthRequest = Content.Width;
                     }
@@ -1216,6 +1229,8 @@ namespace RenraRix
                                 }
                                 catch (Exception ex)
                                 {
+                                    ((Application.Current.MainPage as NavigationPage)?.CurrentPage as CustomContentPage)?.ClosePopup();
+                                    ExceptionHelper.CommanException(ex);
                                 }
                             };
                             teamLabel.GestureRecognizers.Add(tapGestureRecognizer);
@@ -1564,8 +1579,12 @@ namespace RenraRix
                     htmlSource.Html = mystr;
                 }
                 htmlLabel.Source = htmlSource;
+                this.Descriptionstk.Children.Clear();
                 this.Descriptionstk.Children.Add(htmlLabel);
-                this.DescriptionGrid.Children.Add(Descriptionstk);
+                if (!this.DescriptionGrid.Children.Contains(Descriptionstk))
+                {
+                    this.DescriptionGrid.Children.Add(Descriptionstk);
+                }
 
                 this.DescriptionGrid.IsVisible = true;
             }
@@ -1691,6 +1710,7 @@ namespace RenraRix
 
             if (response.IsNotNull())
             {
+                ListState.Clear();
                 foreach (var item in response.StatsWidgets)
                 {
                     if (item.StatsList.Count > 0)

@@ -230,6 +230,22 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J39_League_ChoosingTheSeasonAgainShowsItOnce()
+        {
+            using (var host = OpenTile("Leagues"))
+            {
+                host.WaitFor("label: Summer League");
+                host.Do("tap Summer League");
+                host.WaitFor("label: Assists");
+                host.Do("tap 1");
+                // #3 is the season in the picker's list, after the picker and the table's button 1.
+                var lines = host.Do("tap 1 #3").Split('\n');
+                Assert.Single(lines, l => l == "web: (html)");
+                Assert.Single(lines, l => l == "- label: Assists");
+            }
+        }
+
+        [Fact]
         public void J40_Ladder_EnterAMatchThenDeleteIt()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
