@@ -190,11 +190,6 @@ namespace RenraRix
         {
             try
             {
-                // Both lists are cleared first so that a reload from OnAppearing replaces the
-                // cells instead of appending to the old ones.
-                CurrentPlayerLeagueListView.Children.Clear();
-                CompletedPlayerLeagueListView.Children.Clear();
-
                 PlayerLeagueServices MyPlayerLeagueService = new PlayerLeagueServices();
 
                 ShowPopup(ProgressLoadingView, true);
@@ -204,6 +199,10 @@ namespace RenraRix
                 // becomes "abc".
                 var strCommunityInstanceids = Helpers.Settings.CurrentCommunityId.Substring(Helpers.Settings.CurrentCommunityId.IndexOf("/") + 1);
                 var ListView = await MyPlayerLeagueService.GetLeagueList(Helpers.Settings.UserName, strCommunityInstanceids);
+                // Both lists are cleared first so that a reload from OnAppearing replaces the
+                // cells instead of appending to the old ones.
+                CurrentPlayerLeagueListView.Children.Clear();
+                CompletedPlayerLeagueListView.Children.Clear();
                 if (ListView != null)
                 {
                     if (ListView.ActiveLeagues.Count > 0)
@@ -250,12 +249,13 @@ namespace RenraRix
                     CurrentPlayerLeagueListView.Children.Add(new MessageInnerCell("No leagues found"));
                     CompletedPlayerLeagueListView.Children.Add(new MessageInnerCell("No leagues found"));
                 }
-                // Only reached on success; if the call or cell building throws, the loading popup
-                // is not closed here.
+                // Only reached on success; if the call or cell building throws, the catch below
+                // closes the loading popup.
                 ClosePopup();
             }
             catch (Exception ex)
             {
+                ClosePopup();
                 ExceptionHelper.CommanException(ex);
             }
             finally
