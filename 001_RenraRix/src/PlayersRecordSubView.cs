@@ -592,13 +592,13 @@ namespace RenraRix
 
                 MyLabel PlayerActionNameLabel = new MyLabel { Style = CustomStyles.GroupPlayTeamPlayStatusLabelStyle, Text = "Current Status:" };
 
-                // The editor starts with the text "Notes" and is replaced only when the saved note
-                // is non-empty. The dictionary is seeded from teamSheetApproval.Note, not from the
+                // The editor starts empty, showing the "Notes" placeholder, and is filled only when
+                // the saved note is non-empty. The dictionary is seeded from teamSheetApproval.Note, not from the
                 // editor text, until the editor first loses focus.
                 MyEditor NotesEditor = new MyEditor
                 {
                     Style = CustomStyles.MySmallEditorStyle,
-                    Text = "Notes",
+                    Text = string.Empty,
                     Placeholder = "Notes",
                     BgColor = Color.White,
                     ClassId = playerTypeEnum.ToString() + "|notes"
