@@ -326,11 +326,8 @@ namespace RenraRix
                         lvPointTableSportView.IsVisible = false;
                         this.model = response;
                         this.pagination = response.Pagination;
-                        if (Input.View != PointTableType.TeamDetail)
-                        {
-                            isvPointTable.IsVisible = false;
-                            MainViewSL.IsVisible = true;
-                        }
+                        isvPointTable.IsVisible = false;
+                        MainViewSL.IsVisible = true;
                         // When an institution is chosen, results are shown per sport in
                         // lvPointTableSportView, which uses the same collection as lvPointTable.
                         if (Input.CategoryId.IsNotNullAndEmpty())
@@ -386,7 +383,7 @@ namespace RenraRix
                                         TabelSingleRowDataGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(60, GridUnitType.Absolute) });
                                         TabelSingleRowDataGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                                         TabelSingleRowDataGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40, GridUnitType.Absolute) });
-                                        if (response.PointDetails.IsNotNullOrEmpty())
+                                        if (response.Headers.IsNotNullAndEmpty())
                                         {
                                             MyLabel FirstNameLabel = new MyLabel() { Text = "Position", Style = CustomStyles.MyLabelStyle, Margin = new Thickness(5, 0, 5, 0), HorizontalOptions = LayoutOptions.CenterAndExpand };
                                             StackLayout FirstNameStackLayout = new StackLayout
@@ -454,7 +451,7 @@ namespace RenraRix
                                     // Appends one 40-high grid row per detail. Each header column
                                     // shows the LinkedData value with the matching Header, or
                                     // empty text if there is none.
-                                    foreach (var detail in response.PointDetails)
+                                    foreach (var detail in response.PointDetails ?? new List<PointDetail>())
                                     {
                                         TabelSingleRowDataGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40, GridUnitType.Absolute) });
 
