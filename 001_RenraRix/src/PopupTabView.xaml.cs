@@ -31,7 +31,7 @@ namespace RenraRix
         /// </summary>
         public Color SelectedTabBoxColor { get; set; } = Color.White;
         /// <summary>
-        /// Tab background; null keeps the theme colour. Needed when ShowActiveTabs is false.
+        /// Tab background; null keeps the theme colour.
         /// </summary>
         public Color? TabBackgroundColor { get; set; }
         private Grid MainContentGrid;
@@ -150,12 +150,10 @@ namespace RenraRix
                             tabstack.BackgroundColor = TabBackgroundColor.Value;
                         }
 
-                        // Hiding the underline works by painting it in the tab colour; without a
-                        // TabBackgroundColor, .Value throws and the catch stops building the rest
-                        // of the tabs.
+                        // Hiding the underline works by painting it in the tab's background colour.
                         if (!ShowActiveTabs)
                         {
-                            gridLine1.BackgroundColor = TabBackgroundColor.Value;
+                            gridLine1.BackgroundColor = tabstack.BackgroundColor;
                         }
                         tabstack.GestureRecognizers.Clear();
                         tabstack.GestureRecognizers.Add(TapGesturerecogniserTab);
