@@ -152,7 +152,7 @@ namespace RenraRix
         /// <summary>
         /// Builds a refund for the single member, validates it locally, sends it to the merchant
         /// service and returns to the previous page once the result has been shown. Any exception
-        /// is caught here, so a failure closes nothing and shows nothing.
+        /// is caught here, the loading overlay is closed and a warning is shown.
         /// </summary>
         private async void btnRefund_Clicked(object sender, EventArgs e)
         {
@@ -201,11 +201,17 @@ namespace RenraRix
                     //Call Refund Service and get the success/ failure message
                     string sOrderResult = "";
 
-                    // The overlay must be closed before the alert is shown. If RefundPayment
-                    // throws, ClosePopup is skipped and the overlay stays on screen.
+                    // The overlay must be closed before the alert is shown, also when
+                    // RefundPayment throws.
                     ShowPopup(this.ProgressLoadingView);
-                    sOrderResult = await MerchantService.RefundPayment(objOrderPaymentModelForMobile);
-                    ClosePopup();
+                    try
+                    {
+                        sOrderResult = await MerchantService.RefundPayment(objOrderPaymentModelForMobile);
+                    }
+                    finally
+                    {
+                        ClosePopup();
+                    }
 
                     if (sOrderResult == "Success")
                     {
@@ -228,6 +234,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Warning", "The refund could not be completed. Please try again.", "OK");
             }
         }
         /// <summary>
