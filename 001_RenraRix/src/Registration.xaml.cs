@@ -837,7 +837,12 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-                
+                if (PopupIsActive)
+                {
+                    ClosePopup();
+                }
+                ExceptionHelper.CommanException(ex);
+                await DisplayAlert("Registration", "Unable to load registration details. Please try again.", "Cancel");
             }
         }
 
@@ -929,6 +934,8 @@ namespace RenraRix
                                 // call does not cover the work inside the lambda.
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
+                                  try
+                                  {
                                     if (CrossMedia.Current.IsCameraAvailable && CrossMedia.Current.IsTakePhotoSupported)
                                     {
                                         // The compression quality is on a 0 to 100 scale, so 70
@@ -968,6 +975,11 @@ namespace RenraRix
                                     {
                                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Warning", "Camera Not Available", "Ok");
                                     }
+                                  }
+                                  catch (Exception lambdaEx)
+                                  {
+                                      ExceptionHelper.CommanException(lambdaEx);
+                                  }
                                 });
 
                             }
