@@ -504,7 +504,8 @@ namespace RenraRix
 			}
 			catch (Exception ex)
 			{
-
+				ClosePopup();
+				await this.DisplayAlert("Error", ex.Message, "Cancel");
 			}
 		}
 		#endregion
@@ -662,8 +663,10 @@ namespace RenraRix
 					}
 					serverResponse = null;
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					ClosePopup();
+					await DisplayAlert("Registration", ex.Message, "Cancel");
 				}
 			}
 			else
