@@ -226,7 +226,7 @@ namespace RenraRix
 
                 objPayment.MerchantId = this._MerchantId;
 
-                objPayment.RequestAmount = Convert.ToDouble(this.txtFormAmount.Text);
+                objPayment.RequestAmount = double.Parse(this.txtFormAmount.Text);
 
                 objPayment.RequestComment = this.txtFormEditor.Text;
 
@@ -234,13 +234,19 @@ namespace RenraRix
 
 
 
-                // ClosePopup is skipped if RequestPayment throws, which leaves the overlay on
-                // screen.
+                // ClosePopup runs whether or not RequestPayment throws, so the overlay is always
+                // removed.
                 ShowPopup(this.ProgressLoadingView);
 
-                string sResult = await transactionService.RequestPayment(objPayment);
-
-                ClosePopup();
+                string sResult;
+                try
+                {
+                    sResult = await transactionService.RequestPayment(objPayment);
+                }
+                finally
+                {
+                    ClosePopup();
+                }
 
                 // Only the exact reply "Success" gives the fixed confirmation. Any other reply is
                 // shown as the server sent it, and a null reply gives an empty alert.
@@ -261,7 +267,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
-
+                await DisplayAlert("Information", "Unable to send the payment request. Please check the amount and try again.", "OK");
             }
         }
 
