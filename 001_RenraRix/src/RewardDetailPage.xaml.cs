@@ -194,7 +194,7 @@ namespace RenraRix
             }
             else
             {
-                if (text.Length > 150)
+                if (text != null && text.Length > 150)
                 {
                     text = text.Substring(0, 150);
                     defaultReadMoreText = $"...Read more";
@@ -255,9 +255,16 @@ namespace RenraRix
                     // The loading popup covers the page for the whole service call and is closed
                     // before the result is checked, on both success and failure.
                     ShowPopup(progressLoadingView, true);
-                    var responseResult = await rewardServices.RedeemReward(rewardsView);
-                    // If RedeemReward throws, this line is skipped and the outer catch runs.
-                    ClosePopup();
+                    string responseResult;
+                    try
+                    {
+                        responseResult = await rewardServices.RedeemReward(rewardsView);
+                    }
+                    finally
+                    {
+                        // If RedeemReward throws, the popup is still closed and the outer catch runs.
+                        ClosePopup();
+                    }
                     // The comparison ignores case, so "Success" or "SUCCESS" also counts; an empty
                     // or null response goes to the error message.
                     if (responseResult.IsNotNullOrEmpty() && responseResult.ToLower().Equals("success"))

@@ -148,6 +148,21 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
+        public void Rewards_ARewardWithoutDescription_Opens()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                host.Server.Store.Find("Rewards", "RewardId", "rewards/1")["Description"] = null;
+                OpenCommunity(host, "Riverside Tennis Club");
+                host.WaitFor("label: Rewards");
+                host.Do("tap Rewards");
+                host.WaitFor("label: Free court hour");
+                host.Do("tap Go to reward");
+                host.WaitFor("button: Redeem for 50 pts");
+            }
+        }
+
+        [Fact]
         public void FitnessTrackers_DisconnectStrava_ConnectIsCancelledBySignIn()
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
