@@ -122,9 +122,9 @@ namespace RenraRix
 
                     // Saved picks are restored only on first load. On a rebuild from the button,
                     // every picker falls back to the first player in its team list.
-                    // Rubbers[rubberCountIndex] is indexed after only a Count > 0 check, so the
-                    // saved card needs one entry per rubber.
-                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > 0 && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 0)
+                    // Rubbers[rubberCountIndex] is read only when the saved card holds an entry
+                    // for this rubber.
+                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 0)
                     {
                         // The Count == 0 branch cannot be taken here, because the enclosing
                         // condition already requires Count > 0.
@@ -155,7 +155,7 @@ namespace RenraRix
                     PlayerAwaySet01.ItemSource(lstAwayTeamData);
                     ListData ld8 = new ListData();
 
-                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > 0 && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
+                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
                     {
                         ld8.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
                         ld8.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
@@ -186,10 +186,9 @@ namespace RenraRix
 
                     ListData ld = new ListData();
 
-                    // The restored value is HomePair[1], the second player of the pair. The
-                    // condition only proves Count > 0, so a saved pair holding a single name makes
-                    // this index throw.
-                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > 0 && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 0)
+                    // The restored value is HomePair[1], the second player of the pair. A saved
+                    // pair holding a single name falls back to the default.
+                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 1)
                     {
                         ld.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[1];
                         ld.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[1];
@@ -216,9 +215,9 @@ namespace RenraRix
                     PlayerAwaySet02.ItemSource(lstAwayTeamData);
                     ListData ld1 = new ListData();
 
-                    // This reads AwayPair[1], the second away player, under the same Count > 0
+                    // This reads AwayPair[1], the second away player, under the same
                     // guard as the home side.
-                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > 0 && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
+                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 1)
                     {
                         ld1.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[1];
                         ld1.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[1];
@@ -277,7 +276,7 @@ namespace RenraRix
                         // isInit, so a rebuild from the button keeps the saved games but resets
                         // the player picks. HomeSets and AwaySets must hold at least
                         // SetsInRubberCount values.
-                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
+                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
                         {
                             if (Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomeSets[index1 - 1].HasValue)
                             {
@@ -286,7 +285,7 @@ namespace RenraRix
                                 hGames = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomeSets[index1 - 1].ToString();
                             }
                         }
-                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
+                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
                         {
                             if (Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwaySets[index1 - 1].HasValue)
                             {
@@ -368,7 +367,7 @@ namespace RenraRix
 
                     // rubberCountIndex carries on from the doubles loop, so this reads the saved
                     // singles rubbers after the doubles ones.
-                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > 0 && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 0)
+                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 0)
                     {
                         ld9.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
                         ld9.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
@@ -397,7 +396,7 @@ namespace RenraRix
                     PlayerAwaySet01.ItemSource(lstAwayTeamData);
                     ListData ld8 = new ListData();
 
-                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > 0 && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
+                    if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
                     {
                         ld8.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
                         ld8.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
@@ -443,14 +442,14 @@ namespace RenraRix
                     {
                         string hGames = "";
                         string aGames = "";
-                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
+                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
                         {
                             if (Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomeSets[index1 - 1].HasValue)
                             {
                                 hGames = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomeSets[index1 - 1].ToString();
                             }
                         }
-                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
+                        if (Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null)
                         {
                             if (Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwaySets[index1 - 1].HasValue)
                             {
