@@ -555,6 +555,7 @@ namespace RenraRix
                             // page is a CustomContentPage. Any other shape throws, the catch
                             // swallows it, and no warning appears.
                             await ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).DisplayAlert("Warning", messageText, "OK");
+                            return;
                         }
 
                         DefaultDate = e.Date;
