@@ -379,10 +379,16 @@ namespace RenraRix
                         string status = "";
 
                         ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
-                        // If this await throws, ClosePopup is skipped and the loading popup stays
-                        // open.
-                        status = await ss.SaveMatchWithMatchCard(result, SelectedMediaFile,Model.ActivityType);
-                        ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ClosePopup();
+                        // ClosePopup runs even if this await throws, so the loading popup does
+                        // not stay open.
+                        try
+                        {
+                            status = await ss.SaveMatchWithMatchCard(result, SelectedMediaFile,Model.ActivityType);
+                        }
+                        finally
+                        {
+                            ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ClosePopup();
+                        }
                         // The tournament service signals success with "success". The league
                         // service signals it with "match saved". Any other text is shown to the
                         // user as the error.
@@ -419,8 +425,14 @@ namespace RenraRix
                         PlayerLeagueServices ss = new PlayerLeagueServices();
                         string status = "";
                         ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
-                        status = await ss.SaveMatchWithMatchCard(result, SelectedMediaFile);
-                        ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ClosePopup();
+                        try
+                        {
+                            status = await ss.SaveMatchWithMatchCard(result, SelectedMediaFile);
+                        }
+                        finally
+                        {
+                            ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ClosePopup();
+                        }
                         // The league service reports success with this exact text, compared
                         // without regard to case.
                         if (status.ToLower() == "match saved")
