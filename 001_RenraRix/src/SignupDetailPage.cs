@@ -983,11 +983,14 @@ namespace RenraRix
                         else
                         {
                             await DisplayAlert("Failed", result, "Cancel");
+                            return;
                         }
                     }
                     catch (Exception ex)
                     {
+                        ClosePopup();
                         ex.CommanException();
+                        return;
                     }
                 }
                 // Payment is needed only when a pay gate is on and the price is above zero; a free
@@ -1779,9 +1782,8 @@ namespace RenraRix
 
                         foreach (var item1 in item)
                         {
-                            // "mm" in this pattern is minutes, not month, so dates print as
-                            // day/minute/year.
-                            dateString += item1.ActivityDate.ToString("dd/mm/yyyy, ");
+                            // Dates print as day/month/year.
+                            dateString += item1.ActivityDate.ToString("dd/MM/yyyy, ");
                             lblActivityDate.Text = dateString;
                             mapView1.Address = item1.Venue.Location;
 
@@ -2986,11 +2988,14 @@ namespace RenraRix
                         else
                         {
                             await DisplayAlert("Failed", priceResult, "Cancel");
+                            return;
                         }
                     }
                     catch (Exception ex)
                     {
+                        ClosePopup();
                         ex.CommanException();
+                        return;
                     }
                 }
                 else
