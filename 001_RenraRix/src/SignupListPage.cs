@@ -301,14 +301,14 @@ namespace RenraRix
 			if (isFirstTime || MethodExtensions.FavouriteActivityChanged)
 			{
 				isFirstTime = false;
-				LoadData();
+				LoadData(displayorder: strSelectedDisplayOrder);
 			}
 		}
 		private void App_AppOnResume()
 		{
 			try
 			{
-				LoadData(isFromAppResume: true);
+				LoadData(displayorder: strSelectedDisplayOrder, isFromAppResume: true);
 			}
 			catch (Exception ex)
 			{
@@ -772,7 +772,7 @@ namespace RenraRix
 												// Load more is offered only on the first page, and
 												// only when the category has at least 10 items in
 												// total and they are not all shown yet.
-												if (item2.TotalCount >= 10 && totalCountData != item2.TotalCount && pageNo==1)
+												if (item2.TotalCount >= 10 && totalCountData != item2.TotalCount && pageNo==1 && !slSUList.Children.Contains(myloadMoreStack))
 												{
 													// The button's ClassId carries the category name,
 													// which the click handler uses to page that

@@ -88,6 +88,20 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J28_SortedAToZ_StaysSortedWhenTheAppResumes()
+        {
+            using (var host = OpenTile("Signups"))
+            {
+                host.WaitFor("label: Thursday doubles");
+                host.Do("tap Sort");
+                host.Do("tap A-Z");
+                host.Do("tap Sort");
+                var screen = host.Do("resume");
+                Assert.True(screen.IndexOf("label: Saturday social tennis") < screen.IndexOf("label: Tuesday club night"));
+            }
+        }
+
+        [Fact]
         public void J28_ASignupOutsideTheCommunitysSubscription_IsLocked()
         {
             using (var host = OpenTile("Courses"))
