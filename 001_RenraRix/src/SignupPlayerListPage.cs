@@ -885,7 +885,7 @@ namespace RenraRix
 
                         // "Add Participant" is offered to editors, or when some position in the
                         // slot has an empty key, meaning a free place.
-                        if (CanEdit || slot.Members.Any(x=> x.Key.IsNullOrEmpty()))
+                        if (CanEdit || (slot.Members?.Any(x=> x.Key.IsNullOrEmpty()) ?? false))
                             actionsListForFillSlot.Add(new ListData() { Title = "Add Participant", Value = "0" });
 
                         // The slot id travels on the picker's ClassId. ActionPicker_ItemSelected
@@ -900,7 +900,7 @@ namespace RenraRix
 
                         // Only editors, or the current member when they are in this slot, get the
                         // actions picker. Everyone else sees names only.
-                        if(CanEdit || slot.Members.Any(x => x.Key == Settings.CurrentCommunityCurrentMemberId))
+                        if(CanEdit || (slot.Members?.Any(x => x.Key == Settings.CurrentCommunityCurrentMemberId) ?? false))
                             grid.Children.Add(actionsPickerForFillSlot, 1, 0);
 
                         Grid.SetRowSpan(actionsPickerForFillSlot, 2);
@@ -938,13 +938,15 @@ namespace RenraRix
                 // remove from the slot whose id is in the picker's ClassId.
                 if (e.Value == "0")
                 {
+                    participantOneDetail = null;
+                    participantTwoDetail = null;
 
                     if (p.Items.IsNotNullAndEmpty())
                     {
 
                         // The item count shows how many people already fill the slot. Two items
                         // means one member plus "Add Participant"; three means two members plus
-                        // it. Any other count leaves both participant details as they were.
+                        // it. Any other count leaves both participant details empty.
                         switch (p.Items.Count)
                         {
                             case 2:
@@ -1011,6 +1013,8 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                ExceptionHelper.CommanException(ex);
             }
 
         }
@@ -1948,6 +1952,8 @@ namespace RenraRix
             }
             catch(Exception ex)
             {
+                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                ExceptionHelper.CommanException(ex);
             }
         }
         #endregion
