@@ -170,7 +170,8 @@ namespace RenraRix
         {
             if (SubscriptionHelper.IsUserOrCommunitySubscriptionEnabled)
             {
-                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                var currentPage = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+                currentPage.ShowPopup(ProgressLoadingView, true);
                 // With no players, the loading popup is shown and closed again without opening the
                 // message page.
                 if ( Players.Count > 0)
@@ -193,7 +194,7 @@ namespace RenraRix
                     // value.
                     await Application.Current.MainPage.Navigation.PushAsync(new MessageView(inputMessage, memberlist, false, false, null, null, null, null, null, null));
                 }
-                ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                currentPage.ClosePopup();
             }
             else
             {
