@@ -253,12 +253,16 @@ namespace RenraRix
                 // Set in both branches; when the grid is hidden it has no visible effect.
                 lblRemainingSpot.Text = signupItemModel.RemainingSpot;
 
-                // The label is only ever switched on here, never off, so reusing this card for an
-                // item without a QR code keeps the earlier link.
+                // The label is switched on here for an item with a QR code and hidden for one
+                // without, so a reused card never shows an earlier link.
                 if (signupItem.QrCode.IsNotNullAndEmpty())
                 {
                     lblQRCode.ClassId = signupItem.QrCode;
                     lblQRCode.IsVisible = true;
+                }
+                else
+                {
+                    lblQRCode.IsVisible = false;
                 }
             }
             catch (Exception ex)
