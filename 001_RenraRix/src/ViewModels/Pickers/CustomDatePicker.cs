@@ -182,9 +182,8 @@ namespace RenraRix.ViewModels.Pickers
                 if (!string.IsNullOrEmpty(data.ToString()))
                 {
                     // The default DateTime value shows as 01/01/0001, so an unset date shows the
-                    // title instead of that date; the format has fixed day, month and year fields,
-                    // so the culture does not change this string.
-                    if (data.Value.ToString("dd/MM/yyyy").Equals("01/01/0001"))
+                    // title instead of that date; the invariant culture keeps the slash separator.
+                    if (data.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Equals("01/01/0001"))
                     {
                         PickerLabel.Text = Title;
                     }
