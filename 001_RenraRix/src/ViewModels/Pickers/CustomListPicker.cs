@@ -324,10 +324,10 @@ namespace RenraRix.ViewModels.Pickers
                     }
                     else
                     {
-                        // This path casts MainPage to NavigationPage up front. Pages implementing
-                        // ICustomContentPage are preferred, and the CustomContentPage casts are
-                        // reached only when CurrentPage does not implement it.
-                        var currentPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as ICustomContentPage;
+                        // Pages implementing ICustomContentPage are preferred, and the
+                        // CustomContentPage casts are reached when MainPage is not a NavigationPage
+                        // or CurrentPage does not implement it.
+                        var currentPage = (Application.Current.MainPage as NavigationPage)?.CurrentPage as ICustomContentPage;
                         if (currentPage != null)
                         {
                             currentPage.ClosePopup();
@@ -399,7 +399,7 @@ namespace RenraRix.ViewModels.Pickers
                         }
                         else
                         {
-                            var currentPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as ICustomContentPage;
+                            var currentPage = (Application.Current.MainPage as NavigationPage)?.CurrentPage as ICustomContentPage;
                             if (currentPage != null)
                             {
                                 currentPage.ClosePopup();
