@@ -32,7 +32,7 @@ namespace RenraRix
         public string ActiveTabName { get; set; }
 
         /// <summary>
-        /// Tab background; null keeps the default. Needed when ShowActiveTabs is false.
+        /// Tab background; null keeps the default (white).
         /// </summary>
         public Color? TabBGColor { get; set; }
 
@@ -146,12 +146,11 @@ namespace RenraRix
                             sl.BackgroundColor = TabBGColor.Value;
                         }
 
-                        // Hides the bar by painting it the tab background. TabBGColor must be set
-                        // here; otherwise reading Value throws, and the catch ends the build at
-                        // this tab.
+                        // Hides the bar by painting it the tab background, which is TabBGColor
+                        // when set and white otherwise.
                         if (!ShowActiveTabs)
                         {
-                            ivActive.BackgroundColor = TabBGColor.Value;
+                            ivActive.BackgroundColor = sl.BackgroundColor;
                         }
 
                         sl.GestureRecognizers.Clear();
