@@ -76,7 +76,7 @@ namespace RenraRix
 
         private List<MemberListItem> TeamMember { get; set; }
 
-        private static int squadOldIndex;
+        private int squadOldIndex;
 
         //View
         private MyImage shadowImageForTab = null;
@@ -1312,6 +1312,7 @@ namespace RenraRix
                         Common.Models.Payments.MyTransactions response = await TransactionMerchantService.MyPaymentsTransactions(input);
                         if (response.IsNull())
                         {
+                            ClosePopup();
                             return;
                         }
                         response.TeamMember = TeamMember;
@@ -2458,14 +2459,14 @@ namespace RenraRix
                     {
                         teamIcon.GestureRecognizers.Add(tgrUploadTeamLogo);
                     }
-                    if (model.ShowCMView)
+                    if (!squadTabSection.Children.Contains(inTheTeamLabel) && model.ShowCMView)
                     {
                         squadTabSection.Children.Add(inTheTeamLabel);
                         squadTabSection.Children.Add(appliedTeamLabel);
                         squadTabSection.Children.Add(eligibleTeamLabel);
                         squadTabSection.Children.Add(notEligibleTeamLabel);
                     }
-                    else
+                    else if (!squadTabSection.Children.Contains(inTheTeamLabel))
                     {
                         squadTabSection.Children.Add(inTheTeamLabel);
                         squadTabSection.Children.Add(notInTheTeamLabel);
@@ -3215,8 +3216,8 @@ namespace RenraRix
             {
                 searchImage.Source = CustomImages.NewSearchIconImageSource;
                 teamSearchEntry.Text = string.Empty;
-                // squadOldIndex is static, so the last squad tab is shared by every TeamHubPage
-                // instance. Tapping the tab that is already active does nothing.
+                // squadOldIndex holds the last squad tab of this page. Tapping the tab that is
+                // already active does nothing.
                 if (squadOldIndex != e)
                 {
                     inTheTeamLabel.Style = CustomStyles.TeamHubSquadTabMyLabelStyle;
