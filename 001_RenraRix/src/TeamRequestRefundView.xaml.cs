@@ -232,11 +232,16 @@ namespace RenraRix
                     RequestPaymentModelForMobile requestPayment = new RequestPaymentModelForMobile();
                     requestPayment.RequestPaymentDetail = requestpaymentmodel;
                     string result = "";
-                    // The loading popup is closed before any alert, but if RequestPayment throws,
-                    // the catch below leaves it open.
+                    // The loading popup is closed before any alert, also when RequestPayment throws.
                     ShowPopup(ProgressLoadingView, true);
-                    result = await Services.RequestPayment(requestPayment);
-                    ClosePopup();
+                    try
+                    {
+                        result = await Services.RequestPayment(requestPayment);
+                    }
+                    finally
+                    {
+                        ClosePopup();
+                    }
                     if (result == "Success")
                     {
                         await DisplayAlert("Information", "Payment successfully requested", "OK");
@@ -257,6 +262,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", "Unable to request payment. Please try again.", "OK");
             }
         }
         private async void btnRefund_Clicked(object sender, EventArgs e)
@@ -302,8 +308,14 @@ namespace RenraRix
                     string result = "";
 
                     ShowPopup(ProgressLoadingView, true);
-                    result = await Services.RefundPayment(refundPayment);
-                    ClosePopup();
+                    try
+                    {
+                        result = await Services.RefundPayment(refundPayment);
+                    }
+                    finally
+                    {
+                        ClosePopup();
+                    }
                     if (result == "Success")
                     {
                         await DisplayAlert("Information", "Payment successfully refunded", "OK");
@@ -323,6 +335,7 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                await DisplayAlert("Error", "Unable to refund payment. Please try again.", "OK");
             }
         }
         private void btnCancel_Clicked(object sender, EventArgs e)
