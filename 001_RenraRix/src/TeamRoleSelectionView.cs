@@ -336,6 +336,13 @@ namespace RenraRix
             }
         }
 
+        private CustomContentPage GetHostPage()
+        {
+            if (Application.Current.MainPage is NavigationPage navigationPage)
+                return navigationPage.CurrentPage as CustomContentPage;
+            return Application.Current.MainPage as CustomContentPage;
+        }
+
         /// <summary>
         /// Shows a loading popup, fetches the first page of members for the current community
         /// filtered by key, and rebuilds the list for the active role. With showPopup true the
@@ -345,8 +352,8 @@ namespace RenraRix
         {
             try
             {                
-                (((NavigationPage)Application.Current.MainPage).CurrentPage as CustomContentPage).ClosePopup();
-                (((NavigationPage)Application.Current.MainPage).CurrentPage as CustomContentPage).ShowPopup(ProgressLoadingView, true);
+                GetHostPage().ClosePopup();
+                GetHostPage().ShowPopup(ProgressLoadingView, true);
 
                 GetTeamCategoriesAndCommunityMembers result = await CommunityServices.GetTeamCategoriesAndCommunityMembersV2(new GetTeamCategoriesAndMembersInput
                 {
@@ -357,7 +364,7 @@ namespace RenraRix
                     SearchTerm = key
                 });
 
-                (((NavigationPage)Application.Current.MainPage).CurrentPage as CustomContentPage).ClosePopup();
+                GetHostPage().ClosePopup();
 
                 // A null result shows the general error message and leaves the current rows as
                 // they are.
@@ -433,12 +440,14 @@ namespace RenraRix
 
                 if (showPopup)
                 {
-                    (((NavigationPage)Application.Current.MainPage).CurrentPage as CustomContentPage).ShowPopup(this, 0, 0, true);
+                    GetHostPage().ShowPopup(this, 0, 0, true);
                 }
 
             }
             catch (Exception ex)
-            {              
+            {
+                GetHostPage()?.ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
 
