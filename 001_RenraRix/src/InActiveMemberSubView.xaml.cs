@@ -710,6 +710,10 @@ namespace RenraRix
                                List<ListData> DaysI = new List<ListData>();
                                DaysI.Clear();
                                DayPicker.SetItemValue(null);
+                               if (UserDetailDateFieldValue.ContainsKey(DayPicker.ClassId))
+                               {
+                                   UserDetailDateFieldValue[DayPicker.ClassId] = "01";
+                               }
                                for (int countI = 1; countI <= count; countI++)
                                {
                                    DaysI.Add(new ListData

@@ -1719,6 +1719,10 @@ namespace RenraRix
                                         days.Clear();
 
                                         DayPicker.SetItemValue(null);
+                                        if (UserDetailDateFieldValue.ContainsKey(DayPicker.ClassId))
+                                        {
+                                            UserDetailDateFieldValue[DayPicker.ClassId] = "01";
+                                        }
 
                                         for (int i = 1; i <= count; i++)
                                         {

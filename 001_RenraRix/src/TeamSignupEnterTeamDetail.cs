@@ -188,9 +188,12 @@ namespace RenraRix
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Each time the page appears, a new row is requested and added. The first appearance
-            // creates row 0.
-            AddTGR_Tapped(null, null);
+            // The first appearance requests and adds row 0. Later appearances keep the rows as
+            // they are.
+            if (Index == 0)
+            {
+                AddTGR_Tapped(null, null);
+            }
         }
 
         protected override void OnDisappearing()
@@ -388,6 +391,7 @@ namespace RenraRix
                 TeamNameEntry.TextChanged += (object sender, TextChangedEventArgs e) =>
                 {
                     MyEntry entry = (MyEntry)sender;
+                    TeamName[entry.ClassId] = entry.Text;
                     ResultantNamelbl.Text = UpdateTeamName(CategoryPickerListData[entry.ClassId], TeamTypePickerListData[entry.ClassId], TeamNameEntry.Text);
                     ResultantNamelbl.IsVisible = true;
                     ResultantTeamName[ResultantNamelbl.ClassId] = ResultantNamelbl.Text;
@@ -443,6 +447,7 @@ namespace RenraRix
                 if (ExistingTeamListItems.Count > 0)
                 {
                     ExistingTeamPicker.SetItemValue(ExistingTeamListItems[0]);
+                    ExistingTeamPickerListData[ExistingTeamPicker.ClassId] = ExistingTeamListItems[0];
                 }
                 if (CategoryListItems.Count > 0)
                 {
@@ -454,6 +459,7 @@ namespace RenraRix
                 if (CaptainListItems.Count > 0)
                 {
                     CaptainPicker.Text = CaptainListItems[0].Title;
+                    CaptainPickerListData[CaptainPicker.ClassId] = CaptainListItems[0];
                 }
                 if (TeamTypeListItems.Count > 0)
                 {
@@ -580,6 +586,7 @@ namespace RenraRix
                                 Placeholder = field.Label
                             };
                             FLeditor.Unfocused += TextBoxLabelEntry_Unfocused;
+                            FLeditor.TextChanged += (object sender, TextChangedEventArgs e) => UserDetailStringFieldValue[FLeditor.ClassId] = e.NewTextValue;
                             UserDetailStringFieldValue[field.Key] = FLeditor.Text;
                             NewTeamLayout.Children.Add(FieldGrid);
                             NewTeamLayout.Children.Add(FLeditor);
@@ -612,6 +619,7 @@ namespace RenraRix
                             }
 
                             FLeditor.Unfocused += TextBoxLabelEntry_Unfocused;
+                            FLeditor.TextChanged += (object sender, TextChangedEventArgs e) => UserDetailStringFieldValue[FLeditor.ClassId] = e.NewTextValue;
                             UserDetailStringFieldValue[field.Key] = FLeditor.Text;
                             NewTeamLayout.Children.Add(FieldGrid);
                             NewTeamLayout.Children.Add(FLeditor);
@@ -754,6 +762,7 @@ namespace RenraRix
                                 DayItems.Clear();
 
                                 DayPicker.SetItemValue(null);
+                                UserDetailDateFieldValue[DayPicker.ClassId] = "01";
                                 for (int i = 1; i <= count; i++)
                                 {
                                     DayItems.Add(new ListData { Title = Convert.ToString(i), Value = Convert.ToString(i) });
@@ -832,7 +841,7 @@ namespace RenraRix
                             if (UserDOB.IsNotNull())
                             {
                                 Date = UserDOB.Value.Day.ToString();
-                                Month = UserDOB.Value.Month.ToString();
+                                Month = UserDOB.Value.Month.ToString("00");
                                 Year = UserDOB.Value.Year.ToString();
 
                                 int monthnum = Convert.ToInt32(Month);
@@ -1064,6 +1073,7 @@ namespace RenraRix
                             }
                         }
                         AddNewTeamRow();
+                        Index++;
 
                     }
                 }
@@ -1076,13 +1086,11 @@ namespace RenraRix
                 {
                     RemoveIcon.IsVisible = true;
                 }
-                // Index advances even when the fetch fails or returns errors and no row is added.
-                // The submit loop then looks up a row key that was never seeded.
-                Index++;
             }
             catch (Exception)
             {
-
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null);
             }
         }
 
@@ -1360,6 +1368,7 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ClosePopup();
                 await MethodExtensions.ErrorMessage(null);
             }
         }

@@ -189,6 +189,31 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J30_BackFromThePaymentPage_SignsUpTheOneTeamWithItsShownCaptain()
+        {
+            using (var host = OpenSignup("Signups", "Summer team cup", Sam))
+            {
+                host.Do("tap 0 attending");
+                host.WaitFor("button: Enter Team");
+                host.Do("tap Enter Team");
+                host.WaitFor("button: Create A New Team");
+                host.Do("tap Create A New Team");
+                host.Do("type Team name = Riverside Aces");
+                host.Do("tap Sign Up");
+                host.WaitFor("label: Charge = £20");
+                host.Do("back");
+                host.WaitFor("== TeamSignupEnterTeamDetail");
+                host.Do("tap Sign Up");
+                host.WaitFor("label: Charge = £20");
+                host.Do("tap Pay offline");
+                host.Do("answer Pay offline");
+                host.WaitFor("Payment successful");
+                var team = Session(host, "groupplaymanagers/4")["Teams"].AsArray().Single();
+                Assert.Equal("members/1", team.Str("CaptainId"));
+            }
+        }
+
+        [Fact]
         public void J31_OrganiserMarksAPlayerAttended()
         {
             using (var host = OpenSignup("Signups", "Club open evening", Sam))
