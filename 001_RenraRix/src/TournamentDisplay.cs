@@ -126,7 +126,7 @@ namespace RenraRix
         private string filterDate { get; set; }
         public MatchStatus filterMatchStatus { get; set; }
         private bool isListView { get; set; } = true;
-        int fixturePageNo;
+        int fixturePageNo = 1;
         private void UpdateNoFixtureText()
         {
             lblNoMessageForFixture.Text = lblNoMessageForFixtureCalendarTab.Text = "No " + MethodExtensions.FixtureTitleString + " Found";
@@ -824,7 +824,8 @@ namespace RenraRix
 				if (res!=null && TournamentData!=null)
                 {
                   
-                    MethodExtensions.FixtureTitleString = res.Settings.FixtureTitleString;
+                    if (res.Settings.IsNotNull())
+                        MethodExtensions.FixtureTitleString = res.Settings.FixtureTitleString;
                     UpdateNoFixtureText();
 
 					favoriteSubView.LoadData(new ManuallyFavoriteInput() { CommunityId = Settings.CurrentCommunityId.StripCollectionName(), ActivityId = TournamentId, UserName = Settings.UserName, ActivityType = ActivityType.Tournament, IsFav = res.IsFavourite });
@@ -968,6 +969,7 @@ namespace RenraRix
                     NoContentStackLayout.IsVisible = true;
                 }
 
+				fixturePageNo = 1;
 				await LoadFixtures();
             }
             catch (Exception ex)

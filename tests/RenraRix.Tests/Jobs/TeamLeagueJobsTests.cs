@@ -310,6 +310,38 @@ namespace RenraRix.Tests
             }
         }
 
+        /// <summary>
+        /// Eleven upcoming fixtures of the cup: the first page shows ten, Load More adds the last.
+        /// </summary>
+        [Fact]
+        public void J41_Tournament_LoadMoreShowsTheNextFixtures()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024"))
+            {
+                var store = host.Server.Store;
+                for (int i = 1; i <= 8; i++)
+                {
+                    var day = new System.DateTime(2030, 7, i, 11, 0, 0).AddDays(store.DateShiftDays);
+                    store.Insert("Fixtures", new JsonObject
+                    {
+                        ["MatchId"] = "fixtures/" + (100 + i), ["CommunityId"] = "CommunityDocuments/1", ["ActivityType"] = "Tournament",
+                        ["ActivityId"] = "tournaments/1", ["ActivityName"] = "Club Cup", ["HomeTeamId"] = "teams/1", ["AwayTeamId"] = "teams/4",
+                        ["PlayedOn"] = day.ToString("s"), ["Time"] = "11:00", ["VenueId"] = "venues/1",
+                        ["HomeScores"] = new JsonArray(), ["AwayScores"] = new JsonArray(), ["Result"] = "None", ["FixtureState"] = "None"
+                    });
+                }
+                AppHost.OpenRiversideTile(host, "Tournaments");
+                host.WaitFor("label: Club Cup");
+                host.Do("tap Club Cup");
+                // The favourite toolbar item may read "Fixtures" too (a title another page set).
+                host.Do(host.WaitFor("button: Sign-up").Contains("toolbar: Fixtures") ? "tap Fixtures #2" : "tap Fixtures");
+                host.WaitFor("Load More...");
+                var screen = host.Do("tap Load More...");
+                Assert.Contains("label: " + AppHost.SeedDay(host, 2030, 7, 8, "ddd o MMM") + " 11:00 AM", screen);
+                Assert.Single(screen.Split('\n'), l => l == "label: " + AppHost.SeedDay(host, 2030, 6, 8, "ddd o MMM") + " 11:00 AM");
+            }
+        }
+
         [Fact]
         public void J43_PointsTable_OpensItsReport()
         {
