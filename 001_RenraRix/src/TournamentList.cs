@@ -56,8 +56,8 @@ namespace RenraRix
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			// Reloads only when favourites changed; LoadTournaments resets the flag once it
-			// finishes.
+			// Reloads only when favourites changed; LoadTournaments resets the flag as it starts
+			// and again once it finishes.
 			if (MethodExtensions.FavouriteActivityChanged)
 			{
 				LoadTournaments();
@@ -74,6 +74,7 @@ namespace RenraRix
 		/// </summary>
 		async void LoadTournaments()
 		{
+			MethodExtensions.FavouriteActivityChanged = false;
 			// Cleared first so a reload from OnAppearing does not append a second copy of the
 			// list.
 			CurrentTournamentListView.Children.Clear();
