@@ -242,7 +242,8 @@ namespace RenraRix
             }
             catch (Exception)
             {
-
+                ClosePopup();
+                await DisplayAlert("Warning", "The payment request could not be sent. Please try again.", "OK");
             }
         }
 
