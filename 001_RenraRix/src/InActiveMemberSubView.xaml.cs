@@ -835,10 +835,9 @@ namespace RenraRix
                             };
                             CheckBoxData.CheckedChanged += CheckBoxData_CheckedChanged;
 
-                            // Starts false whatever the stored value is, even when the box is
-                            // shown checked. An unchanged checked box is therefore sent as
-                            // unchecked unless CheckedChanged fires.
-                            UserDetailBoolFieldValue.Add(DataField.FieldName, false);
+                            // Starts with the stored value, so an unchanged checked box is still
+                            // sent as checked.
+                            UserDetailBoolFieldValue.Add(DataField.FieldName, CheckBoxData.Checked);
                             // A checkbox carries its own text, so the label built above is removed
                             // and the checkbox (or checkbox plus link) takes its place.
                             gridFied.Children.Clear();

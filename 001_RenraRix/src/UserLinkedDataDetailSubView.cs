@@ -572,6 +572,10 @@ namespace RenraRix
                                     List<RenraRix.ViewModels.Pickers.ListData> DayPickerValues = new List<ViewModels.Pickers.ListData>();
                                     DayPickerValues.Clear();
                                     DayPicker.SetItemValue(null);
+                                    if (UserDetailDateFieldValue.ContainsKey(DayPicker.ClassId))
+                                    {
+                                        UserDetailDateFieldValue[DayPicker.ClassId] = "01";
+                                    }
 
                                     for (int i = 1; i <= count; i++)
                                     {
@@ -727,9 +731,9 @@ namespace RenraRix
                                     Checked = (string.IsNullOrEmpty(DataField.UsersValue) ? false : (DataField.UsersValue.ToLower().Equals("true") ? true : false)),
                                 };
                                 Check.CheckedChanged += CheckBoxData_CheckedChanged;
-                                // Seeded false whatever the saved state is, so an already-ticked
-                                // box that the user never toggles is not sent as "on".
-                                UserDetailBoolFieldValue.Add(DataField.FieldName, false);
+                                // Seeded with the saved state, so an already-ticked box that the
+                                // user never toggles is still sent as "on".
+                                UserDetailBoolFieldValue.Add(DataField.FieldName, Check.Checked);
                                 // The shared label and help icon are removed; the tick shows its
                                 // own label text instead.
                                 FieldGrid.Children.Clear();
