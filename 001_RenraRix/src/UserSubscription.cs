@@ -396,7 +396,7 @@ namespace RenraRix
         {
             // Back first closes an open terms web view instead of leaving the page. An active
             // popup also swallows Back, so the loading popup cannot be dismissed this way.
-            if (webview.IsVisible)
+            if (webview.IsVisible && !PageScrollView.IsVisible)
             {
                 webview.IsVisible = false;
                 PageScrollView.IsVisible = true;
@@ -518,6 +518,7 @@ namespace RenraRix
                 }
                 else
                 {
+                    LoadingSettingsGrid.IsVisible = false;
                     SubscriptionInfoLabel.Text = CustomStrings.MySubscription_NoInfoFoundText;
                     ClosePopup();
 
