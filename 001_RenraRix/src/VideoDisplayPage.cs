@@ -70,6 +70,16 @@ namespace RenraRix
             };
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (!NewsImageView.Children.Contains(videoview))
+            {
+                NewsImageView.Children.Add(videoview);
+                clsnewsVideoContainer.listObj.Add(videoview);
+            }
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();

@@ -187,6 +187,21 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
+        public void News_VideoStaysAfterReturningFromTheMenu()
+        {
+            using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))
+            {
+                OpenRiversideNews(host);
+                host.Do("tap Play Video");
+                host.WaitFor("== VideoDisplayPage");
+                host.Do("tap footer_setting.png");
+                host.WaitFor("== MenuListPage");
+                host.Do("back");
+                Assert.Contains("image: playicon.png", host.WaitFor("== VideoDisplayPage"));
+            }
+        }
+
+        [Fact]
         public void News_AMemberCannotDeleteOthersPosts()
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
