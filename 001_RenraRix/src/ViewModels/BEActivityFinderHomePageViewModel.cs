@@ -41,9 +41,9 @@ namespace RenraRix.ViewModels
 			get { return _OptionListCount; }
 			set
 			{
-				// Nothing else is notified here, so IsOptionsAvailable is re-read only when
-				// SelectedActivity changes.
-				SetProperty(ref _OptionListCount, value);
+				// IsOptionsAvailable is computed from the count, so it is notified here as well.
+				if (SetProperty(ref _OptionListCount, value))
+					RaisePropertyChanged(nameof(IsOptionsAvailable));
 			}
 		}
 
