@@ -40,7 +40,8 @@ namespace RenraRix.ViewModels
 			get { return _OptionListCount; }
 			set
 			{
-				SetProperty(ref _OptionListCount, value);
+				if (SetProperty(ref _OptionListCount, value))
+					RaisePropertyChanged(nameof(IsOptionsAvailable));
 			}
 		}
 
