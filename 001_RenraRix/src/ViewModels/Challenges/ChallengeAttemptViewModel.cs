@@ -128,14 +128,14 @@ namespace RenraRix.ViewModels.Challenges {
         }
 
         /// <summary>
-        /// Builds the attempt from a ChallengeEntry. Assumes PhotoAttachment is never null, since
-        /// its Url is read without a check.
+        /// Builds the attempt from a ChallengeEntry. PhotoAttachment may be null, in which case
+        /// no photo evidence is shown.
         /// </summary>
         public ChallengeAttemptViewModel(string unitLabel, ChallengeEntry entry) {
             _apiClient = ServiceLocator.Current.GetInstance<IApiClient>();
             UnitLabel = unitLabel;
             Date = entry.Date ?? DateTime.MinValue;
-            PhotoEvidenceUrl = entry.PhotoAttachment.Url;
+            PhotoEvidenceUrl = entry.PhotoAttachment?.Url;
             Score = entry.Result;
             Status = entry.ChallengeEntryState;
             EntryId = entry.Id;
