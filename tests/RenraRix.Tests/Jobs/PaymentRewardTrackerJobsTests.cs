@@ -96,6 +96,29 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
+        public void MakePayment_AMistypedExpiryMonth_LeavesNoLoadingOverThePage()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                OpenPayments(host);
+                host.Do("tap Make Payment");
+                host.WaitFor("== MakePaymentPage");
+                host.Do("tap drpBlueArrow.png");
+                host.Do("tap Sam Jones");
+                host.Do("type Enter Amount = 5");
+                host.Do("type 16-Digit Card Number = 4242424242424242");
+                host.Do("type Expiry Month = 1.");
+                host.Do("type Expiry Year = 30");
+                host.Do("type CVV Code = 123");
+                var screen = host.Do("tap Confirm Payment");
+
+                // The month can't be read, so nothing is paid; the page stays usable.
+                Assert.Contains("== MakePaymentPage", screen);
+                Assert.DoesNotContain("label: Loading", screen);
+            }
+        }
+
+        [Fact]
         public void CreditPayment_AdminCreditsAMember()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024", "Sam"))

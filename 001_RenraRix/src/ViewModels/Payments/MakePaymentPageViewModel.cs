@@ -110,6 +110,7 @@ namespace RenraRix.ViewModels.Payments
         #region Implementation
         private async Task OnSendRequestClick()
         {
+            var popupShown = false;
             try
             {
                 // Checks run in order and stop at the first failure, so only one toast shows at a
@@ -142,6 +143,7 @@ namespace RenraRix.ViewModels.Payments
 
                 //Then show progress
                 ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                popupShown = true;
                 // Looks up the selected merchant's account by UserId. FirstOrDefault gives null
                 // when no merchant matches.
                 var paymentAccountId = MyTransactions.Merchants
@@ -155,6 +157,7 @@ namespace RenraRix.ViewModels.Payments
 
                 //dismiss progress here
                 ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                popupShown = false;
 
                 // An empty token ends the flow here without a message from this method.
                 if (token.IsNullOrEmpty())
@@ -179,10 +182,12 @@ namespace RenraRix.ViewModels.Payments
 
                 //Then show progress
                 ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                popupShown = true;
                 response = await TransactionMerchantService.PayAMerchant(merchantInputModel);
 
                 //dismiss progress here
                 ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                popupShown = false;
 
                 if (response.IsNotNullAndEmpty())
                 {
@@ -203,6 +208,8 @@ namespace RenraRix.ViewModels.Payments
             }
             catch (Exception ex)
             {
+                if (popupShown)
+                    ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
                 // Every exception, including conversion errors, is passed to CommanException.
                 ExceptionHelper.CommanException(ex);
             }
