@@ -102,6 +102,7 @@ namespace RenraRix.ViewModels.Payments
         #region Implementation
         private async Task OnSendRequestClick()
         {
+            var popupShown = false;
             try
             {
                 #region Validation
@@ -140,6 +141,7 @@ namespace RenraRix.ViewModels.Payments
                 };
                 //Then show progress
                 ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
+                popupShown = true;
                 // CreditPayment picks both the call and the list. MembersToCredit goes with
                 // CreditUsers; otherwise MembersToDebit goes with DebitUsers. The other list is
                 // left unset.
@@ -160,6 +162,7 @@ namespace RenraRix.ViewModels.Payments
 
                 //dismiss progress here
                 ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                popupShown = false;
 
                 if (response.IsNotNullAndEmpty())
                 {
@@ -179,6 +182,10 @@ namespace RenraRix.ViewModels.Payments
             }
             catch (Exception ex)
             {
+                if (popupShown)
+                {
+                    ((ICustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+                }
                 ExceptionHelper.CommanException(ex);
             }
         }
