@@ -276,6 +276,7 @@ namespace RenraRix.ViewModels.Pickers
             MyPicker.SetItemSource(datalist);
             SelectedItem = null;
             PickerLabel.Text = Title;
+            SelectedImage.Source = "";
             
         }
 
