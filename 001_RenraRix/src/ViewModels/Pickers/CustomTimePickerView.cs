@@ -163,9 +163,9 @@ namespace RenraRix.ViewModels.Pickers
             {
                 int minutes = int.Parse(MinutesEntry.Text);
 
-                // 0 wraps to 55; any other value drops by five, e.g. 10 -> 5.
+                // 0 wraps to 55; any other value drops by five but not below 0, e.g. 10 -> 5.
                 if (minutes > 0)
-                    minutes -= 5;
+                    minutes = Math.Max(minutes - 5, 0);
                 else
                     minutes = 55;
 
