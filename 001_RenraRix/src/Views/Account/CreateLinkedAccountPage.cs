@@ -460,7 +460,7 @@ namespace RenraRix.Views.Account
 
         /// <summary>
         /// This is an async void handler, so any exception not caught inside it cannot be observed
-        /// by the caller. The catch below hides every failure, and the user sees no message.
+        /// by the caller. The catch below closes the loading popup and reports every failure.
         /// </summary>
         public async void createLinkedAccButton_clicked(object sender, EventArgs e)
         {
@@ -512,7 +512,7 @@ namespace RenraRix.Views.Account
                         var objLinkedAccServices = new LinkedAccountServices();
                         string response = "";
                         // ClosePopup is not inside a finally block. If CreateLinkedAccount throws,
-                        // the outer catch swallows the exception and the loading popup stays open.
+                        // the outer catch closes the loading popup and reports the exception.
                         ShowPopup(ProgressLoadingView, true);
                         response = await objLinkedAccServices.CreateLinkedAccount(linkedAccount);
                         ClosePopup();
@@ -549,8 +549,9 @@ namespace RenraRix.Views.Account
             }
             catch (Exception ex)
             {
-
-
+                ClosePopup();
+                ExceptionHelper.CommanException(ex);
+                await DisplayAlert("Error", "Something went wrong", "Cancel");
             }
 
 
