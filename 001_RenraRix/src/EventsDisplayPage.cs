@@ -361,9 +361,9 @@ namespace RenraRix
             headerSL.Children.Add(eventsHeaderLabeliOS);
             headerSL.Children.Add(eventsHeaderDesLabel);
 
-            // The entry sits in column 1 (Auto) and the search image in column 0 (Star).
-            SearchView.Children.Add(MemberSearchEntry, 1, 0);
-            SearchView.Children.Add(SearchButton, 0, 0);
+            // The entry sits in column 0 (Star) and the search image in column 1 (Auto).
+            SearchView.Children.Add(MemberSearchEntry, 0, 0);
+            SearchView.Children.Add(SearchButton, 1, 0);
             bannerSL.Children.Add(imgEventBanner);
             slEventBanner.Children.Add(SignUpHeaderMain);
             slStartDate.Children.Add(lblStartDateHeader);

@@ -72,10 +72,10 @@ namespace RenraRix.Views.Activities.Events
             // The argument overrides the default set just above; IsFromFinder ends up equal to
             // isFromFinder.
             IsFromFinder = isFromFinder;
-            // The entry goes in column 1 and the button in column 0, so the button is on the left
+            // The entry goes in column 0 and the button in column 1, so the button is on the right
             // in the fixed-width column and the entry takes the star column.
-            SearchView.Children.Add(eventSearchEntry, 1, 0);
-            SearchView.Children.Add(SearchButton, 0, 0);
+            SearchView.Children.Add(eventSearchEntry, 0, 0);
+            SearchView.Children.Add(SearchButton, 1, 0);
             MyHeader.BackButtonHandler += HeaderView_BackHandler;
             StackLayout SearchViewMainSL = new StackLayout() { Padding = 0, Spacing = 0, BackgroundColor = CustomColors.IXVODEXLightSkinColor, Children = { new CustomFrameBorder() { BackgroundColor = Xamarin.Forms.Color.White, HorizontalOptions = LayoutOptions.FillAndExpand, Padding = new Thickness(0, 0, 10, 0), VerticalOptions = LayoutOptions.FillAndExpand, Content = SearchView, BorderWidth = 1, Radius = 12, Margin = 10, BorderColor = Xamarin.Forms.Color.White, IsClippedToBounds = true } } };
             eventSearchEntry.TextChanged += EventSearchEntry_TextChanged;
@@ -248,7 +248,8 @@ namespace RenraRix.Views.Activities.Events
             }
             catch (Exception)
             {
-
+                EventCategoryListSL.Children.Clear();
+                EventCategoryListSL.Children.Add(new MessageInnerCell("Unable to load events"));
             }
             finally
             {
