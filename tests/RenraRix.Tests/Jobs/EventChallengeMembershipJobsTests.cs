@@ -87,6 +87,27 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J46_PayTheEntryFee_AMistypedExpiry_LeavesThePageUsable()
+        {
+            using (var host = OpenEvent())
+            {
+                host.Do("tap My Entries");
+                host.WaitFor("button: Unpaid");
+                host.Do("tap Unpaid");
+                host.WaitFor("label: Mixed doubles cup entry fee");
+                host.Do("type Card Number = 4000000000000002");
+                host.Do("type MM = 1.");
+                host.Do("type YY = 30");
+                host.Do("type CVC = 123");
+                host.Do("tap Confirm Payment");
+                host.WaitFor("alert: Something went wrong");
+                var screen = host.Do("answer Close");
+                Assert.DoesNotContain("busy", screen);
+                Assert.DoesNotContain("label: Loading", screen);
+            }
+        }
+
+        [Fact]
         public void J47_BrowseChallenges_CurrentCompletedAndMine()
         {
             using (var host = OpenTile("Challenges"))

@@ -348,7 +348,7 @@ namespace RenraRix.Views.Activities.Events
                            TeamApply teamsApply = await EventsServices.CheckMultipleCompetitionTeams(TeamEligibilityInput);
                            // The popup is closed before the result is checked, so the loader never
                            // stays up on a failed result. If the await itself throws, the catch
-                           // does not close it.
+                           // closes it.
                            ClosePopup();
                            if (teamsApply.IsNotNull() && teamsApply.IsSuccess)
                            {
@@ -389,6 +389,7 @@ namespace RenraRix.Views.Activities.Events
                        {
                            UserServices userServices = new UserServices();
                            LinkedDataPartialViewForLinkedData linkedDataPartialViewForLinkedData = null;
+                           bool result = true;
                            // Without linked data, the member joins the team directly. With linked
                            // data, the saved linked record is updated with the deferral flag
                            // instead.
@@ -409,6 +410,7 @@ namespace RenraRix.Views.Activities.Events
                                };
                                linkedDataPartialViewForLinkedData = await userServices.JoinTeam(TeamEligibilityInput);
                                ClosePopup();
+                               result = linkedDataPartialViewForLinkedData.IsNotNull() && (linkedDataPartialViewForLinkedData.ApplySuccess || linkedDataPartialViewForLinkedData.JoinSuccess);
                            }
                            else
                            {
@@ -419,9 +421,9 @@ namespace RenraRix.Views.Activities.Events
                                linkedDataPartialViewForLinkedData = await userServices.SaveLinkedDataForTeamEligility(LinkedDataPartialView);
                                ClosePopup();
                            }
-                           // Only a non-null result is checked here. Unlike the paid path in
-                           // NavigateTo, ApplySuccess and JoinSuccess are not inspected.
-                           if (linkedDataPartialViewForLinkedData.IsNotNull())
+                           // As in the paid path in NavigateTo, the direct join also requires
+                           // ApplySuccess or JoinSuccess; the linked-data save needs a non-null result.
+                           if (linkedDataPartialViewForLinkedData.IsNotNull() && result)
                            {
                                MethodExtensions.RefreshMyEntries = true;
                                var count = ((NavigationPage)Application.Current.MainPage).Navigation.NavigationStack.Count;
@@ -447,6 +449,7 @@ namespace RenraRix.Views.Activities.Events
                    }
                    catch (Exception ex)
                    {
+                       ClosePopup();
                        ex.CommanException();
                    }
                };
@@ -525,6 +528,7 @@ namespace RenraRix.Views.Activities.Events
                     }
                     catch (Exception ex)
                     {
+                        ClosePopup();
                         ex.CommanException();
                     }
                 };
@@ -684,6 +688,7 @@ namespace RenraRix.Views.Activities.Events
                     }
                     catch (Exception)
                     {
+                        ClosePopup();
                         await MethodExtensions.ErrorMessage(null, null);
                     }
                 };
@@ -794,7 +799,7 @@ namespace RenraRix.Views.Activities.Events
                         if (paymentType == "multiple")
                             DependencyService.Get<IToastNotification>().ShowMessage("Teams created successfully", false);
                         break;
-                    case "pre'":
+                    case "pre":
                         LinkedDataPartialViewForLinkedData linkedDataPartialViewForLinkedData = null;
                         UserServices userServices = new UserServices();
 
