@@ -223,6 +223,7 @@ namespace RenraRix.Views.Activities.Events.SubView
             }
             catch (Exception ex)
             {
+                ((Application.Current.MainPage as NavigationPage)?.CurrentPage as CustomContentPage)?.ClosePopup();
                 ex.CommanException();
             }
         }
