@@ -87,6 +87,15 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J45_AnAfternoonCompetition_ShowsItsStartOnA24HourClock()
+        {
+            using (var host = OpenEvent())
+            {
+                Assert.Contains("label: " + AppHost.SeedDay(host, 2027, 4, 17, "ddd dd MMM yyyy") + " at 13:00", host.WaitFor("label: Singles plate"));
+            }
+        }
+
+        [Fact]
         public void J46_PayTheEntryFee_AMistypedExpiry_LeavesThePageUsable()
         {
             using (var host = OpenEvent())

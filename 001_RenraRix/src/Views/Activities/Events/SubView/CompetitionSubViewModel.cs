@@ -321,7 +321,7 @@ namespace RenraRix.Views.Activities.Events.SubView
                     // start shows the date alone. Day and month names follow the current culture.
                     if (comp.CompetitionDate.Value.TimeOfDay != DateTime.MinValue.TimeOfDay)
                     {
-                        StartDate += " at " + comp.CompetitionDate.Value.ToString("hh\\:mm");
+                        StartDate += " at " + comp.CompetitionDate.Value.ToString("HH\\:mm");
                     }                    
                 }
 
