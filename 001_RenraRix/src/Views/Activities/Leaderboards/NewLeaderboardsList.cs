@@ -105,8 +105,8 @@ namespace RenraRix.Views.Activities.Leaderboards
                 Margin = new Thickness(10, 0, 0, 0),
             };
 
-            SearchView.Children.Add(leaderboardsearchEntry, 1, 0);
-            SearchView.Children.Add(SearchButton, 0, 0);
+            SearchView.Children.Add(leaderboardsearchEntry, 0, 0);
+            SearchView.Children.Add(SearchButton, 1, 0);
 
             IsFirstTime = true;
             IsFromFinder = true;
