@@ -354,6 +354,20 @@ namespace RenraRix.Tests
             }
         }
 
+        [Fact]
+        public void J55_AnAdminRejectsAnApplication_WithNoReasonTyped()
+        {
+            using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
+            {
+                host.Do("tap Manage Members");
+                host.WaitFor("label: Pending approval");
+                host.Do("tap radio_uncheck.png");
+                host.Do("tap Reject");
+                Assert.Contains("label: Rejected", host.Do("tap Confirm Rejection"));
+                Assert.Equal("Rejected", host.Server.Store.Find("UserMemberships", "Id", "usermemberships/2").Str("Status"));
+            }
+        }
+
         static Host OpenMembership(string name, string userName = "alex@example.com", string password = "Alex!2024")
         {
             var host = OpenTile("Memberships", userName, password);

@@ -974,6 +974,7 @@ namespace RenraRix.Views.Activities.Membership
         /// </summary>
         private async void SearchTGR_Tapped(object sender, EventArgs e)
         {
+            PageNo = 1;
             // This comparison relies on the Source holding the same CustomImages instance that was
             // assigned, not just an equal image.
             if (searchImage.Source == CustomImages.NewSearchIconImageSource)
@@ -1022,6 +1023,7 @@ namespace RenraRix.Views.Activities.Membership
             }
 
             ClosePopup();
+            PageNo = 1;
             await LoadData(filterSortBy, filterStatus);
         }
 
@@ -1064,6 +1066,7 @@ namespace RenraRix.Views.Activities.Membership
 
             ClosePopup();
 
+            PageNo = 1;
             await LoadData(filterSortBy, filterStatus);
         }
 
@@ -1176,7 +1179,7 @@ namespace RenraRix.Views.Activities.Membership
             {
                 UserId = Settings.CurrentCommunityCurrentMemberId,
                 UserMembershipIds = SelectedMember,
-                RejectionReasoning = NotesEditor.Text.ToString()
+                RejectionReasoning = (NotesEditor.Text ?? string.Empty).ToString()
             };
 
             var response = await membershipService.RejectMembershipApplications(input);
@@ -1191,6 +1194,7 @@ namespace RenraRix.Views.Activities.Membership
             }
 
             ClosePopup();
+            PageNo = 1;
             await LoadData(filterSortBy, filterStatus);
         }
         #endregion
