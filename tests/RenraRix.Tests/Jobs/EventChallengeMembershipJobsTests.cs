@@ -336,6 +336,26 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void J54_CancelMyMembership_OfAFullProduct_HidesCancel()
+        {
+            using (var host = OpenTile("Memberships"))
+            {
+                host.Server.Store.Find("MembershipProducts", "Id", "membershipproducts/1")["MaxSpaces"] = 1;
+                host.Server.Store.Find("UserMemberships", "Id", "usermemberships/1")["Status"] = "Active";
+                host.Server.Store.Insert("UserMemberships", new JsonObject { ["Id"] = "usermemberships/9", ["MembershipProductId"] = "membershipproducts/1", ["MemberId"] = "members/2", ["Status"] = "Active", ["StartDate"] = "2026-04-01T00:00:00", ["ValidUntil"] = "2027-04-01T00:00:00" });
+                host.Server.Store.Insert("MembershipActionLogs", new JsonObject { ["UserMembershipId"] = "usermemberships/1", ["MembershipActionType"] = "MembershipAcquired", ["LogDateTime"] = "2026-04-01T10:15:00", ["Amount"] = 60.0 });
+                host.WaitFor("label: Adult annual membership");
+                host.Do("tap Adult annual membership");
+                host.WaitFor("== MembershipDetailPage");
+                host.Do("tap Cancel");
+                host.WaitFor("label: It will terminate immediately.");
+                var screen = host.Do("tap Yes");
+                Assert.Contains("label: Cancelled", screen);
+                Assert.DoesNotContain("button: Cancel", screen);
+            }
+        }
+
+        [Fact]
         public void J55_AnAdminAcceptsAMembershipApplication_AndCancelsIt()
         {
             using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))

@@ -623,16 +623,17 @@ namespace RenraRix.Views.Activities.Membership
 
         /// <summary>
         /// Fetches the membership and fills every label, button and the history table from it.
-        /// LoadData is called again after a cancellation and on refresh, yet it only ever turns
-        /// controls on and adds grid rows. Anything shown by an earlier load stays visible, and
-        /// history rows are added again at the same row indexes.
+        /// LoadData is called again after a cancellation and on refresh, yet apart from the Cancel
+        /// button and the next-payment label it only turns controls on and adds grid rows. Anything
+        /// else shown by an earlier load stays visible, and history rows are added again at the
+        /// same row indexes.
         /// </summary>
         async void LoadData()
         {
             try
             {
-                // The loading popup is closed only at the end of the try block. If an exception is
-                // thrown, ClosePopup is never reached and the popup stays open.
+                // The loading popup is closed at the end of the try block, or in the catch block
+                // if an exception is thrown.
                 ShowPopup(progressLoadingView, true);
 
                 DisplayMembershipInput input = new DisplayMembershipInput
@@ -650,6 +651,9 @@ namespace RenraRix.Views.Activities.Membership
                     // full current id. Later comparisons against UserMembership.SubCommunityId use
                     // this full value.
                     model.CommunityId = Settings.CurrentCommunityId;
+
+                    btnCancelMembership.IsVisible = false;
+                    lblNextPayment.IsVisible = false;
 
                     manuallyFavoriteInput.CommunityId = MethodExtensions.StripCollectionName(Settings.CurrentCommunityId);
                     manuallyFavoriteInput.ActivityId = MembershipId;
@@ -1181,7 +1185,7 @@ namespace RenraRix.Views.Activities.Membership
 
                             #region Show Renewal section if required
                             // If MembershipActionLogs were null, this line would throw and the
-                            // exception would be logged, so the loading popup would stay open.
+                            // exception would be logged before the loading popup is closed.
                             if (model.MembershipActionLogs.Count > 0)
                             {
                                 stkRenewalList.IsVisible = true;
@@ -1271,6 +1275,7 @@ namespace RenraRix.Views.Activities.Membership
             catch (Exception ex)
             {
                 ExceptionHelper.CommanException(ex);
+                ClosePopup();
             }
         }
 
