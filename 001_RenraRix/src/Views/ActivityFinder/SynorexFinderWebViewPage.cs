@@ -150,6 +150,7 @@ namespace RenraRix.Views.ActivityFinder
                     if (e.Url.ToLower().Contains("book") || e.Url.ToLower().Contains("confirminvitation"))
                     {
                         IsBusy = true;
+                        e.Cancel = true;
                         // Shows the server's redirecting page in place of the booking page while
                         // the invitation is looked up.
                         browser.Source = new Uri(sourceUri);
