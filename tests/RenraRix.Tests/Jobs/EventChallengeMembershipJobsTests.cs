@@ -263,6 +263,21 @@ namespace RenraRix.Tests
             }
         }
 
+        [Fact]
+        public void J49_AGroupTeeChallenge_OpensTheTrackerChoice()
+        {
+            using (var host = OpenTile("Challenges"))
+            {
+                host.Server.Store.Find("Challenges", "Id", "challenges/1")["ChallengeType"] = "GroupTeeParticipant";
+                host.WaitFor("label: Club 5k");
+                host.Do("tap Club 5k");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap Enter result");
+                var screen = host.WaitFor("== FitnessTrackersPage");
+                Assert.Contains("label: Select your tracker", screen);
+            }
+        }
+
         static Host OpenChallenge(string userName = "alex@example.com", string password = "Alex!2024")
         {
             var host = OpenTile("Challenges", userName, password);

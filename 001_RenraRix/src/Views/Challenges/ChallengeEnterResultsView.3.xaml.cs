@@ -34,7 +34,7 @@ namespace RenraRix.Views.Challenges
 
             string bookUrl = string.Empty;
 
-            if (ViewModel?.Model?.Challenge?.ChallengeType == ChallengeType.TeeParticipant)
+            if (ViewModel?.Model?.Challenge?.ChallengeType == ChallengeType.TeeParticipant || ViewModel?.Model?.Challenge?.ChallengeType == ChallengeType.GroupTeeParticipant)
             {
                 // Without a GroupPlayId the booking link stays an empty string and is passed on as
                 // is.
