@@ -54,7 +54,7 @@ namespace RenraRix.Views.Challenges
       this.Bind(ChallengeLeaderboardViewModel.MeViewModelProperty,
                 nameof(TrackerImage.IsVisible),
                 p => ((ChallengeLeaderboardEntryViewModel) p.MeViewModel)?.ShowTrackerImage,
-                (v, p) => v.TrackerImage.IsVisible = (bool) p,
+                (v, p) => v.TrackerImage.IsVisible = (bool?) p ?? false,
                 m => ((ChallengeLeaderboardEntryViewModel) m)?.ShowTrackerImage);
 
       this.Bind(ChallengeLeaderboardViewModel.MeViewModelProperty,
@@ -82,7 +82,7 @@ namespace RenraRix.Views.Challenges
       this.Bind(ChallengeLeaderboardViewModel.MeViewModelProperty,
                 nameof(MyInfo.IsVisible),
                 p => ((ChallengeLeaderboardEntryViewModel) p.MeViewModel)?.ShowInfo,
-                (v, p) => v.MyInfo.IsVisible = (bool) p,
+                (v, p) => v.MyInfo.IsVisible = (bool?) p ?? false,
                 m => ((ChallengeLeaderboardEntryViewModel) m)?.ShowInfo);
 
       // The info section is tagged with the entry itself, not one of its properties.
