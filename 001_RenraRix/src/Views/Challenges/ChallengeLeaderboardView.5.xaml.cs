@@ -113,7 +113,7 @@ namespace RenraRix.Views.Challenges
                 ChallengeTargetChart.Series.Clear();
                 ChallengeTargetChart.Series.Add(new LineSeries
                 {
-                    ItemsSource = waypointList,
+                    ItemsSource = waypointList.Select(w => new { Waypoint = w, Position = w }).ToList(),
                     StrokeWidth = 3,
                     StrokeColor = AppStyles.PrimaryScoreOverlay,
                     XBindingPath = "Position",
@@ -292,7 +292,7 @@ namespace RenraRix.Views.Challenges
 
                 if (ChallengeSummary.CurrentTargetEndRange != null)
                 {
-                    ColorGradePlotBands(midpoint);
+                    ColorGradePlotBands(ChallengeSummary.Distance.Miles);
                 }
                 
                 //Determine if the chart axis interval would result in floating point values
@@ -359,7 +359,7 @@ namespace RenraRix.Views.Challenges
                         {
                             Start = ChallengeSummary.ChallengeTargets[i].EndRange,
                             End = ChallengeSummary.ChallengeTargets[i + 1].EndRange,
-                            Style = reachedStyle
+                            Style = addCurrentStyle ? reachedStyle : futureStyle
                         });
                     }
                 }
@@ -385,7 +385,7 @@ namespace RenraRix.Views.Challenges
                     {
                         Start = ChallengeSummary.ChallengeTargets[i].EndRange,
                         End = _challengeMaxMileStone,
-                        Style = reachedStyle
+                        Style = addCurrentStyle ? reachedStyle : futureStyle
                     });
                 }
             }
