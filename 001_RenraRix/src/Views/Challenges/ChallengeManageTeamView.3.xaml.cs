@@ -71,12 +71,13 @@ using Xamarin.Forms.Xaml;
         }
 
         /// <summary>
-        /// Adds one row per participant to ParticipantsList on every call, and the rows added on
-        /// earlier calls are never removed.
+        /// Adds one row per participant to ParticipantsList on every call, after removing the rows
+        /// added on earlier calls.
         /// </summary>
         private void SetupStackLayout()
         {
 
+            ParticipantsList.Children.Clear();
             ParticipantsList.BindingContext = _viewModel.ParticipantsList;
             foreach (ChallengeParticipantModel par in _viewModel.ParticipantsList)
             {
