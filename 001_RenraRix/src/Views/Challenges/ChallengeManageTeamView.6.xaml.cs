@@ -112,9 +112,8 @@ namespace RenraRix.Views.Challenges
 
         private void NewFriendTap_OnTapped(object sender, EventArgs e)
         {
-            // ToDictionary throws on duplicate keys, so two applicants with the same Name make
-            // this line fail before any choice is offered.
-            Dictionary<string, bool> availablePlayers = ViewModel.ChallengeApplicants.OrderBy(x => x.Name).Select(a => (a.Name, true)).ToDictionary(t => t.Name, t => t.Item2);
+            // Applicants that share a Name are listed once, since ToDictionary needs unique keys.
+            Dictionary<string, bool> availablePlayers = ViewModel.ChallengeApplicants.OrderBy(x => x.Name).Select(a => (a.Name, true)).Distinct().ToDictionary(t => t.Name, t => t.Item2);
             // Non-empty search text adds that text directly as a new member, with zero ids and no
             // picture or role.
             if (!string.IsNullOrEmpty(FriendSearch.Text))
