@@ -183,7 +183,7 @@ namespace RenraRix
         /// </summary>
         private void DateofbirthValidation()
         {
-            selecteddateofbirth = datepicker.NullableDate?.ToString("dd/MM/yyyy");
+            selecteddateofbirth = datepicker.NullableDate?.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             var currentyear = datepicker.NullableDate?.ToString("yyyy");
             var currentmonth = datepicker.NullableDate?.ToString("MMM");
             var currentdate = DateTime.Now.Month.ToString();
@@ -423,7 +423,7 @@ namespace RenraRix
                         MyDate = dt1;
 
                         var currentdate = dt1.Date;
-                        selecteddateofbirth = currentdate.ToString("dd/MM/yyyy");
+                        selecteddateofbirth = currentdate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {

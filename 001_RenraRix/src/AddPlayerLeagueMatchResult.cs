@@ -1647,7 +1647,7 @@ namespace RenraRix
                     // An unset picker holds DateTime.MinValue, which formats as "01/1/0001". That
                     // case is sent as null, meaning no played date. Any other date is sent as
                     // day/month/year, with a two-digit day and no zero padding on the month.
-                    resultingModel.PlayedOnforMobile = DatePicker.SelectedDate.ToString("dd/M/yyyy") == "01/1/0001" ? null : DatePicker.SelectedDate.ToString("dd/M/yyyy");
+                    resultingModel.PlayedOnforMobile = DatePicker.SelectedDate.ToString("dd/M/yyyy", CultureInfo.InvariantCulture) == "01/1/0001" ? null : DatePicker.SelectedDate.ToString("dd/M/yyyy", CultureInfo.InvariantCulture);
                     resultingModel.CurrentUserCanEditDate = Model.CurrentUserCanEditDate;
                     resultingModel.CurrentUserCanEditResult = Model.CurrentUserCanEditResult;
                     resultingModel.IsDeleteMatchCard = IsDeleteMatchCard;
@@ -2331,7 +2331,7 @@ namespace RenraRix
                 {
                     try
                     {
-                        PlayedOn = DatePicker.SelectedDate.ToString("dd/M/yyyy");
+                        PlayedOn = DatePicker.SelectedDate.ToString("dd/M/yyyy", CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {
@@ -2803,7 +2803,7 @@ namespace RenraRix
                                 PaymentRecipientId = Model.MatchPayments.PaymentRecipientId,
                                 EnablePayGateFixture = Model.MatchPayments.IsNotNull() && Model.MatchPayments.EnablePayGateForFixtures,
                                 CurrentMatchDate = "/Date(1532585143)/",
-                                CurrentMatchDateForMobile = Model.Match.PlayedOn.IsNotNull() ? Model.Match.PlayedOn.Value.ToString("dd/MM/yyyy") : "01/01/0001",
+                                CurrentMatchDateForMobile = Model.Match.PlayedOn.IsNotNull() ? Model.Match.PlayedOn.Value.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture) : "01/01/0001",
                                 MatchParticipantId = e.Value,
                                 Id = Settings.CurrentCommunityIdWithoutCollection,
                                 InnerId = Model.ActivityId,

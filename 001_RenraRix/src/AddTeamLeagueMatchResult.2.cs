@@ -617,7 +617,7 @@ namespace RenraRix
                                 EnablePayGateFixture = Model.MatchPayments != null ? Model.MatchPayments.EnablePayGateForFixtures : false,
                                 CurrentMatchDate = "/Date(1532585143)/",
                                 CurrentMatchDateForMobile = Model.Match.PlayedOn != null ? Model.Match.PlayedOn.Value.
-                                    ToString("dd/MM/yyyy") : "01/01/0001",
+                                    ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) : "01/01/0001",
                                 MatchParticipantId = e.Value,
                                 FixtureActivityType = Model.ActivityType,
                                 Id = Settings.CurrentCommunityIdWithoutCollection,

@@ -531,7 +531,7 @@ namespace RenraRix
                         {
                             // The server receives the day and month without zero padding for the
                             // month, for example 5 March 2024 becomes "5/3/2024".
-                            PlayDate = DatePicker.SelectedDate.Date.ToString("dd/M/yyyy");
+                            PlayDate = DatePicker.SelectedDate.Date.ToString("dd/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (Exception ex)
                         {

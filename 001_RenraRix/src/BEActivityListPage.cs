@@ -1393,7 +1393,7 @@ namespace RenraRix
                             {
                                 Title = DateTime.Now.ToString("dd/MM/yyyy"),
                                 Type = CommonType.Today,
-                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Now.ToString("dd/MM/yyyy")}"
+                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}-{DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}"
                             });
                         }
                         break;
@@ -1403,7 +1403,7 @@ namespace RenraRix
                             {
                                 Title = DateTime.Now.AddDays(1).ToString("dd/MM/yyyy"),
                                 Type = CommonType.Tomorrow,
-                                Value = $"{DateTime.Now.AddDays(1).ToString("dd/MM/yyyy")}-{DateTime.Now.AddDays(1).ToString("dd/MM/yyyy")}"
+                                Value = $"{DateTime.Now.AddDays(1).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}-{DateTime.Now.AddDays(1).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}"
                             });
                         }
 						break;
@@ -1416,7 +1416,7 @@ namespace RenraRix
                             {
                                 Title = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")}",
                                 Type = CommonType.ThisWeek,
-                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy")}"
+                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}-{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek).AddDays(7).AddSeconds(-1).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}"
                             });
                         }
                         
@@ -1427,7 +1427,7 @@ namespace RenraRix
                             {
                                 Title = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{lastDayOfMonth.ToString("dd/MM/yyyy")}",
                                 Type = CommonType.ThisMonth,
-                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{lastDayOfMonth.ToString("dd/MM/yyyy")}"
+                                Value = $"{DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}-{lastDayOfMonth.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}"
                             });
                         }
 						break;
@@ -1551,7 +1551,7 @@ namespace RenraRix
 					{
 						Title = DateTime.Now.ToString("dd/MM/yyyy"),
 						Type = CommonType.Today,
-                        Value = $"{DateTime.Now.ToString("dd/MM/yyyy")}-{DateTime.Now.ToString("dd/MM/yyyy")}"
+                        Value = $"{DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}-{DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)}"
 					});
                 }
 

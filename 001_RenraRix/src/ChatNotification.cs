@@ -498,7 +498,7 @@ namespace RenraRix
                     {
                         // gpDate always formats. The try only keeps this block consistent with the
                         // others.
-                        PlayChat.SeletedDate = gpDate.ToString("dd/MM/yyyy HH:mm");
+                        PlayChat.SeletedDate = gpDate.ToString("dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {

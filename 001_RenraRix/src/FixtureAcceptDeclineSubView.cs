@@ -332,7 +332,7 @@ namespace RenraRix
 
                 // PlayedOnForMobile is sent as day/month/year, for example 05/12/2024, or as an
                 // empty string when there is no match date.
-                FixtureListItem request = new FixtureListItem { UserName = Settings.UserName, MatchId = item.MatchId, ActivityType = item.ActivityType,ActivityId=item.ActivityId, MyTeam = tm, ChangeRequest = cr, MessageText = Message_Entry.Text, FirstName = Settings.FirstName, ParticipantOne = item.ParticipantOne, ParticipantTwo = item.ParticipantTwo, Time = item.Time, PlayedOnForMobile = item.PlayedOn == null ? "" : item.PlayedOn.Value.ToString("dd/MM/yyyy") };
+                FixtureListItem request = new FixtureListItem { UserName = Settings.UserName, MatchId = item.MatchId, ActivityType = item.ActivityType,ActivityId=item.ActivityId, MyTeam = tm, ChangeRequest = cr, MessageText = Message_Entry.Text, FirstName = Settings.FirstName, ParticipantOne = item.ParticipantOne, ParticipantTwo = item.ParticipantTwo, Time = item.Time, PlayedOnForMobile = item.PlayedOn == null ? "" : item.PlayedOn.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) };
 
                 // A community stored in settings takes precedence over the one on the fixture. The
                 // fixture's CommunityId is used only when settings hold none.
@@ -394,7 +394,7 @@ namespace RenraRix
 
                 // Unlike accept, the fixture's own CommunityId and the settings community name are
                 // sent here unchanged, with no "/" stripping and no empty-string fallback.
-                FixtureListItem request = new FixtureListItem { CommunityId = item.CommunityId, UserName = Settings.UserName, MatchId = item.MatchId, ActivityType = item.ActivityType,ActivityId=item.ActivityId, MyTeam = tm, ChangeRequest = cr, MessageText = Message_Entry.Text, FirstName = Settings.FirstName, CurrentCommunityName = Settings.CurrentCommunityName, ParticipantOne = item.ParticipantOne, ParticipantTwo = item.ParticipantTwo, Time = item.Time, PlayedOnForMobile = item.PlayedOn == null ? "" : item.PlayedOn.Value.ToString("dd/MM/yyyy") };
+                FixtureListItem request = new FixtureListItem { CommunityId = item.CommunityId, UserName = Settings.UserName, MatchId = item.MatchId, ActivityType = item.ActivityType,ActivityId=item.ActivityId, MyTeam = tm, ChangeRequest = cr, MessageText = Message_Entry.Text, FirstName = Settings.FirstName, CurrentCommunityName = Settings.CurrentCommunityName, ParticipantOne = item.ParticipantOne, ParticipantTwo = item.ParticipantTwo, Time = item.Time, PlayedOnForMobile = item.PlayedOn == null ? "" : item.PlayedOn.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) };
                 request.SendChangeRequestTo = item.SendChangeRequestTo;
                 FixtureListItemObj r = new FixtureListItemObj { FixtureListItem = request };
 

@@ -469,7 +469,7 @@ namespace RenraRix
                     ProposedDate = "/Date(" + dateInMillis + ")/",
                     ProposedTime = (timeLog),
                     RespondedByUser = null,
-                    ProposedDateForMobile = propDate.ToString("dd/MM/yyyy"),
+                    ProposedDateForMobile = propDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture),
                     Message = entMessage.Text
                 };
 
@@ -493,7 +493,7 @@ namespace RenraRix
                     ParticipantOne = item.ParticipantOne,
                     ParticipantTwo = item.ParticipantTwo,
                     Time = item.Time,
-                    PlayedOnForMobile = item.PlayedOn == null ? "" : item.PlayedOn.Value.ToString("dd/MM/yyyy")
+                    PlayedOnForMobile = item.PlayedOn == null ? "" : item.PlayedOn.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture)
                 };
 
                 // Ensures the community name is never null in the payload; an unset setting

@@ -2488,7 +2488,7 @@ namespace RenraRix
                             {
                                 // The confirmation mentions the date only for "MakeAvailable" and
                                 // a real date; 01/01/0001 means no date.
-                                if (!groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy").Contains("01/01/0001") && GroupPlayAction == "MakeAvailable")
+                                if (!groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Contains("01/01/0001") && GroupPlayAction == "MakeAvailable")
                                 {
                                     reserveConfirmationMessage = "You're signed up to " + groupPlayManagerDetails.GroupPlayManagerName + " on " + groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy");
                                 }
@@ -2541,7 +2541,7 @@ namespace RenraRix
 
                                     if (groupPlayManagerDetails.GroupPlayInput.GroupPlayDate != null && groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.HasValue)
                                     {
-                                        if (!groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy").Contains("01/01/0001") && GroupPlayAction == "MakeAvailable" && isReserve == false)
+                                        if (!groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Contains("01/01/0001") && GroupPlayAction == "MakeAvailable" && isReserve == false)
                                         {
                                             var reserveConfirmationMessage = "You're signed up to " + groupPlayManagerDetails.GroupPlayManagerName + " on " + groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy");
                                             await (((NavigationPage)Application.Current.MainPage).CurrentPage as CustomContentPage).DisplayAlert("Confirmation", reserveConfirmationMessage, "Ok");
@@ -2589,7 +2589,7 @@ namespace RenraRix
 
                                 if (groupPlayManagerDetails.GroupPlayInput.GroupPlayDate != null && groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.HasValue)
                                 {
-                                    if (!groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy").Contains("01/01/0001") && GroupPlayAction == "MakeAvailable" && isReserve == false)
+                                    if (!groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Contains("01/01/0001") && GroupPlayAction == "MakeAvailable" && isReserve == false)
                                     {
                                         var reserveConfirmationMessage = "You're signed up to " + groupPlayManagerDetails.GroupPlayManagerName + " on " + groupPlayManagerDetails.GroupPlayInput.GroupPlayDate.Value.ToString("dd/MM/yyyy");
                                         await (((NavigationPage)Application.Current.MainPage).CurrentPage as CustomContentPage).DisplayAlert("Confirmation", reserveConfirmationMessage, "Ok");

@@ -265,7 +265,7 @@ namespace RenraRix
                         try
                         {
                             date = this.OnDatePicker.SelectedDate;
-                            PlayedOn = date.ToString("dd/M/yyyy");
+                            PlayedOn = date.ToString("dd/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (Exception s)
                         {

@@ -2494,7 +2494,7 @@ namespace RenraRix
                                 model.GroupPlayInput.GroupPlayDate.Value.Date.Day,
                                 model.GroupPlayInput.GroupPlayTime.Value.Hours,
                                 model.GroupPlayInput.GroupPlayTime.Value.Minutes,
-                                model.GroupPlayInput.GroupPlayTime.Value.Seconds).ToString("dd/MM/yyyy HH:mm");
+                                model.GroupPlayInput.GroupPlayTime.Value.Seconds).ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
 
                     }
                 }
@@ -3354,7 +3354,7 @@ namespace RenraRix
                     GroupPlayId = model.GroupPlayInput.Id,
                     GroupPlayManagerId = model.GroupPlayManagerId,
                     Username = RenraRix.Helpers.Settings.UserName,
-                    GroupPlayDateTime = model.SessionSelectedDate.ToString("dd/MM/yyyy HH:mm"),
+                    GroupPlayDateTime = model.SessionSelectedDate.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture),
                     MakeRefundOnRemove = true,
                     GpType = model.GpType,
                     IsLadderSignup = model.IsLadderSignup,

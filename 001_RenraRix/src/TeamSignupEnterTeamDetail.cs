@@ -1321,7 +1321,7 @@ namespace RenraRix
                     MPModel.GroupPlayId = GroupPlayId;
                     MPModel.GroupPlayManagerId = GroupPlayManagerId;
                     MPModel.Username = Settings.UserName;
-                    MPModel.GroupPlayDateTime = GroupPlayDate.ToString("dd/MM/yyyy HH:mm");
+                    MPModel.GroupPlayDateTime = GroupPlayDate.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
                     MPModel.MakeRefundOnRemove = true;
                     MPModel.EnablePayGate = EnablePayGate;
                     MPModel.GroupPlayManagerName = GroupPlayManagerName;

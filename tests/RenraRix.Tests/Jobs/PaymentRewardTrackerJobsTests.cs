@@ -221,6 +221,34 @@ namespace RenraRix.Tests.Jobs
         }
 
         /// <summary>
+        /// Choosing a tracker for a challenge: one connected on the way (here its sign-in is
+        /// completed on the backend) comes back selected, and Continue can be tapped.
+        /// </summary>
+        [Fact]
+        public void FitnessTrackers_ATrackerConnectedWhileChoosing_StaysSelected()
+        {
+            using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
+            {
+                host.Server.Store.All("TrackerConnections").Clear();
+                host.Server.Store.Find("Challenges", "Id", "challenges/1")["ChallengeType"] = "TeeParticipant";
+                AppHost.OpenRiversideTile(host, "Challenges");
+                host.WaitFor("label: Club 5k");
+                host.Do("tap Club 5k");
+                host.WaitFor("label: Alex Smith");
+                host.Do("tap Enter result");
+                // The third tracker of the seed, whose sign-in opens a page in the app.
+                var tracker = host.Server.Store.All("Trackers")[2];
+                host.WaitFor("label: " + tracker.Str("DisplayName"));
+                host.Do("tap Connect #3");
+                host.WaitFor("web: ");
+                host.Server.Store.Insert("TrackerConnections", new JsonObject { ["UserName"] = "alex@example.com", ["TrackerType"] = tracker.Str("TrackerName") });
+                host.Do("back");
+                var screen = host.WaitFor("button: Continue\n");
+                Assert.Contains("label: " + tracker.Str("Info") + "\nlabel: Running, Cycling, Swimming, Walking\nbutton: Selected\n", screen);
+            }
+        }
+
+        /// <summary>
         /// The menu's Help row opens the help page that the app configuration names; while the
         /// backend is down for maintenance, the maintenance page's status link opens in the browser.
         /// </summary>

@@ -314,14 +314,14 @@ namespace RenraRix.ViewModels.Pickers
                 StartDate = StartDate ?? DateTime.Now;
                 EndDate = EndDate ?? DateTime.Now;
                 // With the defaults, 3 to 9 March 2024 gives "03/03/2024-09/03/2024".
-                return $"{StartDate.Value.ToString(dateFormate)}{dateSeperator}{EndDate.Value.ToString(dateFormate)}";
+                return $"{StartDate.Value.ToString(dateFormate, System.Globalization.CultureInfo.InvariantCulture)}{dateSeperator}{EndDate.Value.ToString(dateFormate, System.Globalization.CultureInfo.InvariantCulture)}";
             }
             catch (Exception ex)
             {
                 ExceptionHelper.CommanException(ex);
                 // The fallback uses the same dateFormate; if the format string itself caused the
                 // exception, this line throws again and the exception leaves the method.
-                return $"{DateTime.Now.ToString(dateFormate)}{dateSeperator}{DateTime.Now.ToString(dateFormate)}";
+                return $"{DateTime.Now.ToString(dateFormate, System.Globalization.CultureInfo.InvariantCulture)}{dateSeperator}{DateTime.Now.ToString(dateFormate, System.Globalization.CultureInfo.InvariantCulture)}";
             }
         }
     }

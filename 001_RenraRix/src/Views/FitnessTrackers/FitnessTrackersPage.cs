@@ -448,10 +448,17 @@ namespace RenraRix.Views.FitnessTrackers
                                         btnConnect.CommandParameter = btn.CommandParameter.ToString();
                                         btnDisConnect.IsVisible = false;
                                     }
+                                    else
+                                    {
+                                        await MethodExtensions.ErrorMessage(null);
+                                    }
                                 }
                             }
                             catch (Exception e)
                             {
+                                ClosePopup();
+                                e.CommanException();
+                                await MethodExtensions.ErrorMessage(null);
                             }
 
 
@@ -663,7 +670,7 @@ namespace RenraRix.Views.FitnessTrackers
                 var FetchHealthKitData = DependencyService.Get<IHealthKitData>();
                 healthData.UserId = Settings.UserName;
                 // The date is sent as day/month/year, for example "05/03/2024" for 5 March.
-                healthData.CurrentDate = DateTime.Now.ToString("dd/MM/yyyy");
+                healthData.CurrentDate = DateTime.Now.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 healthData.IsFromConnect = IsFromConnect;
 
                 // The request and its alerts are posted to the main thread, and this method
@@ -773,18 +780,18 @@ namespace RenraRix.Views.FitnessTrackers
         /// <summary>
         /// OAuth 1 sign-in: get a request token, then open the authorization URL. The request token
         /// secret is passed along to the Garmin page to finish the exchange. Errors from getting
-        /// the token are outside the try and reach the caller.
+        /// the token are caught below together with navigation errors.
         /// </summary>
         private async Task GarminAuthenticationAsync()
         {
-            var tinyOAuth = new TinyOAuth1.TinyOAuth(GarminConfiguration.GarminOAuthConfig());
-
-            var requestTokenInfo = await tinyOAuth.GetRequestTokenAsync();
-
-            var loginUrl = tinyOAuth.GetAuthorizationUrl(requestTokenInfo.RequestToken);
-
             try
             {
+                var tinyOAuth = new TinyOAuth1.TinyOAuth(GarminConfiguration.GarminOAuthConfig());
+
+                var requestTokenInfo = await tinyOAuth.GetRequestTokenAsync();
+
+                var loginUrl = tinyOAuth.GetAuthorizationUrl(requestTokenInfo.RequestToken);
+
                 await Application.Current.MainPage.Navigation.PushAsync(new GarminAuthenticationPage(loginUrl, requestTokenInfo.RequestTokenSecret));
             }
 
@@ -1077,7 +1084,7 @@ namespace RenraRix.Views.FitnessTrackers
                     return;
 
                 var frame = mainstk.Children.FirstOrDefault(x => x.ClassId.IsNotNullAndEmpty() && x.ClassId == connectingTracker);
-                if (frame.IsNotNull())
+                if (frame is CustomFrameBorder card && card.BorderColor != CustomColors.CustomGreenColorHex)
                     TgrTrackerSelection_Tapped(frame, null);
 
                 connectingTracker = string.Empty;
