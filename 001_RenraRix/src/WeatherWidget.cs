@@ -11,7 +11,7 @@ namespace RenraRix
 {
     /// <summary>
     /// The first branch that matches replaces Content, and the popup opened at the start is closed
-    /// on every path once the constructor ends.
+    /// on every path once the content is set.
     /// </summary>
     public class WeatherWidget : ContentView
     {
@@ -27,7 +27,8 @@ namespace RenraRix
 
         public WeatherWidget(string address,DateTime WeatherDate)
         {
-            ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView,true);
+            CustomContentPage page = (CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage;
+            page.ShowPopup(ProgressLoadingView,true);
             if (string.IsNullOrEmpty(address))
             {
                 StackLayout s = new StackLayout();
@@ -47,15 +48,14 @@ namespace RenraRix
             else
             {
                 WeatherMyResult WMR = new WeatherMyResult();
-                // Task.Run runs the lookup on a thread-pool thread and task.Wait() blocks the
-                // constructor until it ends, so the widget is built with its final content. The
-                // blocked thread cannot redraw, so the loading popup may not appear while the
-                // lookup runs.
+                // Task.Run runs the lookup on a thread-pool thread, and the continuation builds the
+                // content and closes the loading popup on the main thread once it ends, so the
+                // constructor returns at once and the popup can show while the lookup runs.
                 Task<WeatherMyResult> task = Task.Run(async () => WMR = await loadWeatherDetailsByAddressAndDate(address, WeatherDate));
-                task.Wait();
-                // Wait() returns only after the task has run to completion, so this is true
-                // whenever it is reached. A fault rethrows from Wait() instead, but the lookup
-                // catches all exceptions.
+                task.ContinueWith(t => Device.BeginInvokeOnMainThread(() =>
+                {
+                // The continuation runs only after the task has ended, so this is true
+                // whenever it is reached. The lookup catches all exceptions.
                 if (task.IsCompleted)
                 {
 
@@ -101,6 +101,9 @@ namespace RenraRix
 
 
                 }
+                page.ClosePopup();
+                }));
+                return;
             }
             ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
         }
