@@ -124,7 +124,7 @@ namespace RenraRix.Droid
             var customPin = GetCustomPin(e.Marker);
             if (customPin == null)
             {
-                throw new Exception("Custom pin not found");
+                return;
             }
         }
 

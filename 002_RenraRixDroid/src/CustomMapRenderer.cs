@@ -170,7 +170,7 @@ namespace RenraRix.Droid
             var customPin = GetCustomPin(e.Marker);
             if (customPin == null)
             {
-                throw new Exception("Custom pin not found");
+                return;
             }
         }
 
@@ -195,7 +195,7 @@ namespace RenraRix.Droid
             var customPin = GetCustomPin(marker);
             if (customPin == null)
             {
-                throw new Exception("Custom pin not found");
+                return;
             }
 
             // The Id comes from the marker snippet, not from the matched pin.
