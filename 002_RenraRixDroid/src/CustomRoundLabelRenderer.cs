@@ -42,7 +42,7 @@ namespace RenraRix.Droid
             FillRect(canvas, rect, cornerRadius);
             DrawStroke(canvas, rect, cornerRadius, borderWidth);
             // base.Draw is never called, so this text is the only text drawn and wrapping is lost.
-            DrawText(canvas, rect, view.Text);
+            DrawText(canvas, rect, view.Text ?? string.Empty);
         }
 
         private void FillRect(Canvas canvas, RectF rect, float radius)
