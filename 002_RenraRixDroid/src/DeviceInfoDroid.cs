@@ -49,9 +49,8 @@ namespace RenraRix.Droid
             // Dividing by ScaledDensity converts pixels back to sp so the result compares in the
             // same unit as maxWidth, e.g. 300 px at density 3 gives 100.
             int height2 = System.Convert.ToInt16(height / Resources.System.DisplayMetrics.ScaledDensity);
-            // If the text never fits, fontSize keeps dropping below zero, because the loop has no
-            // lower bound.
-            while (height2 >= maxWidth)
+            // If the text never fits, fontSize stops dropping at zero, the loop's lower bound.
+            while (height2 >= maxWidth && fontSize > 0)
             {
                 fontSize--;
                 textView.TextSize = fontSize;
