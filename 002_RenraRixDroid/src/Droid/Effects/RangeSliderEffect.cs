@@ -24,7 +24,7 @@ namespace Droid.Effects
             // The thumb sizes are read from the current images, so the replacement bitmaps keep
             // the same pixel dimensions.
             BitmapDrawable thumbDrawable = new BitmapDrawable(rangeSliderControl.ThumbImage);
-            thumbDrawable.SetTint(1);
+            thumbDrawable.SetColorFilter(new PorterDuffColorFilter(colorToUse, PorterDuff.Mode.SrcIn));
             rangeSliderControl.ThumbImage = ConvertToBitmap(thumbDrawable, rangeSliderControl.ThumbImage.Width, rangeSliderControl.ThumbImage.Height);
             BitmapDrawable thumbPressedDrawable = new BitmapDrawable(rangeSliderControl.ThumbPressedImage);
             // SrcIn keeps the thumb's alpha shape and replaces its colour with the primary colour.
