@@ -20,7 +20,7 @@ namespace RenraRix.Droid
             base.OnElementChanged(e);
             // Element.Text is parsed as HTML here and again whenever Text changes, since base
             // handling sets plain text.
-            Control?.SetText(Android.Text.Html.FromHtml(Element.Text), Android.Widget.TextView.BufferType.Spannable);
+            if (Element != null) Control?.SetText(Android.Text.Html.FromHtml(Element.Text ?? string.Empty), Android.Widget.TextView.BufferType.Spannable);
             if (!string.IsNullOrEmpty(e.NewElement?.FontFamily))
             {
                 try
@@ -43,7 +43,7 @@ namespace RenraRix.Droid
             base.OnElementPropertyChanged(sender, e);
             if (e.PropertyName == Label.TextProperty.PropertyName)
             {
-                Control?.SetText(Android.Text.Html.FromHtml(Element.Text), Android.Widget.TextView.BufferType.Spannable);
+                Control?.SetText(Android.Text.Html.FromHtml(Element.Text ?? string.Empty), Android.Widget.TextView.BufferType.Spannable);
             }
         }
     }
