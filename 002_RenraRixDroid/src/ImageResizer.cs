@@ -24,9 +24,9 @@ namespace RenraRix.Droid
 
                 float scale = 1;
 
-                // Scales on the longer side so the image fits the box, e.g. 1000x500 into 200x200
+                // Scales on the limiting side so the image fits the box, e.g. 1000x500 into 200x200
                 // gives a scale of 0.2 and a 200x100 image.
-                if (originalImage.Height > originalImage.Width)
+                if (originalImage.Height * width > originalImage.Width * height)
                 {
                     scale = height / (float)originalImage.Height;
                 }
