@@ -47,8 +47,8 @@ namespace RenraRix.Droid
         {
             base.OnElementChanged(e);
 
-            // For a non-MyEntry element entry is null, and the later formsEntry.Placeholder access
-            // throws.
+            // For a non-MyEditor element entry is null, so the default colours are used and no
+            // hint is set.
             var entry = e.NewElement as MyEditor;
 
             Android.Graphics.Color bgColor = Android.Graphics.Color.Rgb(241, 241, 241);
@@ -78,7 +78,8 @@ namespace RenraRix.Droid
                 // customize native UI
                 
 
-                androidEditText.Hint = formsEntry.Placeholder;
+                if (formsEntry != null)
+                    androidEditText.Hint = formsEntry.Placeholder;
 
                 // The drawable uses a fixed grey and a 7 dp radius, so it ignores BgColor apart
                 // from the flat colour set first, which the drawable then replaces.
