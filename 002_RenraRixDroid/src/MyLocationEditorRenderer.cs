@@ -75,7 +75,7 @@ namespace RenraRix.Droid
                 Control.SetTextColor(entry.hintColor.ToAndroid());
 
                 var view = e.NewElement as LocationEditor;
-                Control.Hint = view.Placeholder;
+                Control.Hint = view?.Placeholder;
 
                 Control.VerticalScrollBarEnabled = false;
                 Control.HorizontalScrollBarEnabled = false;
