@@ -37,7 +37,7 @@ namespace RenraRix.Droid
             {
                 background_color = entry.bgColor.ToAndroid();
             }
-            if (Control != null)
+            if (Control != null && entry != null)
             {
                 Control.SetBackgroundColor(entry.BackgroundColor.ToAndroid());
                 Control.SetTextColor(Color.Black);
