@@ -178,7 +178,7 @@ namespace RenraRix.Api.Models.Challenges
             {
                 return Util.IsNotNull(TimeTargetApp)
                   ? TimeTargetApp.Value
-                  : System.Convert.ToDouble(Target);
+                  : System.Convert.ToDouble(Target, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }
