@@ -24,10 +24,14 @@ namespace RenraRix.Common
 
             // Only the first five characters of Time are used, so "14:30:00" and "14:30" both
             // become "14:30". Example: Date "05-03-2030" and Time "14:30:00" give "05-03-2030
-            // 14:30". A Time shorter than five characters throws ArgumentOutOfRangeException. Any
-            // text not in exactly "dd-MM-yyyy HH:mm" throws FormatException rather than returning
-            // a message.
-            DateTime inputDt = DateTime.ParseExact(input.Date + " " + input.Time.Substring(0, 5), "dd-MM-yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+            // 14:30". A missing Time, a Time shorter than five characters, or any text not in
+            // exactly "dd-MM-yyyy HH:mm" returns a message asking for a valid date and time.
+            DateTime inputDt;
+            if (input.Time == null || input.Time.Length < 5 || !DateTime.TryParseExact(input.Date + " " + input.Time.Substring(0, 5), "dd-MM-yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out inputDt))
+            {
+                response = "Please enter a valid date and time";
+                return response;
+            }
             // The parsed value is unspecified-kind and is compared with local DateTime.Now. A time
             // equal to now gives 0 and is accepted; only strictly earlier times are rejected.
             var compare = DateTime.Compare(inputDt, DateTime.Now);
