@@ -57,6 +57,11 @@ namespace RenraRix.Common
                 return "Please insert Note";
             }
 
+            if (string.IsNullOrEmpty(TeamPlayMatchDetails.MatchDate))
+            {
+                return "Please select team play date";
+            }
+
             if (string.IsNullOrEmpty(TeamPlayMatchDetails.MatchTime))
             {
                 return "Please select team play time";
