@@ -585,8 +585,7 @@ namespace RenraRix
                                 ClassId = field.Key,
                                 Placeholder = field.Label
                             };
-                            FLeditor.Unfocused += TextBoxLabelEntry_Unfocused;
-                            FLeditor.TextChanged += (object sender, TextChangedEventArgs e) => UserDetailStringFieldValue[FLeditor.ClassId] = e.NewTextValue;
+                            FLeditor.TextChanged += TextBoxLabelEntry_TextChanged;
                             UserDetailStringFieldValue[field.Key] = FLeditor.Text;
                             NewTeamLayout.Children.Add(FieldGrid);
                             NewTeamLayout.Children.Add(FLeditor);
@@ -618,8 +617,7 @@ namespace RenraRix
                                 FLeditor.Text = field?.FieldValue?.DecimalValue.ToString();
                             }
 
-                            FLeditor.Unfocused += TextBoxLabelEntry_Unfocused;
-                            FLeditor.TextChanged += (object sender, TextChangedEventArgs e) => UserDetailStringFieldValue[FLeditor.ClassId] = e.NewTextValue;
+                            FLeditor.TextChanged += TextBoxLabelEntry_TextChanged;
                             UserDetailStringFieldValue[field.Key] = FLeditor.Text;
                             NewTeamLayout.Children.Add(FieldGrid);
                             NewTeamLayout.Children.Add(FLeditor);
@@ -1372,7 +1370,7 @@ namespace RenraRix
                 await MethodExtensions.ErrorMessage(null);
             }
         }
-        private void TextBoxLabelEntry_Unfocused(object sender, FocusEventArgs e)
+        private void TextBoxLabelEntry_TextChanged(object sender, TextChangedEventArgs e)
         {
             MyEntry editor = (MyEntry)sender;
             if (UserDetailStringFieldValue.ContainsKey(editor.ClassId))

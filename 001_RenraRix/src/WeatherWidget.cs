@@ -105,7 +105,7 @@ namespace RenraRix
                 }));
                 return;
             }
-            ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ClosePopup();
+            page.ClosePopup();
         }
        
 
