@@ -70,21 +70,27 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        /// <summary>Opens Make Payment and fills it in as Alex paying Sam 5 by card, up to the CVV.</summary>
+        static void FillMakePayment(Host host, string cardNumber, string expiryMonth)
+        {
+            OpenPayments(host);
+            host.Do("tap Make Payment");
+            host.WaitFor("== MakePaymentPage");
+            host.Do("tap drpBlueArrow.png");
+            host.Do("tap Sam Jones");
+            host.Do("type Enter Amount = 5");
+            host.Do("type 16-Digit Card Number = " + cardNumber);
+            host.Do("type Expiry Month = " + expiryMonth);
+            host.Do("type Expiry Year = 30");
+            host.Do("type CVV Code = 123");
+        }
+
         [Fact]
         public void MakePayment_CardDeclined_ShowsTheDeclineAndRecordsNothing()
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
             {
-                OpenPayments(host);
-                host.Do("tap Make Payment");
-                host.WaitFor("== MakePaymentPage");
-                host.Do("tap drpBlueArrow.png");
-                host.Do("tap Sam Jones");
-                host.Do("type Enter Amount = 5");
-                host.Do("type 16-Digit Card Number = 4000000000000002");
-                host.Do("type Expiry Month = 12");
-                host.Do("type Expiry Year = 30");
-                host.Do("type CVV Code = 123");
+                FillMakePayment(host, "4000000000000002", "12");
                 host.Do("type Description = Court fee");
                 host.Do("tap Confirm Payment");
 
@@ -100,16 +106,7 @@ namespace RenraRix.Tests.Jobs
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024", "Alex"))
             {
-                OpenPayments(host);
-                host.Do("tap Make Payment");
-                host.WaitFor("== MakePaymentPage");
-                host.Do("tap drpBlueArrow.png");
-                host.Do("tap Sam Jones");
-                host.Do("type Enter Amount = 5");
-                host.Do("type 16-Digit Card Number = 4242424242424242");
-                host.Do("type Expiry Month = 1.");
-                host.Do("type Expiry Year = 30");
-                host.Do("type CVV Code = 123");
+                FillMakePayment(host, "4242424242424242", "1.");
                 var screen = host.Do("tap Confirm Payment");
 
                 // The month can't be read, so nothing is paid; the page stays usable.
