@@ -496,7 +496,6 @@ namespace RenraRix
                 resizedImage = imageResizer.ResizeImage(imageData, 400, 400);
                 if (resizedImage == null)
                     return false;
-                var otherStream = ImageSource.FromStream(() => result.GetStream());
                 return true;
             }
             catch (Exception ex)

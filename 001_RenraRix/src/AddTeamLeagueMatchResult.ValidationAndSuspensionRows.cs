@@ -21,8 +21,6 @@ namespace RenraRix
                 int RubbersWonOld = 0;
                 int ManualScoreOld = 0;
 
-                double a = Math.Ceiling((Convert.ToDouble(1) / Convert.ToDouble(2)));
-
                 string result = "";
                 if (WinnerTypePicker.SelectedItem != null)
                     result = WinnerTypePicker.SelectedItem.Value;
@@ -30,10 +28,6 @@ namespace RenraRix
                 bool isHomeTeamWin = result == HomeWinText;
                 bool isAwayTeamWin = result == AwayWinText;
                 bool isDraw = result == "Draw";
-
-                _ = result == HomeWalkOverText;
-
-                _ = result == AwayWalkOverText;
 
                 bool isVoid = WinnerTypePicker.SelectedItem != null ? WinnerTypePicker.SelectedItem.Value == "Void" : false;
 
