@@ -32,14 +32,14 @@ namespace RenraRix
 
         CustomListPicker WinnerTypePicker = new CustomListPicker(CustomStrings.ResultScreen_SelectResult, null, null, true, null, null, false, false, false, false, false);
 
-        MyEntry Participant1RubbersEntry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry Participant2RubbersEntry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry Participant1Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry Participant2Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry Match1Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry Match2Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry ManualScore1Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
-        MyEntry ManualScore2Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = 40 };
+        MyEntry Participant1RubbersEntry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry Participant2RubbersEntry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry Participant1Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry Participant2Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry Match1Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry Match2Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry ManualScore1Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
+        MyEntry ManualScore2Entry = new MyEntry { Keyboard = Keyboard.Numeric, bgColor = Color.White, HeightRequest = CustomStyles.EntryHeight };
 
         MyEditor NotesEditor = new MyEditor
         {

@@ -62,8 +62,8 @@ namespace RenraRix
         MyLabel ChooseHomeTeamTitle = new MyLabel { Style = CustomStyles.MyLabelStyle, Text = "Home Participant" };
         MyLabel ResultHomeTeamTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = homeTeam };
         MyLabel ResultAwayTeamTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = awayTeam };
-        MyLabel HomeTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = homeTeam, HorizontalOptions = LayoutOptions.CenterAndExpand, FontSize = (double)CustomFonts.H4 };
-        MyLabel AwayTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = awayTeam, HorizontalOptions = LayoutOptions.CenterAndExpand, FontSize = (double)CustomFonts.H4 };
+        MyLabel HomeTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = homeTeam, HorizontalOptions = LayoutOptions.CenterAndExpand, FontSize = CustomFonts.H4 };
+        MyLabel AwayTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = awayTeam, HorizontalOptions = LayoutOptions.CenterAndExpand, FontSize = CustomFonts.H4 };
         MyLabel DoubleRubberTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Doubles" };
         MyLabel SinglesRubberTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Singles" };
         MyLabel ResultTitle = new MyLabel { Style = CustomStyles.MyHeaderLabelStyle, Text = "Match Result" };
