@@ -80,31 +80,31 @@ namespace RenraRix
                 int iTotalSetsWinHomeGamesCount = 0;
                 int iTotalSetsWinAwayGamesCount = 0;
 
-                for (int u = 1; u <= iTotalRubbers; u++)
+                for (int rubber = 1; rubber <= iTotalRubbers; rubber++)
                 {
                     int iSetCount = iSetsInRubber;
 
-                    var iHomeGameCount = 0;
-                    var iAwayGameCount = 0;
-                    for (int x = 1; x <= iSetCount; x++)
+                    var iHomeSetsWon = 0;
+                    var iAwaySetsWon = 0;
+                    for (int set = 1; set <= iSetCount; set++)
                     {
-                        var varGeneralHomeTextbox = objsetEntry.lstEntry;
+                        var setEntries = objsetEntry.lstEntry;
 
                         // Set entries are found by ClassId "match_{rubber}-homeset_{set}", both
                         // counters starting at 1. A missing or empty entry counts as 0.
                         // Non-numeric text also counts as 0.
-                        var iHomeSetGamesCount = varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-homeset_" + x.ToString()) != null && !string.IsNullOrEmpty(varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-homeset_" + x.ToString()).Text) ? (int.TryParse(string.IsNullOrEmpty(varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-homeset_" + x.ToString()).Text) ? "0" : varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-homeset_" + x.ToString()).Text, out var iParsedHomeSet) ? iParsedHomeSet : 0) : 0;
-                        var iAwayCount = varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-awayset_" + x.ToString()) != null && !string.IsNullOrEmpty(varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-awayset_" + x.ToString()).Text) ? (int.TryParse(string.IsNullOrEmpty(varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-awayset_" + x.ToString()).Text) ? "0" : varGeneralHomeTextbox.FirstOrDefault(m => m.ClassId == "match_" + u.ToString() + "-awayset_" + x.ToString()).Text, out var iParsedAwaySet) ? iParsedAwaySet : 0) : 0;
+                        var iHomeSetGamesCount = setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-homeset_" + set.ToString()) != null && !string.IsNullOrEmpty(setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-homeset_" + set.ToString()).Text) ? (int.TryParse(string.IsNullOrEmpty(setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-homeset_" + set.ToString()).Text) ? "0" : setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-homeset_" + set.ToString()).Text, out var iParsedHomeSet) ? iParsedHomeSet : 0) : 0;
+                        var iAwaySetGamesCount = setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-awayset_" + set.ToString()) != null && !string.IsNullOrEmpty(setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-awayset_" + set.ToString()).Text) ? (int.TryParse(string.IsNullOrEmpty(setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-awayset_" + set.ToString()).Text) ? "0" : setEntries.FirstOrDefault(m => m.ClassId == "match_" + rubber.ToString() + "-awayset_" + set.ToString()).Text, out var iParsedAwaySet) ? iParsedAwaySet : 0) : 0;
 
                         // A set goes to the side with more games. An equal score, including two
                         // empty entries, counts for neither side.
-                        if (iHomeSetGamesCount > iAwayCount)
+                        if (iHomeSetGamesCount > iAwaySetGamesCount)
                         {
-                            iHomeGameCount += 1;
+                            iHomeSetsWon += 1;
                         }
-                        else if (iAwayCount > iHomeSetGamesCount)
+                        else if (iAwaySetGamesCount > iHomeSetGamesCount)
                         {
-                            iAwayGameCount += 1;
+                            iAwaySetsWon += 1;
                         }
 
                         // Games are added up across every set, whoever won the set. For example,
@@ -114,23 +114,23 @@ namespace RenraRix
                             iTotalSetsWinHomeGamesCount = iTotalSetsWinHomeGamesCount + iHomeSetGamesCount;
                         }
 
-                        if (iAwayCount > 0)
+                        if (iAwaySetGamesCount > 0)
                         {
-                            iTotalSetsWinAwayGamesCount = iTotalSetsWinAwayGamesCount + iAwayCount;
+                            iTotalSetsWinAwayGamesCount = iTotalSetsWinAwayGamesCount + iAwaySetGamesCount;
                         }
 
                     }
                    
-                    iTotalSetsWinHomeCount += iHomeGameCount;
-                    iTotalSetsWinAwayCount += iAwayGameCount;
+                    iTotalSetsWinHomeCount += iHomeSetsWon;
+                    iTotalSetsWinAwayCount += iAwaySetsWon;
 
                     // A rubber goes to the side that won more of its sets. If sets are level, the
                     // rubber counts for neither side.
-                    if (iHomeGameCount > iAwayGameCount)
+                    if (iHomeSetsWon > iAwaySetsWon)
                     {
                         iWinnerHomeTeamCount += 1;
                     }
-                    else if (iAwayGameCount > iHomeGameCount)
+                    else if (iAwaySetsWon > iHomeSetsWon)
                     {
                         iWinnerAwayTeamCount += 1;
                     }

@@ -118,7 +118,7 @@ namespace RenraRix
                     };
 
                     PlayerHomeSet01.ItemSource(lstHomeTeamData);
-                    ListData ld9 = new ListData();
+                    ListData homeFirstPick = new ListData();
 
                     // Saved picks are restored only on first load. On a rebuild from the button,
                     // every picker falls back to the first player in its team list.
@@ -128,20 +128,20 @@ namespace RenraRix
                     {
                         // The Count == 0 branch cannot be taken here, because the enclosing
                         // condition already requires Count > 0.
-                        ld9.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
-                        ld9.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
+                        homeFirstPick.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
+                        homeFirstPick.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
                     }
                     else if (lstHomeTeamData != null && lstHomeTeamData.Count > 0)
                     {
-                        ld9.Title = lstHomeTeamData[0].Title;
-                        ld9.Value = lstHomeTeamData[0].Value;
+                        homeFirstPick.Title = lstHomeTeamData[0].Title;
+                        homeFirstPick.Value = lstHomeTeamData[0].Value;
                     }
                     else
                     {
-                        ld9.Title = "Please Select";
-                        ld9.Value = "Please Select";
+                        homeFirstPick.Title = "Please Select";
+                        homeFirstPick.Value = "Please Select";
                     }
-                    PlayerHomeSet01.SetItemValue(ld9);
+                    PlayerHomeSet01.SetItemValue(homeFirstPick);
                     // Player pickers go into objCLP.lstEntry in home-1, away-1, home-2, away-2
                     // order for each doubles rubber.
                     objCLP.lstEntry.Add(PlayerHomeSet01);
@@ -153,24 +153,24 @@ namespace RenraRix
                     };
 
                     PlayerAwaySet01.ItemSource(lstAwayTeamData);
-                    ListData ld8 = new ListData();
+                    ListData awayFirstPick = new ListData();
 
                     if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
                     {
-                        ld8.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
-                        ld8.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
+                        awayFirstPick.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
+                        awayFirstPick.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
                     }
                     else if (lstAwayTeamData != null && lstAwayTeamData.Count > 0)
                     {
-                        ld8.Title = lstAwayTeamData[0].Title;
-                        ld8.Value = lstAwayTeamData[0].Value;
+                        awayFirstPick.Title = lstAwayTeamData[0].Title;
+                        awayFirstPick.Value = lstAwayTeamData[0].Value;
                     }
                     else
                     {
-                        ld8.Title = "Please Select";
-                        ld8.Value = "Please Select";
+                        awayFirstPick.Title = "Please Select";
+                        awayFirstPick.Value = "Please Select";
                     }
-                    PlayerAwaySet01.SetItemValue(ld8);
+                    PlayerAwaySet01.SetItemValue(awayFirstPick);
                     objCLP.lstEntry.Add(PlayerAwaySet01);
 
                     j++;
@@ -184,26 +184,26 @@ namespace RenraRix
 
                     PlayerHomeSet02.ItemSource(lstHomeTeamData);
 
-                    ListData ld = new ListData();
+                    ListData homeSecondPick = new ListData();
 
                     // The restored value is HomePair[1], the second player of the pair. A saved
                     // pair holding a single name falls back to the default.
                     if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 1)
                     {
-                        ld.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[1];
-                        ld.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[1];
+                        homeSecondPick.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[1];
+                        homeSecondPick.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[1];
                     }
                     else if (lstHomeTeamData != null && lstHomeTeamData.Count > 0)
                     {
-                        ld.Title = lstHomeTeamData[0].Title;
-                        ld.Value = lstHomeTeamData[0].Value;
+                        homeSecondPick.Title = lstHomeTeamData[0].Title;
+                        homeSecondPick.Value = lstHomeTeamData[0].Value;
                     }
                     else
                     {
-                        ld.Title = "Please Select";
-                        ld.Value = "Please Select";
+                        homeSecondPick.Title = "Please Select";
+                        homeSecondPick.Value = "Please Select";
                     }
-                    PlayerHomeSet02.SetItemValue(ld);
+                    PlayerHomeSet02.SetItemValue(homeSecondPick);
                     objCLP.lstEntry.Add(PlayerHomeSet02);
 
                     var PlayerAwaySet02 = new CustomListPicker("Select", null, null, true)
@@ -213,26 +213,26 @@ namespace RenraRix
                     };
 
                     PlayerAwaySet02.ItemSource(lstAwayTeamData);
-                    ListData ld1 = new ListData();
+                    ListData awaySecondPick = new ListData();
 
                     // This reads AwayPair[1], the second away player, under the same
                     // guard as the home side.
                     if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 1)
                     {
-                        ld1.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[1];
-                        ld1.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[1];
+                        awaySecondPick.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[1];
+                        awaySecondPick.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count == 0 ? "Please Select" : Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[1];
                     }
                     else if (lstAwayTeamData != null && lstAwayTeamData.Count > 0)
                     {
-                        ld1.Title = lstAwayTeamData[0].Title;
-                        ld1.Value = lstAwayTeamData[0].Value;
+                        awaySecondPick.Title = lstAwayTeamData[0].Title;
+                        awaySecondPick.Value = lstAwayTeamData[0].Value;
                     }
                     else
                     {
-                        ld1.Title = "Please Select";
-                        ld1.Value = "Please Select";
+                        awaySecondPick.Title = "Please Select";
+                        awaySecondPick.Value = "Please Select";
                     }
-                    PlayerAwaySet02.SetItemValue(ld1);
+                    PlayerAwaySet02.SetItemValue(awaySecondPick);
                     objCLP.lstEntry.Add(PlayerAwaySet02);
 
                     MyLabel Hometeam = new MyLabel() { Style = CustomStyles.MyHeaderLabelStyle, Text = homeTeam };
@@ -363,26 +363,26 @@ namespace RenraRix
                     };
 
                     PlayerHomeSet01.ItemSource(lstHomeTeamData);
-                    ListData ld9 = new ListData();
+                    ListData homeFirstPick = new ListData();
 
                     // rubberCountIndex carries on from the doubles loop, so this reads the saved
                     // singles rubbers after the doubles ones.
                     if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair.Count > 0)
                     {
-                        ld9.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
-                        ld9.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
+                        homeFirstPick.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
+                        homeFirstPick.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].HomePair[0];
                     }
                     else if (lstHomeTeamData != null && lstHomeTeamData.Count > 0)
                     {
-                        ld9.Title = lstHomeTeamData[0].Title;
-                        ld9.Value = lstHomeTeamData[0].Value;
+                        homeFirstPick.Title = lstHomeTeamData[0].Title;
+                        homeFirstPick.Value = lstHomeTeamData[0].Value;
                     }
                     else
                     {
-                        ld9.Title = "Please Select";
-                        ld9.Value = "Please Select";
+                        homeFirstPick.Title = "Please Select";
+                        homeFirstPick.Value = "Please Select";
                     }
-                    PlayerHomeSet01.SetItemValue(ld9);
+                    PlayerHomeSet01.SetItemValue(homeFirstPick);
                     objCLP.lstEntry.Add(PlayerHomeSet01);
 
 
@@ -394,24 +394,24 @@ namespace RenraRix
                     };
 
                     PlayerAwaySet01.ItemSource(lstAwayTeamData);
-                    ListData ld8 = new ListData();
+                    ListData awayFirstPick = new ListData();
 
                     if (isInit == true && Model.Match.ScoreCard != null && Model.Match.ScoreCard.Rubbers.Count > rubberCountIndex && Model.Match.ScoreCard.Rubbers[rubberCountIndex] != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair != null && Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair.Count > 0)
                     {
-                        ld8.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
-                        ld8.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
+                        awayFirstPick.Title = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
+                        awayFirstPick.Value = Model.Match.ScoreCard.Rubbers[rubberCountIndex].AwayPair[0];
                     }
                     else if (lstAwayTeamData != null && lstAwayTeamData.Count > 0)
                     {
-                        ld8.Title = lstAwayTeamData[0].Title;
-                        ld8.Value = lstAwayTeamData[0].Value;
+                        awayFirstPick.Title = lstAwayTeamData[0].Title;
+                        awayFirstPick.Value = lstAwayTeamData[0].Value;
                     }
                     else
                     {
-                        ld8.Title = "Please Select";
-                        ld8.Value = "Please Select";
+                        awayFirstPick.Title = "Please Select";
+                        awayFirstPick.Value = "Please Select";
                     }
-                    PlayerAwaySet01.SetItemValue(ld8);
+                    PlayerAwaySet01.SetItemValue(awayFirstPick);
                     objCLP.lstEntry.Add(PlayerAwaySet01);
 
 

@@ -1269,8 +1269,8 @@ namespace RenraRix
                     int j = 0;
                     for (int i = 0; i < Model.Match.Home.ScoreComponents.Count; i++)
                     {
-                        bool displayco = Model.ScoreComponents.FirstOrDefault(x => x.Label.Equals(Model.Match.Home.ScoreComponents[i].Label)).DisplayComponent;
-                        if (displayco == true)
+                        bool displayComponent = Model.ScoreComponents.FirstOrDefault(x => x.Label.Equals(Model.Match.Home.ScoreComponents[i].Label)).DisplayComponent;
+                        if (displayComponent == true)
                         {
                             MyLabel label = new MyLabel
                             {
@@ -1317,8 +1317,8 @@ namespace RenraRix
                     int k = 0;
                     for (int i = 0; i < Model.Match.Away.ScoreComponents.Count; i++)
                     {
-                        bool displayco = Model.ScoreComponents.FirstOrDefault(x => x.Label.Equals(Model.Match.Away.ScoreComponents[i].Label)).DisplayComponent;
-                        if(displayco == true)
+                        bool displayComponent = Model.ScoreComponents.FirstOrDefault(x => x.Label.Equals(Model.Match.Away.ScoreComponents[i].Label)).DisplayComponent;
+                        if(displayComponent == true)
                         {
                             MyEntry awayComponentValue = new MyEntry
                             {
@@ -1338,7 +1338,7 @@ namespace RenraRix
                         }
                     }
                 }
-                var pointstexngridlayou = new StackLayout()
+                var ScoreComponents = new StackLayout()
                 {
                     Children = {
                         ScoreComponentsGridLayout
@@ -1351,7 +1351,7 @@ namespace RenraRix
                 ResultSection = new StackLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
-                    Children = { ResultHeader, ResultTitleGrid, AddResultGrid, ResultLayoutGrid0, ResultLayoutGrid1, ResultLayoutGrid2, PointEntryLayoutGrid, pointstexngridlayou, new SeparatorView(), NotesGrid, ResultButtonGrid1, validationMessage },
+                    Children = { ResultHeader, ResultTitleGrid, AddResultGrid, ResultLayoutGrid0, ResultLayoutGrid1, ResultLayoutGrid2, PointEntryLayoutGrid, ScoreComponents, new SeparatorView(), NotesGrid, ResultButtonGrid1, validationMessage },
                     Padding = 0,
                     Spacing = 0
                 };

@@ -375,7 +375,7 @@ namespace RenraRix
                     if (Model.ActivityType == ActivityType.tournament.ToString().ToLower() || Model.ActivityType == ActivityType.teamtournament.ToString().ToLower())
                     {
                         result.ActivityType = ActivityType.tournament.ToString();
-                        TournamentServices ss = new TournamentServices();
+                        TournamentServices tournamentService = new TournamentServices();
                         string status = "";
 
                         ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
@@ -383,7 +383,7 @@ namespace RenraRix
                         // not stay open.
                         try
                         {
-                            status = await ss.SaveMatchWithMatchCard(result, SelectedMediaFile,Model.ActivityType);
+                            status = await tournamentService.SaveMatchWithMatchCard(result, SelectedMediaFile,Model.ActivityType);
                         }
                         finally
                         {
@@ -422,12 +422,12 @@ namespace RenraRix
                     else if (Model.ActivityType == ActivityType.league.ToString().ToLower())
                     {
                         result.ActivityType = ActivityType.league.ToString();
-                        PlayerLeagueServices ss = new PlayerLeagueServices();
+                        PlayerLeagueServices leagueService = new PlayerLeagueServices();
                         string status = "";
                         ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
                         try
                         {
-                            status = await ss.SaveMatchWithMatchCard(result, SelectedMediaFile);
+                            status = await leagueService.SaveMatchWithMatchCard(result, SelectedMediaFile);
                         }
                         finally
                         {
