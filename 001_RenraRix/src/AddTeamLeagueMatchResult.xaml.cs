@@ -955,7 +955,7 @@ namespace RenraRix
                 #endregion
 
                 #region ManualScore
-                var ManualScoreong = new Grid
+                var ManualScoreLabelGrid = new Grid
                 {
                     ColumnDefinitions =
                     {
@@ -982,8 +982,8 @@ namespace RenraRix
                     BackgroundColor = CustomColors.CustomGrayBackgroundHex
                 };
 
-                ManualScoreong.Children.Add(HomeManualScoreContentView, OneZeroHomeAwayTeamIndex[0], 0);
-                ManualScoreong.Children.Add(AwayManualScoreContentView, OneZeroHomeAwayTeamIndex[1], 0);
+                ManualScoreLabelGrid.Children.Add(HomeManualScoreContentView, OneZeroHomeAwayTeamIndex[0], 0);
+                ManualScoreLabelGrid.Children.Add(AwayManualScoreContentView, OneZeroHomeAwayTeamIndex[1], 0);
 
                 Grid ManualScoreGrid = new Grid
                 {
@@ -1028,7 +1028,7 @@ namespace RenraRix
                 // match-element setting is.
                 StackLayout ScoreGridLayoutAndStackLayout = new StackLayout
                 {
-                    Children = { ManualScoreong, ManualScoreGrid },
+                    Children = { ManualScoreLabelGrid, ManualScoreGrid },
                     IsVisible = Model.ActivitySettings.ManualScore,
                     Spacing = 0,
                     Padding = new Thickness(10, 0)
