@@ -423,14 +423,14 @@ namespace RenraRix
 
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    var mediaVideo = Plugin.Media.CrossMedia.Current;
-                                    if (!mediaVideo.IsPickPhotoSupported)
+                                    var media = Plugin.Media.CrossMedia.Current;
+                                    if (!media.IsPickPhotoSupported)
                                     {
                                         await ((CustomContentPage)(((NavigationPage)Application.Current.MainPage).CurrentPage)).
                                         DisplayAlert("Warning", "Camera Not Available", "Ok");
                                         return;
                                     }
-                                    var result = await mediaVideo.PickPhotoAsync(new PickMediaOptions
+                                    var result = await media.PickPhotoAsync(new PickMediaOptions
                                     {
                                         SaveMetaData = false,
                                         RotateImage = false
