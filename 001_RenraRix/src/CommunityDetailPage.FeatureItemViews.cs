@@ -87,25 +87,25 @@ namespace RenraRix
                         var options = new ObservableCollection<PlayerStateViewModel>();
                         if (MethodExtensions.IsNotNull(FeatureItem.FeatureSubItemList) && FeatureItem.FeatureSubItemList.Count > 0)
                         {
-                            foreach (var types in FeatureItem.FeatureSubItemList)
+                            foreach (var statsType in FeatureItem.FeatureSubItemList)
                             {
                                 // A stats type with entries gets a full card for its top
                                 // participant. A type with no entries gets a "no data" card that
                                 // still links to the statistics table.
-                                if (types.StatsList.Count > 0)
+                                if (statsType.StatsList.Count > 0)
                                 {
-                                    foreach (var obj in types.StatsList)
+                                    foreach (var statsEntry in statsType.StatsList)
                                     {
                                         // Initials are shown only when there is no participant
                                         // image. Their background colour is derived from the
                                         // initials, so the same initials always get the same
                                         // colour.
-                                        obj.ParticipantImageUrlVisible = obj.ParticipantImageUrl != null;
-                                        obj.InitialsVisible = obj.ParticipantImageUrlVisible ? false : true;
-                                        obj.Initials = MethodExtensions.PlayerShortName(obj.ParticipantName);
+                                        statsEntry.ParticipantImageUrlVisible = statsEntry.ParticipantImageUrl != null;
+                                        statsEntry.InitialsVisible = statsEntry.ParticipantImageUrlVisible ? false : true;
+                                        statsEntry.Initials = MethodExtensions.PlayerShortName(statsEntry.ParticipantName);
 
 
-                                        obj.InitialsBackgroundColor = MethodExtensions.GetHSLForInitials(obj.Initials);
+                                        statsEntry.InitialsBackgroundColor = MethodExtensions.GetHSLForInitials(statsEntry.Initials);
                                     }
 
 
@@ -122,7 +122,7 @@ namespace RenraRix
                                         HeightRequest = 100,
                                         WidthRequest = 100,
                                         Aspect = Aspect.AspectFill,
-                                        Source = types.StatsList?.FirstOrDefault().ParticipantImageUrl
+                                        Source = statsType.StatsList?.FirstOrDefault().ParticipantImageUrl
                                     };
                                     var shortnameLabel = new MyLabel()
                                     {
@@ -133,8 +133,8 @@ namespace RenraRix
                                         TextColor = Color.White,
                                         HorizontalTextAlignment = TextAlignment.Center,
                                         VerticalTextAlignment = TextAlignment.Center,
-                                        Text = types.StatsList?.FirstOrDefault().Initials,
-                                        BackgroundColor = (types.StatsList?.FirstOrDefault().InitialsBackgroundColor).Value
+                                        Text = statsType.StatsList?.FirstOrDefault().Initials,
+                                        BackgroundColor = (statsType.StatsList?.FirstOrDefault().InitialsBackgroundColor).Value
 
                                     };
 
@@ -150,7 +150,7 @@ namespace RenraRix
                                         IsClippedToBounds = true
                                     };
 
-                                    if (types.StatsList?.FirstOrDefault().ParticipantImageUrl != null)
+                                    if (statsType.StatsList?.FirstOrDefault().ParticipantImageUrl != null)
                                     {
                                         IconframeView.Content = img;
                                     }
@@ -160,7 +160,7 @@ namespace RenraRix
                                     }
 
                                     //Remove First participant
-                                    var newStatsList = new List<StatsList>(types.StatsList);
+                                    var newStatsList = new List<StatsList>(statsType.StatsList);
                                     // The first entry is shown as the large featured card above,
                                     // so only the remaining participants go into the list under
                                     // it. The Count > 0 check above means this list always has at
@@ -171,19 +171,19 @@ namespace RenraRix
 
                                     options.Add(new PlayerStateViewModel()
                                     {
-                                        StateTitle = types.Name,
+                                        StateTitle = statsType.Name,
                                         PlayerImage = IconframeView,
-                                        PlayerImageBackgroundColor = (types.StatsList?.FirstOrDefault().InitialsBackgroundColor).Value,
-                                        PlayerRank = types.StatsList?.FirstOrDefault().Rank + ".",
+                                        PlayerImageBackgroundColor = (statsType.StatsList?.FirstOrDefault().InitialsBackgroundColor).Value,
+                                        PlayerRank = statsType.StatsList?.FirstOrDefault().Rank + ".",
 
-                                        PlayerName = types.StatsList?.FirstOrDefault().ParticipantName,
-                                        PlayerScore = types.StatsList?.FirstOrDefault().TotalValue.ToString(),
+                                        PlayerName = statsType.StatsList?.FirstOrDefault().ParticipantName,
+                                        PlayerScore = statsType.StatsList?.FirstOrDefault().TotalValue.ToString(),
 
-                                        TeamName = types.StatsList?.FirstOrDefault().SubParticipantName,
+                                        TeamName = statsType.StatsList?.FirstOrDefault().SubParticipantName,
                                         StatsList = newStatsList,
                                         PlayerListDataTemplate = new DataTemplate(typeof(PlayerListDataTemplate)),
                                         PlayerStackViewVisible = true,
-                                        StatisticsURL = ServiceHelper.ServerUrl + Settings.CurrentCommunitySlug + "/"+ Settings.CurrentCommunityIdWithoutCollection + "/statistic-statisticstable?statsName=" + types.Name
+                                        StatisticsURL = ServiceHelper.ServerUrl + Settings.CurrentCommunitySlug + "/"+ Settings.CurrentCommunityIdWithoutCollection + "/statistic-statisticstable?statsName=" + statsType.Name
 
                                     });
                                 }
@@ -191,10 +191,10 @@ namespace RenraRix
                                 {
                                     options.Add(new PlayerStateViewModel()
                                     {
-                                        StateTitle = types.Name,
+                                        StateTitle = statsType.Name,
                                         PlayerImage = null,
                                         NoDataViewVisible = true,
-                                        StatisticsURL = ServiceHelper.ServerUrl + Settings.CurrentCommunitySlug + "/" + Settings.CurrentCommunityIdWithoutCollection + "/statistic-statisticstable?statsName=" + types.Name
+                                        StatisticsURL = ServiceHelper.ServerUrl + Settings.CurrentCommunitySlug + "/" + Settings.CurrentCommunityIdWithoutCollection + "/statistic-statisticstable?statsName=" + statsType.Name
                                     });
 
                                 }
