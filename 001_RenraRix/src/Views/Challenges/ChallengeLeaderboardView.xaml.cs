@@ -70,8 +70,7 @@ namespace RenraRix.Views.Challenges
                    }
                });
 
-            var contentWidth = Settings.ContentWidth;
-            contentWidth.IsNotNullAndEmpty();
+            Settings.ContentWidth.IsNotNullAndEmpty();
         }
         ListData defaultValue;
         public bool OnBackButtonPressed()
