@@ -47,12 +47,12 @@ namespace RenraRix.Views.Challenges
             if (ChallengeEventPicker.Items.IsNullOrEmpty())
             {
                 var listItems = new List<ListData>();
-                var listItem = new ListData() { Title = ChallengeEvent.Weekly.ToString(), Value = ChallengeEvent.Weekly.ToString() };
-                var listItem2 = new ListData() { Title = ChallengeEvent.Event.ToString(), Value = ChallengeEvent.Event.ToString() };
-                listItems.Add(listItem);
-                listItems.Add(listItem2);
+                var weeklyItem = new ListData() { Title = ChallengeEvent.Weekly.ToString(), Value = ChallengeEvent.Weekly.ToString() };
+                var eventItem = new ListData() { Title = ChallengeEvent.Event.ToString(), Value = ChallengeEvent.Event.ToString() };
+                listItems.Add(weeklyItem);
+                listItems.Add(eventItem);
                 ChallengeEventPicker.ItemSource(listItems);
-                ChallengeEventPicker.SetItemValue(listItem);
+                ChallengeEventPicker.SetItemValue(weeklyItem);
             }
             MessagingCenter.Instance.Unsubscribe<ChallengeLeaderboardView>(this, "ShowEnterResultSection");
             MessagingCenter.Instance.Subscribe<ChallengeLeaderboardView>(this, "ShowEnterResultSection",
