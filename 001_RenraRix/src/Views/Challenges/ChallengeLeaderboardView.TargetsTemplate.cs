@@ -33,7 +33,7 @@ namespace RenraRix.Views.Challenges
                         },
                     ColumnDefinitions =
                         {
-                            new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) },
+                            new ColumnDefinition { Width = GridLength.Star },
                         },
                     HorizontalOptions = LayoutOptions.CenterAndExpand
 
