@@ -85,18 +85,18 @@ namespace RenraRix.Views.Challenges
             //Base case for rounding up an arbitrary miles amount
             int roundPowerOf = 10;
 
-            var chllengeMaxMagnitude = GetMaxRoundPower(_challengeMaxMileStone);
+            var challengeMaxMagnitude = GetMaxRoundPower(_challengeMaxMileStone);
 
             //Check if we exceed the rounded scale by 20%
-            if((chllengeMaxMagnitude * 1.2) < _challengeMaxMileStone)
+            if((challengeMaxMagnitude * 1.2) < _challengeMaxMileStone)
             {
                 //Round on the next higher exponent
-                roundPowerOf = 1 * (int)Math.Pow(10, Math.Floor(chllengeMaxMagnitude) + 1);
+                roundPowerOf = 1 * (int)Math.Pow(10, Math.Floor(challengeMaxMagnitude) + 1);
             }
             else
             {
                 //Round on the current exponent
-                roundPowerOf = 1 * (int)Math.Pow(10, Math.Floor(chllengeMaxMagnitude));
+                roundPowerOf = 1 * (int)Math.Pow(10, Math.Floor(challengeMaxMagnitude));
             }
             double Ceil(double a, double e) => Math.Ceiling(a / e) * e;
             _challengeMaxMileStone = Ceil(_challengeMaxMileStone, roundPowerOf);
@@ -392,14 +392,14 @@ namespace RenraRix.Views.Challenges
 
             void AutoAddPlotLines()
             {
-                foreach (TargetItem plotBand in ChallengeSummary.ChallengeTargets)
+                foreach (TargetItem targetItem in ChallengeSummary.ChallengeTargets)
                 {
                     ChallengeTargetChart.PlotLines.Add(new PlotLine
                     {
                         StrokeWidth = 1,
                         Stroke = new Xamarin.Forms.SolidColorBrush(Color.FromHex("#e6e6e6")),
-                        Start = plotBand.EndRange,
-                        End = plotBand.EndRange,
+                        Start = targetItem.EndRange,
+                        End = targetItem.EndRange,
                         Type = LineType.Vertical
                     });
                 }
