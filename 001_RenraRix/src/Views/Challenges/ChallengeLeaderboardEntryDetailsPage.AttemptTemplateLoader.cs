@@ -8,7 +8,7 @@ namespace RenraRix.Views.Challenges
 {
     public partial class ChallengeLeaderboardEntryDetailsPage : ContentPage, ICustomContentPage
     {
-        private sealed partial class ahp
+        private sealed partial class AttemptTemplateLoader
         {
             /// <summary>
             /// Builds one leaderboard card by hand; each call returns a new view tree whose

@@ -159,7 +159,7 @@ namespace RenraRix.Views.Challenges
 
             var attemptsView = new CollectionView
             {
-                ItemTemplate = new DataTemplate(new ahp().LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new AttemptTemplateLoader().LoadDataTemplate)
             };
             attemptsView.SetBinding(ItemsView.ItemsSourceProperty, "Attempts");
 
