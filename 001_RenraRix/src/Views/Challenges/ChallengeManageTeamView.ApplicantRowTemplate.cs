@@ -8,7 +8,7 @@ namespace RenraRix.Views.Challenges
 {
     public partial class ChallengeManageTeamView : ContentPage, ICustomContentPage
     {
-        private sealed partial class ahy
+        private sealed partial class ApplicantRowTemplate
         {
             /// <summary>
             /// The template's ancestors, nearest first (the view that uses it); resources and named

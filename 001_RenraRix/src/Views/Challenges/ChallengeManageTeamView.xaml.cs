@@ -19,7 +19,7 @@ namespace RenraRix.Views.Challenges
         {
             InitializeComponent();
             BindableLayout.SetItemTemplate(ParticipantsList, new DataTemplate(new ParticipantRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
-            BindableLayout.SetItemTemplate(ApplicantList, new DataTemplate(new ahy { parentValues = new object[] { this } }.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(ApplicantList, new DataTemplate(new ApplicantRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate));
             ChallengeModel = Model;
             ChallengeLeaderboardEntryViewModel = selectedEntry;
             IsFromManageTeam = isFromManageTeam;
