@@ -61,8 +61,8 @@ namespace RenraRix.Views.Challenges
                             index = arg.Data.IndexOf(item);
                             // Only one overall entry may exist; this check stops a second insert
                             // when the handler runs again on the same collection.
-                            bool isOverAdded = ((arg.Data.FirstOrDefault(x => x.IsOverall)) as ChallengeEnterResultEventViewModel)?.IsOverall ?? false;
-                            if (!isOverAdded)
+                            bool isOverallAdded = arg.Data.FirstOrDefault(x => x.IsOverall)?.IsOverall ?? false;
+                            if (!isOverallAdded)
                             {
                                 ChallengeEnterResultEventViewModel addEvent = new(new ChallengeEventsModel
                                 {
@@ -83,13 +83,13 @@ namespace RenraRix.Views.Challenges
                         {
                             // With no past event, the overall entry is placed first and borrows
                             // the first item's month; on an empty list the month is null.
-                            bool isOverAdded = ((arg.Data.FirstOrDefault(x => x.IsOverall)) as ChallengeEnterResultEventViewModel)?.IsOverall ?? false;
-                            if (!isOverAdded)
+                            bool isOverallAdded = arg.Data.FirstOrDefault(x => x.IsOverall)?.IsOverall ?? false;
+                            if (!isOverallAdded)
                             {
                                 ChallengeEnterResultEventViewModel addEvent = new(new ChallengeEventsModel
                                 {
                                     IsOverall = true,
-                                    EventMonth = (arg.Data.FirstOrDefault() as ChallengeEnterResultEventViewModel)?.EventMonth,
+                                    EventMonth = arg.Data.FirstOrDefault()?.EventMonth,
                                 });
                                 addEvent.FrameBGColor = CustomColors.IXVODEXLightGrayV23;
                                 arg.Data.Insert(0, addEvent);
