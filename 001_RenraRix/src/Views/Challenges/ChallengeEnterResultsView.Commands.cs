@@ -30,7 +30,7 @@ namespace RenraRix.Views.Challenges
 
         private async void btnSubmitTapped(object sender, EventArgs e)
         {
-            var model = ViewModel?.Model?.Challenge?.ChallengeParticipantType;
+            var participantType = ViewModel?.Model?.Challenge?.ChallengeParticipantType;
 
             string bookUrl = string.Empty;
 
@@ -58,7 +58,7 @@ namespace RenraRix.Views.Challenges
 
             // For one-time challenges the team choice decides the route and the joined state is
             // not checked.
-            if ((ViewModel.IsNotNull()) && (model.IsNotNull()) && (model == ChallengeParticipantType.Onetime))
+            if ((ViewModel.IsNotNull()) && (participantType.IsNotNull()) && (participantType == ChallengeParticipantType.Onetime))
             {
                 if (ViewModel.EnterATeam)
                 {
