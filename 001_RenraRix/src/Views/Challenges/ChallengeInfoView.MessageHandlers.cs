@@ -32,9 +32,9 @@ namespace RenraRix.Views.Challenges
                         defaultValue = new ListData { Title = item.Text, Value = item.Value };
                     }
                     var items = new List<ListData>();
-                    foreach(var at in arg)
+                    foreach(var dateItem in arg)
                     {
-                        items.Add(new ListData { Title = at.Text, Value = at.Value });
+                        items.Add(new ListData { Title = dateItem.Text, Value = dateItem.Value });
                     }
                     ChallengeDatePicker.ItemSource(items);
                 }
@@ -60,7 +60,7 @@ namespace RenraRix.Views.Challenges
                     && arg.StartLatitude.IsNotNull()
                     && arg.StartLongitude.IsNotNull())
                 {
-                    LoadMap((double)arg.StartLatitude, (double)arg.StartLongitude);
+                    LoadMap(arg.StartLatitude, arg.StartLongitude);
                 }
             }
             catch (Exception)
