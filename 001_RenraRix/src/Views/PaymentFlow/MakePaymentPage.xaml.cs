@@ -60,10 +60,9 @@ namespace RenraRix.Views.PaymentFlow
                 // empty.
                 if (ViewModel?.MyTransactions?.Merchants.IsNotNullAndEmpty() == true)
                 {
-                    List<ListData> data = new List<ListData>();
                     // Merchant names are shown, and each merchant's UserId is the value carried by
                     // the selection.
-                    data = ViewModel.MyTransactions.Merchants.Select(x => new ListData { Title = x.MerchantsName, Value = x.UserId }).ToList();
+                    List<ListData> data = ViewModel.MyTransactions.Merchants.Select(x => new ListData { Title = x.MerchantsName, Value = x.UserId }).ToList();
                     pickerRecipients.ItemSource(data);
                 }
             }
