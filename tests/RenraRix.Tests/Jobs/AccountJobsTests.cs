@@ -8,7 +8,8 @@ using Xunit;
 namespace RenraRix.Tests.Jobs
 {
     /// <summary>
-    /// The account jobs (J01-J09 of shared/plan/jobs.md) and the background jobs on their screens.
+    /// The account jobs (sign-in, registration, passwords, my details, account deletion, linked
+    /// accounts, the privacy policy, sign-out) and the background jobs on their screens.
     /// </summary>
     [Collection("Host")]
     public class AccountJobsTests

@@ -30,7 +30,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J45_BrowseEvents_ShowsTheCompetitionsAndMyEntries()
+        public void BrowseEvents_ShowsTheCompetitionsAndMyEntries()
         {
             using (var host = OpenEvent())
             {
@@ -48,7 +48,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J46_EnterACompetition_OpensTheBackendsBookingPage()
+        public void EnterACompetition_OpensTheBackendsBookingPage()
         {
             using (var host = OpenEvent())
             {
@@ -62,7 +62,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J46_PayTheEntryFee_CardDeclined_ThenPaidFromTheBalance()
+        public void PayTheEntryFee_CardDeclined_ThenPaidFromTheBalance()
         {
             using (var host = OpenEvent())
             {
@@ -87,7 +87,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J45_AnAfternoonCompetition_ShowsItsStartOnA24HourClock()
+        public void AnAfternoonCompetition_ShowsItsStartOnA24HourClock()
         {
             using (var host = OpenEvent())
             {
@@ -96,7 +96,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J46_PayTheEntryFee_AMistypedExpiry_LeavesThePageUsable()
+        public void PayTheEntryFee_AMistypedExpiry_LeavesThePageUsable()
         {
             using (var host = OpenEvent())
             {
@@ -117,7 +117,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J47_BrowseChallenges_CurrentCompletedAndMine()
+        public void BrowseChallenges_CurrentCompletedAndMine()
         {
             using (var host = OpenTile("Challenges"))
             {
@@ -132,7 +132,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J47_ALockedChallenge_ShowsTheUpgradeNotice()
+        public void ALockedChallenge_ShowsTheUpgradeNotice()
         {
             using (var host = OpenTile("Challenges"))
             {
@@ -145,7 +145,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J48_ViewAChallenge_LeaderboardInfoAndMilestones()
+        public void ViewAChallenge_LeaderboardInfoAndMilestones()
         {
             using (var host = OpenChallenge())
             {
@@ -159,7 +159,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J49_EnterAResultWithAVideo_IsSentForApproval()
+        public void EnterAResultWithAVideo_IsSentForApproval()
         {
             var media = Path.Combine(Path.GetTempPath(), "renrarix-tests", "media");
             Directory.CreateDirectory(media);
@@ -186,7 +186,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J49_EnterAResultWithHundredths_StoresThemAsTenthsOfASecond()
+        public void EnterAResultWithHundredths_StoresThemAsTenthsOfASecond()
         {
             using (var host = OpenChallenge())
             {
@@ -203,7 +203,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J50_ViewMyAttempts_HeadedByTheBest_AndDeleteOne()
+        public void ViewMyAttempts_HeadedByTheBest_AndDeleteOne()
         {
             using (var host = OpenChallenge())
             {
@@ -226,7 +226,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J51_ATeamLeaderTakesAnApplicantIntoTheTeam()
+        public void ATeamLeaderTakesAnApplicantIntoTheTeam()
         {
             using (var host = OpenTile("Challenges"))
             {
@@ -247,7 +247,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J52_AnAdminApprovesAnAttempt()
+        public void AnAdminApprovesAnAttempt()
         {
             using (var host = OpenChallenge("sam@example.com", "Sam!2024"))
             {
@@ -264,7 +264,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J49_AGroupTeeChallenge_OpensTheTrackerChoice()
+        public void AGroupTeeChallenge_OpensTheTrackerChoice()
         {
             using (var host = OpenTile("Challenges"))
             {
@@ -288,7 +288,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J53_BuyAMembership_OpensTheBookingPage_AndTheSubscriptionLinkTheUnpaidPage()
+        public void BuyAMembership_OpensTheBookingPage_AndTheSubscriptionLinkTheUnpaidPage()
         {
             using (var host = OpenMembership("Adult annual membership", "sam@example.com", "Sam!2024"))
             {
@@ -332,7 +332,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J54_CancelMyMembership_EndsAOneOffMembershipAtOnce()
+        public void CancelMyMembership_EndsAOneOffMembershipAtOnce()
         {
             using (var host = OpenTile("Memberships"))
             {
@@ -351,7 +351,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J54_CancelMyMembership_OfAFullProduct_HidesCancel()
+        public void CancelMyMembership_OfAFullProduct_HidesCancel()
         {
             using (var host = OpenTile("Memberships"))
             {
@@ -371,7 +371,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J55_AnAdminAcceptsAMembershipApplication_AndCancelsIt()
+        public void AnAdminAcceptsAMembershipApplication_AndCancelsIt()
         {
             using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
             {
@@ -390,7 +390,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J55_AnAdminRejectsAnApplication_WithNoReasonTyped()
+        public void AnAdminRejectsAnApplication_WithNoReasonTyped()
         {
             using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
             {

@@ -71,7 +71,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J28_BrowseSignups_ListsTheSessionsByCategory()
+        public void BrowseSignups_ListsTheSessionsByCategory()
         {
             using (var host = OpenTile("Signups"))
             {
@@ -88,7 +88,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J28_SortedAToZ_StaysSortedWhenTheAppResumes()
+        public void SortedAToZ_StaysSortedWhenTheAppResumes()
         {
             using (var host = OpenTile("Signups"))
             {
@@ -102,7 +102,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J28_ASignupOutsideTheCommunitysSubscription_IsLocked()
+        public void ASignupOutsideTheCommunitysSubscription_IsLocked()
         {
             using (var host = OpenTile("Courses"))
             {
@@ -118,7 +118,7 @@ namespace RenraRix.Tests
         /// is refused).
         /// </summary>
         [Fact]
-        public void J29_SignUpForASession_BooksAPlaceWithANewPartner()
+        public void SignUpForASession_BooksAPlaceWithANewPartner()
         {
             using (var host = OpenSignup("Signups", "Thursday doubles"))
             {
@@ -137,7 +137,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J29_ASessionAskingForDetails_TakesThemBeforePayment()
+        public void ASessionAskingForDetails_TakesThemBeforePayment()
         {
             using (var host = OpenSignup("Courses", "Beginners course"))
             {
@@ -163,7 +163,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J30_SignUpATeam_PaidOffline_EntersTheTeam()
+        public void SignUpATeam_PaidOffline_EntersTheTeam()
         {
             using (var host = OpenSignup("Signups", "Summer team cup", Sam))
             {
@@ -189,7 +189,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J30_BackFromThePaymentPage_SignsUpTheOneTeamWithItsShownCaptain()
+        public void BackFromThePaymentPage_SignsUpTheOneTeamWithItsShownCaptain()
         {
             using (var host = OpenSignup("Signups", "Summer team cup", Sam))
             {
@@ -214,7 +214,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J31_OrganiserMarksAPlayerAttended()
+        public void OrganiserMarksAPlayerAttended()
         {
             using (var host = OpenSignup("Signups", "Club open evening", Sam))
             {
@@ -265,7 +265,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J32_MyActivities_ListsTheSessionsIAmSignedUpFor()
+        public void MyActivities_ListsTheSessionsIAmSignedUpFor()
         {
             using (var host = SignedIn(Alex))
             {
@@ -279,7 +279,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J33_ArrangeAGame_InvitesTheChosenMember()
+        public void ArrangeAGame_InvitesTheChosenMember()
         {
             using (var host = SignedIn(Sam))
             {
@@ -319,7 +319,7 @@ namespace RenraRix.Tests
         /// ladder pages of this just-play community offer no Arrange A Match.
         /// </summary>
         [Fact]
-        public void J33_ArrangingAGameWithoutASubscription_ShowsTheUpgrade()
+        public void ArrangingAGameWithoutASubscription_ShowsTheUpgrade()
         {
             using (var host = OpenTile("Just play"))
             {
@@ -347,7 +347,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J34_PayForASignupOffline_SignsUpAndRecordsThePayment()
+        public void PayForASignupOffline_SignsUpAndRecordsThePayment()
         {
             using (var host = OpenSignup("Signups", "Tuesday club night", Sam))
             {
@@ -362,7 +362,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J34_PayForASignupByCard_TheDeclineIsShownAndNothingIsBooked()
+        public void PayForASignupByCard_TheDeclineIsShownAndNothingIsBooked()
         {
             using (var host = OpenSignup("Signups", "Tuesday club night", Sam))
             {
@@ -379,7 +379,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J42_OrganiserAddsAMemberToTheSignupSheet()
+        public void OrganiserAddsAMemberToTheSignupSheet()
         {
             using (var host = OpenTile("Ladders", Sam))
             {

@@ -40,7 +40,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J35_Teams_JoinAnotherTeamAndAddToMySquad()
+        public void Teams_JoinAnotherTeamAndAddToMySquad()
         {
             using (var host = OpenTile("Teams"))
             {
@@ -69,7 +69,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J36_Fixtures_SetMyAvailability()
+        public void Fixtures_SetMyAvailability()
         {
             using (var host = OpenTile("Fixtures"))
             {
@@ -82,7 +82,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J36_Fixtures_FixtureTypeFilterSurvivesATabSwitch()
+        public void Fixtures_FixtureTypeFilterSurvivesATabSwitch()
         {
             using (var host = OpenTile("Fixtures"))
             {
@@ -100,7 +100,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J37_Fixture_CaptainMovesTheVenueAndTheOtherCaptainAcceptsAChangeRequest()
+        public void Fixture_CaptainMovesTheVenueAndTheOtherCaptainAcceptsAChangeRequest()
         {
             using (var host = OpenTile("Fixtures"))
             {
@@ -140,7 +140,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J37_AcceptingAChangeRequestWithoutANote_SendsNoNote()
+        public void AcceptingAChangeRequestWithoutANote_SendsNoNote()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
@@ -159,7 +159,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J38_EnterAResult_SavesTheScores()
+        public void EnterAResult_SavesTheScores()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
@@ -184,7 +184,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J38_CricketResult_DuckworthLewisTargetNeedsTheSideBattingFirst()
+        public void CricketResult_DuckworthLewisTargetNeedsTheSideBattingFirst()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
@@ -214,7 +214,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J39_League_ShowsTheTableAndFollows()
+        public void League_ShowsTheTableAndFollows()
         {
             using (var host = OpenTile("Leagues"))
             {
@@ -230,7 +230,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J39_League_ChoosingTheSeasonAgainShowsItOnce()
+        public void League_ChoosingTheSeasonAgainShowsItOnce()
         {
             using (var host = OpenTile("Leagues"))
             {
@@ -246,7 +246,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J40_Ladder_EnterAMatchThenDeleteIt()
+        public void Ladder_EnterAMatchThenDeleteIt()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
@@ -279,7 +279,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J40_LadderResult_NeedsASubscription()
+        public void LadderResult_NeedsASubscription()
         {
             using (var host = OpenTile("Ladders"))
             {
@@ -294,7 +294,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J41_Tournament_ShowsTheDrawAndSignsUp()
+        public void Tournament_ShowsTheDrawAndSignsUp()
         {
             using (var host = OpenTile("Tournaments"))
             {
@@ -314,7 +314,7 @@ namespace RenraRix.Tests
         /// Eleven upcoming fixtures of the cup: the first page shows ten, Load More adds the last.
         /// </summary>
         [Fact]
-        public void J41_Tournament_LoadMoreShowsTheNextFixtures()
+        public void Tournament_LoadMoreShowsTheNextFixtures()
         {
             using (var host = SignedIn("alex@example.com", "Alex!2024"))
             {
@@ -343,7 +343,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J43_PointsTable_OpensItsReport()
+        public void PointsTable_OpensItsReport()
         {
             using (var host = OpenTile("Points tables"))
             {
@@ -357,7 +357,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J44_Leaderboard_SavesMyTime()
+        public void Leaderboard_SavesMyTime()
         {
             using (var host = OpenTile("Leaderboards"))
             {
@@ -376,7 +376,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J44_Leaderboard_SavesMyTimeAfterAReload()
+        public void Leaderboard_SavesMyTimeAfterAReload()
         {
             using (var host = OpenTile("Leaderboards"))
             {
@@ -395,7 +395,7 @@ namespace RenraRix.Tests
         }
 
         [Fact]
-        public void J44_MultiTargetLeaderboard_SavesAPassToItsParticipant()
+        public void MultiTargetLeaderboard_SavesAPassToItsParticipant()
         {
             using (var host = SignedIn("sam@example.com", "Sam!2024"))
             {
