@@ -39,7 +39,7 @@ namespace RenraRix.Droid
 
                 Control.SetBackgroundColor(Android.Graphics.Color.White);
                 Control.Typeface = Android.Graphics.Typeface.CreateFromAsset(Forms.Context.Assets, "GT-America-Standard-Regular.ttf");
-                Control.TextSize = (float)CustomFonts.EntryFontSize;
+                Control.TextSize = CustomFonts.EntryFontSize;
                 Control.SetHintTextColor(Android.Graphics.Color.Rgb(88, 88, 88));
                 Control.SetTextColor(Android.Graphics.Color.Rgb(88, 88, 88));
                 Control.VerticalScrollBarEnabled = false;

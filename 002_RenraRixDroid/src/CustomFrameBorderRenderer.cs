@@ -31,7 +31,7 @@ namespace RenraRix.Droid
                    
                     // Radius is in dp and converted to pixels; BorderWidth is truncated to whole
                     // pixels.
-                    gradientDrawable.SetCornerRadius(MyEntryRenderer.DpToPixels(Context, System.Convert.ToSingle(customBorder.Radius)));
+                    gradientDrawable.SetCornerRadius(MyEntryRenderer.DpToPixels(Context, customBorder.Radius));
 
                     gradientDrawable.SetStroke((int)customBorder.BorderWidth, customBorder.BorderColor.ToAndroid());
                     gradientDrawable.SetColor(customBorder.BackgroundColor.ToAndroid());
@@ -61,7 +61,7 @@ namespace RenraRix.Droid
                 {
                     var gradientDrawable = new Android.Graphics.Drawables.GradientDrawable();
 
-                    gradientDrawable.SetCornerRadius(MyEntryRenderer.DpToPixels(Context, System.Convert.ToSingle(customBorder.Radius)));
+                    gradientDrawable.SetCornerRadius(MyEntryRenderer.DpToPixels(Context, customBorder.Radius));
 
                     gradientDrawable.SetStroke((int)customBorder.BorderWidth, customBorder.BorderColor.ToAndroid());
                     gradientDrawable.SetColor(customBorder.BackgroundColor.ToAndroid());

@@ -48,7 +48,7 @@ namespace RenraRix.Droid
 
                     // Radius is doubled and used as raw pixels, e.g. Radius 10 gives 20 px corners
                     // at any density.
-                    var radius = (float)frame.Radius * 2f;
+                    var radius = frame.Radius * 2f;
                     var borderWidth = frame.BorderWidth;
                     var borderColor = frame.BorderColor;
 

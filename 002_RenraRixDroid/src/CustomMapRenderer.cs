@@ -135,7 +135,7 @@ namespace RenraRix.Droid
                 // The circle used here is the one created in OnMapReady.
                 if (map != null && e.PropertyName == "MapType")
                 {
-                    if ((((Map)formsMap)).MapType == MapType.Street)
+                    if (formsMap.MapType == MapType.Street)
                     {
                         map.MapType = Android.Gms.Maps.GoogleMap.MapTypeNormal;
 
@@ -147,7 +147,7 @@ namespace RenraRix.Droid
                         circle = map.AddCircle(circleOptions);
 
                     }
-                    else if ((((Map)formsMap)).MapType == MapType.Hybrid)
+                    else if (formsMap.MapType == MapType.Hybrid)
                     {
                         map.MapType = Android.Gms.Maps.GoogleMap.MapTypeHybrid;
 

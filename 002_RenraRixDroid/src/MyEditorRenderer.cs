@@ -65,7 +65,7 @@ namespace RenraRix.Droid
                 Control.SetBackgroundColor(bgColor);
                 Control.Typeface = Typeface.CreateFromAsset(Xamarin.Forms.Forms.Context.Assets, "Nunito-Regular.ttf");
 
-                Control.TextSize = (float)CustomFonts.EntryFontSize;
+                Control.TextSize = CustomFonts.EntryFontSize;
 
                 Control.SetHintTextColor(Android.Graphics.Color.Rgb(88, 88, 88));
 

@@ -57,7 +57,7 @@ namespace RenraRix.Droid
                     // below.
                     gradientDrawable.SetColor((int)(entry.bgColor.ToAndroid()));
                     Control.Typeface = Typeface.CreateFromAsset(Xamarin.Forms.Forms.Context.Assets, "Nunito-Regular.ttf");
-                    Control.TextSize =  (float)CustomFonts.EntryFontSize;
+                    Control.TextSize =  CustomFonts.EntryFontSize;
 
                     Control.SetHintTextColor(Android.Graphics.Color.Rgb(88, 88, 88));
 
@@ -82,7 +82,7 @@ namespace RenraRix.Droid
                     // so its visible size changes with screen density.
                     Control.SetPadding(30, 0, 0, 0);//settle Fisrt Letter lost while leftpadding=0
                     // Radius is given in dp and converted, e.g. 7 dp becomes 21 px at density 3.0.
-                    gradientDrawable.SetCornerRadius(DpToPixels(Context, System.Convert.ToSingle(radius)));
+                    gradientDrawable.SetCornerRadius(DpToPixels(Context, radius));
                     gradientDrawable.SetStroke(1, entry.bgColor.ToAndroid());
                     // Setting the drawable replaces the flat colour set earlier, so the final look
                     // comes from the drawable.

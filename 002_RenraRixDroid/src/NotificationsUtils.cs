@@ -28,7 +28,7 @@ namespace RenraRix.Droid
                 Field opPostNotificationValue = appOpsClazz.GetDeclaredField(OP_POST_NOTIFICATION);
 
                 // The field is static, so the object passed to GetInt is not used for lookup.
-                int value = (int)opPostNotificationValue.GetInt(Integer.Type);
+                int value = opPostNotificationValue.GetInt(Integer.Type);
                 return ((int)checkOpNoThrowMethod.Invoke(_appOps, value, uid, pkg) == 0);
             } catch (System.Exception e) {
             }

@@ -57,11 +57,11 @@ namespace Catalyst.Droid.RenderClasses
                     // px otherwise.
                     if (view.IsCircle)
                     {
-                        radiusValue = (float)view.Radius * (float)3.7;
+                        radiusValue = view.Radius * (float)3.7;
                     }
                     else
                     {
-                        radiusValue = (float)view.Radius * 2;
+                        radiusValue = view.Radius * 2;
                     }
 
                     var borderColor = view.BorderColor;
