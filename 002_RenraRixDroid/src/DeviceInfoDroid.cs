@@ -73,9 +73,7 @@ namespace RenraRix.Droid
         public bool IsRegisteredForNotifications() {
             var notificationManager = AndroidX.Core.App.NotificationManagerCompat.From(Android.App.Application.Context);
 
-            bool isEnabled = notificationManager.AreNotificationsEnabled();
-
-            return isEnabled;
+            return notificationManager.AreNotificationsEnabled();
         }
 
         public void RegisteredForNotifications()

@@ -28,8 +28,7 @@ namespace RenraRix.Droid
     
                     // FontFamily names an asset file without its ".ttf" extension; if loading
                     // fails, the default typeface stays.
-                    var tf = Typeface.CreateFromAsset(Forms.Context.ApplicationContext.Assets, e.NewElement.FontFamily + ".ttf");
-                    Control.Typeface = tf;
+                    Control.Typeface = Typeface.CreateFromAsset(Forms.Context.ApplicationContext.Assets, e.NewElement.FontFamily + ".ttf");
                 }
                 catch (Exception)
                 {

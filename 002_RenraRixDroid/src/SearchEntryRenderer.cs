@@ -50,10 +50,9 @@ namespace RenraRix.Droid
                 Control.Gravity = GravityFlags.CenterVertical;
                 Control.SetHintTextColor(Color.Black);
                 gd.SetColor((int)background_color);
-                float sweeeps = Convert.ToSingle(7);
                 // A 7 dp radius is converted to pixels so corners look the same at every screen
                 // density.
-                float radius = MyEntryRenderer.DpToPixels(Context, sweeeps);
+                float radius = MyEntryRenderer.DpToPixels(Context, Convert.ToSingle(7));
                 gd.SetCornerRadius(radius);
                 // The stroke width of 1 is in raw pixels, not dp.
                 gd.SetStroke(1, entry.BackgroundColor.ToAndroid());
@@ -87,8 +86,7 @@ namespace RenraRix.Droid
                 Control.Gravity = GravityFlags.CenterVertical;
                 Control.SetHintTextColor(Color.Black);
                 gd.SetColor((int)background_color);
-                float sweeeps = Convert.ToSingle(7);
-                float radius = MyEntryRenderer.DpToPixels(Context, sweeeps);
+                float radius = MyEntryRenderer.DpToPixels(Context, Convert.ToSingle(7));
                 gd.SetCornerRadius(radius);
                 gd.SetStroke(1, entry.BackgroundColor.ToAndroid());
 
