@@ -45,18 +45,18 @@ namespace RenraRix.Droid
             textView.TextSize = fontSize;
             textView.SetTypeface(Android.Graphics.Typeface.CreateFromAsset(Forms.Context.Assets, textFont), TypefaceStyle.Normal);
             textView.Paint.GetTextBounds(text, 0, text.Length, bounds);
-            int height = bounds.Width();
+            int textWidth = bounds.Width();
             // Dividing by ScaledDensity converts pixels back to sp so the result compares in the
             // same unit as maxWidth, e.g. 300 px at density 3 gives 100.
-            int height2 = System.Convert.ToInt16(height / Resources.System.DisplayMetrics.ScaledDensity);
+            int textWidthSp = System.Convert.ToInt16(textWidth / Resources.System.DisplayMetrics.ScaledDensity);
             // If the text never fits, fontSize stops dropping at zero, the loop's lower bound.
-            while (height2 >= maxWidth && fontSize > 0)
+            while (textWidthSp >= maxWidth && fontSize > 0)
             {
                 fontSize--;
                 textView.TextSize = fontSize;
                 textView.Paint.GetTextBounds(text, 0, text.Length, bounds);
-                height = bounds.Width();
-                height2 = System.Convert.ToInt16(height / Resources.System.DisplayMetrics.ScaledDensity);
+                textWidth = bounds.Width();
+                textWidthSp = System.Convert.ToInt16(textWidth / Resources.System.DisplayMetrics.ScaledDensity);
             }
             return fontSize;
         }
