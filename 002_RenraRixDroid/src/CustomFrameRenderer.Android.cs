@@ -22,7 +22,7 @@ namespace RenraRix.Droid
             var view = (CustomFrame)Element;
             // Before API 18, clipPath is unsupported with hardware acceleration, so those devices
             // draw this view in software.
-            if (e.OldElement == null && (int)Build.VERSION.SdkInt < 18)
+            if (e.OldElement == null && Build.VERSION.SdkInt < BuildVersionCodes.JellyBeanMr2)
                 SetLayerType(Android.Views.LayerType.Software, null);
 
             try

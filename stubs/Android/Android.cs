@@ -22,6 +22,8 @@ namespace Android.OS
 {
     public enum BuildVersionCodes
     {
+        JellyBeanMr2 = 18,
+        O = 26,
     }
 
     public static class Build

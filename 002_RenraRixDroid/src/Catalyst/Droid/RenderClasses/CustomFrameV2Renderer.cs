@@ -32,7 +32,7 @@ namespace Catalyst.Droid.RenderClasses
                 {
                     // Path clipping is not hardware accelerated below API 18, so older devices
                     // fall back to software layers.
-                    if ((int)Build.VERSION.SdkInt < 18)
+                    if (Build.VERSION.SdkInt < BuildVersionCodes.JellyBeanMr2)
                         SetLayerType(Android.Views.LayerType.Software, null);
                 }
             }

@@ -95,7 +95,7 @@ namespace Mobile.Droid.Services
                 var notificationManager = NotificationManager.FromContext(this);
 
                 // Channels exist only from API 26; recreating an existing channel id is a no-op.
-                if ((int)global::Android.OS.Build.VERSION.SdkInt >= 26)
+                if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.O)
                 {
                     NotificationChannel notificationChannel = new NotificationChannel(chanel_id, ContentTitle, NotificationImportance.High);
                     notificationManager.CreateNotificationChannel(notificationChannel);
