@@ -2484,8 +2484,8 @@ namespace RenraRix
                         }
                         this.HomeImage.IsVisible = false;
                         this.HomeImage2.IsVisible = false;
-                        ((Label)this.Player1NameLabel).TextColor = CustomColors.CustomLabelColor;
-                        ((Label)this.Player2NameLabel).TextColor = CustomColors.CustomLabelColor;
+                        this.Player1NameLabel.TextColor = CustomColors.CustomLabelColor;
+                        this.Player2NameLabel.TextColor = CustomColors.CustomLabelColor;
                         // The minimum date is this screen's unset value, and the label text is
                         // restored so that the picker shows its prompt.
                         this.DatePicker.SetDate(new DateTime(1, 1, 1));

@@ -84,7 +84,7 @@ namespace RenraRix
             catch (Exception ex)
             {
                 ExceptionHelper.CommanException(ex);
-                MethodExtensions.ErrorMessage((List<string>)null, null);
+                MethodExtensions.ErrorMessage(null, null);
             }
         }
 
@@ -110,7 +110,7 @@ namespace RenraRix
             catch (Exception ex)
             {
                 ExceptionHelper.CommanException(ex);
-                MethodExtensions.ErrorMessage((List<string>)null, null);
+                MethodExtensions.ErrorMessage(null, null);
             }
         }
     }

@@ -30,8 +30,8 @@ namespace RenraRix
                 WidthRequest = item.HasJoinedButIsNotOnLadder ? CustomStyles.ThinAdminButtonWidth + 30 : CustomStyles.ThinAdminButtonWidth,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.Center,
-                BackgroundColor = item.HasJoinedButIsNotOnLadder ? (Color)CustomColors.IXVODEXGreenColorHex : (Color)CustomColors.PrimaryColorHex,
-                BorderColor = item.HasJoinedButIsNotOnLadder ? (Color)CustomColors.IXVODEXGreenColorHex : (Color)CustomColors.PrimaryColorHex,
+                BackgroundColor = item.HasJoinedButIsNotOnLadder ? CustomColors.IXVODEXGreenColorHex : CustomColors.PrimaryColorHex,
+                BorderColor = item.HasJoinedButIsNotOnLadder ? CustomColors.IXVODEXGreenColorHex : CustomColors.PrimaryColorHex,
                 IsVisible = item.HasJoinedButIsNotOnLadder ? item.HasJoinedButIsNotOnLadder : item.ShowEnterButton && !String.IsNullOrEmpty(item.GroupPlayId),
 
             };

@@ -1036,7 +1036,7 @@ namespace RenraRix
 
 
             // The cast is safe only because IsPremiumClub was just checked for null.
-            premierClubLogo.IsVisible = resultSetting.ExpandedFields.IndexOf("PremiumClub") > -1 && resultItem.Details.IsNotNull() && resultItem.Details.IsPremiumClub.IsNotNull() && (bool)resultItem.Details.IsPremiumClub;
+            premierClubLogo.IsVisible = resultSetting.ExpandedFields.IndexOf("PremiumClub") > -1 && resultItem.Details.IsNotNull() && resultItem.Details.IsPremiumClub.IsNotNull() && resultItem.Details.IsPremiumClub;
             webSiteButton.Clicked += (object sender, EventArgs e) =>
             {
                 try

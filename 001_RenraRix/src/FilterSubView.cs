@@ -1332,7 +1332,7 @@ namespace RenraRix
             {
 
 
-                foreach (RoundCheckbox item in ((StackLayout)(((StackLayout)((StackLayout)(((StackLayout)(filtersSL.Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0]))).Children.SingleOrDefault(x=>x.StyleId.IsNotNullAndEmpty() && x.StyleId == groupName)))).Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0] + "|" + currentKey.Split('|')[1] + "RadioList"))).Children)
+                foreach (RoundCheckbox item in ((StackLayout)((((StackLayout)(((StackLayout)(filtersSL.Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0]))).Children.SingleOrDefault(x=>x.StyleId.IsNotNullAndEmpty() && x.StyleId == groupName)))).Children.SingleOrDefault(x => x.ClassId == currentKey.Split('|')[0] + "|" + currentKey.Split('|')[1] + "RadioList"))).Children)
                 {
                     if (item.ClassId.Contains(currentKey.Split('|')[0] + "|" + currentKey.Split('|')[1]) && item.ClassId != currentKey)
                     {

@@ -51,8 +51,8 @@ namespace RenraRix
             // The month and year pickers share one selection handler. It rebuilds the shown month
             // from both pickers' current values, so each picker must already have a selected item
             // when the other one changes.
-            pickerMonth = new CustomListPicker("Month", (Color?)null, (Color?)null, true, (double?)null, (Color?)null, false, true, false, true);
-            pickerYear = new CustomListPicker("Year", (Color?)null, (Color?)null, true, (double?)null, (Color?)null, false, true, false, true);
+            pickerMonth = new CustomListPicker("Month", null, null, true, null, null, false, true, false, true);
+            pickerYear = new CustomListPicker("Year", null, null, true, null, null, false, true, false, true);
 
             imgArrow.IsVisible = showAccordion;
             // Todaydate holds the month on screen, not necessarily today. Date_Clicked combines

@@ -230,7 +230,7 @@ namespace RenraRix
                 {
                     foreach (Grid v in peakLayout.Children)
                     {
-                        var maingridmain = (Grid)v;
+                        var maingridmain = v;
                         StackLayout CurrentTappedControl = (StackLayout)maingridmain.Children.SingleOrDefault(m => m.ClassId == Convert.ToString(CurrId));
                         MyImage CurrTappedControl = (MyImage)CurrentTappedControl.Children.SingleOrDefault(m => m.ClassId == CurrentTappedControl.ClassId);
                         BoxView topshowold = (BoxView)CurrentTappedControl.Children.SingleOrDefault(m => m.ClassId == "TB" + CurrentTappedControl.ClassId);
@@ -267,8 +267,8 @@ namespace RenraRix
             {
                 foreach (Grid v in peakLayout.Children)
                 {
-                    var maingridmain = (Grid)v;
-                    var maingridmain1 = (Grid)v;
+                    var maingridmain = v;
+                    var maingridmain1 = v;
                     StackLayout CurrentTappedControl = (StackLayout)maingridmain.Children.SingleOrDefault(m => m.ClassId == Convert.ToString(tabnum));
                     StackLayout TappedControl = (StackLayout)maingridmain1.Children.SingleOrDefault(m => m.ClassId == Convert.ToString(tabnum + 1));
                     MyImage CurrTappedControl = (MyImage)CurrentTappedControl.Children.SingleOrDefault(m => m.ClassId == CurrentTappedControl.ClassId);

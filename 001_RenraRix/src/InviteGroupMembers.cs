@@ -151,7 +151,7 @@ namespace RenraRix
                 }
                 else
                 {
-                    MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                    MethodExtensions.ErrorMessage(null, null);
                 }
             }
             catch (Exception ex)

@@ -595,8 +595,8 @@ namespace RenraRix
                     // SetsLayout.
                     var homecv = (ContentView)SetsLayout.Children[2 * i];
                     var awaycv = (ContentView)SetsLayout.Children[2 * i + 1];
-                    var homebox = (Entry)((ContentView)homecv).Content;
-                    var awaybox = (Entry)((ContentView)awaycv).Content;
+                    var homebox = (Entry)homecv.Content;
+                    var awaybox = (Entry)awaycv.Content;
                     string homescord = homebox.Text;
                     string awayscord = awaybox.Text;
                     decimal home;

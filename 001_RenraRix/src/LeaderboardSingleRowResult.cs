@@ -218,7 +218,7 @@ namespace RenraRix
                     // Show the first server error and stop before the existing rows are cleared.
                     if (model.Errors.Count > 0)
                     {
-                        await MethodExtensions.ErrorMessage((List<string>)null, model.Errors[0]);
+                        await MethodExtensions.ErrorMessage(null, model.Errors[0]);
                         return;
                     }
                     AllPlayerDetailView.Children.Clear();
@@ -349,13 +349,13 @@ namespace RenraRix
                 }
                 else
                 {
-                    await MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                    await MethodExtensions.ErrorMessage(null, null);
                 }
 
             }
             catch (Exception)
             {
-                await MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                await MethodExtensions.ErrorMessage(null, null);
                 ClosePopup();
             }
         }
@@ -448,13 +448,13 @@ namespace RenraRix
                         }
                         else
                         {
-                            await MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                            await MethodExtensions.ErrorMessage(null, null);
                         }
 
                     }
                     catch (Exception)
                     {
-                        await MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                        await MethodExtensions.ErrorMessage(null, null);
                         ClosePopup();
                     }
                 }
@@ -462,7 +462,7 @@ namespace RenraRix
             }
             catch (Exception)
             {
-                await MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                await MethodExtensions.ErrorMessage(null, null);
             }
 
         }
@@ -663,7 +663,7 @@ namespace RenraRix
                 }
                 else
                 {
-                    await MethodExtensions.ErrorMessage((List<string>)null, (string)null);
+                    await MethodExtensions.ErrorMessage(null, null);
                 }
 
             }

@@ -466,7 +466,7 @@ namespace RenraRix
                                 // dictionary. The dictionary only lists which time fields exist.
                                 // Only the time entry with this ClassId is taken, so a validation
                                 // label shown for the same field is skipped.
-                                var control = ((StackLayout)UserOtherDetails).Children.FirstOrDefault(x => x is CustomTimeEntry && x.ClassId.IsNotNullOrEmpty() && x.ClassId.Equals(item.Key));
+                                var control = UserOtherDetails.Children.FirstOrDefault(x => x is CustomTimeEntry && x.ClassId.IsNotNullOrEmpty() && x.ClassId.Equals(item.Key));
                                 if (control.IsNotNull())
                                 {
                                     CustomTimeEntry ctrl = (CustomTimeEntry)control;
@@ -1619,11 +1619,11 @@ namespace RenraRix
                     // must find controls in the same order.
                     if (UserCurrentSelectedFieldValue.IsNotNullAndEmpty() && UserCurrentSelectedFieldValue.ContainsKey(fieldName))
                     {
-                        List<View> CurrentSelectedDependencyControl = ((StackLayout)UserOtherDetails).Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
+                        List<View> CurrentSelectedDependencyControl = UserOtherDetails.Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
                     UserCurrentSelectedFieldValue[fieldName].Any(z => z == x.ClassId)).ToList();
-                        List<View> CurrentSelectedDependencyLabelControl = ((StackLayout)UserOtherDetails).Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
+                        List<View> CurrentSelectedDependencyLabelControl = UserOtherDetails.Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
                      UserCurrentSelectedFieldValue[fieldName].Any(z => $"{z}label" == x.ClassId)).ToList();
-                        List<View> CurrentSelectedDependencySeparatorControl = ((StackLayout)UserOtherDetails).Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
+                        List<View> CurrentSelectedDependencySeparatorControl = UserOtherDetails.Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
                      UserCurrentSelectedFieldValue[fieldName].Any(z => $"{z}separator" == x.ClassId)).ToList();
                         for (int i = 0; i < CurrentSelectedDependencyControl.Count; i++)
                         {
@@ -1650,11 +1650,11 @@ namespace RenraRix
                         DependentFields.FirstOrDefault(x => x.Value == fieldValue && x.Value.IsNotNullAndEmpty())?.Fields;
                     if (DependencyFields.IsNotNullAndEmpty())
                     {
-                        List<View> CurrentSelectedDependencyControl = ((StackLayout)UserOtherDetails).Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
+                        List<View> CurrentSelectedDependencyControl = UserOtherDetails.Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
                             DependencyFields.Any(z => z == x.ClassId))?.ToList();
-                        List<View> CurrentSelectedDependencyLabelControl = ((StackLayout)UserOtherDetails).Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
+                        List<View> CurrentSelectedDependencyLabelControl = UserOtherDetails.Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
                             DependencyFields.Any(z => $"{z}label" == x.ClassId))?.ToList();
-                        List<View> CurrentSelectedDependencySeparatorControl = ((StackLayout)UserOtherDetails).Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
+                        List<View> CurrentSelectedDependencySeparatorControl = UserOtherDetails.Children?.Where(x => x.ClassId.IsNotNullOrEmpty() &&
                      DependencyFields.Any(z => $"{z}separator" == x.ClassId))?.ToList();
                         // The new set is recorded, replacing any earlier one, so the next change
                         // knows which fields to hide.

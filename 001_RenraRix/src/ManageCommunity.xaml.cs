@@ -99,27 +99,27 @@ namespace RenraRix
 
         MyImage LocationImg = new MyImage 
         { 
-            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = (ImageSource)CustomImages.LocationImageSource,
+            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = CustomImages.LocationImageSource,
             Style = CustomStyles.FormsImageViewStyle, VerticalOptions = LayoutOptions.StartAndExpand};
 
         MyImage NameImg = new MyImage 
         { 
-            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = (ImageSource)CustomImages.NameImageSource,
+            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = CustomImages.NameImageSource,
             Style = CustomStyles.FormsImageViewStyle };
 
         MyImage DescriptionImg = new MyImage 
         { 
-            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = (ImageSource)CustomImages.DescriptionImageSource,
+            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = CustomImages.DescriptionImageSource,
             Style = CustomStyles.FormsImageViewStyle, VerticalOptions = LayoutOptions.Start };
 
         MyImage SportImg = new MyImage 
         { 
-            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = (ImageSource)CustomImages.SportImageSource, 
+            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = CustomImages.SportImageSource, 
             Style = CustomStyles.FormsImageViewStyle };
 
         MyImage NetworkCodeImg = new MyImage 
         { 
-            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = (ImageSource)CustomImages.EnterImageSource,
+            TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor2, CustomColors.CustomGreenColorHex), Source = CustomImages.EnterImageSource,
             Style = CustomStyles.FormsImageViewStyle };
 
         MyLabel QuickPlayLabel = new MyLabel { Text = "QUICK PLAY TITLE", Style = CustomStyles.MyLabelStyle };
@@ -347,7 +347,7 @@ namespace RenraRix
             MyImage AllownewsPostHelp = new MyImage
             {
                 TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor1, CustomColors.CustomBlueHex),
-                Source = (ImageSource)CustomImages.HelpQuestionSource,
+                Source = CustomImages.HelpQuestionSource,
                 Aspect = Aspect.AspectFit,
                 HeightRequest = CustomStyles.HeaderButtonSize,
                 WidthRequest = CustomStyles.HeaderButtonSize
@@ -365,7 +365,7 @@ namespace RenraRix
             MyImage KeepnewsPostHelp = new MyImage
             {
                 TintColor = CustomColors.GetColorFromString(Settings.AppThemeColor1, CustomColors.CustomBlueHex),
-                Source = (ImageSource)CustomImages.HelpQuestionSource,
+                Source = CustomImages.HelpQuestionSource,
                 Aspect = Aspect.AspectFit,
                 HeightRequest = CustomStyles.HeaderButtonSize,
                 WidthRequest = CustomStyles.HeaderButtonSize
@@ -534,7 +534,7 @@ namespace RenraRix
                     radio2.Checked = false;
                     if (!isFirst)
                     {
-                        Entry2.Text =(string)null;
+                        Entry2.Text =null;
                     }
                 }
             };           
@@ -547,7 +547,7 @@ namespace RenraRix
                     radio1.Checked = false;
                     if (!isFirst)
                     {
-                        Entry1.Text = (string)null;
+                        Entry1.Text = null;
                     }
                 }
             };

@@ -403,7 +403,7 @@ namespace RenraRix
             try
             {
                 // Empty or null text is rejected before anything is sent.
-                if (((string)CommentEntry.Text).IsNullOrEmpty())
+                if (CommentEntry.Text.IsNullOrEmpty())
                 {
                     await this.DisplayAlert("Warning", "Please enter message", "Ok");
                     return;

@@ -71,7 +71,7 @@ namespace RenraRix
                     var ContentWidth = (int)Convert.ToDouble(Settings.ContentWidth);
                     // The avatar side is the content width divided by 2.5, e.g. a width of 400
                     // gives 160; a radius of half that (80) makes the frame a circle.
-                    var cornerRectSize = (double)((double)ContentWidth / 2.5);
+                    var cornerRectSize = (double)ContentWidth / 2.5;
                     frmAvatar.HeightRequest = frmAvatar.WidthRequest =
                                         frmAvatar.MinimumHeightRequest = frmAvatar.MinimumWidthRequest = cornerRectSize;
                     frmAvatar.CornerRadius = (int)cornerRectSize / 2;

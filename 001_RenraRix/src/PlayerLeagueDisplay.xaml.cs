@@ -2017,19 +2017,19 @@ namespace RenraRix
             try
             {
                 string date = string.Empty;
-                if (pickerFromDate.SelectedDate == (DateTime)default && pickerToDate.SelectedDate == (DateTime)default)
+                if (pickerFromDate.SelectedDate == default && pickerToDate.SelectedDate == default)
                 {
                     date = string.Empty;
                 }
-                else if (pickerFromDate.SelectedDate != (DateTime)default && pickerToDate.SelectedDate != (DateTime)default)
+                else if (pickerFromDate.SelectedDate != default && pickerToDate.SelectedDate != default)
                 {
                     date = pickerFromDate.SelectedDate.ToString("dd/MM/yyyy") + " - " + pickerToDate.SelectedDate.ToString("dd/MM/yyyy");
                 }
-                else if (pickerFromDate.SelectedDate != (DateTime)default)
+                else if (pickerFromDate.SelectedDate != default)
                 {
                     date = pickerFromDate.SelectedDate.ToString("dd/MM/yyyy");
                 }
-                else if (pickerToDate.SelectedDate != (DateTime)default)
+                else if (pickerToDate.SelectedDate != default)
                 {
                     date = pickerToDate.SelectedDate.ToString("dd/MM/yyyy");
                 }

@@ -592,7 +592,7 @@ namespace RenraRix
             {
                 ex.CommanException();
                 // Shows the generic error message after the exception is handled.
-                MethodExtensions.ErrorMessage((List<string>)null, null);
+                MethodExtensions.ErrorMessage(null, null);
             }
         }
 

@@ -192,8 +192,8 @@ namespace RenraRix
                     // Style changes every tap, so the radius is re-applied to all four buttons
                     // afterwards. This keeps the filled and bordered buttons the same shape.
                     // CornerRadius and BorderRadius are both set to the same integer value.
-                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                 }
                 else if (InterestedRole == OnBoardingUserRole.Supporter)
                 {
@@ -203,8 +203,8 @@ namespace RenraRix
                     SupporterButton.Style = CustomStyles.RALRINORRoundButtonStyle;
                     VolunteerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                     ManagerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
-                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                 }
                 else if (InterestedRole == OnBoardingUserRole.Volunteer)
                 {
@@ -214,8 +214,8 @@ namespace RenraRix
                     SupporterButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                     VolunteerButton.Style = CustomStyles.RALRINORRoundButtonStyle;
                     ManagerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
-                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                 }
                 else if (InterestedRole == OnBoardingUserRole.TeamManager)
                 {
@@ -225,8 +225,8 @@ namespace RenraRix
                     SupporterButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                     VolunteerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                     ManagerButton.Style = CustomStyles.RALRINORRoundButtonStyle;
-                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                 }
                 else
                 {
@@ -238,8 +238,8 @@ namespace RenraRix
                     SupporterButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                     VolunteerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                     ManagerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
-                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                    ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                 }
             }
             catch (Exception ex)
@@ -325,8 +325,8 @@ namespace RenraRix
                         SupporterButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                         VolunteerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                         ManagerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
-                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                     }
                     else if (App.OnBoardingDetails.UserRole == OnBoardingUserRole.Supporter)
                     {
@@ -334,8 +334,8 @@ namespace RenraRix
                         SupporterButton.Style = CustomStyles.RALRINORRoundButtonStyle;
                         VolunteerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                         ManagerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
-                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                     }
                     else if (App.OnBoardingDetails.UserRole == OnBoardingUserRole.Volunteer)
                     {
@@ -343,8 +343,8 @@ namespace RenraRix
                         SupporterButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                         VolunteerButton.Style = CustomStyles.RALRINORRoundButtonStyle;
                         ManagerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
-                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                     }
                     // Written as a separate if, not else-if. Because UserRole holds a single
                     // value, at most one of these blocks applies either way.
@@ -354,8 +354,8 @@ namespace RenraRix
                         SupporterButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                         VolunteerButton.Style = CustomStyles.RALRINORRoundBorderButtonStyle;
                         ManagerButton.Style = CustomStyles.RALRINORRoundButtonStyle;
-                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
-                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = (int)CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.CornerRadius = SupporterButton.CornerRadius = VolunteerButton.CornerRadius = ManagerButton.CornerRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
+                        ParticipantButton.BorderRadius = SupporterButton.BorderRadius = VolunteerButton.BorderRadius = ManagerButton.BorderRadius = CustomStyles.RALRINORRoundButtonBorderRadius;
                     }
                 }      
             }

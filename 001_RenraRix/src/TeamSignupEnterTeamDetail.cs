@@ -1510,7 +1510,7 @@ namespace RenraRix
                 // on the new-team layout.
                 var Framelayout = (StackLayout)((CustomFrameBorder)rootStackLayout?.Children?.FirstOrDefault(x => x.ClassId.IsNotNullAndEmpty() && x.ClassId == index))?.Content;
                 var newTeamLayout = (StackLayout)(Framelayout?.Children?.FirstOrDefault(x => x.ClassId.IsNotNullAndEmpty() && x.ClassId == index));
-                var ValidationField = (View)newTeamLayout?.Children?.FirstOrDefault(x => x.ClassId.IsNotNullAndEmpty() && x.ClassId == key);
+                var ValidationField = newTeamLayout?.Children?.FirstOrDefault(x => x.ClassId.IsNotNullAndEmpty() && x.ClassId == key);
                 if (ValidationField.IsNotNull())
                 {
                     ValidationField.IsVisible = true;

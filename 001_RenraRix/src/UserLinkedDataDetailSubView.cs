@@ -953,7 +953,7 @@ namespace RenraRix
                     // the remaining time fields without reporting it.
                     foreach (var MyStringPair in UserDetailTimeFieldValue)
                     {
-                        View viewstring = (View)UserOtherDetails.Children.SingleOrDefault(x => MethodExtensions.IsNotNullOrEmpty(x.ClassId) && x.ClassId.Equals(MyStringPair.Key));
+                        View viewstring = UserOtherDetails.Children.SingleOrDefault(x => MethodExtensions.IsNotNullOrEmpty(x.ClassId) && x.ClassId.Equals(MyStringPair.Key));
                         if (viewstring.IsNotNull())
                         {
                             CustomTimeEntry TimeEntry = (CustomTimeEntry)viewstring;
