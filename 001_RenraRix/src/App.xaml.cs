@@ -136,8 +136,7 @@ namespace RenraRix
 
                         if (location != null)
                         {
-                            Position CurrentPosition = new Position(location.Latitude, location.Longitude);
-                            return CurrentPosition;
+                            return new Position(location.Latitude, location.Longitude);
                         }
                     }
                     catch (FeatureNotSupportedException fnsEx)
@@ -175,8 +174,7 @@ namespace RenraRix
                         // Unable to get location
                     }
                 }
-                Position location_ = new Position();
-                return location_;
+                return new Position();
             }
             catch (Exception)
             {

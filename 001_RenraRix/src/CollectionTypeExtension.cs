@@ -26,8 +26,7 @@ namespace RenraRix
             var typetoShow = Collection == CollectionTypes.GenericList ? typeof(List<>) : typeof(ObservableCollection<>);
             // Type.GetType needs a resolvable type name. An unresolved name returns null, and
             // MakeGenericType then throws. The result is a Type, not an instance.
-            var type = typetoShow.MakeGenericType(new Type[] { ResolveType(this.InstanceType, serviceProvider) });
-            return type;
+            return typetoShow.MakeGenericType(new Type[] { ResolveType(this.InstanceType, serviceProvider) });
         }
 
         private static Type ResolveType(string name, System.IServiceProvider serviceProvider)

@@ -20,8 +20,7 @@ namespace RenraRix
 
             System.IO.MemoryStream ms = new System.IO.MemoryStream();
             MyFile.GetStream().CopyTo(ms);
-            string Base64Str = Convert.ToBase64String(ms.ToArray());
-            return Base64Str;
+            return Convert.ToBase64String(ms.ToArray());
         }
 
 

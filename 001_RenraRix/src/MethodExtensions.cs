@@ -1445,8 +1445,7 @@ namespace RenraRix
             double sec = Convert.ToDouble(parts[2]);
             // The last part is divided by 10, so "05" becomes 0.5, not 0.05.
             double mill = Convert.ToDouble(parts[3]) / 10;
-            var totalSec = hr + min + sec + mill;
-            return totalSec;
+            return hr + min + sec + mill;
         }
 
         /// <summary>

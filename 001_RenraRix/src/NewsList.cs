@@ -279,8 +279,7 @@ namespace RenraRix
             ShowPopup(ProgressLoadingView, true);
             try
             {
-                DisplayNewsView displayNewsView = await newsServices.GetPagedNews(getPagedNewsInput);
-                return displayNewsView;
+                return await newsServices.GetPagedNews(getPagedNewsInput);
             }
             finally
             {

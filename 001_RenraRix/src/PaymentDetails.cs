@@ -337,8 +337,7 @@ namespace RenraRix
 
             try
             {
-                var merchantAccounts = await transactionMerchantService.GetTransactionForMember(getmemberinput);
-                return merchantAccounts;
+                return await transactionMerchantService.GetTransactionForMember(getmemberinput);
             }
             finally
             {
@@ -412,8 +411,7 @@ namespace RenraRix
                 mpage.ShowPopup(ProgressLoadingView);
                 try
                 {
-                    var result = await merchantServices.AddMerchant(objpaymentDetails);
-                    return result;
+                    return await merchantServices.AddMerchant(objpaymentDetails);
                 }
                 finally
                 {
