@@ -589,11 +589,11 @@ namespace RenraRix
             };
 
 
-            var lblnskl = new MyLabel { Text = homeNames, Style = CustomStyles.MyLabelStyle, VerticalOptions = LayoutOptions.FillAndExpand };
-            var lblnsklz = new MyLabel { Text = awayNames, Style = CustomStyles.MyLabelStyle };
+            var homeNamesLabel = new MyLabel { Text = homeNames, Style = CustomStyles.MyLabelStyle, VerticalOptions = LayoutOptions.FillAndExpand };
+            var awayNamesLabel = new MyLabel { Text = awayNames, Style = CustomStyles.MyLabelStyle };
 
-            Player1NameLabel = lblnskl;
-            Player2NameLabel = lblnsklz;
+            Player1NameLabel = homeNamesLabel;
+            Player2NameLabel = awayNamesLabel;
 
             var stack1 = new StackLayout
             {
@@ -1104,7 +1104,7 @@ namespace RenraRix
                 btnGrid.Children.Add(btnCancel, 2, 0);
             }
 
-            var Akl = new StackLayout
+            var playersRecordLayout = new StackLayout
             {
                 Padding = 0,
                 Spacing = 0
@@ -1112,7 +1112,7 @@ namespace RenraRix
 
             if (Model.HomePlayers.IsNotNullAndEmpty() || Model.AwayPlayers.IsNotNullAndEmpty())
             {
-                Akl.Children.Add(new PlayersRecordSubView(Model, OneZeroHomeAwayTeamIndex, TwoZeroHomeTeamTeamIndex, HomeParticipantIsHomeTeam));
+                playersRecordLayout.Children.Add(new PlayersRecordSubView(Model, OneZeroHomeAwayTeamIndex, TwoZeroHomeTeamTeamIndex, HomeParticipantIsHomeTeam));
             }
 
             // The button text chooses the mode in UploadMatchCardButton_Clicked: an existing card
@@ -1237,7 +1237,7 @@ namespace RenraRix
                     selecthometeammainstk,
                     stackBeforeGestureScore,
                     Contentgrid,
-                    Akl,
+                    playersRecordLayout,
                     btnGrid
                 },
                 VerticalOptions = LayoutOptions.FillAndExpand,

@@ -588,7 +588,7 @@ namespace RenraRix
             lvFeedPost.SelectedItem = null;
         }
 
-        void bsh(object sender, EventArgs e)
+        void SaveContentWidth(object sender, EventArgs e)
         {
             Settings.ContentWidth = Content.Width.ToString();
         }

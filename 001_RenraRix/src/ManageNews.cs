@@ -828,7 +828,7 @@ namespace RenraRix
         {
             try
             {
-                NewsServices pps = new NewsServices();
+                NewsServices newsServices = new NewsServices();
 
                 EditNewsInputModel details = new EditNewsInputModel();
                 // The id sent to the service is the part after the first "/" of the community id.
@@ -846,7 +846,7 @@ namespace RenraRix
                 ShowPopup(ProgressLoadingView, true);
                 try
                 {
-                    res = await pps.GetEditNewsOtherDetails(details);
+                    res = await newsServices.GetEditNewsOtherDetails(details);
                 }
                 finally
                 {
@@ -856,7 +856,7 @@ namespace RenraRix
                 if (res.CommunityGroups.Count > 0)
                 {
                     MemberGridView.Children.Clear();
-                    int Countersss = 0;
+                    int rowIndex = 0;
                     foreach (SelectListItem s in res.CommunityGroups)
                     {
                         CheckBox box = new CheckBox { Style = CustomStyles.MyCheckBoxStyle, DefaultText = s.Text, ClassId = s.Value };
@@ -905,8 +905,8 @@ namespace RenraRix
 
                         // Each checkbox goes in its own row of the single-column grid, so the
                         // counter is the row index.
-                        MemberGridView.Children.Add(box, 0, Countersss);
-                        Countersss++;
+                        MemberGridView.Children.Add(box, 0, rowIndex);
+                        rowIndex++;
                     }
                 }
 

@@ -551,8 +551,8 @@ namespace RenraRix
 			        favoriteSubView.LoadData(data);
 			        favoriteSubView.IsVisible = true;
 			        MatchesTable.Children.Clear();
-			        var nnn = Model.Ladder.FindAll(e => e.ContainsCurrentUser).ToArray();
-			        var LadderStats = nnn.Length;
+			        var currentUserEntries = Model.Ladder.FindAll(e => e.ContainsCurrentUser).ToArray();
+			        var LadderStats = currentUserEntries.Length;
 			        isFinished = Model.EndDate < DateTime.Now ? Model.EndDate.HasValue : false;
 			        isPaused = Model.LadderState == "Paused" || Model.LadderState == "Inactive";
 			        LadderNameLabel.Text = Model.LadderName;

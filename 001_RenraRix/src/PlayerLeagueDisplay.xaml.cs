@@ -699,15 +699,15 @@ namespace RenraRix
                             }
                             SeasonPicker.ItemSource(lstData);
                             SeasonPicker.SetItemValue(new ListData() { Title = res.SeasonNumber.ToString(), Value = res.SeasonId.ToString() });
-                            var lstdzt = new List<ListData>();
+                            var divisionList = new List<ListData>();
                             if (Model.DivisionsForMobile.IsNotNullAndEmpty())
                             {
                                 foreach (var item in Model.DivisionsForMobile)
                                 {
-                                    lstdzt.Add(new ListData() { Title = item.DivisionName, Value = item.DivisionNumber.ToString() });
+                                    divisionList.Add(new ListData() { Title = item.DivisionName, Value = item.DivisionNumber.ToString() });
                                 }
-                                pickerDivision.ItemSource(lstdzt);
-                                pickerDivision.SetItemValue(lstdzt[0]);
+                                pickerDivision.ItemSource(divisionList);
+                                pickerDivision.SetItemValue(divisionList[0]);
                             }
                             if (res.EndDate.HasValue)
                             {

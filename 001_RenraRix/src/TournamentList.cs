@@ -78,12 +78,12 @@ namespace RenraRix
 			// Cleared first so a reload from OnAppearing does not append a second copy of the
 			// list.
 			CurrentTournamentListView.Children.Clear();
-			TournamentServices ff = new TournamentServices();
+			TournamentServices tournamentServices = new TournamentServices();
 			ShowPopup(ProgressLoadingView, true);
 			// Keeps only the part after the first "/"; with no "/" IndexOf gives -1, so the whole
 			// id is used.
 			var ClubId = Helpers.Settings.CurrentCommunityId.Substring(Helpers.Settings.CurrentCommunityId.IndexOf("/") + 1);
-			Common.Models.Tournament.ListTournamentsView ListView = await ff.GetTournamentList(Helpers.Settings.UserName, ClubId);
+			Common.Models.Tournament.ListTournamentsView ListView = await tournamentServices.GetTournamentList(Helpers.Settings.UserName, ClubId);
 			if (ListView != null && ListView.CurrentTournaments.Count > 0)
 			{
 				foreach (Common.TournamentListItem c in ListView.CurrentTournaments)
