@@ -388,8 +388,7 @@ namespace RenraRix
                             listView.HasUnevenRows = true;
                             listView.IsEnableScroll = false;
                             listView.IsEnableVerticalScrollIndicator = false;
-                            var SULV = listView;
-                            slSUList.Children.Add(SULV);
+                            slSUList.Children.Add(listView);
                             // Items listed in FreeInstanceIds are compared by GroupPlayManagerId
                             // with its collection name stripped.
                             foreach (var item in b.SignupItems)
