@@ -42,13 +42,13 @@ namespace RenraRix.Controls
             {
                 // SetValue runs before the handler so that handlers reading Checked see the new
                 // value.
-                this.SetValue(CustomRadioButton.CheckedProperty, (object)value);
+                this.SetValue(CustomRadioButton.CheckedProperty, value);
                 // This fires on every assignment through this setter, even when the value is
                 // unchanged. A binding or a direct SetValue on CheckedProperty skips it.
                 EventHandler<EventArgs<bool>> checkedChanged = this.CheckedChanged;
                 if (checkedChanged == null)
                     return;
-                checkedChanged.Invoke((object)this, value);
+                checkedChanged.Invoke(this, value);
             }
         }
 
@@ -60,7 +60,7 @@ namespace RenraRix.Controls
             }
             set
             {
-                this.SetValue(CustomRadioButton.TextProperty, (object)value);
+                this.SetValue(CustomRadioButton.TextProperty, value);
             }
         }
 
@@ -72,7 +72,7 @@ namespace RenraRix.Controls
             }
             set
             {
-                this.SetValue(CustomRadioButton.TextColorProperty, (object)value);
+                this.SetValue(CustomRadioButton.TextColorProperty, value);
             }
         }
 
@@ -84,7 +84,7 @@ namespace RenraRix.Controls
             }
             set
             {
-                this.SetValue(CustomRadioButton.FontSizeProperty, (object)value);
+                this.SetValue(CustomRadioButton.FontSizeProperty, value);
             }
         }
 
@@ -96,7 +96,7 @@ namespace RenraRix.Controls
             }
             set
             {
-                this.SetValue(CustomRadioButton.FontNameProperty, (object)value);
+                this.SetValue(CustomRadioButton.FontNameProperty, value);
             }
         }
 

@@ -111,7 +111,7 @@ namespace RenraRix.Views.PaymentFlow
                 {
                     if (child.BindingContext is INavigationAware)
                         (child.BindingContext as INavigationAware).OnNavigatedTo(new SynorexNavigationParameters(NavigationMode.New)
-                        { { "Model", model } } as INavigationParameters);
+                        { { "Model", model } });
                 }
 
                 // Set only after a completed load, so if the request throws, the next appearance
@@ -124,8 +124,7 @@ namespace RenraRix.Views.PaymentFlow
                 foreach (var child in TabsViewSwitcher.Children)
                 {
                     if (child.BindingContext is INavigationAware)
-                        (child.BindingContext as INavigationAware).OnNavigatedTo(new SynorexNavigationParameters(NavigationMode.Back)
-                        as INavigationParameters);
+                        (child.BindingContext as INavigationAware).OnNavigatedTo(new SynorexNavigationParameters(NavigationMode.Back));
                 }
             }
         }
