@@ -46,8 +46,7 @@ namespace RenraRix.Views.Activities.Membership
 
         public MembershipDetailPage(string MembershipId, string NetworkId = null, bool FromMyPlay = false)
         {
-            MyHeaderType headerType = MyHeaderType.AfterSelectCommunityWithBack;
-            myHeader = new HeaderView(headerType);
+            myHeader = new HeaderView(MyHeaderType.AfterSelectCommunityWithBack);
             myFooter = new FooterView();
             favoriteSubView = new FavoriteSubView();
 
@@ -1055,8 +1054,7 @@ namespace RenraRix.Views.Activities.Membership
                                     && ((DateTime)model.MembershipProduct.AcquisitionDeadlineSafe) < DateTime.Now)
                                     ? true : false;
 
-                                    var userMembershipStatusSafe = model.UserMembershipStatusSafe;
-                                    switch (userMembershipStatusSafe)
+                                    switch (model.UserMembershipStatusSafe)
                                     {
                                         case MembershipStatusSafe.Active:
                                             btnCancelMembership.IsVisible = true;

@@ -155,8 +155,7 @@ namespace RenraRix.Views.Teams.SubView
         {
             // This assumes MainPage is a NavigationPage whose current page is a CustomContentPage;
             // any other page here throws on the cast or on the null reference.
-            var mainpageobj = Application.Current.MainPage;
-            var mainpage = (NavigationPage)mainpageobj;
+            var mainpage = (NavigationPage)Application.Current.MainPage;
             var currentPage = mainpage.CurrentPage as CustomContentPage;
             currentPage.ClosePopup();
 
