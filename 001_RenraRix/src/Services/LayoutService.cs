@@ -132,8 +132,8 @@ namespace RenraRix.Services
                     var displayInfo = DeviceDisplay.MainDisplayInfo;
                     // Screen height in device-independent units; at 700 or less a phone counts as
                     // small and gets scaled down.
-                    var heightInDiamond = displayInfo.Height / displayInfo.Density;
-                    if (heightInDiamond <= SmallDeviceSize)
+                    var heightInDp = displayInfo.Height / displayInfo.Density;
+                    if (heightInDp <= SmallDeviceSize)
                     {
                         // A small phone shrinks sizes by a quarter, for example 60 becomes 45.
                         // Larger phones keep divideAmount 0 and are not scaled.
@@ -167,8 +167,8 @@ namespace RenraRix.Services
                 if (Device.Idiom == TargetIdiom.Phone)
                 {
                     var displayInfo = DeviceDisplay.MainDisplayInfo;
-                    var heightInDiamond = displayInfo.Height / displayInfo.Density;
-                    if (heightInDiamond <= SmallDeviceSize)
+                    var heightInDp = displayInfo.Height / displayInfo.Density;
+                    if (heightInDp <= SmallDeviceSize)
                     {
                         divideAmount = 4;
                     }

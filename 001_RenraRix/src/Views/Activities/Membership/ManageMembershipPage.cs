@@ -463,7 +463,7 @@ namespace RenraRix.Views.Activities.Membership
 
             // Filter panel and list share the page. FilterTGR_Tapped and the Apply and Clear
             // buttons swap which of the two is visible.
-            StackLayout caddieReportBorder = new StackLayout()
+            StackLayout mainLayout = new StackLayout()
             {
                 BackgroundColor = Color.White,
                 Spacing = 0,
@@ -475,7 +475,7 @@ namespace RenraRix.Views.Activities.Membership
 
             this.MembershipProductId = MembershipProductId;
             this.IsRecurring = IsRecurring;
-            PageContent = caddieReportBorder;
+            PageContent = mainLayout;
             // Data is not requested here. OnAppearing loads the first page.
             UpdateContent();
         }
@@ -769,11 +769,11 @@ namespace RenraRix.Views.Activities.Membership
         {
             // The list copy holds the same item objects, so IsSelected and IsEnabled changes also
             // persist in AllMembers for later pages and redraws.
-            var liastAMeer = new List<GetPageOfUserMembershipsResponse>(AllMembers);
+            var memberList = new List<GetPageOfUserMembershipsResponse>(AllMembers);
             var ClickedStatus = ((TappedEventArgs)e).Parameter.ToString();
 
             MyImage MySender = sender as MyImage;
-            foreach (var item in liastAMeer)
+            foreach (var item in memberList)
             {
                 if (item.Id == MySender.ClassId)
                 {
@@ -784,12 +784,12 @@ namespace RenraRix.Views.Activities.Membership
                 item.IsEnabled= item.StatusSafe.ToString() == ClickedStatus;
             }
 
-            var filterList = liastAMeer.Where(x => x.IsSelected).ToList();
+            var filterList = memberList.Where(x => x.IsSelected).ToList();
             // Rebuilt from scratch on each tap, so it always matches the rows currently marked
             // IsSelected.
             SelectedMember = filterList.Select(x => x.UserMembershipId).ToList();
 
-            if (liastAMeer.Any(x => x.IsSelected))
+            if (memberList.Any(x => x.IsSelected))
             {
                 // Active selections offer cancellation. Pending selections offer accept and
                 // reject. The status lock prevents a mix of the two.
@@ -800,7 +800,7 @@ namespace RenraRix.Views.Activities.Membership
             {
                 // All() is used only for its side effect. The lambda returns true each time, so it
                 // visits and re-enables every row once nothing is selected.
-                liastAMeer.All(x => x.IsEnabled = true);
+                memberList.All(x => x.IsEnabled = true);
                 btnCancel.IsVisible = false;
                 gridAcceptRejectButton.IsVisible = false;
             }
@@ -808,7 +808,7 @@ namespace RenraRix.Views.Activities.Membership
             // Not awaited. It scrolls to the selected block, which sits above the action buttons.
             MainMemberListView.ScrollToAsync(SelectedMemberListViewSL, ScrollToPosition.Start, false);
 
-            LoadAllMembers(liastAMeer, true);
+            LoadAllMembers(memberList, true);
         }
 
         /// <summary>
