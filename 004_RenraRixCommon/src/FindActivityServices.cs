@@ -37,9 +37,7 @@ namespace RenraRix.Common
                 // The status code is never checked; an error reply body is still handed to the
                 // deserializer, which either throws (giving null) or yields a partly filled
                 // object.
-                DisplayOpenActiveSportsListForWidget sportList = JsonConvert.DeserializeObject<DisplayOpenActiveSportsListForWidget>(Res.Content.ReadAsStringAsync().Result);
-
-                return sportList;
+                return JsonConvert.DeserializeObject<DisplayOpenActiveSportsListForWidget>(Res.Content.ReadAsStringAsync().Result);
 
             }
             catch (Exception e)
@@ -62,9 +60,7 @@ namespace RenraRix.Common
                 // must be encoded by the caller.
                 Res = await httpClient.GetAsync("Finders/CustomFinderType?" + parameters);
 
-                CustomFinderResult sportList = JsonConvert.DeserializeObject<CustomFinderResult>(Res.Content.ReadAsStringAsync().Result);
-
-                return sportList;
+                return JsonConvert.DeserializeObject<CustomFinderResult>(Res.Content.ReadAsStringAsync().Result);
 
             }
             catch (Exception e)
@@ -91,9 +87,7 @@ namespace RenraRix.Common
 
                 Res = await httpClient.PostAsync("sports/list", content);
 
-                var sportList = JsonConvert.DeserializeObject<List<KeyValueClass>>(Res.Content.ReadAsStringAsync().Result);
-
-                return sportList;
+                return JsonConvert.DeserializeObject<List<KeyValueClass>>(Res.Content.ReadAsStringAsync().Result);
 
             }
             catch (Exception e)
