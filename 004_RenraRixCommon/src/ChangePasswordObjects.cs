@@ -35,7 +35,7 @@ namespace RenraRix.Common
         public static string Validate(ChangePasswordInputModel input)
         {
             // Character class of accepted symbols; at least one must appear in the new password.
-            var interestMust = "[!@#$%^&*()_+=\\[{\\]};:<>|./?,-]";
+            var symbolPattern = "[!@#$%^&*()_+=\\[{\\]};:<>|./?,-]";
 
             // Values made only of whitespace count as missing.
             if (string.IsNullOrEmpty(input.OldPassword) || string.IsNullOrEmpty(input.OldPassword.Trim()))
@@ -62,7 +62,7 @@ namespace RenraRix.Common
 
             // The 250 ms timeout makes a slow match throw RegexMatchTimeoutException instead of
             // blocking.
-            if (!Regex.IsMatch(input.NewPassword, @interestMust, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250)))
+            if (!Regex.IsMatch(input.NewPassword, symbolPattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250)))
             {
                 return "Password needs to contain at least one symbol (!, @, #, etc).";
             }

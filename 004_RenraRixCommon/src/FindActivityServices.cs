@@ -17,7 +17,7 @@ namespace RenraRix.Common
         {
         }
 
-        public async Task<DisplayOpenActiveSportsListForWidget>GetSportsListByNetworkCode(string url)
+        public async Task<DisplayOpenActiveSportsListForWidget>GetSportsListByNetworkCode(string networkCode)
         {
             HttpClient httpClient = new HttpClient();
             HttpResponseMessage Res;
@@ -32,7 +32,7 @@ namespace RenraRix.Common
 
                 // The argument is appended as the networkcode value without URL encoding, so it
                 // must already be query-safe.
-                Res = await httpClient.GetAsync("GroupPlay/GetOpenActiveSportsListByNetworkCodeForWidget?networkcode=" + url);
+                Res = await httpClient.GetAsync("GroupPlay/GetOpenActiveSportsListByNetworkCodeForWidget?networkcode=" + networkCode);
 
                 // The status code is never checked; an error reply body is still handed to the
                 // deserializer, which either throws (giving null) or yields a partly filled

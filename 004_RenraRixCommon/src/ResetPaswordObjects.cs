@@ -48,7 +48,7 @@ namespace RenraRix.Common
         {
 
             // At least one of these symbols is required in the new password.
-            var interestMust = "[!@#$%^&*()_+=\\[{\\]};:<>|./?,-]";
+            var symbolPattern = "[!@#$%^&*()_+=\\[{\\]};:<>|./?,-]";
 
             if (string.IsNullOrEmpty(input.NewPassword))
             {
@@ -73,7 +73,7 @@ namespace RenraRix.Common
                 return "Password must be 6 characters long and contain at least one symbol (!, @, #, etc).";
             }
 
-            if (!Regex.IsMatch(input.NewPassword, @interestMust, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250)))
+            if (!Regex.IsMatch(input.NewPassword, symbolPattern, RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250)))
             {
                 return "Password needs to contain at least one symbol (!, @, #, etc).";
             }
