@@ -68,7 +68,7 @@ namespace RenraRix.Common
 		/// Returns the first failing check's message, or the literal "Success", so callers compare
 		/// against that string. A null argument throws NullReferenceException.
 		/// </summary>
-		public static string IsValidRequestPaymentDetails(CreditPaymentInputModel CreditPaymentDetail)
+		public static string IsValidCreditPaymentDetails(CreditPaymentInputModel CreditPaymentDetail)
 		{
 			// Only null is rejected; an empty list passes this check.
 			if (CreditPaymentDetail.nameList == null)
