@@ -131,7 +131,7 @@ namespace RenraRix.Common
                     string serializedJson = (await client.PostAsync("Merchant/MakePayment", content)).Content.ReadAsStringAsync().Result;
 
                     RequestPaymentResult m = JsonConvert.DeserializeObject<RequestPaymentResult>(serializedJson);
-                    // Whichever branch runs, line 121 reassigns result, so the returned value is
+                    // Whichever branch runs, result is then reassigned, so the returned value is
                     // always m.Result.
                     if (m.Result == "Success")
                     {
@@ -153,7 +153,7 @@ namespace RenraRix.Common
 
         /// <summary>
         /// As with MakePayment, the returned string ends up as the server's Result text, because
-        /// line 154 overwrites the branch value.
+        /// the line after the branch overwrites its value.
         /// </summary>
         public async Task<string> RequestPayment(RequestPaymentInput input)
         {
