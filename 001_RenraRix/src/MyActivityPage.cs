@@ -230,6 +230,13 @@ namespace RenraRix
         {
             try
             {
+                // A resume continues only when the user was sent to location settings, so the
+                // location lookup can be retried; otherwise the shown list is left as it is.
+                if (isFromAppResume && !isFromEnableLocation)
+                {
+                    return;
+                }
+
                 // A search always restarts paging from the first page.
                 if (isSearch)
                 {
@@ -249,13 +256,6 @@ namespace RenraRix
                 if (slSUList.Children.Contains(loadMoreButton))
                 {
                     slSUList.Children.Remove(loadMoreButton);
-                }
-
-                // A resume continues only when the user was sent to location settings, so the
-                // location lookup can be retried.
-                if (isFromAppResume && !isFromEnableLocation)
-                {
-                    return;
                 }
 
                 // The device location is looked up only while no coordinates are cached. Once

@@ -279,6 +279,18 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void MyActivities_StayListedWhenTheAppResumes()
+        {
+            using (var host = SignedIn(Alex))
+            {
+                host.Do("tap footer_setting.png");
+                host.Do("tap My activities");
+                host.WaitFor("label: Tuesday club night");
+                Assert.Contains("label: Tuesday club night", host.Do("resume"));
+            }
+        }
+
+        [Fact]
         public void ArrangeAGame_InvitesTheChosenMember()
         {
             using (var host = SignedIn(Sam))
