@@ -66,6 +66,7 @@ namespace RenraRix
         #region custom event
         public EventHandler<bool> ManagerButtonClicked { get; set; }
         public EventHandler<bool> InviteButtonClicked { get; set; }
+        public EventHandler<bool> AddNewButtonClicked { get; set; }
         public EventHandler<bool> EditFixtureButtonClicked { get; set; }
         public EventHandler<bool> ArrangeGameButtonClicked { get; set; }
         public EventHandler<bool> DeleteButtonClicked { get; set; }
@@ -233,6 +234,10 @@ namespace RenraRix
                     else if (e == "Invite")
                     {
                         InviteButtonClicked?.Invoke(this, true);
+                    }
+                    else if (e == "Add New")
+                    {
+                        AddNewButtonClicked?.Invoke(this, true);
                     }
                     else if (e == "Edit Fixture" || e == "Edit Session")
                     {
