@@ -29,6 +29,7 @@ namespace RenraRix.Tests
             string folder = Path.Combine(Path.GetTempPath(), "renrarix-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("RENRARIX_SETTINGS_FILE", Path.Combine(folder, "settings.json"));
+            AppContext.SetData("RENRARIX_DEVICE_DIR", folder);
             // A new process has no page of an earlier run listening for the places popup's pick.
             AutoCompleteLocationPopup.SelectAddressEvent = null;
             saved?.Invoke();

@@ -6,6 +6,7 @@ using Plugin.Settings.Abstractions;
 using RenraRix.Common;
 using RenraRix.Common.Models.AppleHealthTracker;
 using RenraRix.Common.Models.FitnessTrackers;
+using Xamarin.Essentials;
 
 namespace RenraRix.Helpers
 {
@@ -476,10 +477,18 @@ namespace RenraRix.Helpers
             set => AppSettings.AddOrUpdateValue(UserNameKey, value);
         }
 
+        /// <summary>
+        /// Kept in secure storage. A password saved in the plain settings by an earlier version is
+        /// still read until the next save moves it and blanks the plain copy.
+        /// </summary>
         public static string Password
         {
-            get => AppSettings.GetValueOrDefault(PasswordKey, PasswordDefault);
-            set => AppSettings.AddOrUpdateValue(PasswordKey, value);
+            get => SecureStorage.GetAsync(PasswordKey).Result ?? AppSettings.GetValueOrDefault(PasswordKey, PasswordDefault);
+            set
+            {
+                SecureStorage.SetAsync(PasswordKey, value).Wait();
+                AppSettings.AddOrUpdateValue(PasswordKey, PasswordDefault);
+            }
         }
 
         public static string FirstName

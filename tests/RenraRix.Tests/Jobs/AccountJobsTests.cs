@@ -49,6 +49,17 @@ namespace RenraRix.Tests.Jobs
         }
 
         [Fact]
+        public void SignIn_KeepsThePasswordOutOfThePlainSettings()
+        {
+            using (var host = AppHost.Start())
+            {
+                SignInOnTheLoginScreen(host, "alex@example.com", "Alex!2024");
+                host.WaitFor("== FeedPostListPage");
+                Assert.DoesNotContain("Alex!2024", File.ReadAllText(Environment.GetEnvironmentVariable("RENRARIX_SETTINGS_FILE")));
+            }
+        }
+
+        [Fact]
         public void SignIn_WithAWrongPassword_IsRefused()
         {
             using (var host = AppHost.Start())
