@@ -139,7 +139,7 @@ namespace RenraRix
         /// Order matters: close this panel, show the loading view, record the consent, raise
         /// Success, then close the loading view in finally.
         /// </summary>
-        private void BtnAccept_Clicked(object sender, EventArgs e)
+        async private void BtnAccept_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -161,11 +161,11 @@ namespace RenraRix
                 };
                 // Consent is always sent as true, since this handler only runs from the Agree
                 // button.
-                _UserServices.UpdatePrivacyPolicy(input);
+                var result = await _UserServices.UpdatePrivacyPolicy(input);
 
-                // Subscribers hear of consent only after the update call returns without throwing.
-                // If it throws, the catch runs and Success is not raised.
-                if (Success.IsNotNull())
+                // Subscribers hear of consent only after the server has recorded it. The service
+                // returns its error text rather than throwing, so any other reply raises nothing.
+                if (result == "Success" && Success.IsNotNull())
                 {
                     Success(this, true);
                 }
