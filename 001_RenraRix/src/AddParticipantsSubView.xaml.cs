@@ -26,14 +26,18 @@ namespace RenraRix
         public string ParticipantTwoId { get; set; }
         public bool ShowPopup { get; set; }
         /// <summary>
-        /// Null or zero means nothing to charge. It is set by the last partner check and may be
-        /// replaced by the lowest-price lookup in AddButton_Clicked. Both pickers share this one
-        /// field, so the most recent check wins.
+        /// Null or zero means nothing to charge. Each partner check sets it from both participants'
+        /// signed-up flags, and the lowest-price lookup in AddButton_Clicked may replace it.
         /// </summary>
         private double? MemberSignupAmount;
         private string SlotId { get; set; }
         /// <summary>
-        /// Set from the latest partner check and passed as IsPartnerSignedup when asking for the
+        /// Set from participant one's check and passed as IsMemberSignedup when asking for the
+        /// lowest signup price. A preset participant one already holds its place in the slot.
+        /// </summary>
+        private  bool IsMemberSignedUp { get; set; } = true;
+        /// <summary>
+        /// Set from participant two's check and passed as IsPartnerSignedup when asking for the
         /// lowest signup price.
         /// </summary>
         private  bool IsPartnerSignedUp { get; set; }
@@ -198,7 +202,7 @@ namespace RenraRix
                             ActivityId = ModelData.GroupPlayManagerId,
                             MembersId = ParticipantOneId,
                             PartnerId = ParticipantTwoId,
-                            IsMemberSignedup = true,
+                            IsMemberSignedup = IsMemberSignedUp,
                             IsPartnerSignedup = IsPartnerSignedUp ? true :false
                             
                         };
@@ -394,17 +398,19 @@ namespace RenraRix
                         await ((CustomContentPage)((NavigationPage)App.Current.MainPage).CurrentPage).DisplayAlert("Failed", checkMmbersignupResult.Error, "Cancel");
                         return;
                     }
-                    // A member who is already signed up owes nothing, so the amount is cleared.
-                    // Otherwise the activity's full amount applies until AddButton_Clicked looks
-                    // up a lower one.
-                    if (checkMmbersignupResult.IsMemberSignedUp)
-                    {
+                    // A member who is already signed up owes nothing, so the amount is cleared
+                    // once both participants are. Otherwise the activity's full amount applies
+                    // until AddButton_Clicked looks up a lower one.
+                    if (CurrentMemberId == ParticipantOneId)
+                        IsMemberSignedUp = checkMmbersignupResult.IsMemberSignedUp;
+                    if (CurrentMemberId == ParticipantTwoId)
                         IsPartnerSignedUp = checkMmbersignupResult.IsMemberSignedUp;
+                    if (IsMemberSignedUp && IsPartnerSignedUp)
+                    {
                         MemberSignupAmount = null;
                     }
                     else
                     {
-                        IsPartnerSignedUp = checkMmbersignupResult.IsMemberSignedUp;
                         MemberSignupAmount = ModelData.GroupPlayInput.Amount;
                         
                     }
