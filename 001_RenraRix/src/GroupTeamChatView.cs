@@ -396,6 +396,30 @@ namespace RenraRix
                             }
                         }
                     }
+                    // A leaderboard match's Guaranteed and Non-Guaranteed lists come from the match
+                    // data passed to UpdateChatView, which offered those options.
+                    else if (option == "Guaranteed")
+                    {
+                        foreach (var item in data.guaranteedMembersWithProfilePic)
+                        {
+                            selectedMembers.Add(item.Name);
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
+                            {
+                                ActiveMembers.Add(item.Name);
+                            }
+                        }
+                    }
+                    else if (option == "Non-Guaranteed")
+                    {
+                        foreach (var item in data.nonGuaranteedMembersWithProfilePic)
+                        {
+                            selectedMembers.Add(item.Name);
+                            if (AllCommunityMember.FirstOrDefault(x => x.Id == item.Id)?.State == MemberState.Active)
+                            {
+                                ActiveMembers.Add(item.Name);
+                            }
+                        }
+                    }
                 }
                 else if (Action == "QP")
                 {
