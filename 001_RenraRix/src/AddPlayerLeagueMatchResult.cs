@@ -443,6 +443,7 @@ namespace RenraRix
                                 DatePicker.SetDate(DefaultDate);
                                 var lockAfterByDateMessage = Model.League != null ? Model.LeagueMessage : Model.TournamentMessage;
                                 await ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).DisplayAlert("Warning", lockAfterByDateMessage, "OK");
+                                return;
                             }
                         }
                     }
@@ -2879,6 +2880,7 @@ namespace RenraRix
                             DatePicker.SetDate(DefaultDate);
                             var lockAfterByDateMessage = Model.League != null ? Model.LeagueMessage : Model.TournamentMessage;
                             await ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).DisplayAlert("Warning", lockAfterByDateMessage, "OK");
+                            return;
                         }
                     }
                 }

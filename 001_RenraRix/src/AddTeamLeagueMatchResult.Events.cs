@@ -701,8 +701,7 @@ namespace RenraRix
         /// <summary>
         /// When fixtures are locked after the play-by date, a date later than EndDate is rolled
         /// back to the previous DefaultDate and the league or tournament message is shown.
-        /// DefaultDate is still set to the picked date afterwards, so the next rollback goes back
-        /// to the rejected date.
+        /// DefaultDate moves to the picked date only when it is accepted.
         /// </summary>
         private async void DatePicker_DateSelected(object sender, DateTime e)
         {
@@ -717,6 +716,7 @@ namespace RenraRix
                             DatePicker.SetDate(DefaultDate);
                             string message = Model.League != null ? Model.LeagueMessage : Model.TournamentMessage;
                             await ((CustomContentPage)(((NavigationPage)Application.Current.MainPage).CurrentPage)).DisplayAlert("Warning", message, "OK");
+                            return;
                         }
                     }
                 }
