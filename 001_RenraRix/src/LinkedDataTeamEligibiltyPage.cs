@@ -581,7 +581,7 @@ namespace RenraRix
                         // Time values are read from the live control rather than the dictionary,
                         // because CustomTimeEntry is not wired to any change handler here. A
                         // missing control sends null for that field.
-                        var timeControl = UserOtherDetails.Children.SingleOrDefault(x => x.ClassId.IsNotNullOrEmpty() && x.ClassId.Equals(item.Key));
+                        var timeControl = UserOtherDetails.Children.OfType<CustomTimeEntry>().SingleOrDefault(x => x.ClassId.IsNotNullOrEmpty() && x.ClassId.Equals(item.Key));
 
                         if (timeControl.IsNotNull())
                         {
