@@ -1638,7 +1638,7 @@ namespace RenraRix
                                         {
                                             try
                                             {
-                                                var currentLocation = (LocationEditor)UserOtherDetails.Children.Single(a => !string.IsNullOrEmpty(a.ClassId) && a.ClassId.Equals(CurrentLocationField));
+                                                var currentLocation = UserOtherDetails.Children.OfType<LocationEditor>().Single(a => !string.IsNullOrEmpty(a.ClassId) && a.ClassId.Equals(CurrentLocationField));
 
                                                 if (selectedAddress != null)
                                                 {

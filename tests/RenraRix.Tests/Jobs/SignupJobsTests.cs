@@ -162,6 +162,26 @@ namespace RenraRix.Tests
             }
         }
 
+        /// <summary>
+        /// An address picked for a field that shows its "required" message is kept.
+        /// </summary>
+        [Fact]
+        public void ASessionAskingForAnAddress_TakesThePickedPlace()
+        {
+            using (var host = OpenSignup("Courses", "Beginners course"))
+            {
+                var fields = host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3")["EligibilityFields"].AsArray();
+                fields.Add(new JsonObject { ["FieldName"] = "HomeAddress", ["Label"] = "Home address", ["DataType"] = "location", ["IsRequired"] = true, ["CanEdit"] = true });
+                host.Do("tap Book");
+                host.WaitFor("label: Home address *");
+                Assert.Contains("label: This field is required", host.Do("tap Check Eligibility"));
+                host.Do("type Location = putney");
+                host.Do("type #1 = putney");
+                host.WaitFor("item: Putney, London, UK");
+                Assert.Contains("editor: Location = Putney, London, UK", host.Do("tap Putney, London, UK"));
+            }
+        }
+
         [Fact]
         public void SignUpATeam_PaidOffline_EntersTheTeam()
         {
