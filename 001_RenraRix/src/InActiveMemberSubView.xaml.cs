@@ -831,7 +831,7 @@ namespace RenraRix
                                 Style = CustomStyles.MyCheckBoxStyle,
                                 DefaultText = labeltext,
                                 ClassId = DataField.FieldName,
-                                Checked = string.IsNullOrEmpty(DataField.UsersValue) ? false : DataField.UsersValue.ToLower().Equals("true") ? true : false
+                                Checked = string.IsNullOrEmpty(DataField.UsersValue) ? false : DataField.UsersValue.ToLower().Equals("true") || DataField.UsersValue.ToLower().Equals("on") ? true : false
                             };
                             CheckBoxData.CheckedChanged += CheckBoxData_CheckedChanged;
 

@@ -1884,7 +1884,7 @@ namespace RenraRix
                                         IsEnabled = DataField.CanEdit && IsAdminOrOrganizer,
                                         ClassId = DataField.FieldName,
                                         VerticalOptions = LayoutOptions.CenterAndExpand,
-                                        Checked = (string.IsNullOrEmpty(DataField.UsersValue) ? 0 : DataField.UsersValue.ToLower().Equals("true") ? 1 : 0) == 0 ? false : true
+                                        Checked = (string.IsNullOrEmpty(DataField.UsersValue) ? 0 : DataField.UsersValue.ToLower().Equals("true") || DataField.UsersValue.ToLower().Equals("on") ? 1 : 0) == 0 ? false : true
                                     };
 
                                     checkBox.CheckedChanged += CheckBoxData_CheckedChanged;

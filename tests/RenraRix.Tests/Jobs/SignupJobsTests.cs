@@ -183,6 +183,20 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void ASessionAskingForConsent_KeepsTheTickThroughTheCheck()
+        {
+            using (var host = OpenSignup("Courses", "Beginners course"))
+            {
+                var fields = host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3")["EligibilityFields"].AsArray();
+                fields.Add(new JsonObject { ["FieldName"] = "PhotoConsent", ["Label"] = "Photo consent", ["DataType"] = "bool", ["IsRequired"] = true, ["CanEdit"] = true });
+                host.Do("tap Book");
+                host.WaitFor("label: Photo consent *");
+                host.Do("tap uncheck_blank.png");
+                Assert.Contains("image: checked_checkbox.png", host.Do("tap Check Eligibility"));
+            }
+        }
+
+        [Fact]
         public void SignUpATeam_PaidOffline_EntersTheTeam()
         {
             using (var host = OpenSignup("Signups", "Summer team cup", Sam))
