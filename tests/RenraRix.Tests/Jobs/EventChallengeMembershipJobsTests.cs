@@ -403,6 +403,21 @@ namespace RenraRix.Tests
             }
         }
 
+        [Fact]
+        public void AnAdminClearsTheStatusFilter_AndSeesEveryMemberAgain()
+        {
+            using (var host = OpenMembership("Junior membership", "sam@example.com", "Sam!2024"))
+            {
+                host.Do("tap Manage Members");
+                host.WaitFor("label: Pending approval");
+                host.Do("tap Filter");
+                host.Do("tap Active");
+                Assert.DoesNotContain("label: Sam Jones", host.Do("tap Apply"));
+                host.Do("tap Filter");
+                Assert.Contains("label: Sam Jones", host.Do("tap Clear"));
+            }
+        }
+
         static Host OpenMembership(string name, string userName = "alex@example.com", string password = "Alex!2024")
         {
             var host = OpenTile("Memberships", userName, password);

@@ -958,8 +958,8 @@ namespace RenraRix.Views.Activities.Membership
 
             PageNo = 1;
             AllMembers = new List<GetPageOfUserMembershipsResponse> { };
-            // filterStatus is passed as it now stands. Unlike the sort and search, it is not reset
-            // here.
+            // Setting Checked from code raises no CheckChanged, so the status goes back to "All" here.
+            filterStatus = null;
             await LoadData(UserMembershipSearchSort.SortByName, filterStatus, string.Empty);
         }
 
