@@ -189,11 +189,9 @@ namespace RenraRix
                             foreach (var item in data.PointTables)
                             {
                                 // Copies the favourite flag from the TableResults entry whose Id
-                                // matches this table's Value. FirstOrDefault returns null when no
-                                // entry matches, or when TableResults is empty, so .IsFavourite
-                                // throws and the catch replaces both lists with the empty message.
-                                // A null TableResults does the same.
-                                item.IsFavourite = data.TableResults.Where(x => x.Id == item.Value).FirstOrDefault().IsFavourite;
+                                // matches this table's Value. When no entry matches, or
+                                // TableResults is missing, the table keeps its own flag.
+                                item.IsFavourite = data.TableResults?.Where(x => x.Id == item.Value).FirstOrDefault()?.IsFavourite ?? item.IsFavourite;
                                 var descrow = new AllActivityPointsTablesCellView(item);
                                 CurrentPointTablesListView.Children.Add(descrow);
                                 CurrentPointTablesListView.Children.Add(new SeparatorView());
@@ -211,7 +209,7 @@ namespace RenraRix
                         {
                             foreach (var item in data.FinishedPointTables)
                             {
-                                item.IsFavourite = data.TableResults.Where(x => x.Id == item.Value).FirstOrDefault().IsFavourite;
+                                item.IsFavourite = data.TableResults?.Where(x => x.Id == item.Value).FirstOrDefault()?.IsFavourite ?? item.IsFavourite;
                                 var descrow = new AllActivityPointsTablesCellView(item);
                                 CompletedPointTablesListView.Children.Add(descrow);
                                 CompletedPointTablesListView.Children.Add(new SeparatorView());
