@@ -446,10 +446,10 @@ namespace RenraRix
                 Padding = 0
             };
 
-            // This runs in the constructor, when Details is still the fresh EditCommunityView from
-            // the field. So the Normality section is added only if that default object already
-            // reports IsCMCommunity. Later loading does not rebuild the layout.
-            if (Details.IsNotNull() && Details.IsCMCommunity && isEditMode)
+            // This runs in the constructor, before Details is loaded, so the Normality section is
+            // built for every community in edit mode; getCommunityDetails shows it only when the
+            // loaded details report IsCMCommunity.
+            if (isEditMode)
             {
                 MyLabel NormalityHeaderLabel = new MyLabel { HorizontalOptions = LayoutOptions.Fill, VerticalOptions = LayoutOptions.Fill, Style = CustomStyles.MyHeaderBlackTxtLabelStyle, Text = "Normality" };
                 var NormalityHeaderLabelStack = new StackLayout { HorizontalOptions = LayoutOptions.Fill, VerticalOptions = LayoutOptions.Fill, Padding = new Thickness(10, 10, 10, 0), Spacing = 0, BackgroundColor = CustomColors.ListPickerBgColorHex, HeightRequest = 30, Children = { NormalityHeaderLabel } };
@@ -866,6 +866,7 @@ namespace RenraRix
                 if (EditDetails != null)
                 {
                     Details = EditDetails;
+                    NormalityHeaderGrid.IsVisible = Normalitylblstack.IsVisible = NormalityMainstack1.IsVisible = NormalityMainstack2.IsVisible = NormalitylFooterblstack.IsVisible = EditDetails.IsCMCommunity;
                     // isFirst is true only while radios are being set from the server and
                     // PlayDownType matches neither constant. In that case no radio is changed and
                     // isFirst stays true, so later user toggles will not clear the entries.
