@@ -226,6 +226,17 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void AParticipantNoLongerInTheChallenge_ShowsTheError()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Server.Store.All("ChallengeParticipants").Remove(host.Server.Store.Find("ChallengeParticipants", "Id", "challengeparticipants/1"));
+                host.Do("tap i #2");
+                host.WaitFor("alert: Something went wrong");
+            }
+        }
+
+        [Fact]
         public void ATeamLeaderTakesAnApplicantIntoTheTeam()
         {
             using (var host = OpenTile("Challenges"))

@@ -250,7 +250,7 @@ namespace RenraRix.ViewModels.Challenges
                 }
                 else
                 {
-                    await MethodExtensions.ErrorMessage(null, response.Message);
+                    await MethodExtensions.XamlErrorMessage(null, response?.Message);
                 }
             }
             catch (Exception ex)
