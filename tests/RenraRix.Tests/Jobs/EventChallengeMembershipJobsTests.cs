@@ -226,6 +226,25 @@ namespace RenraRix.Tests
         }
 
         [Fact]
+        public void DeleteEveryAttempt_ClearsTheHeader()
+        {
+            using (var host = OpenChallenge())
+            {
+                host.Do("tap i #2");
+                host.WaitFor("label: 00:26:30 - pending approval");
+                host.Do("tap deleteAccount");
+                host.WaitFor("alert: Attempt deleted");
+                host.Do("answer OK");
+                host.WaitFor("label: - pending approval");
+                host.Do("tap deleteAccount");
+                host.WaitFor("alert: Attempt deleted");
+                var screen = host.Do("answer OK");
+                Assert.Contains("label: Alex Smith", screen);
+                Assert.DoesNotContain("pending approval", screen);
+            }
+        }
+
+        [Fact]
         public void AParticipantNoLongerInTheChallenge_ShowsTheError()
         {
             using (var host = OpenChallenge())

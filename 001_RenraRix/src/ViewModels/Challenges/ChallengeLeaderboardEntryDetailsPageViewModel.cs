@@ -173,19 +173,21 @@ namespace RenraRix.ViewModels.Challenges
                     Name = response.Name;
                     AvatarImage = response.ChallengeParticipant.ParticipantImage;
 
-                    // The header result, pending note and date come from the first entry only.
+                    // The header result, pending note and date come from the first entry only, and
+                    // are cleared first so a participant with no entries left keeps none of them.
                     var attempt = response.ChallengeParticipant.ChallengeEntries.FirstOrDefault();
+                    Result = PendingApprovalText = Date = null;
 
                     var totalComputedResult = response.ChallengeParticipant.TotalComputedResult;
                     // Format is hours, minutes, seconds and hundredths, each two digits. For
                     // example, 1h 2m 3.45s becomes "01:02:03:45".
-                    var timeResult = attempt.TimeResult?.ToString(@"hh\:mm\:ss\:ff");
-                    var result = attempt.Result.IsNotNullOrEmpty() ? attempt.Result : null;
+                    var timeResult = attempt?.TimeResult?.ToString(@"hh\:mm\:ss\:ff");
+                    var result = attempt?.Result.IsNotNullOrEmpty() == true ? attempt.Result : null;
 
                     // Order of precedence: an approved entry with no result shows PASSED.
                     // Otherwise best-score challenges show the participant total, and other
                     // challenges show the time, then the raw result.
-                    if (ChallengeEntryState.EntryAccepted == attempt.ChallengeEntryState && attempt.Result.IsNull())
+                    if (ChallengeEntryState.EntryAccepted == attempt?.ChallengeEntryState && attempt.Result.IsNull())
                     {
                         Result = $"PASSED";
                     }
@@ -202,7 +204,7 @@ namespace RenraRix.ViewModels.Challenges
                         Result = $"{result} {response.UnitLabel}";
                     }
 
-                    if (ChallengeEntryState.AwaitingApproval == attempt.ChallengeEntryState)
+                    if (ChallengeEntryState.AwaitingApproval == attempt?.ChallengeEntryState)
                     {
                         // The leading space and dash are there so the note can follow the result
                         // text directly.
@@ -211,7 +213,7 @@ namespace RenraRix.ViewModels.Challenges
 
                     // Best-score challenges show no date, because the header shows a total rather
                     // than one attempt. The format is day, full month name, four-digit year.
-                    if (response.Challenge.ChallengeOverallResult != ChallengeOverallResult.Best && attempt.Date.IsNotNull())
+                    if (response.Challenge.ChallengeOverallResult != ChallengeOverallResult.Best && attempt?.Date.IsNotNull() == true)
                     {
                         Date = $"{attempt.Date.Value.ToString("dd MMMM yyyy")}";
                     }
