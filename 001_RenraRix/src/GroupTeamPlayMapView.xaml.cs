@@ -153,9 +153,11 @@ namespace RenraRix
                 {
 
                     Position position = new Position();
+                    double latitude = Latitude, longitude = Longitude;
 
                     // Geocoding runs only when no coordinates were given; supplied coordinates
-                    // skip the network lookup and the loading popup.
+                    // skip the network lookup and the loading popup. Geocoded coordinates are
+                    // kept out of Latitude and Longitude, so a later Address is geocoded again.
                     if (Latitude == 0 && Longitude == 0)
                     {
                         ((CustomContentPage)((NavigationPage)Application.Current.MainPage).CurrentPage).ShowPopup(ProgressLoadingView, true);
@@ -168,18 +170,18 @@ namespace RenraRix
 
                         var locations = await Geocoding.GetLocationsAsync(Address);
                         var location = locations?.FirstOrDefault();
-                        // If geocoding returns no result, Latitude and Longitude stay 0 and the
+                        // If geocoding returns no result, latitude and longitude stay 0 and the
                         // pin is placed at 0,0.
                         if (location != null)
                         {
-                            Latitude = location.Latitude;
-                            Longitude = location.Longitude;
+                            latitude = location.Latitude;
+                            longitude = location.Longitude;
                         }
                     }
 
                     // Position is built after the geocoding step so that it picks up any
                     // coordinates it returned.
-                    position = new Position(Convert.ToDouble(Latitude), Convert.ToDouble(Longitude));
+                    position = new Position(Convert.ToDouble(latitude), Convert.ToDouble(longitude));
 
 
                     #endregion
@@ -192,7 +194,7 @@ namespace RenraRix
                         var pin = new Pin
                         {
                             Type = PinType.Place,
-                            Position = new Position(Latitude, Longitude),
+                            Position = new Position(latitude, longitude),
                             Address = Address,
                             Label = ActivityName.IsNullOrEmpty() ? Address : ActivityName
                         };
@@ -208,7 +210,7 @@ namespace RenraRix
                         Map_View.CustomPins = Pins;
 
                         Map_View.MoveToRegion(MapSpan.FromCenterAndRadius(
-                                                                            new Position(Latitude, Longitude), Distance.FromMiles(5)));
+                                                                            new Position(latitude, longitude), Distance.FromMiles(5)));
                         // Removing the handler before adding it keeps repeated updates from
                         // subscribing it more than once, which would fire PinClicked several times
                         // per tap.
