@@ -128,11 +128,12 @@ namespace RenraRix
         {
             try
             {
-                imgBanner.Source = null;
-                imgAvatar.Source = null;
-                // The sources were cleared just above, so these calls receive null sources.
+                // The cached pictures are invalidated while the sources still name them, and only
+                // then cleared.
                 CachedImage.InvalidateCache(imgBanner.Source, FFImageLoading.Cache.CacheType.All, true);
                 CachedImage.InvalidateCache(imgAvatar.Source, FFImageLoading.Cache.CacheType.All, true);
+                imgBanner.Source = null;
+                imgAvatar.Source = null;
             }
             catch (Exception ex)
             {
