@@ -136,8 +136,8 @@ namespace RenraRix
         {
             try
             {
-                IconImage.Source = null;
                 CachedImage.InvalidateCache(IconImage.Source, FFImageLoading.Cache.CacheType.All, true);
+                IconImage.Source = null;
             }
             catch (Exception e)
             {
