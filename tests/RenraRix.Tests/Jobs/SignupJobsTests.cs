@@ -47,6 +47,19 @@ namespace RenraRix.Tests
         }
 
         /// <summary>
+        /// Books the Beginners course after adding a required eligibility field to it on the backend.
+        /// </summary>
+        static Host BookAskingFor(string fieldName, string label, string dataType)
+        {
+            var host = OpenSignup("Courses", "Beginners course");
+            var fields = host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3")["EligibilityFields"].AsArray();
+            fields.Add(new JsonObject { ["FieldName"] = fieldName, ["Label"] = label, ["DataType"] = dataType, ["IsRequired"] = true, ["CanEdit"] = true });
+            host.Do("tap Book");
+            host.WaitFor("label: " + label + " *");
+            return host;
+        }
+
+        /// <summary>
         /// Fills an arrangement's time, place and size, six steps past the default time.
         /// </summary>
         static void ArrangeAt(Host host, string location, int people)
@@ -168,12 +181,8 @@ namespace RenraRix.Tests
         [Fact]
         public void ASessionAskingForAnAddress_TakesThePickedPlace()
         {
-            using (var host = OpenSignup("Courses", "Beginners course"))
+            using (var host = BookAskingFor("HomeAddress", "Home address", "location"))
             {
-                var fields = host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3")["EligibilityFields"].AsArray();
-                fields.Add(new JsonObject { ["FieldName"] = "HomeAddress", ["Label"] = "Home address", ["DataType"] = "location", ["IsRequired"] = true, ["CanEdit"] = true });
-                host.Do("tap Book");
-                host.WaitFor("label: Home address *");
                 Assert.Contains("label: This field is required", host.Do("tap Check Eligibility"));
                 host.Do("type Location = putney");
                 host.Do("type #1 = putney");
@@ -185,12 +194,8 @@ namespace RenraRix.Tests
         [Fact]
         public void ASessionAskingForConsent_KeepsTheTickThroughTheCheck()
         {
-            using (var host = OpenSignup("Courses", "Beginners course"))
+            using (var host = BookAskingFor("PhotoConsent", "Photo consent", "bool"))
             {
-                var fields = host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3")["EligibilityFields"].AsArray();
-                fields.Add(new JsonObject { ["FieldName"] = "PhotoConsent", ["Label"] = "Photo consent", ["DataType"] = "bool", ["IsRequired"] = true, ["CanEdit"] = true });
-                host.Do("tap Book");
-                host.WaitFor("label: Photo consent *");
                 host.Do("tap uncheck_blank.png");
                 Assert.Contains("image: checked_checkbox.png", host.Do("tap Check Eligibility"));
             }
