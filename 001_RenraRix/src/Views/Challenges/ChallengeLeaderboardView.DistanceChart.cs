@@ -88,7 +88,7 @@ namespace RenraRix.Views.Challenges
             var challengeMaxMagnitude = GetMaxRoundPower(_challengeMaxMileStone);
 
             //Check if we exceed the rounded scale by 20%
-            if((challengeMaxMagnitude * 1.2) < _challengeMaxMileStone)
+            if((Math.Pow(10, challengeMaxMagnitude) * 1.2) < _challengeMaxMileStone)
             {
                 //Round on the next higher exponent
                 roundPowerOf = 1 * (int)Math.Pow(10, Math.Floor(challengeMaxMagnitude) + 1);
