@@ -265,6 +265,7 @@ namespace RenraRix
                 gridMemberDetail.Children.Add(lblJoinHeader, 1, 0);
                 gridMemberDetail.Children.Add(rrbCurrentMember, 0, 1);
                 gridMemberDetail.Children.Add(lblMemberName, 1, 1);
+                gridMemberDetail.Children.Add(imgEditName, 3, 1);
                 gridMemberDetail.Children.Add(lblMemberEmailAddress, 1, 2);
                 SearchView.Children.Add(entMemberSearch, 0, 0);
                 SearchView.Children.Add(imgSearch, 1, 0);
