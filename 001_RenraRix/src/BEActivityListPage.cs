@@ -423,6 +423,7 @@ namespace RenraRix
         TapGestureRecognizer mapTGR = new TapGestureRecognizer();
 
         TapGestureRecognizer tgrLocation = new TapGestureRecognizer();
+        EventHandler<AddressModel> selectAddressHandler;
 
 		TapGestureRecognizer tgrAutoComplete = new TapGestureRecognizer();
         TapGestureRecognizer tgrClearText = new TapGestureRecognizer();
@@ -570,9 +571,9 @@ namespace RenraRix
 			Grid.SetColumnSpan(datePickerOuterSL, 2);
 			gridDatePicker.SetBinding(Grid.IsVisibleProperty, nameof(ViewModel.IsDateFieldVisible), BindingMode.OneWay);
 
-            // This handler is subscribed to a static event and is never removed. Each page
-            // instance that is created keeps reacting to later selections.
-            AutoCompleteLocationPopup.SelectAddressEvent += async (sender, selectedAddress) =>
+            // The static event holds this handler only while the page is shown (added on appear,
+            // removed on disappear), so pages left behind do not react to later selections.
+            selectAddressHandler = async (sender, selectedAddress) =>
             {
                 try
                 {
@@ -759,6 +760,7 @@ namespace RenraRix
             base.OnAppearing();
             filterSubView.FilterApplied += FilterSubView_FilterApplied;
             AutoCompleteActivityFinderPopup.SelectActivityEvent += AutoCompleteActivityFinderPopup_SelectActivityEvent;
+            AutoCompleteLocationPopup.SelectAddressEvent += selectAddressHandler;
         }
 
         protected override void OnDisappearing()
@@ -766,6 +768,7 @@ namespace RenraRix
             base.OnDisappearing();
             filterSubView.FilterApplied -= FilterSubView_FilterApplied;
             AutoCompleteActivityFinderPopup.SelectActivityEvent -= AutoCompleteActivityFinderPopup_SelectActivityEvent;
+            AutoCompleteLocationPopup.SelectAddressEvent -= selectAddressHandler;
 
             try
             {

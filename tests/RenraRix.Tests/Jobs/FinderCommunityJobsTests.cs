@@ -358,6 +358,30 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// A town picked on the finder's home after its results were opened and left twice: no
+        /// results page left behind still listens for the pick, to reload its list.
+        /// </summary>
+        [Fact]
+        public void FindActivities_ResultsLeftBehind_DoNotReloadOnALaterPick()
+        {
+            using (var host = AppHost.Start(location: "51.5,-0.12"))
+            {
+                host.WaitFor("button: Find Clubs");
+                host.Do("tap Find Clubs");
+                host.WaitFor("Found 3 Clubs");
+                host.Do("back");
+                host.Do("tap Find Clubs");
+                host.WaitFor("Found 3 Clubs");
+                host.Do("back");
+                host.Do("type Enter your town or postcode = putney");
+                host.Do("type = putney");
+                host.WaitFor("item: Putney, London, UK");
+                Assert.Contains("editor: Enter your town or postcode = Putney, London, UK", host.Do("tap Putney, London, UK"));
+                Assert.DoesNotContain(AutoCompleteLocationPopup.SelectAddressEvent.GetInvocationList(), h => h.Target is BEActivityListPage);
+            }
+        }
+
         static System.Action SignedIn(string userName, string password, string name)
         {
             return () => AppHost.SavedLogin(userName, password, name);
