@@ -2614,6 +2614,8 @@ namespace RenraRix
             }
             catch (Exception)
             {
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
 
 

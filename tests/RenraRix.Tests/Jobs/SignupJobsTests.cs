@@ -452,5 +452,29 @@ namespace RenraRix.Tests
                 Assert.Contains(sheet["Overflow"].AsArray(), p => p.Str("Id") == "members/2");
             }
         }
+
+        /// <summary>
+        /// A join the server can no longer complete (the signup was removed meanwhile) says so.
+        /// </summary>
+        [Fact]
+        public void JoiningASignupThatIsGone_ShowsTheError()
+        {
+            using (var host = OpenSignup("Courses", "Beginners course"))
+            {
+                host.Do("tap Book");
+                host.WaitFor("label: Date of birth *");
+                host.Do("tap Year");
+                host.Do("tap 1990");
+                host.Do("tap Month");
+                host.Do("tap Mar");
+                host.Do("tap Day");
+                host.Do("tap 14");
+                host.Do("tap Check Eligibility");
+                var managers = host.Server.Store.All("GroupPlayManagers");
+                managers.Remove(host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3"));
+                host.Do("tap Join");
+                host.WaitFor("alert: Something went wrong");
+            }
+        }
     }
 }
