@@ -803,6 +803,10 @@ namespace RenraRix
                                     JoinButtonForSignups.IsEnabled = data != null && data.IsValidUserData;
                                     LoadData(data);
                                 }
+                                else
+                                {
+                                    JoinGroupPlay();
+                                }
                             }
                             else
                             {
