@@ -1065,9 +1065,15 @@ namespace RenraRix
                         RequestNotificationReceiverPicker.SetItemValue(selectedItem);
                     }
                 }
+                else
+                {
+                    await MethodExtensions.ErrorMessage(null, null);
+                }
             }
             catch (Exception ex)
             {
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }     
 

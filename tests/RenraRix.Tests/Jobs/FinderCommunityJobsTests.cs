@@ -382,6 +382,29 @@ namespace RenraRix.Tests.Jobs
             }
         }
 
+        /// <summary>
+        /// The edit page has no way in here, so the test opens it as an administrator's menu would;
+        /// when its details can't be loaded (the user is no longer an administrator), the page says
+        /// so instead of showing an empty form.
+        /// </summary>
+        [Fact]
+        public void EditACommunity_DetailsThatFailToLoadShowAnError()
+        {
+            using (var host = AppHost.Start(SignedIn("alex@example.com", "Alex!2024", "Alex Smith"), "51.5,-0.12"))
+            {
+                host.WaitFor("== FeedPostListPage");
+                host.Do("tap footer_setting.png");
+                host.Do("tap My communities");
+                host.Do("tap Harbour Tennis Club");
+                host.WaitFor("== MembershipsPromotePage");
+                host.Do("tap blackcancel.png");
+                host.WaitFor("== CommunityDetailPage");
+                host.Server.Store.Find("Communities", "Name", "Harbour Tennis Club")["Administrators"] = new System.Text.Json.Nodes.JsonArray("sam@example.com");
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new ManageCommunity(true)));
+                host.WaitFor("alert: Something went wrong");
+            }
+        }
+
         static System.Action SignedIn(string userName, string password, string name)
         {
             return () => AppHost.SavedLogin(userName, password, name);
