@@ -663,7 +663,7 @@ namespace RenraRix
                 EditData.Name = NameEntry.Text;
                 EditData.Description = DescriptionEditor.Text;
                 // This has no null check. If no sport is selected it throws and the outer catch
-                // ends the save silently.
+                // ends the save with the error message.
                 EditData.Sport = SportPicker.SelectedItem.Value;
                 EditData.EnableTeamLeagues = true;
                 if (CommunityTypePicker.SelectedItem != null)
@@ -726,7 +726,7 @@ namespace RenraRix
                 EditData.AllowAnyonePostNews = AllownewsPost.Checked;
                 EditData.IsKeepOldPosts = KeepnewsPost.Checked;
                 // A non-numeric value, such as "2a", makes Convert.ToInt32 throw. The outer catch
-                // then swallows the exception and nothing is saved or shown to the user.
+                // then shows the error message and nothing is saved.
                 if (Entry1.Text != null && Entry1.Text != "")
                 {
                     EditData.PlayDownConstant = Convert.ToInt32(Entry1.Text);
@@ -847,6 +847,8 @@ namespace RenraRix
 
             catch (Exception ex)
             {
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
 

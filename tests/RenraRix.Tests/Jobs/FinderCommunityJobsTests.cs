@@ -385,7 +385,7 @@ namespace RenraRix.Tests.Jobs
         /// <summary>
         /// The edit page has no way in here, so the test opens it as an administrator's menu would;
         /// when its details can't be loaded (the user is no longer an administrator), the page says
-        /// so instead of showing an empty form.
+        /// so instead of showing an empty form, and so does a save of that form.
         /// </summary>
         [Fact]
         public void EditACommunity_DetailsThatFailToLoadShowAnError()
@@ -402,6 +402,10 @@ namespace RenraRix.Tests.Jobs
                 host.Server.Store.Find("Communities", "Name", "Harbour Tennis Club")["Administrators"] = new System.Text.Json.Nodes.JsonArray("sam@example.com");
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new ManageCommunity(true)));
                 host.WaitFor("alert: Something went wrong");
+                host.Do("answer Close");
+                host.Do("type Name * = Harbour TC");
+                Assert.Contains("alert: Something went wrong", host.Do("tap Save"));
+                Assert.NotNull(host.Server.Store.Find("Communities", "Name", "Harbour Tennis Club"));
             }
         }
 
