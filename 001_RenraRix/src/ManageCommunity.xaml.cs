@@ -630,8 +630,8 @@ namespace RenraRix
                     CreatCommunityModel.UserName = Settings.UserName;
                     string result = "";
                     // The loading popup is shown before the await and closed after it. If the call
-                    // throws, ClosePopup is skipped and the catch does nothing, so the popup may
-                    // stay open.
+                    // throws, ClosePopup is skipped and the catch closes it and shows the error
+                    // message.
                     ShowPopup(ProgressLoadingView, true);
                     result = await CommunityServices.CreateCommunity(CreatCommunityModel);
                     ClosePopup();   
@@ -651,6 +651,8 @@ namespace RenraRix
             }
             catch (Exception ex)
             {
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
         }
 
