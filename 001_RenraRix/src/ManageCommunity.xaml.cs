@@ -1111,9 +1111,15 @@ namespace RenraRix
                     // typed input in CreateNewButton_Clicked.
                     DefaultNetworkCode = string.IsNullOrEmpty(CreatCommunityDetails.CreateForm.NetworkCode) ? "" : CreatCommunityDetails.CreateForm.NetworkCode;
                 }
+                else
+                {
+                    await MethodExtensions.ErrorMessage(null, null);
+                }
             }
             catch (Exception ex)
             {
+                ClosePopup();
+                await MethodExtensions.ErrorMessage(null, null);
             }
 
         }
