@@ -440,7 +440,7 @@ namespace RenraRix
         {
             try
             {
-                submitLabel.TextColor = Color.FromHex(FinderSettings.DisplayConfig.FilterConfig.FilterActionColour);
+                submitLabel.TextColor = CustomColors.GetColorFromString(FinderSettings?.DisplayConfig?.FilterConfig?.FilterActionColour, submitLabel.TextColor);
                 List<FinderTypeConfig> FindertypeConfigs = FinderSettings.TypeConfigs;
                 filtersSL.Children.Clear();
 
