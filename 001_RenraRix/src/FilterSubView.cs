@@ -810,7 +810,7 @@ namespace RenraRix
             datePicker.DateChanged += DatePicker_DateChanged;
             datePicker.PopupClosed += CustomMultiItemListPicker_PopupClosed;
 
-            DateFilterKeyValue.Add(datePicker.ClassId, null);
+            DateFilterKeyValue[datePicker.ClassId] = null;
             datePicker.ApplyTheme(FinderSettings?.DisplayConfig?.FilterConfig?.FilterActionColour, FinderSettings?.DisplayConfig?.FilterConfig?.FilterTextColour);
             return datePicker;
         }
@@ -836,8 +836,8 @@ namespace RenraRix
             fromDatePicker.PopupClosed += CustomMultiItemListPicker_PopupClosed;
             toDatePicker.PopupClosed += CustomMultiItemListPicker_PopupClosed;
 
-            FromDateKeyValue.Add(fromDatePicker.ClassId, null);
-            ToDateKeyValue.Add(fromDatePicker.ClassId, null);
+            FromDateKeyValue[fromDatePicker.ClassId] = null;
+            ToDateKeyValue[fromDatePicker.ClassId] = null;
             return formDateToDateGrid;
         }
 
@@ -854,13 +854,13 @@ namespace RenraRix
             RoundCheckbox satCheckbox = new RoundCheckbox("Sat") { ClassId = finderDisplayName + "|" + filter.Param + "|sat" };
             RoundCheckbox sunCheckbox = new RoundCheckbox("Sun") { ClassId = finderDisplayName + "|" + filter.Param + "|sun" };
 
-            DayOfWeekFilterKeyValue.Add(monCheckbox.ClassId, false);
-            DayOfWeekFilterKeyValue.Add(tueCheckbox.ClassId, false);
-            DayOfWeekFilterKeyValue.Add(wedCheckbox.ClassId, false);
-            DayOfWeekFilterKeyValue.Add(thuCheckbox.ClassId, false);
-            DayOfWeekFilterKeyValue.Add(friCheckbox.ClassId, false);
-            DayOfWeekFilterKeyValue.Add(satCheckbox.ClassId, false);
-            DayOfWeekFilterKeyValue.Add(sunCheckbox.ClassId, false);
+            DayOfWeekFilterKeyValue[monCheckbox.ClassId] = false;
+            DayOfWeekFilterKeyValue[tueCheckbox.ClassId] = false;
+            DayOfWeekFilterKeyValue[wedCheckbox.ClassId] = false;
+            DayOfWeekFilterKeyValue[thuCheckbox.ClassId] = false;
+            DayOfWeekFilterKeyValue[friCheckbox.ClassId] = false;
+            DayOfWeekFilterKeyValue[satCheckbox.ClassId] = false;
+            DayOfWeekFilterKeyValue[sunCheckbox.ClassId] = false;
 
             if (PrevalueSelected.IsNotNullOrEmpty())
             {
@@ -1032,8 +1032,8 @@ namespace RenraRix
                 }
             };
 
-            TimeLowerKeyValue.Add(timeSlider.ClassId, string.Empty);
-            TimeUpperKeyValue.Add(timeSlider.ClassId, string.Empty);
+            TimeLowerKeyValue[timeSlider.ClassId] = string.Empty;
+            TimeUpperKeyValue[timeSlider.ClassId] = string.Empty;
 
             StackLayout timeRangePickerMainSL = new StackLayout() { Padding = 0, Spacing = 0 };
             timeRangePickerMainSL.Children.Add(timeSlider);
@@ -1048,7 +1048,7 @@ namespace RenraRix
             string PrevalueSelected = preSelValue.IsNotNullAndEmpty() ? preSelValue[0].Value : "";
 
             MyEntry freeTextEntry = new MyEntry() { Style = CustomStyles.MyEntryStyle, Margin = new Thickness(10, 0, 10, 0), ClassId = finderDisplayName + "|" + filter.Param, Placeholder = filter.Name, PlaceholderColor = Color.Black };
-            GeneralFilterKeyValue.Add(freeTextEntry.ClassId, string.Empty);
+            GeneralFilterKeyValue[freeTextEntry.ClassId] = string.Empty;
            
             if (PrevalueSelected.IsNotNullOrEmpty())
             {
@@ -1067,7 +1067,7 @@ namespace RenraRix
             string PrevalueSelected = preSelValue.IsNotNullAndEmpty() ? preSelValue[0].Value : "";
 
             MyEntry numericalTextEntry = new MyEntry() { Style = CustomStyles.MyEntryStyle, Keyboard = Keyboard.Numeric, Margin = new Thickness(10, 0, 10, 0), ClassId = finderDisplayName + "|" + filter.Param, Placeholder = filter.Name, PlaceholderColor = Color.Black };
-            GeneralFilterKeyValue.Add(numericalTextEntry.ClassId, string.Empty);
+            GeneralFilterKeyValue[numericalTextEntry.ClassId] = string.Empty;
             if (PrevalueSelected.IsNotNullOrEmpty())
             {
                 numericalTextEntry.Text = PrevalueSelected;
@@ -1086,7 +1086,7 @@ namespace RenraRix
             {
                 var sprtsList = filter.ValidValues.SelectList.Select(x => new ListData { Title = (x.Text.IsNotNullAndEmpty() ? x.Text : x.Value), Value = x.Value }).ToList();
                 selPickerGeneral.ItemSource(sprtsList);
-                GeneralFilterKeyValue.Add(selPickerGeneral.ClassId, string.Empty);
+                GeneralFilterKeyValue[selPickerGeneral.ClassId] = string.Empty;
 
                 var setItemSelected = filter.ValidValues.SelectList.FirstOrDefault(x => x.Selected == true);
 
@@ -1140,7 +1140,7 @@ namespace RenraRix
             customPicker.PopupClosed += CustomMultiItemListPicker_PopupClosed;
             customPicker.ItemSource(items);
             customPicker.ApplyTheme(FinderSettings?.DisplayConfig?.FilterConfig?.FilterActionColour, FinderSettings?.DisplayConfig?.FilterConfig?.FilterTextColour);
-            MultiSelectFilterKeyValue.Add(customPicker.ClassId, PrevalueSelected);
+            MultiSelectFilterKeyValue[customPicker.ClassId] = PrevalueSelected;
             return customPicker;
         }
 
@@ -1154,7 +1154,7 @@ namespace RenraRix
                 {
                     var checkbox = new RoundCheckbox(item.Text) { ClassId = finderDisplayName + "|" + filter.Param + "|" + item.Value, Margin = new Thickness(10, 0, 10, 0) };
 
-                    CheckboxFilterKeyValue.Add(checkbox.ClassId, false);
+                    CheckboxFilterKeyValue[checkbox.ClassId] = false;
 
                     if (item.Selected)
                     {
@@ -1179,13 +1179,13 @@ namespace RenraRix
                 var defaultNone = new RoundCheckbox("None") { ClassId = finderDisplayName + "|" + filter.Param + "|None", Margin = new Thickness(10, 0, 10, 0), StyleId = groupName };
                 defaultNone.CheckChanged += RadioButton_CheckChanged;
                 mainSL.Children.Add(defaultNone);
-                RadioButtonFilterKeyValue.Add(defaultNone.ClassId, false);
+                RadioButtonFilterKeyValue[defaultNone.ClassId] = false;
 
                 foreach (var item in filter.ValidValues.SelectList)
                 {
                     var checkbox = new RoundCheckbox(item.Text) { ClassId = finderDisplayName + "|" + filter.Param + "|" + item.Value, Margin = new Thickness(10, 0, 10, 0), StyleId = groupName };
 
-                    RadioButtonFilterKeyValue.Add(checkbox.ClassId, false);
+                    RadioButtonFilterKeyValue[checkbox.ClassId] = false;
 
                     if (item.Selected)
                     {
@@ -1223,7 +1223,7 @@ namespace RenraRix
                 {
                     var checkbox = new RoundCheckbox(item.Text) { ClassId = finderDisplayName + "|" + filter.Param + "|" + item.Value, StyleId = groupName };
 
-                    RadioButtonFilterKeyValue.Add(checkbox.ClassId, false);
+                    RadioButtonFilterKeyValue[checkbox.ClassId] = false;
 
                     if ((!isAuto && item.Selected) || (PrevalueSelected.IsNotNullOrEmpty() && PrevalueSelected.ToLower() == item.Text.ToLower()))
                     {

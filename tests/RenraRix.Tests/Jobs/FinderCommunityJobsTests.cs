@@ -413,5 +413,29 @@ namespace RenraRix.Tests.Jobs
         {
             return () => AppHost.SavedLogin(userName, password, name);
         }
+
+        /// <summary>
+        /// A filter that a finder's settings list in two of a type's groups shows the distance
+        /// filter after them all the same.
+        /// </summary>
+        [Fact]
+        public void FilterListedInTwoGroups_StillOffersTheDistance()
+        {
+            using (var server = BackendServer.Start(0))
+            {
+                var name = "{\"Name\": \"Name\", \"Param\": \"name\", \"DataType\": \"FreeText\"}";
+                server.Store.Find("FinderSettings", "Id", "finders/1")["TypeConfigs"][1]["FilterGroups"] = System.Text.Json.Nodes.JsonNode.Parse(
+                    "[{\"Filters\": [" + name + "]}, {\"Name\": \"More\", \"Filters\": [" + name + "]}]");
+                using (var host = AppHost.Start(null, "51.5,-0.12", server.Url))
+                {
+                    host.WaitFor("button: Find Clubs");
+                    host.Do("tap Clubs");
+                    host.Do("tap Facilities");
+                    host.Do("tap Find Facilities");
+                    host.WaitFor("Found 1 Facilities");
+                    Assert.Contains("label: Filter by distance", host.Do("tap Filter"));
+                }
+            }
+        }
     }
 }
