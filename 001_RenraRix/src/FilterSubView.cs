@@ -249,7 +249,7 @@ namespace RenraRix
                 foreach (var item in GeneralFilterKeyValue)
                 {
                     string[] filterType = item.Key.Split('|');
-                    if (!item.Value.IsNullOrEmpty() && filterType[0].Equals(finderTypes.ToString()))
+                    if (!item.Value.IsNullOrEmpty() && filterType[0].Equals(finderTypestitle))
                     {
                         queryPath = queryPath + "&" + filterType[1] + "=" + Uri.EscapeDataString(item.Value);
                     }
@@ -262,7 +262,7 @@ namespace RenraRix
                 {
                     string[] filterType = item.Key.Split('|');
                     queryParam = filterType[1];
-                    if (item.Value && filterType[0].Equals(finderTypes.ToString()))
+                    if (item.Value && filterType[0].Equals(finderTypestitle))
                     {
                         param.Add(filterType[2]);
                     }
@@ -270,14 +270,14 @@ namespace RenraRix
 
                 if (param.IsNotNullAndEmpty())
                 {
-                    foreach (var group in CheckboxFilterKeyValue.Where(x => x.Value && x.Key.Split('|')[0].Equals(finderTypes.ToString())).GroupBy(x => x.Key.Split('|')[1]))
+                    foreach (var group in CheckboxFilterKeyValue.Where(x => x.Value && x.Key.Split('|')[0].Equals(finderTypestitle)).GroupBy(x => x.Key.Split('|')[1]))
                         queryPath = queryPath + "&" + group.Key + "=" + string.Join("+", group.Select(x => x.Key.Split('|')[2]));
                 }
 
                 foreach (var item in RadioButtonFilterKeyValue)
                 {
                     string[] filterType = item.Key.Split('|');
-                    if (item.Value && filterType[0].Equals(finderTypes.ToString()) && filterType[2] != "None")
+                    if (item.Value && filterType[0].Equals(finderTypestitle) && filterType[2] != "None")
                     {
                         queryPath = queryPath + "&" + filterType[1] + "=" + filterType[2];
                     }
@@ -286,7 +286,7 @@ namespace RenraRix
                 foreach (var item in DateFilterKeyValue)
                 {
                     string[] filterType = item.Key.Split('|');
-                    if (!item.Value.IsNull() && filterType[0].Equals(finderTypes.ToString()))
+                    if (!item.Value.IsNull() && filterType[0].Equals(finderTypestitle))
                     {
                         queryPath = queryPath + "&" + filterType[1] + "=" + item.Value.Value.ToString(DateFormate);
                     }
@@ -299,7 +299,7 @@ namespace RenraRix
                 {
                     string[] filterType = item.Key.Split('|');
                     queryParam = filterType[1];
-                    if (item.Value && filterType[0].Equals(finderTypes.ToString()))
+                    if (item.Value && filterType[0].Equals(finderTypestitle))
                     {
                         param.Add(filterType[2]);
                     }
@@ -315,7 +315,7 @@ namespace RenraRix
                     string[] filterType = item.Key.Split('|');
                     if (!item.Value.IsNullOrEmpty() || !TimeUpperKeyValue[item.Key].IsNullOrEmpty())
                     {
-                        if (filterType[0].Equals(finderTypes.ToString()))
+                        if (filterType[0].Equals(finderTypestitle))
                         {
                             string time = string.Empty;
                             if (item.Value.IsNullOrEmpty())
@@ -350,7 +350,7 @@ namespace RenraRix
                     string[] filterType = item.Key.Split('|');
                     if (!item.Value.IsNull() || !ToDateKeyValue[item.Key].IsNull())
                     {
-                        if (filterType[0].Equals(finderTypes.ToString()))
+                        if (filterType[0].Equals(finderTypestitle))
                         {
                             string dateRange = string.Empty;
                             if (item.Value.IsNull())
@@ -381,7 +381,7 @@ namespace RenraRix
                 foreach (var item in MultiSelectFilterKeyValue)
                 {
                     string[] filterType = item.Key.Split('|');
-                    if (!item.Value.IsNullOrEmpty() && filterType[0].Equals(finderTypes.ToString()))
+                    if (!item.Value.IsNullOrEmpty() && filterType[0].Equals(finderTypestitle))
                     {
                         queryPath = queryPath + "&" + filterType[1] + "=" + item.Value;
                     }

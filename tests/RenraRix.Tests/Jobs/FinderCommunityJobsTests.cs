@@ -437,5 +437,31 @@ namespace RenraRix.Tests.Jobs
                 }
             }
         }
+
+        /// <summary>
+        /// A filter of a type whose display name is not its type's name (Facilities) reaches the
+        /// search: a sport no facility offers leaves none.
+        /// </summary>
+        [Fact]
+        public void FacilitiesFilter_NarrowsTheSearch()
+        {
+            using (var server = BackendServer.Start(0))
+            {
+                server.Store.Find("FinderSettings", "Id", "finders/1")["TypeConfigs"][1]["FilterGroups"] = System.Text.Json.Nodes.JsonNode.Parse(
+                    "[{\"Filters\": [{\"Name\": \"Sport\", \"Param\": \"sport\", \"DataType\": \"CustomListExclusive\", \"ValidValues\": {\"SelectList\": [{\"Text\": \"Tennis\", \"Value\": \"Tennis\"}, {\"Text\": \"Football\", \"Value\": \"Football\"}]}}]}]");
+                using (var host = AppHost.Start(null, "51.5,-0.12", server.Url))
+                {
+                    host.WaitFor("button: Find Clubs");
+                    host.Do("tap Clubs");
+                    host.Do("tap Facilities");
+                    host.Do("tap Find Facilities");
+                    host.WaitFor("Found 1 Facilities");
+                    host.Do("tap Filter");
+                    host.Do("tap Sport");
+                    host.Do("tap Football");
+                    Assert.Contains("Found 0 Facilities", host.Do("tap OK"));
+                }
+            }
+        }
     }
 }
