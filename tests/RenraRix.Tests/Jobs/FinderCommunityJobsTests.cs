@@ -421,21 +421,9 @@ namespace RenraRix.Tests.Jobs
         [Fact]
         public void FilterListedInTwoGroups_StillOffersTheDistance()
         {
-            using (var server = BackendServer.Start(0))
-            {
-                var name = "{\"Name\": \"Name\", \"Param\": \"name\", \"DataType\": \"FreeText\"}";
-                server.Store.Find("FinderSettings", "Id", "finders/1")["TypeConfigs"][1]["FilterGroups"] = System.Text.Json.Nodes.JsonNode.Parse(
-                    "[{\"Filters\": [" + name + "]}, {\"Name\": \"More\", \"Filters\": [" + name + "]}]");
-                using (var host = AppHost.Start(null, "51.5,-0.12", server.Url))
-                {
-                    host.WaitFor("button: Find Clubs");
-                    host.Do("tap Clubs");
-                    host.Do("tap Facilities");
-                    host.Do("tap Find Facilities");
-                    host.WaitFor("Found 1 Facilities");
-                    Assert.Contains("label: Filter by distance", host.Do("tap Filter"));
-                }
-            }
+            var name = "{\"Name\": \"Name\", \"Param\": \"name\", \"DataType\": \"FreeText\"}";
+            FindFacilitiesFilteredBy("[{\"Filters\": [" + name + "]}, {\"Name\": \"More\", \"Filters\": [" + name + "]}]",
+                host => Assert.Contains("label: Filter by distance", host.Do("tap Filter")));
         }
 
         /// <summary>
@@ -445,10 +433,25 @@ namespace RenraRix.Tests.Jobs
         [Fact]
         public void FacilitiesFilter_NarrowsTheSearch()
         {
+            FindFacilitiesFilteredBy("[{\"Filters\": [{\"Name\": \"Sport\", \"Param\": \"sport\", \"DataType\": \"CustomListExclusive\", \"ValidValues\": {\"SelectList\": [{\"Text\": \"Tennis\", \"Value\": \"Tennis\"}, {\"Text\": \"Football\", \"Value\": \"Football\"}]}}]}]",
+                host =>
+                {
+                    host.Do("tap Filter");
+                    host.Do("tap Sport");
+                    host.Do("tap Football");
+                    Assert.Contains("Found 0 Facilities", host.Do("tap OK"));
+                });
+        }
+
+        /// <summary>
+        /// Gives the finder's Facilities type the filter groups given as JSON, then searches for
+        /// facilities and hands on the list page.
+        /// </summary>
+        static void FindFacilitiesFilteredBy(string filterGroups, System.Action<RenraRix.FormsHost.Host> then)
+        {
             using (var server = BackendServer.Start(0))
             {
-                server.Store.Find("FinderSettings", "Id", "finders/1")["TypeConfigs"][1]["FilterGroups"] = System.Text.Json.Nodes.JsonNode.Parse(
-                    "[{\"Filters\": [{\"Name\": \"Sport\", \"Param\": \"sport\", \"DataType\": \"CustomListExclusive\", \"ValidValues\": {\"SelectList\": [{\"Text\": \"Tennis\", \"Value\": \"Tennis\"}, {\"Text\": \"Football\", \"Value\": \"Football\"}]}}]}]");
+                server.Store.Find("FinderSettings", "Id", "finders/1")["TypeConfigs"][1]["FilterGroups"] = System.Text.Json.Nodes.JsonNode.Parse(filterGroups);
                 using (var host = AppHost.Start(null, "51.5,-0.12", server.Url))
                 {
                     host.WaitFor("button: Find Clubs");
@@ -456,10 +459,7 @@ namespace RenraRix.Tests.Jobs
                     host.Do("tap Facilities");
                     host.Do("tap Find Facilities");
                     host.WaitFor("Found 1 Facilities");
-                    host.Do("tap Filter");
-                    host.Do("tap Sport");
-                    host.Do("tap Football");
-                    Assert.Contains("Found 0 Facilities", host.Do("tap OK"));
+                    then(host);
                 }
             }
         }

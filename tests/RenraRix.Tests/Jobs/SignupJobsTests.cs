@@ -60,6 +60,19 @@ namespace RenraRix.Tests
         }
 
         /// <summary>
+        /// Picks 14 March 1990 in the eligibility form's date of birth.
+        /// </summary>
+        static void EnterBirthDate(Host host)
+        {
+            host.Do("tap Year");
+            host.Do("tap 1990");
+            host.Do("tap Month");
+            host.Do("tap Mar");
+            host.Do("tap Day");
+            host.Do("tap 14");
+        }
+
+        /// <summary>
         /// Fills an arrangement's time, place and size, six steps past the default time.
         /// </summary>
         static void ArrangeAt(Host host, string location, int people)
@@ -158,12 +171,7 @@ namespace RenraRix.Tests
                 host.Do("tap Book");
                 var screen = host.WaitFor("label: Date of birth *");
                 Assert.Contains("button: Join (disabled)", screen);
-                host.Do("tap Year");
-                host.Do("tap 1990");
-                host.Do("tap Month");
-                host.Do("tap Mar");
-                host.Do("tap Day");
-                host.Do("tap 14");
+                EnterBirthDate(host);
                 Assert.DoesNotContain("button: Join (disabled)", host.Do("tap Check Eligibility"));
                 host.Do("tap Join");
                 host.WaitFor("label: Charge = £30");
@@ -463,12 +471,7 @@ namespace RenraRix.Tests
             {
                 host.Do("tap Book");
                 host.WaitFor("label: Date of birth *");
-                host.Do("tap Year");
-                host.Do("tap 1990");
-                host.Do("tap Month");
-                host.Do("tap Mar");
-                host.Do("tap Day");
-                host.Do("tap 14");
+                EnterBirthDate(host);
                 host.Do("tap Check Eligibility");
                 var managers = host.Server.Store.All("GroupPlayManagers");
                 managers.Remove(host.Server.Store.Find("GroupPlayManagers", "Id", "groupplaymanagers/3"));
