@@ -34,12 +34,18 @@ namespace RenraRix.Tests
         }
 
         /// <summary>
-        /// Opens a signup of a tile's list.
+        /// Opens a signup of a tile's list, its signup open whatever the hour.
         /// </summary>
         static Host OpenSignup(string tile, string signup, string userName = Alex)
         {
             var host = OpenTile(tile, userName);
             host.WaitFor("label: " + signup);
+            // A weekly session's signup closes some hours before it starts (Thursday doubles' from
+            // 15:30 on Thursdays); open it until the start so that these jobs run at any hour.
+            foreach (var manager in host.Server.Store.All("GroupPlayManagers"))
+            {
+                manager["ClosingHours"] = 0;
+            }
             host.Do("tap " + signup);
             host.WaitFor("== SignupDetailPage");
             host.WaitFor("label: About");
